@@ -1,0 +1,9 @@
+using GalaSoft.MvvmLight.Messaging;
+
+namespace Dranetia.Phoenix.ExportPlayer.Messages
+{
+    public class PlaybackManagerChangedMessage : MessageBase
+    {
+        public PlaybackManagerChangedMessage() { }
+    }
+}

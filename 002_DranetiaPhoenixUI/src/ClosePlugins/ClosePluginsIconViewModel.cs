@@ -1,0 +1,11 @@
+using Dranetia.Phoenix.UI.ViewModel;
+
+namespace Dranetia.Phoenix.UI.ClosePlugins
+{
+    /// <summary>
+    /// Adds no members to SeViewModelBase.
+    /// </summary>
+    public class ClosePluginsIconViewModel : SeViewModelBase
+    {
+    }
+}

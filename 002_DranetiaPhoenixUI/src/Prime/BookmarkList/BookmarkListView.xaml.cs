@@ -1,0 +1,51 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Media;
+using Dranetia.Phoenix.Common.Components;
+using Dranetia.Phoenix.UI.Playback.Bookmarks;
+using Dranetia.Phoenix.UI.View;
+
+namespace Dranetia.Phoenix.UI.Prime.BookmarkList
+{
+    /// <summary>
+    /// BookmarkListView.xaml shows a listing of bookmarks as well as providing the mechanisms to involve filters, sorts
+    /// and having access to a full list of actions that can be performed with or on a bookmark.
+    /// </summary>
+    public partial class BookmarkListView : SeViewBase
+    {
+        public BookmarkListView()
+        {
+            InitializeComponent();
+            Loaded += BookmarkListView_Loaded;
+        }
+
+        void BookmarkListView_Loaded(object sender, RoutedEventArgs e)
+        {
+            (DataContext as BookmarkListViewModel)?.InitializeBookmarksView();
+        }
+
+        private void BookmarkList_PreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            DependencyObject dep = e.OriginalSource as DependencyObject;
+            // Walks up from the clicked element to the nearest cell or column header.
+            while ((dep != null) && !(dep is DataGridCell) && !(dep is DataGridColumnHeader))
+            { dep = VisualTreeHelper.GetParent(dep); }
+            // Double-clicks on a column header are swallowed so that they do not act on a row;
+            // double-clicks on cells still go through.
+            if (dep != null && dep is DataGridColumnHeader)
+            { e.Handled = true; }
+        }
+
+        /// <summary>
+        /// Closing the edit popup by any means cancels the edit. Nothing happens when the
+        /// DataContext is not an IEditBookmarkView.
+        /// </summary>
+        private void BookmarkEditPopup_Closed(object sender, EventArgs e)
+        {
+            (DataContext as IEditBookmarkView)?.CancelBookmarkCommand.Execute(null);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dranetia.Phoenix.UI.Tab.Capabilities
+{
+    public abstract class NullTabCapability : ITabCapability
+    {
+        public bool IsSupported => false;
+    }
+}

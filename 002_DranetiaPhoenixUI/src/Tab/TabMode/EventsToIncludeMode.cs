@@ -1,0 +1,11 @@
+namespace Dranetia.Phoenix.UI.Tab.TabMode
+{
+    /// <summary>
+    /// Which events feed an alarm sequence.
+    /// </summary>
+    public enum EventsToIncludeMode
+    {
+        ALERT_BASED,    //Alert entities.
+        SELECTED    //Specific events the user selects.
+    }
+}

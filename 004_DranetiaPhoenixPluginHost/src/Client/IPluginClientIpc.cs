@@ -1,0 +1,21 @@
+using Dranetia.Phoenix.PluginHost.IPC.Services.AuthenticationService;
+using Dranetia.Phoenix.PluginHost.IPC.Services.ContainerStateService;
+using Dranetia.Phoenix.PluginHost.IPC.Services.LifeCycleService;
+using Dranetia.Phoenix.PluginHost.IPC.Services.NotificationService;
+
+namespace Dranetia.Phoenix.PluginHost.Client
+{
+    /// <summary>
+    /// Client ends of the IPC services the plugin side uses to talk to the host.
+    /// </summary>
+    public interface IPluginClientIpc
+    {
+        IAuthenticationServiceClient AuthenticationService { get; }
+
+        IContainerStateServiceClient ContainerStateService { get; }
+
+        ILifeCycleServiceClient LifeCycleService { get; }
+
+        INotificationServiceClient NotificationService { get; }
+    }
+}

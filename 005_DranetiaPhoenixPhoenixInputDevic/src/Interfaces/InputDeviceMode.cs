@@ -1,0 +1,17 @@
+namespace Dranetia.Phoenix.PhoenixInputDevices.Interfaces
+{
+    /// <summary>
+    /// Modes set by the host. Each one decides how knob motion and buttons are read.
+    /// </summary>
+    public enum InputDeviceMode
+    {
+        PTZ,
+        PLAYBACK,
+        NAVIGATION,
+        CALL_UP,
+        CALL_UP_CELL_ON,
+        DIGITAL_PTZ,
+        DATE_PICKER,
+        DIALOG_ENTER
+    }
+}
