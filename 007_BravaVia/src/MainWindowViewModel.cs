@@ -453,11 +453,10 @@ namespace BravaVia
             {
                 if (BurnInstallationState == BurnInstallationState.NotPresent)
                 {
-                    if(WindowsVersion.Version.GetWindowsVersion() == WindowsVersion.Enums.WindowsOsVersion.Win2019Std ||
-                        WindowsVersion.Version.GetWindowsVersion() == WindowsVersion.Enums.WindowsOsVersion.Win2022Std)
+                    if(WindowsVersion.Version.GetWindowsVersion() == WindowsVersion.Enums.WindowsOsVersion.WindowsServer2016)
                     {
-                        // Only pre-3.1 installs on Server 2019 or 2022 have their time-server
-                        // address read for carry-over. A key with no CurrentVersion yields 0.0,
+                        // Only pre-3.1 installs on Server 2019 or 2022 (which WindowsVersion reports
+                        // as WindowsServer2016) have their time-server address read for carry-over. A key with no CurrentVersion yields 0.0,
                         // which also passes this test.
                         if(this.Model.GetInstalledOpsCenterVersion() != null &&
                            this.Model.GetInstalledOpsCenterVersion() != null &&

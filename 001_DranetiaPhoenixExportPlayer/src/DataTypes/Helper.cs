@@ -191,7 +191,7 @@ namespace Dranetia.Phoenix.ExportPlayer.DataTypes
                          where selfValue != toValue && (selfValue == null || !selfValue.Equals(toValue))
                          select selfValue).Any();
             }
-            return self == to;
+            return (object)self == (object)to;
         }
     }
 }

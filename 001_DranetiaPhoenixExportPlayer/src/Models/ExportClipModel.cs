@@ -152,7 +152,7 @@ namespace Dranetia.Phoenix.ExportPlayer.Models
                 sepIndex = timePart.IndexOf('T');
                 if (sepIndex >= 0 && timePart.Length >= sepIndex + 5)
                 {
-                    timePart = timePart.Insert(sepIndex + 3, ":").Insert(sepIndex + 6, ":");
+                    timePart = timePart.Substring(0, sepIndex) + timePart.Substring(sepIndex).Replace('_', ':');
                 }
                 DateTime time;
                 if (DateTime.TryParse(timePart, out time))

@@ -292,7 +292,7 @@ namespace Dranetia.Phoenix.ExportPlayer.Models
                 {
                     string clipName = item.Metadata.FileInfo.Name;
                     orderedStreams.Add(new FileStream(Path.Combine(_unzipDirectoryInfo.FullName, clipName), FileMode.Open));
-                    item = GetNextClip(item);
+                    item = GetNextClip(item, 1);
                 }
 
                 // Insert the json control stream at the beginning of the stream

@@ -135,7 +135,7 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
         /// </summary>
         private void HandleKeyMappingTriggered(KeyMappingTriggered message)
         {
-            if (message.PressType == KeyMappingTriggered.KeyPressType.Down)
+            if (message.PressType == KeyMappingTriggered.KeyPressType.KeyDown)
             {
                 // Digital PTZ movement starts on key down when we are not navigating between cells
                 if (SelectedCell.IsDigitalPtzMode && !IsInNavigationMode)

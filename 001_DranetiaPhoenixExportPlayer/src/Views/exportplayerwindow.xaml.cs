@@ -198,6 +198,11 @@ namespace Dranetia.Phoenix.ExportPlayer.Views
          Win32.ExitProcess(0);
       }
 
+      private void ClipBin_ClipSelected(object sender, Controls.ExportPlayback.ClipSelectedEventArgs e)
+      {
+         this.ViewModel?.ClipSelectedCommand.Execute(e);
+      }
+
       private void ExitMenuItem_Click(object sender, RoutedEventArgs e)
       {
          Close();
@@ -307,7 +312,7 @@ namespace Dranetia.Phoenix.ExportPlayer.Views
          var key = (e.Key == Key.System) ? e.SystemKey : e.Key;
          var keyCombination = new KeyCombination(key, Keyboard.Modifiers);
 
-         if (KeyboardShortcutManager.OnKeypress(keyCombination, KeyMessageBase.KeyPressType.Down))
+         if (KeyboardShortcutManager.OnKeypress(keyCombination, KeyMessageBase.KeyPressType.KeyDown))
          {
             e.Handled = true;
             _allowedKeyUp = keyCombination;
@@ -327,7 +332,7 @@ namespace Dranetia.Phoenix.ExportPlayer.Views
 
          // A KeyUp is forwarded only when its KeyDown was consumed; for example, a KeyUp whose
          // KeyDown went to a text box is ignored.
-         if (_allowedKeyUp.Equals(keyCombination) && KeyboardShortcutManager.OnKeypress(keyCombination, KeyMessageBase.KeyPressType.Up))
+         if (_allowedKeyUp.Equals(keyCombination) && KeyboardShortcutManager.OnKeypress(keyCombination, KeyMessageBase.KeyPressType.KeyUp))
          {
             e.Handled = true;
             _allowedKeyUp = KeyCombination.None;

@@ -10,15 +10,12 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using CommonServiceLocator;
-using Humanizer;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Encryption;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Model;
-using Dranetia.Phoenix.Interfaces.Configuration;
-using Dranetia.Phoenix.Services.Recording;
 using Dranetia.Phoenix.UI.Tucson.Core.Configuration;
 using EncryptionType = Dranetia.Phoenix.Common.Encryption.SymmetricEncryption.EncryptionType;
 

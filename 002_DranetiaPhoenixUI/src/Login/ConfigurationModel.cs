@@ -12,7 +12,6 @@ using System.Xml.Serialization;
 using Dranetia.Phoenix.Common.Validation;
 using System;
 using System.Collections;
-using Dranetia.Phoenix.Common.Diagnostics.Logging;
 using Dranetia.Phoenix.Common.Resources;
 
 namespace Dranetia.Phoenix.UI.Login
@@ -226,7 +225,7 @@ namespace Dranetia.Phoenix.UI.Login
         {
             // Credentials are required only in shared mode without single sign-on;
             // SharedModeUsername and SharedModePassword use this through RequiredIf.
-            get { return WorkstationMode == WorkstationModeOption.Shared && !SharedModeUseSSO; }
+            get { return WorkstationMode == WorkstationModeOption.SharedDisplayMode && !SharedModeUseSSO; }
         }
 
         public DateTime? LastModified { get; set; }
@@ -381,7 +380,7 @@ namespace Dranetia.Phoenix.UI.Login
         /// Not a DataMember, so it is not persisted by the contract; CopySitesFrom rebuilds it by
         /// matching address and port against the copied sites.
         /// </summary>
-        [RequiredIf("WorkstationMode", WorkstationModeOption.Shared)]
+        [RequiredIf("WorkstationMode", WorkstationModeOption.SharedDisplayMode)]
         public SystemConfigurationModel SharedModeSystemConfig
         {
             get

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Dranetia.Phoenix.Common.Components;
+using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.UI.Login.Types;
 

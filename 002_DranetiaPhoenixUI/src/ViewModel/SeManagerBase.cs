@@ -26,7 +26,7 @@ namespace Dranetia.Phoenix.UI.ViewModel
         static SeManagerBase()
         {
             var delay = TimeSpan.FromSeconds(1);
-            MESSAGE_AGGREGATOR = new MessageAggregator<SystemConnectionChangedMessage>(Messenger.Default, delay);
+            MESSAGE_AGGREGATOR = new MessageAggregator<SystemConnectionChangedMessage>(GalaSoft.MvvmLight.Messaging.Messenger.Default, delay);
         }
 
         protected SeManagerBase(ISecurityManager securityManager, IMessenger messenger = null)
@@ -35,7 +35,7 @@ namespace Dranetia.Phoenix.UI.ViewModel
 
             if (messenger == null)
             {
-                messenger = Messenger.Default;
+                messenger = GalaSoft.MvvmLight.Messaging.Messenger.Default;
             }
 
             Messenger = messenger;

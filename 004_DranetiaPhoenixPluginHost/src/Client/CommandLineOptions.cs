@@ -42,17 +42,17 @@ namespace Dranetia.Phoenix.PluginHost.Client
         /// Discover is in the "core" mutually exclusive set, so the parser rejects it together with
         /// any other option in that set.
         /// </summary>
-        [Option(DISCOVER, Required = false, DefaultValue = false,
-            HelpText = "Discover available plugins and report back to the host.", MutuallyExclusiveSet = "core")]
+        [Option(DISCOVER, Required = false, Default = false,
+            HelpText = "Discover available plugins and report back to the host.", SetName = "core")]
         public bool Discover { get; set; }
 
         [Option(PARENT_PID, Required = true, HelpText = "The process ID of the parent process.")]
         public int ParentPid { get; set; }
         
-        [Option(BREAK_ON_START, Required = false, DefaultValue = false, HelpText = "Causes the program to break into the debugger on start.")]
+        [Option(BREAK_ON_START, Required = false, Default = false, HelpText = "Causes the program to break into the debugger on start.")]
         public bool BreakOnStart { get; set; }
 
-        [Option(PAUSE_ON_ERROR, Required = false, DefaultValue = false, HelpText = "Pause the program when an error occurs.")]
+        [Option(PAUSE_ON_ERROR, Required = false, Default = false, HelpText = "Pause the program when an error occurs.")]
         public bool PauseOnError { get; set; }
 
         [Option(PLUGIN_PATH, Required = false, HelpText = "Full path to the plugin binary that will be loaded.")]
@@ -65,11 +65,11 @@ namespace Dranetia.Phoenix.PluginHost.Client
         /// Text shown when the arguments fail to parse or help is asked for, including the parse
         /// errors.
         /// </summary>
-        [HelpOption]
         public string GetUsage()
         {
-            return HelpText.AutoBuild(this,
-                (HelpText current) => HelpText.DefaultParsingErrorsHandler(this, current));
+            var result = new Parser().ParseArguments<CommandLineOptions>(new string[0]);
+            return HelpText.AutoBuild(result,
+                (HelpText current) => HelpText.DefaultParsingErrorsHandler(result, current), e => e);
         }
 
         public override string ToString()

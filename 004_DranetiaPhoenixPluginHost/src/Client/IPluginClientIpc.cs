@@ -1,7 +1,7 @@
-using Dranetia.Phoenix.PluginHost.IPC.Services.AuthenticationService;
-using Dranetia.Phoenix.PluginHost.IPC.Services.ContainerStateService;
-using Dranetia.Phoenix.PluginHost.IPC.Services.LifeCycleService;
-using Dranetia.Phoenix.PluginHost.IPC.Services.NotificationService;
+using static Dranetia.Phoenix.PluginHost.IPC.Services.AuthenticationService;
+using static Dranetia.Phoenix.PluginHost.IPC.Services.ContainerStateService;
+using static Dranetia.Phoenix.PluginHost.IPC.Services.LifeCycleService;
+using static Dranetia.Phoenix.PluginHost.IPC.Services.NotificationService;
 
 namespace Dranetia.Phoenix.PluginHost.Client
 {

@@ -61,7 +61,20 @@ namespace Dranetia.Phoenix.PluginHost.Client
             _uiThread.SetApartmentState(ApartmentState.STA);
             _uiThread.Name = "UI";
 
-            if (options.UseHardwareRendering)
+            try
+            {
+                SetRenderMode(options.UseHardwareRendering);
+            }
+            catch (System.IO.FileNotFoundException e)
+            {
+                // Without WPF's presentation assemblies (Mono) there is nothing to render.
+                _logger.Warn("No WPF rendering in this process: " + e.Message);
+            }
+        }
+
+        private void SetRenderMode(bool useHardwareRendering)
+        {
+            if (useHardwareRendering)
             {
                 _logger.Debug("Using default rendering.");
                 System.Windows.Media.RenderOptions.ProcessRenderMode = System.Windows.Interop.RenderMode.Default;

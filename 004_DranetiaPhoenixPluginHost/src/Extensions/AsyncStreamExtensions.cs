@@ -12,12 +12,12 @@ namespace Dranetia.Phoenix.PluginHost.Extensions
 	    /// is checked only after MoveNext returns, so a pending read is not interrupted by the
 	    /// token.
 	    /// </summary>
-	    public static Task ForEach<T>(this IAsyncStreamReader<T> streamReader, Action<T> doThing, CancellationToken cancelToken)
+	    public static Task ForEach<T>(this IAsyncStreamReader<T> streamReader, Action<T> doThing, CancellationToken cancelToken = default)
 		    => Task.Run(async () =>
 		                {
-			                using (streamReader)
+			                using (streamReader as IDisposable)
 			                {
-				                while (await streamReader.MoveNext())
+				                while (await streamReader.MoveNext(CancellationToken.None))
 				                {
 					                if (cancelToken.IsCancellationRequested)
 					                {

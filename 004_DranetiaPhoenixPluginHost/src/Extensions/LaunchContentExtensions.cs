@@ -283,8 +283,8 @@ namespace Dranetia.Phoenix.PluginHost.Extensions
             var loopDuration = dataSource.LoopDuration ?? TimeSpan.Zero;
             var isPlaying = dataSource.IsPlaying;
             // With no start time the start instant stays at the Unix epoch, zero milliseconds.
-            var startedOnTils = NodaTime.Instant.FromMillisecondsSinceUnixEpoch(0);
-            var seekTime = NodaTime.SystemClock.Instance.Now;
+            var startedOnTils = NodaTime.Instant.FromUnixTimeMilliseconds(0);
+            var seekTime = NodaTime.SystemClock.Instance.GetCurrentInstant();
             if (dataSource.StartTimeUtc.HasValue)
             {
                 var startUtc = dataSource.StartTimeUtc.Value;

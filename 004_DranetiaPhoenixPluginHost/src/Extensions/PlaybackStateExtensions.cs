@@ -13,7 +13,7 @@ namespace Dranetia.Phoenix.PluginHost.Extensions
 		/// </summary>
 		public static PlayParameter ToPlayParameter(this PlaybackState state)
 		{
-			return new PlayParameter(state.Speed, new Instant(state.Anchor), new Instant(state.Initiate), DecoderOperation.Realtime, 1);
+			return new PlayParameter(state.Speed, Instant.FromUnixTimeTicks(state.Anchor), Instant.FromUnixTimeTicks(state.Initiate), DecoderOperation.Realtime, 1);
 		}
 	}
 }

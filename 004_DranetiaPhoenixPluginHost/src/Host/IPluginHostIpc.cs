@@ -1,5 +1,5 @@
 using System;
-using Dranetia.Phoenix.PluginHost.IPC.Services.PluginService;
+using static Dranetia.Phoenix.PluginHost.IPC.Services.PluginService;
 
 namespace Dranetia.Phoenix.PluginHost.Host
 {

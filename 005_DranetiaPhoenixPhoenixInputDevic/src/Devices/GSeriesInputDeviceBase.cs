@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Dranetia.Phoenix.PhoenixInputDevices.Interfaces;
-using WpfUsbHidLibrary.Devices.GSeriesKeyboard;
+using static WpfUsbHidLibrary.Devices.GSeriesKeyboard;
 
 namespace Dranetia.Phoenix.PhoenixInputDevices.Devices
 {

@@ -638,13 +638,13 @@ namespace Dranetia.Phoenix.PhoenixInputDevices.Devices
     }
 
     /// <summary>
-    /// PLAY switches to playback if needed, then takes one backward step.
+    /// MimicTwistDirectionBackward switches to playback if needed, then takes one backward step.
     /// </summary>
     private async Task HandleMessage( KBD5000JogInputDeviceMessage msg )
     {
       switch ( msg.Command )
       {
-        case KBD5000JogInputDeviceCommand.PLAY:
+        case KBD5000JogInputDeviceMessage.CommandType.MimicTwistDirectionBackward:
           if ( CurrentMode != InputDeviceMode.PLAYBACK )
           {
             await DeviceManager.TogglePlayback();

@@ -163,7 +163,7 @@ namespace BravaVia.ViewModels
                 // Migration is offered only on Windows 10 and Server 2016; the list matches the OS
                 // cases where Meinberg is not installed.
                 IsMigrationAllowed = WindowsVersion.Version.GetWindowsVersion() == WindowsOsVersion.Windows10 ||
-                                     WindowsVersion.Version.GetWindowsVersion() == WindowsOsVersion.Windows2016;
+                                     WindowsVersion.Version.GetWindowsVersion() == WindowsOsVersion.WindowsServer2016;
                 
                 // This is set only on this path, so with an empty address the value stays as
                 // before.
@@ -295,12 +295,11 @@ namespace BravaVia.ViewModels
             {
                 case WindowsOsVersion.Windows7:
                 case WindowsOsVersion.Windows81:
-                case WindowsOsVersion.Windows2008:
-                case WindowsOsVersion.Windows2012:
-                case WindowsOsVersion.Windows2012R2:
+                case WindowsOsVersion.WindowsServer2008R2:
+                case WindowsOsVersion.WindowsServer2012R2:
                     InstallMeinberg = true; 
                     return ResourceStrings.strMeinbergNTPTextForWindowsVersionLessThan10And2016;
-                case WindowsOsVersion.Windows2016:
+                case WindowsOsVersion.WindowsServer2016:
                 case WindowsOsVersion.Windows10:
                     InstallMeinberg = false;
                     return ResourceStrings.strMeinbergNTPTextForWindowsVersionGreaterThan10And2016;

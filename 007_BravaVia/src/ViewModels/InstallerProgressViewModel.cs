@@ -318,8 +318,8 @@ namespace BravaVia.ViewModels
         {
             // The time-sync installer is staged only on Windows versions other than 10 and 8.1. An
             // empty path tells the main view model there is nothing to run.
-            if (WindowsVersion.Version.GetWindowsVersion() == WindowsVersion.Enums.WindowsOsVersion.Win10 
-                || WindowsVersion.Version.GetWindowsVersion() == WindowsVersion.Enums.WindowsOsVersion.Win8_1)
+            if (WindowsVersion.Version.GetWindowsVersion() == WindowsVersion.Enums.WindowsOsVersion.Windows10 
+                || WindowsVersion.Version.GetWindowsVersion() == WindowsVersion.Enums.WindowsOsVersion.Windows81)
             {
                 MainWindowViewModel.NTPInstallerPath = string.Empty;
                 return;

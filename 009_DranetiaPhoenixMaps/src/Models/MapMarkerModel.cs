@@ -271,7 +271,7 @@ namespace Dranetia.Phoenix.Maps.Models
             {
                 // With both criteria the marker is hidden only if it fails both, so a match on
                 // either text or id keeps it visible.
-                IsFiltered = IsFilteredByText(filterText) || IsFilteredByIds(ids);
+                IsFiltered = IsFilteredByText(filterText) && IsFilteredByIds(ids);
             }
             else
             {

@@ -8,6 +8,7 @@ using Teigha.Core;
 using Teigha.TD;
 using Application = System.Windows.Application;
 using Path = System.IO.Path;
+using Visibility = System.Windows.Visibility;
 using Window = System.Windows.Window;
 
 namespace Dranetia.Phoenix.Maps.Oda

@@ -23,6 +23,10 @@ namespace Dranetia.Phoenix.Common.Logging
 
         public static void DebugFormat(string format, params object[] args) => Write("DEBUG", string.Format(format, args));
 
+        public static void DebugFormat2(string format, object arg0, object arg1) => Write("DEBUG", string.Format(format, arg0, arg1));
+
+        public static void DebugFormat1(string format, object arg) => Write("DEBUG", string.Format(format, arg));
+
         public static void DebugException(Exception exception) => Write("DEBUG", exception.ToString());
 
         public static void DebugException(string message, Exception exception) => Write("DEBUG", message + " " + exception);
@@ -38,6 +42,8 @@ namespace Dranetia.Phoenix.Common.Logging
         public static void Warn(string message) => Write("WARN", message);
 
         public static void WarnFormat(string format, params object[] args) => Write("WARN", string.Format(format, args));
+
+        public static void WarnFormat1(string format, object arg) => Write("WARN", string.Format(format, arg));
 
         public static void WarnException(Exception exception) => Write("WARN", exception.ToString());
 

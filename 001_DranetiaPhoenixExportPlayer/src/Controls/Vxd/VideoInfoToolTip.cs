@@ -75,7 +75,7 @@ namespace Dranetia.Phoenix.ExportPlayer.Controls.Vxd
         {
             // With the timestamp at the epoch, the first check always passes; after an update,
             // opening again within 5 seconds skips the refresh.
-            if ( _clock.Now - _lastUpdateTime >= MinTimeBetweenUpdates )
+            if ( _clock.GetCurrentInstant() - _lastUpdateTime >= MinTimeBetweenUpdates )
             {
                 UpdateVideoInfo().RunAsync();
             }
@@ -119,14 +119,14 @@ namespace Dranetia.Phoenix.ExportPlayer.Controls.Vxd
                 Content = videoInfo;
             }
 
-            _lastUpdateTime = _clock.Now;
+            _lastUpdateTime = _clock.GetCurrentInstant();
         }
 
         private void ClearContent()
         {
             Content = DisplayName;
             // Setting the epoch forces the next open to refresh regardless of the interval.
-            _lastUpdateTime = Instant.FromSecondsSinceUnixEpoch( 0 );
+            _lastUpdateTime = Instant.FromUnixTimeSeconds( 0 );
         }
 
         public static readonly DependencyProperty TucsonControllerProviderProperty
@@ -154,6 +154,6 @@ namespace Dranetia.Phoenix.ExportPlayer.Controls.Vxd
         private static readonly NodaTime.Duration MinTimeBetweenUpdates = NodaTime.Duration.FromSeconds( 5 );
 
         private readonly IClock _clock;
-        private Instant _lastUpdateTime = Instant.FromSecondsSinceUnixEpoch( 0 );
+        private Instant _lastUpdateTime = Instant.FromUnixTimeSeconds( 0 );
     }
 }

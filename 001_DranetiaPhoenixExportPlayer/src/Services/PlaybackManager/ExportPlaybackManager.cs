@@ -313,11 +313,11 @@ namespace Dranetia.Phoenix.ExportPlayer.Services.PlaybackManager
                     // In multi-up mode the first clip opens paused at its start so further panes
                     // can be dropped in before playback begins; a single clip starts playing at
                     // 1x.
-                    return new PlayParameter(0.0f, Instant.FromDateTimeUtc(info.Metadata.StartTime), _clock.Now,
+                    return new PlayParameter(0.0f, Instant.FromDateTimeUtc(info.Metadata.StartTime), _clock.GetCurrentInstant(),
                         DecoderOperation.Pause, 1.0);
                 }
 
-                return new PlayParameter(1.0f, Instant.FromDateTimeUtc(info.Metadata.StartTime), _clock.Now,
+                return new PlayParameter(1.0f, Instant.FromDateTimeUtc(info.Metadata.StartTime), _clock.GetCurrentInstant(),
                 DecoderOperation.Play, 1.0);
             }
 
@@ -552,7 +552,7 @@ namespace Dranetia.Phoenix.ExportPlayer.Services.PlaybackManager
             // are refreshed.
             Instant pausePosition = Instant.FromDateTimeUtc(ScrubberViewModel.Position);
             PlayParameter queueParam = new PlayParameter(0.0,
-                    pausePosition, _clock.Now, DecoderOperation.Pause, 1.0);
+                    pausePosition, _clock.GetCurrentInstant(), DecoderOperation.Pause, 1.0);
 
             if (PlaybackSpeed != 0)
             {
@@ -617,7 +617,7 @@ namespace Dranetia.Phoenix.ExportPlayer.Services.PlaybackManager
                 Instant playPosition = Instant.FromDateTimeUtc(ScrubberViewModel.Position);
 
                 PlayParameter playParam = new PlayParameter(speed,
-                    playPosition, _clock.Now, DecoderOperation.Play, 1.0);
+                    playPosition, _clock.GetCurrentInstant(), DecoderOperation.Play, 1.0);
 
                 //Queue the parameter up to start later at the same time.
                 PlayParameter queueParam = playParam.MakeCopy();

@@ -7,6 +7,7 @@ using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Dranetia.Phoenix.Common.Extensions;
+using Dranetia.Phoenix.Common.Threading.Tasks;
 using Dranetia.Phoenix.Common.Windows;
 
 namespace Dranetia.Phoenix.PluginHost.Client.Container

@@ -13,7 +13,7 @@ namespace Dranetia.Phoenix.PluginHost.Client.HostCommunication
     /// Overlay services: notification registration and anchoring of the overlay within its video
     /// cell.
     /// </summary>
-    internal class IXMERIAHostOverlay : ClientBase, IOCCHostOverlayInternal
+    internal class IXMERIAHostOverlay : ClientBase, IOCCHostOverlayInternal, IOCCHostOverlayEx
     {
         private readonly IPluginClientIpc _pluginToHostIpc;
         private readonly IPluginAdapter _pluginAdapter;

@@ -37,7 +37,7 @@ namespace Dranetia.Phoenix.PluginHost.Client.HostCommunication
                           {
                               SeekState = new Dranetia.Phoenix.PluginHost.IPC.Services.SeekState()
                                               {
-                                                  Anchor = Instant.FromDateTimeUtc(utcTime).Ticks
+                                                  Anchor = Instant.FromDateTimeUtc(utcTime).ToUnixTimeTicks()
                                               }
                           };
             _pluginToHostIpc.ContainerStateService.Seek(req, Headers).ThrowIfFailed();

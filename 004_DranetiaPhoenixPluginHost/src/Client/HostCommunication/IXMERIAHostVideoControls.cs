@@ -58,7 +58,7 @@ namespace Dranetia.Phoenix.PluginHost.Client.HostCommunication
                           {
                               SeekState = new SeekState()
                                               {
-                                                  Anchor = Instant.FromDateTimeUtc(utcTime).Ticks
+                                                  Anchor = Instant.FromDateTimeUtc(utcTime).ToUnixTimeTicks()
                                               }
                           };
             _ipc.ContainerStateService.Seek(req, Headers);

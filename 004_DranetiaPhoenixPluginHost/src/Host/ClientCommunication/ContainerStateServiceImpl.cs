@@ -15,7 +15,7 @@ using Dranetia.Phoenix.Interfaces.Plugins;
 using Dranetia.Phoenix.Interfaces.Streaming;
 using Dranetia.Phoenix.PluginHost.Extensions;
 using Dranetia.Phoenix.PluginHost.IPC.Services;
-using Dranetia.Phoenix.PluginHost.IPC.Services.ContainerStateService;
+using static Dranetia.Phoenix.PluginHost.IPC.Services.ContainerStateService;
 using Dranetia.Phoenix.PluginHostInterfaces;
 
 namespace Dranetia.Phoenix.PluginHost.Host.ClientCommunication
@@ -105,7 +105,7 @@ namespace Dranetia.Phoenix.PluginHost.Host.ClientCommunication
 
                                 }
 
-                                return new PluginStartInfo(pluginId, pluginKey, string.Empty, type, dss);
+                                return (ICellStartInfo)new PluginStartInfo(pluginId, pluginKey, string.Empty, type, dss);
                             }
 
 
@@ -129,7 +129,7 @@ namespace Dranetia.Phoenix.PluginHost.Host.ClientCommunication
             if (lds.StartTimeUtc.HasValue)
             {
                 Instant start = NodaTime.Instant.FromDateTimeUtc(lds.StartTimeUtc.Value);
-                Instant end = NodaTime.SystemClock.Instance.Now;
+                Instant end = NodaTime.SystemClock.Instance.GetCurrentInstant();
                 return new PlayParameter(speed, start, end);
             }
 
@@ -159,7 +159,7 @@ namespace Dranetia.Phoenix.PluginHost.Host.ClientCommunication
 
         public Task<Response> Seek(SeekRequest request, ServerCallContext context)
         {
-            DateTime startTime = new Instant(request.SeekState.Anchor).ToDateTimeUtc();
+            DateTime startTime = Instant.FromUnixTimeTicks(request.SeekState.Anchor).ToDateTimeUtc();
             _logger.Debug($"Plugin wants to seek at {startTime}");
             return SimpleResponse(() => GetAssistant(context).Seek(startTime));
         }

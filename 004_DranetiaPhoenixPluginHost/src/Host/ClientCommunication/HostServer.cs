@@ -8,10 +8,11 @@ using Grpc.Core;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Networking;
 using Dranetia.Phoenix.Interfaces.Log;
-using Dranetia.Phoenix.PluginHost.IPC.Services.AuthenticationService;
-using Dranetia.Phoenix.PluginHost.IPC.Services.ContainerStateService;
-using Dranetia.Phoenix.PluginHost.IPC.Services.LifeCycleService;
-using Dranetia.Phoenix.PluginHost.IPC.Services.NotificationService;
+using Dranetia.Phoenix.PluginHost.IPC.Services;
+using static Dranetia.Phoenix.PluginHost.IPC.Services.AuthenticationService;
+using static Dranetia.Phoenix.PluginHost.IPC.Services.ContainerStateService;
+using static Dranetia.Phoenix.PluginHost.IPC.Services.LifeCycleService;
+using static Dranetia.Phoenix.PluginHost.IPC.Services.NotificationService;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.PluginHostInterfaces;
 

@@ -1,7 +1,7 @@
 using Grpc.Core;
 using Dranetia.Phoenix.Interfaces.Log;
 using Dranetia.Phoenix.PluginHost.IPC.Services;
-using Dranetia.Phoenix.PluginHost.IPC.Services.LifeCycleService;
+using static Dranetia.Phoenix.PluginHost.IPC.Services.LifeCycleService;
 using System;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;

@@ -1,6 +1,6 @@
 using Dranetia.Phoenix.Interfaces.Log;
 using Dranetia.Phoenix.PluginHost.IPC.Services;
-using Dranetia.Phoenix.PluginHost.IPC.Services.NotificationService;
+using static Dranetia.Phoenix.PluginHost.IPC.Services.NotificationService;
 using System;
 using System.Reactive;
 using System.Reactive.Concurrency;

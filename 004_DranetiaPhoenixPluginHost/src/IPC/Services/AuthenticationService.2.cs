@@ -81,7 +81,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
     }
 
     /// <summary>Client for AuthenticationService</summary>
-    public class AuthenticationServiceClient : grpc::ClientBase, IAuthenticationServiceClient
+    public class AuthenticationServiceClient : ChannelClientBase, IAuthenticationServiceClient
     {
       /// <summary>Creates a new client for AuthenticationService</summary>
       /// <param name="channel">The channel to use to make remote calls.</param>
@@ -289,7 +289,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
       // Every Method descriptor above must be registered here with the handler of the matching
       // signature. A method left out is rejected by the server as unimplemented, even though
       // clients can still call it. The order of the AddMethod calls does not matter.
-      return grpc::ServerServiceDefinition.CreateBuilder(__ServiceName)
+      return grpc::ServerServiceDefinition.CreateBuilder()
           .AddMethod(__Method_GetAuthToken, serviceImpl.GetAuthToken)
           .AddMethod(__Method_GetBaseUri, serviceImpl.GetBaseUri)
           .AddMethod(__Method_SetCredentials, serviceImpl.SetCredentials)

@@ -47,11 +47,11 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
             "Qy5TZXJ2aWNlcy5Db25uZWN0ZWRTeXN0ZW1zUmVzcG9uc2ViBnByb3RvMw=="));
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { global::Dranetia.Phoenix.PluginHost.IPC.Services.GenericReflection.Descriptor, global::Dranetia.Phoenix.PluginHost.IPC.Services.MessagesReflection.Descriptor, },
-          new pbr::GeneratedCodeInfo(null, new pbr::GeneratedCodeInfo[] {
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.GetAuthTokenResponse), global::Dranetia.Phoenix.PluginHost.IPC.Services.GetAuthTokenResponse.Parser, new[]{ "Response", "AuthToken" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.GetBaseUriResponse), global::Dranetia.Phoenix.PluginHost.IPC.Services.GetBaseUriResponse.Parser, new[]{ "Response", "BaseUri" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.SetCredentialsRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.SetCredentialsRequest.Parser, new[]{ "Credentials" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.ConnectedSystemsResponse), global::Dranetia.Phoenix.PluginHost.IPC.Services.ConnectedSystemsResponse.Parser, new[]{ "Response", "Systems" }, null, null, null)
+          new pbr::GeneratedClrTypeInfo(null, new pbr::GeneratedClrTypeInfo[] {
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.GetAuthTokenResponse), global::Dranetia.Phoenix.PluginHost.IPC.Services.GetAuthTokenResponse.Parser, new[]{ "Response", "AuthToken" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.GetBaseUriResponse), global::Dranetia.Phoenix.PluginHost.IPC.Services.GetBaseUriResponse.Parser, new[]{ "Response", "BaseUri" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.SetCredentialsRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.SetCredentialsRequest.Parser, new[]{ "Credentials" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.ConnectedSystemsResponse), global::Dranetia.Phoenix.PluginHost.IPC.Services.ConnectedSystemsResponse.Parser, new[]{ "Response", "Systems" }, null, null, null)
           }));
     }
     #endregion
@@ -99,7 +99,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
     public string AuthToken {
       get { return authToken_; }
       set {
-        authToken_ = pb::Preconditions.CheckNotNull(value, "value");
+        authToken_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
       }
     }
 
@@ -232,7 +232,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
     public string BaseUri {
       get { return baseUri_; }
       set {
-        baseUri_ = pb::Preconditions.CheckNotNull(value, "value");
+        baseUri_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
       }
     }
 

@@ -67,7 +67,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
       set {
         // Setting null throws ArgumentNullException. An unset id is the empty string, never null,
         // so the Length checks in GetHashCode, WriteTo and CalculateSize never see null.
-        overlayId_ = pb::Preconditions.CheckNotNull(value, "value");
+        overlayId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
       }
     }
 
@@ -429,7 +429,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
     public string OverlayId {
       get { return overlayId_; }
       set {
-        overlayId_ = pb::Preconditions.CheckNotNull(value, "value");
+        overlayId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
       }
     }
 
@@ -1079,7 +1079,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
       get { return dataSourceId_; }
       set {
         // Null is rejected. An absent id reads back as "".
-        dataSourceId_ = pb::Preconditions.CheckNotNull(value, "value");
+        dataSourceId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
       }
     }
 

@@ -264,7 +264,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
       // object is fixed when the definition is built. A method left out of this chain answers with
       // Unimplemented even if the interface implements it. The order of AddMethod calls does not
       // affect routing.
-      return grpc::ServerServiceDefinition.CreateBuilder(__ServiceName)
+      return grpc::ServerServiceDefinition.CreateBuilder()
           .AddMethod(__Method_EnableFullScreen, serviceImpl.EnableFullScreen)
           .AddMethod(__Method_EnableDragDrop, serviceImpl.EnableDragDrop)
           .AddMethod(__Method_EnableJoystickMode, serviceImpl.EnableJoystickMode)
@@ -482,7 +482,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
     }
 
     /// <summary>Client for ContainerStateService</summary>
-    public class ContainerStateServiceClient : grpc::ClientBase, IContainerStateServiceClient
+    public class ContainerStateServiceClient : ChannelClientBase, IContainerStateServiceClient
     {
       /// <summary>Creates a new client for ContainerStateService</summary>
       public ContainerStateServiceClient(grpc::Channel channel) : base(channel)

@@ -30,9 +30,9 @@ public static class GenericReflection {
     // DidSucceed is 1, Message is 2.
     descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
         new pbr::FileDescriptor[] { },
-        new pbr::GeneratedCodeInfo(null, new pbr::GeneratedCodeInfo[] {
-          new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Request), global::Dranetia.Phoenix.PluginHost.IPC.Services.Request.Parser, null, null, null, null),
-          new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Response), global::Dranetia.Phoenix.PluginHost.IPC.Services.Response.Parser, new[]{ "DidSucceed", "Message" }, null, null, null)
+        new pbr::GeneratedClrTypeInfo(null, new pbr::GeneratedClrTypeInfo[] {
+          new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Request), global::Dranetia.Phoenix.PluginHost.IPC.Services.Request.Parser, null, null, null, null),
+          new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Response), global::Dranetia.Phoenix.PluginHost.IPC.Services.Response.Parser, new[]{ "DidSucceed", "Message" }, null, null, null)
         }));
   }
   #endregion

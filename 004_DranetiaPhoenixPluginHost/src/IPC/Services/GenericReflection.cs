@@ -158,7 +158,7 @@ public sealed class Response : pb::IMessage<Response> {
     get { return message_; }
     set {
       // Null is rejected with an exception. Use "" to mean no message.
-      message_ = pb::Preconditions.CheckNotNull(value, "value");
+      message_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
     }
   }
 

@@ -437,7 +437,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services
         }
 
         /// <summary>Client for LifeCycleService</summary>
-        public class LifeCycleServiceClient : grpc::ClientBase, ILifeCycleServiceClient
+        public class LifeCycleServiceClient : ChannelClientBase, ILifeCycleServiceClient
         {
             /// <summary>Creates a new client for LifeCycleService</summary>
             /// <param name="channel">The channel to use to make remote calls.</param>
@@ -516,7 +516,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services
         {
             // Registers all three handlers under the same service name the client uses. A handler
             // left out here would answer as unimplemented.
-            return grpc::ServerServiceDefinition.CreateBuilder(__ServiceName)
+            return grpc::ServerServiceDefinition.CreateBuilder()
                     .AddMethod(__Method_OnPluginStarted, serviceImpl.OnPluginStarted)
                     .AddMethod(__Method_OnClosing, serviceImpl.OnClosing)
                     .AddMethod(__Method_OnError, serviceImpl.OnError)

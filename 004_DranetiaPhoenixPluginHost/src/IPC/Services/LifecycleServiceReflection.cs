@@ -43,9 +43,9 @@ public static class LifecycleServiceReflection {
     // and 1 as used by OnPluginStartedRequest and OnErrorRequest.
     descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
         new pbr::FileDescriptor[] { global::Dranetia.Phoenix.PluginHost.IPC.Services.GenericReflection.Descriptor, global::Dranetia.Phoenix.PluginHost.IPC.Services.MessagesReflection.Descriptor, },
-        new pbr::GeneratedCodeInfo(null, new pbr::GeneratedCodeInfo[] {
-          new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.OnPluginStartedRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.OnPluginStartedRequest.Parser, new[]{ "ClientPort" }, null, null, null),
-          new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.OnErrorRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.OnErrorRequest.Parser, new[]{ "Error" }, null, null, null)
+        new pbr::GeneratedClrTypeInfo(null, new pbr::GeneratedClrTypeInfo[] {
+          new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.OnPluginStartedRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.OnPluginStartedRequest.Parser, new[]{ "ClientPort" }, null, null, null),
+          new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.OnErrorRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.OnErrorRequest.Parser, new[]{ "Error" }, null, null, null)
         }));
   }
   #endregion

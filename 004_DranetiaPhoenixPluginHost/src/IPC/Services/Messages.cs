@@ -106,37 +106,37 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
       // because each class looks itself up by position in MessageTypes.
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { },
-          new pbr::GeneratedCodeInfo(null, new pbr::GeneratedCodeInfo[] {
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Switch), global::Dranetia.Phoenix.PluginHost.IPC.Services.Switch.Parser, new[]{ "IsOn" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Window), global::Dranetia.Phoenix.PluginHost.IPC.Services.Window.Parser, new[]{ "Handle" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Error), global::Dranetia.Phoenix.PluginHost.IPC.Services.Error.Parser, new[]{ "Message", "StackTrace" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.NormalizedPoint), global::Dranetia.Phoenix.PluginHost.IPC.Services.NormalizedPoint.Parser, new[]{ "X", "Y" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.ArgbColor), global::Dranetia.Phoenix.PluginHost.IPC.Services.ArgbColor.Parser, new[]{ "A", "R", "G", "B" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Line), global::Dranetia.Phoenix.PluginHost.IPC.Services.Line.Parser, new[]{ "Start", "End", "Thickness", "Color" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Rectangle), global::Dranetia.Phoenix.PluginHost.IPC.Services.Rectangle.Parser, new[]{ "UpperLeft", "BottomRight", "BorderThickness", "BorderColor", "FillColor" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Ellipse), global::Dranetia.Phoenix.PluginHost.IPC.Services.Ellipse.Parser, new[]{ "UpperLeft", "BottomRight", "BorderThickness", "BorderColor", "FillColor" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Polygon), global::Dranetia.Phoenix.PluginHost.IPC.Services.Polygon.Parser, new[]{ "Points", "BorderThickness", "BorderColor", "FillColor" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.TextBox), global::Dranetia.Phoenix.PluginHost.IPC.Services.TextBox.Parser, new[]{ "Text", "FontSize", "ShouldWrap", "TextColor", "HAlign", "VAlign", "Box" }, null, new[]{ typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.TextBox.Types.HorizontalAlignmentType), typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.TextBox.Types.VerticalAlignmentType) }, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSources), global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSources.Parser, new[]{ "DataSources_" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSource), global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSource.Parser, new[]{ "UniqueIdentifier", "Number" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceIds), global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceIds.Parser, new[]{ "Ids" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceId), global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceId.Parser, new[]{ "Id" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceNumber), global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceNumber.Parser, new[]{ "Number" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Credentials), global::Dranetia.Phoenix.PluginHost.IPC.Services.Credentials.Parser, new[]{ "Blob" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.JoystickInput), global::Dranetia.Phoenix.PluginHost.IPC.Services.JoystickInput.Parser, new[]{ "X", "Y", "Z", "U" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.JoystickLimits), global::Dranetia.Phoenix.PluginHost.IPC.Services.JoystickLimits.Parser, new[]{ "Min", "Max" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.PlaybackState), global::Dranetia.Phoenix.PluginHost.IPC.Services.PlaybackState.Parser, new[]{ "Anchor", "Initiate", "Speed" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.SeekState), global::Dranetia.Phoenix.PluginHost.IPC.Services.SeekState.Parser, new[]{ "Anchor" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceState), global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceState.Parser, new[]{ "DataSource", "PlaybackState", "IsOnScreen" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.VideoViewDigitalPtzInfo), global::Dranetia.Phoenix.PluginHost.IPC.Services.VideoViewDigitalPtzInfo.Parser, new[]{ "X", "Y", "Width", "Height" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.VideoViewWindow), global::Dranetia.Phoenix.PluginHost.IPC.Services.VideoViewWindow.Parser, new[]{ "X", "Y", "Width", "Height", "Rotation" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.VideoViewStreamAspectRatio), global::Dranetia.Phoenix.PluginHost.IPC.Services.VideoViewStreamAspectRatio.Parser, new[]{ "AspectRatio" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.GrpcLaunchContents), global::Dranetia.Phoenix.PluginHost.IPC.Services.GrpcLaunchContents.Parser, new[]{ "Contents" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.GrpcLaunchContent), global::Dranetia.Phoenix.PluginHost.IPC.Services.GrpcLaunchContent.Parser, new[]{ "Content" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.PluginState), global::Dranetia.Phoenix.PluginHost.IPC.Services.PluginState.Parser, new[]{ "State" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.PluginStartUpInfo), global::Dranetia.Phoenix.PluginHost.IPC.Services.PluginStartUpInfo.Parser, new[]{ "FullAssemblyPath", "AssemblyName", "Architecture", "MainClass", "Name", "Parameters", "Version", "Description", "PluginID", "Key", "IsOverlay" }, null, new[]{ typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.PluginStartUpInfo.Types.Architecture) }, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.None), global::Dranetia.Phoenix.PluginHost.IPC.Services.None.Parser, null, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.SystemInfo), global::Dranetia.Phoenix.PluginHost.IPC.Services.SystemInfo.Parser, new[]{ "BaseUri", "AuthToken", "Id", "Name" }, null, null, null)
+          new pbr::GeneratedClrTypeInfo(null, new pbr::GeneratedClrTypeInfo[] {
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Switch), global::Dranetia.Phoenix.PluginHost.IPC.Services.Switch.Parser, new[]{ "IsOn" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Window), global::Dranetia.Phoenix.PluginHost.IPC.Services.Window.Parser, new[]{ "Handle" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Error), global::Dranetia.Phoenix.PluginHost.IPC.Services.Error.Parser, new[]{ "Message", "StackTrace" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.NormalizedPoint), global::Dranetia.Phoenix.PluginHost.IPC.Services.NormalizedPoint.Parser, new[]{ "X", "Y" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.ArgbColor), global::Dranetia.Phoenix.PluginHost.IPC.Services.ArgbColor.Parser, new[]{ "A", "R", "G", "B" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Line), global::Dranetia.Phoenix.PluginHost.IPC.Services.Line.Parser, new[]{ "Start", "End", "Thickness", "Color" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Rectangle), global::Dranetia.Phoenix.PluginHost.IPC.Services.Rectangle.Parser, new[]{ "UpperLeft", "BottomRight", "BorderThickness", "BorderColor", "FillColor" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Ellipse), global::Dranetia.Phoenix.PluginHost.IPC.Services.Ellipse.Parser, new[]{ "UpperLeft", "BottomRight", "BorderThickness", "BorderColor", "FillColor" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Polygon), global::Dranetia.Phoenix.PluginHost.IPC.Services.Polygon.Parser, new[]{ "Points", "BorderThickness", "BorderColor", "FillColor" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.TextBox), global::Dranetia.Phoenix.PluginHost.IPC.Services.TextBox.Parser, new[]{ "Text", "FontSize", "ShouldWrap", "TextColor", "HAlign", "VAlign", "Box" }, null, new[]{ typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.TextBox.Types.HorizontalAlignmentType), typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.TextBox.Types.VerticalAlignmentType) }, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSources), global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSources.Parser, new[]{ "DataSources_" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSource), global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSource.Parser, new[]{ "UniqueIdentifier", "Number" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceIds), global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceIds.Parser, new[]{ "Ids" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceId), global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceId.Parser, new[]{ "Id" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceNumber), global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceNumber.Parser, new[]{ "Number" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.Credentials), global::Dranetia.Phoenix.PluginHost.IPC.Services.Credentials.Parser, new[]{ "Blob" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.JoystickInput), global::Dranetia.Phoenix.PluginHost.IPC.Services.JoystickInput.Parser, new[]{ "X", "Y", "Z", "U" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.JoystickLimits), global::Dranetia.Phoenix.PluginHost.IPC.Services.JoystickLimits.Parser, new[]{ "Min", "Max" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.PlaybackState), global::Dranetia.Phoenix.PluginHost.IPC.Services.PlaybackState.Parser, new[]{ "Anchor", "Initiate", "Speed" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.SeekState), global::Dranetia.Phoenix.PluginHost.IPC.Services.SeekState.Parser, new[]{ "Anchor" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceState), global::Dranetia.Phoenix.PluginHost.IPC.Services.DataSourceState.Parser, new[]{ "DataSource", "PlaybackState", "IsOnScreen" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.VideoViewDigitalPtzInfo), global::Dranetia.Phoenix.PluginHost.IPC.Services.VideoViewDigitalPtzInfo.Parser, new[]{ "X", "Y", "Width", "Height" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.VideoViewWindow), global::Dranetia.Phoenix.PluginHost.IPC.Services.VideoViewWindow.Parser, new[]{ "X", "Y", "Width", "Height", "Rotation" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.VideoViewStreamAspectRatio), global::Dranetia.Phoenix.PluginHost.IPC.Services.VideoViewStreamAspectRatio.Parser, new[]{ "AspectRatio" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.GrpcLaunchContents), global::Dranetia.Phoenix.PluginHost.IPC.Services.GrpcLaunchContents.Parser, new[]{ "Contents" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.GrpcLaunchContent), global::Dranetia.Phoenix.PluginHost.IPC.Services.GrpcLaunchContent.Parser, new[]{ "Content" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.PluginState), global::Dranetia.Phoenix.PluginHost.IPC.Services.PluginState.Parser, new[]{ "State" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.PluginStartUpInfo), global::Dranetia.Phoenix.PluginHost.IPC.Services.PluginStartUpInfo.Parser, new[]{ "FullAssemblyPath", "AssemblyName", "Architecture", "MainClass", "Name", "Parameters", "Version", "Description", "PluginID", "Key", "IsOverlay" }, null, new[]{ typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.PluginStartUpInfo.Types.Architecture) }, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.None), global::Dranetia.Phoenix.PluginHost.IPC.Services.None.Parser, null, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.SystemInfo), global::Dranetia.Phoenix.PluginHost.IPC.Services.SystemInfo.Parser, new[]{ "BaseUri", "AuthToken", "Id", "Name" }, null, null, null)
           }));
     }
     #endregion
@@ -545,14 +545,14 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
       get { return message_; }
       set {
         // Null is rejected with an exception; assign an empty string to clear the field.
-        message_ = pb::Preconditions.CheckNotNull(value, "value");
+        message_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
       }
     }
 
     public string StackTrace {
       get { return stackTrace_; }
       set {
-        stackTrace_ = pb::Preconditions.CheckNotNull(value, "value");
+        stackTrace_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
       }
     }
 

@@ -142,7 +142,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
     }
 
     /// <summary>Client for NotificationService</summary>
-    public class NotificationServiceClient : grpc::ClientBase, INotificationServiceClient
+    public class NotificationServiceClient : ChannelClientBase, INotificationServiceClient
     {
       /// <summary>Creates a new client for NotificationService</summary>
       /// <param name="channel">The channel to use to make remote calls.</param>
@@ -383,7 +383,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
       // Each method descriptor is paired with the handler of the same name. Every method in
       // INotificationService must be registered here, or calls to it fail on the host with
       // Unimplemented.
-      return grpc::ServerServiceDefinition.CreateBuilder(__ServiceName)
+      return grpc::ServerServiceDefinition.CreateBuilder()
           .AddMethod(__Method_PushThumbnailNotifications, serviceImpl.PushThumbnailNotifications)
           .AddMethod(__Method_PushDataSourceShown, serviceImpl.PushDataSourceShown)
           .AddMethod(__Method_PushDataSourceRemoved, serviceImpl.PushDataSourceRemoved)

@@ -337,7 +337,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
       set {
         // Assigning null throws, which upholds the non-null rule that Equals, GetHashCode and
         // WriteTo rely on.
-        credentials_ = pb::Preconditions.CheckNotNull(value, "value");
+        credentials_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
       }
     }
 

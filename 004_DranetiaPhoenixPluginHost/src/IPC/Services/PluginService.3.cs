@@ -314,7 +314,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
     }
 
     /// <summary>Client for PluginService</summary>
-    public class PluginServiceClient : grpc::ClientBase, IPluginServiceClient
+    public class PluginServiceClient : ChannelClientBase, IPluginServiceClient
     {
       /// <summary>Creates a new client for PluginService</summary>
       /// <param name="channel">The channel to use to make remote calls.</param>
@@ -742,7 +742,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
       // unimplemented status, and the server gives no warning. Each handler delegate must match
       // its method's type: the streaming method needs the stream-writer signature. An exception
       // thrown by a handler reaches the client as an error status, not as a Response.
-      return grpc::ServerServiceDefinition.CreateBuilder(__ServiceName)
+      return grpc::ServerServiceDefinition.CreateBuilder()
           .AddMethod(__Method_LoadPlugin, serviceImpl.LoadPlugin)
           .AddMethod(__Method_SwitchWindow, serviceImpl.SwitchWindow)
           .AddMethod(__Method_GetScreenshot, serviceImpl.GetScreenshot)

@@ -83,14 +83,14 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
       // field-number order because reflection matches them to fields by position.
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { global::Dranetia.Phoenix.PluginHost.IPC.Services.GenericReflection.Descriptor, global::Dranetia.Phoenix.PluginHost.IPC.Services.MessagesReflection.Descriptor, },
-          new pbr::GeneratedCodeInfo(null, new pbr::GeneratedCodeInfo[] {
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.LoadPluginRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.LoadPluginRequest.Parser, new[]{ "Window", "PluginStartUpInfo", "Credentials", "State", "OwnerWindow", "VideoWindow" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.SwitchWindowRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.SwitchWindowRequest.Parser, new[]{ "Window", "VideoWindow" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.GetScreenshotResponse), global::Dranetia.Phoenix.PluginHost.IPC.Services.GetScreenshotResponse.Parser, new[]{ "Response", "ImageBits" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.GetPluginStateResponse), global::Dranetia.Phoenix.PluginHost.IPC.Services.GetPluginStateResponse.Parser, new[]{ "Response", "PluginState" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.SetPluginStateRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.SetPluginStateRequest.Parser, new[]{ "PluginState" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.LoginRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.LoginRequest.Parser, new[]{ "Credentials" }, null, null, null),
-            new pbr::GeneratedCodeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.SetDataSourceRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.SetDataSourceRequest.Parser, new[]{ "DataSource" }, null, null, null)
+          new pbr::GeneratedClrTypeInfo(null, new pbr::GeneratedClrTypeInfo[] {
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.LoadPluginRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.LoadPluginRequest.Parser, new[]{ "Window", "PluginStartUpInfo", "Credentials", "State", "OwnerWindow", "VideoWindow" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.SwitchWindowRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.SwitchWindowRequest.Parser, new[]{ "Window", "VideoWindow" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.GetScreenshotResponse), global::Dranetia.Phoenix.PluginHost.IPC.Services.GetScreenshotResponse.Parser, new[]{ "Response", "ImageBits" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.GetPluginStateResponse), global::Dranetia.Phoenix.PluginHost.IPC.Services.GetPluginStateResponse.Parser, new[]{ "Response", "PluginState" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.SetPluginStateRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.SetPluginStateRequest.Parser, new[]{ "PluginState" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.LoginRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.LoginRequest.Parser, new[]{ "Credentials" }, null, null, null),
+            new pbr::GeneratedClrTypeInfo(typeof(global::Dranetia.Phoenix.PluginHost.IPC.Services.SetDataSourceRequest), global::Dranetia.Phoenix.PluginHost.IPC.Services.SetDataSourceRequest.Parser, new[]{ "DataSource" }, null, null, null)
           }));
     }
     #endregion
@@ -164,7 +164,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
       set {
         // Null is rejected here, which keeps the Length checks in hashing, writing and sizing from
         // throwing.
-        credentials_ = pb::Preconditions.CheckNotNull(value, "value");
+        credentials_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
       }
     }
 
@@ -174,7 +174,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
     public string State {
       get { return state_; }
       set {
-        state_ = pb::Preconditions.CheckNotNull(value, "value");
+        state_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
       }
     }
 
@@ -589,7 +589,7 @@ namespace Dranetia.Phoenix.PluginHost.IPC.Services {
       get { return imageBits_; }
       set {
         // Null is rejected so ImageBits.Length can be read without a null check elsewhere.
-        imageBits_ = pb::Preconditions.CheckNotNull(value, "value");
+        imageBits_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
       }
     }
 

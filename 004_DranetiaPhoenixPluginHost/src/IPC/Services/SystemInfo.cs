@@ -61,7 +61,7 @@ public sealed partial class SystemInfo : pb::IMessage<SystemInfo>
     set {
       // Null is rejected with an ArgumentNullException; clear a field by assigning the empty
       // string instead.
-      baseUri_ = pb::Preconditions.CheckNotNull(value, "value");
+      baseUri_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
     }
   }
 
@@ -70,7 +70,7 @@ public sealed partial class SystemInfo : pb::IMessage<SystemInfo>
   public string AuthToken {
     get { return authToken_; }
     set {
-      authToken_ = pb::Preconditions.CheckNotNull(value, "value");
+      authToken_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
     }
   }
 
@@ -79,7 +79,7 @@ public sealed partial class SystemInfo : pb::IMessage<SystemInfo>
   public string Id {
     get { return id_; }
     set {
-      id_ = pb::Preconditions.CheckNotNull(value, "value");
+      id_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
     }
   }
 
@@ -88,7 +88,7 @@ public sealed partial class SystemInfo : pb::IMessage<SystemInfo>
   public string Name {
     get { return name_; }
     set {
-      name_ = pb::Preconditions.CheckNotNull(value, "value");
+      name_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
     }
   }
 

@@ -313,7 +313,7 @@ public sealed class TextBox : pb::IMessage<TextBox> {
     set {
       // CheckNotNull throws on null, keeping the non-null rule that the hash, write and size code
       // depend on.
-      text_ = pb::Preconditions.CheckNotNull(value, "value");
+      text_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
     }
   }
 
@@ -737,14 +737,14 @@ public sealed class DataSource : pb::IMessage<DataSource> {
   public string UniqueIdentifier {
     get { return uniqueIdentifier_; }
     set {
-      uniqueIdentifier_ = pb::Preconditions.CheckNotNull(value, "value");
+      uniqueIdentifier_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
     }
   }
 
   public string Number {
     get { return number_; }
     set {
-      number_ = pb::Preconditions.CheckNotNull(value, "value");
+      number_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
     }
   }
 
@@ -985,7 +985,7 @@ public sealed class DataSourceId : pb::IMessage<DataSourceId> {
   public string Id {
     get { return id_; }
     set {
-      id_ = pb::Preconditions.CheckNotNull(value, "value");
+      id_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
     }
   }
 
@@ -1101,7 +1101,7 @@ public sealed class DataSourceNumber : pb::IMessage<DataSourceNumber> {
   public string Number {
     get { return number_; }
     set {
-      number_ = pb::Preconditions.CheckNotNull(value, "value");
+      number_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
     }
   }
 

@@ -1,5 +1,4 @@
 using System;
-using Dranetia.Phoenix.Common.Configuration;
 using Dranetia.Phoenix.Common.Logging;
 
 namespace Dranetia.Phoenix.PhoenixInputDevices.Util.Joystick

@@ -21,6 +21,18 @@ namespace Dranetia.Phoenix.PhoenixInputDevices.Util.Joystick
         #endregion
 
         #region ContstructorsAndDestructors
+        /// <summary>
+        /// Takes the current response curve and dead zone (DefaultSlice); the base constructor ran
+        /// before Slice was set, so the dead zone is worked out again here.
+        /// </summary>
+        public LogitechExtreme3DProDataBase()
+        {
+            _ptzConfiguration = PtzConfiguration.Instance;
+            _responseCurve = _ptzConfiguration.PtzResponseCurve;
+            _id = IdCounter++;
+            Slice = DefaultSlice;
+            DeadZone = DeadZoneRadius();
+        }
         #endregion
 
         #region PublicProperties

@@ -56,6 +56,19 @@ namespace Dranetia.Phoenix.PhoenixInputDevices.Util.Joystick
         private readonly long _id;
 
         /// <summary>
+        /// Takes the current response curve and dead zone (DefaultSlice); the base constructor ran
+        /// before Slice was set, so the dead zone is worked out again here.
+        /// </summary>
+        public SpacemouseProData()
+        {
+            _ptzConfiguration = PtzConfiguration.Instance;
+            _responseCurve = _ptzConfiguration.PtzResponseCurve;
+            _id = IdCounter++;
+            Slice = DefaultSlice;
+            DeadZone = DeadZoneRadius();
+        }
+
+        /// <summary>
         /// Gets or sets the slice.
         /// </summary>
         public override double Slice { get; set; }
@@ -65,7 +78,6 @@ namespace Dranetia.Phoenix.PhoenixInputDevices.Util.Joystick
         /// </summary>
         public override long ID 
         { 
-            // Only the getter is shown; nothing here assigns _id.
             get 
             {
                 return _id;

@@ -5,37 +5,6 @@ using Dranetia.Phoenix.UI.Tucson.Core;
 
 namespace Dranetia.Phoenix.ExportPlayer.Services.VxdPlayer.Ptz
 {
-    /// <summary>
-    /// Mouse input and discrete pan, tilt and zoom commands; size is the rendered view size, used
-    /// to scale cursor moves.
-    /// </summary>
-    internal interface ICanPtz
-    {
-        void OnMouseLeftButtonDown(Size size, MouseButtonEventArgs e);
-
-        void OnMouseLeftButtonUp(Size size, MouseButtonEventArgs e);
-
-        void OnMouseMove(Size size, MouseEventArgs e);
-
-        void OnMouseWheel(Size size, MouseWheelEventArgs e);
-
-        void OnMouseDoubleClick(Size size, MouseButtonEventArgs e);
-
-        void PanRight();
-
-        void PanLeft();
-
-        void TiltDown();
-
-        void TiltUp();
-
-        void ZoomOut(bool continuous = true);
-
-        void ZoomIn(bool continuous = true);
-
-        void Stop();
-    }
-
     internal abstract class PtzBase : ICanPtz
     {
         public PtzBase(IHaveTucsonController haveTucsonController)

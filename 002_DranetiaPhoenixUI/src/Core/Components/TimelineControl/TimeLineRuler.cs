@@ -210,6 +210,8 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
             return pixelsFromStart;
         }
 
+        double IRulerView.DateTimeToPixel(DateTime dateTime) => DateTimeToPixel(dateTime);
+
         public DateTime PixelToDateTime(double pixel)
         {
             // Returns Start before the canvas is laid out.

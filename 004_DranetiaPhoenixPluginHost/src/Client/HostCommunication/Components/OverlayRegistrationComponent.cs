@@ -10,7 +10,6 @@ using Grpc.Core;
 using NodaTime;
 using Dranetia.Phoenix.PluginHost.Extensions;
 using Dranetia.Phoenix.PluginHost.IPC.Services;
-using Dranetia.Phoenix.PluginHost.Shared;
 using Dranetia.Phoenix.PluginHostInterfaces;
 
 namespace Dranetia.Phoenix.PluginHost.Client.HostCommunication.Components;
@@ -166,7 +165,7 @@ public class OverlayRegistrationComponent
 
     private DateTime GetCurrentTime(DataSourceState dataSourceState)
     {
-		var utcNow = _clock.Now;
+		var utcNow = _clock.GetCurrentInstant();
 
 	    if (dataSourceState?.PlaybackState == null || dataSourceState.PlaybackState.Anchor == 0)
 	    {
@@ -178,8 +177,8 @@ public class OverlayRegistrationComponent
 		var anchor = dataSourceState.PlaybackState.Anchor;
 		// Playback time is anchor plus elapsed wall time since Initiate scaled by speed. Example:
 		// anchor 5000, initiate 1000, now 3000 ms, speed 2 gives 9000 ms.
-		var offset = (long)((utcNow.Ticks / 10000L - initiate) * speed);
+		var offset = (long)((utcNow.ToUnixTimeTicks() / 10000L - initiate) * speed);
 		var time = offset + anchor;
-		return Instant.FromMillisecondsSinceUnixEpoch(time).ToDateTimeUtc();
+		return Instant.FromUnixTimeMilliseconds(time).ToDateTimeUtc();
     }
 }

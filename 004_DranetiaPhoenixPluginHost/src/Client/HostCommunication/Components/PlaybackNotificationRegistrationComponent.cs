@@ -9,7 +9,6 @@ using NodaTime;
 using Dranetia.Phoenix.Interfaces.Log;
 using Dranetia.Phoenix.PluginHost.Extensions;
 using Dranetia.Phoenix.PluginHost.IPC.Services;
-using Dranetia.Phoenix.PluginHost.Shared;
 using Dranetia.Phoenix.PluginHostInterfaces;
 
 namespace Dranetia.Phoenix.PluginHost.Client.HostCommunication.Components;
@@ -158,7 +157,7 @@ internal class PlaybackNotificationRegistrationComponent : IDisposable
 	
 	private DateTime ToUtcDateTime(long unixTimeMillis)
 	{
-		var instantOffsetTime = Instant.FromMillisecondsSinceUnixEpoch(unixTimeMillis);
+		var instantOffsetTime = Instant.FromUnixTimeMilliseconds(unixTimeMillis);
 		return instantOffsetTime.ToDateTimeUtc();
 	}
 }

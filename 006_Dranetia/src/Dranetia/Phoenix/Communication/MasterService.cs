@@ -13,8 +13,8 @@ namespace Dranetia.Phoenix.Communication
     /// </summary>
     class MasterService
     {
-        private readonly Communication.Services.SharedDisplayService _sharedDisplayService =
-            new Services.SharedDisplayService(new NewBackgroundThreadScheduler("SharedDisplayService"));
+        private readonly SharedDisplayService _sharedDisplayService =
+            new SharedDisplayService(new NewBackgroundThreadScheduler("SharedDisplayService"));
 
         public MasterService() { }
 

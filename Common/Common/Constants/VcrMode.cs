@@ -1,0 +1,14 @@
+namespace Dranetia.Phoenix.Common.Constants
+{
+    /// <summary>
+    /// The transport state that playback controls show.
+    /// </summary>
+    public enum VcrMode
+    {
+        Pause,
+        Play,
+        FastForward,
+        FastReverse,
+        Reverse
+    }
+}

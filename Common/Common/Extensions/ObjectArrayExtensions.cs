@@ -1,0 +1,21 @@
+namespace Dranetia.Phoenix.Common.Extensions
+{
+    /// <summary>
+    /// Reads the values handed to a multi-value converter.
+    /// </summary>
+    public static class ObjectArrayExtensions
+    {
+        /// <summary>
+        /// The value at index when it is a T; the default when the index is out of range or the value
+        /// is of another type (such as DependencyProperty.UnsetValue while bindings resolve).
+        /// </summary>
+        public static T ExtractValue<T>(this object[] values, int index, T defaultValue = default(T))
+        {
+            if (values != null && index >= 0 && index < values.Length && values[index] is T value)
+            {
+                return value;
+            }
+            return defaultValue;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Dranetia.Phoenix.Common.Interfaces
+{
+    public class UserPreferencesChangedEventArgs : EventArgs
+    {
+    }
+}

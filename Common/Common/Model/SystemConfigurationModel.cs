@@ -1,0 +1,198 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.Runtime.Serialization;
+using System.Xml.Serialization;
+using Dranetia.Phoenix.Common.ViewModel;
+using Dranetia.Phoenix.DataTypes.Enum;
+
+namespace Dranetia.Phoenix.Common.Model
+{
+    /// <summary>
+    /// One entry of the workstation's systems list as stored in Configuration.xml: where the system is,
+    /// the remembered credentials and how to connect. Two entries are the same system when address
+    /// (case ignored) and port match.
+    /// </summary>
+    [DataContract]
+    public class SystemConfigurationModel : SeObservableObject
+    {
+        private string _serverAlias = string.Empty;
+        private string _serverAddress = string.Empty;
+        private int _serverPort = 443;
+        private bool _serverUseSSL = true;
+        private string _userName;
+        private string _userPassword;
+        private bool _connectAutomatically;
+        private LoginStatus? _loginStatus;
+
+        public SystemConfigurationModel()
+        {
+        }
+
+        public SystemConfigurationModel(string serverAlias, SystemConfigurationType configurationType)
+        {
+            _serverAlias = serverAlias;
+            ConfigurationType = configurationType;
+        }
+
+        public SystemConfigurationModel(SystemConfigurationModel source)
+        {
+            ServerAlias = source.ServerAlias;
+            ServerAddress = source.ServerAddress;
+            ServerPort = source.ServerPort;
+            ServerUseSSL = source.ServerUseSSL;
+            UserName = source.UserName;
+            UserPassword = source.UserPassword;
+            UseSingleSignOn = source.UseSingleSignOn;
+            ConnectAutomatically = source.ConnectAutomatically;
+            ConfigurationType = source.ConfigurationType;
+            CustomSubTitle = source.CustomSubTitle;
+            Notes = source.Notes;
+            ServerConnectionBandwidth = source.ServerConnectionBandwidth;
+            WarnOnInsecureCertificate = source.WarnOnInsecureCertificate;
+            UseFixedLatency = source.UseFixedLatency;
+            RtpLiveLatencyMs = source.RtpLiveLatencyMs;
+            SystemId = source.SystemId;
+        }
+
+        [DataMember]
+        [StringLength(500)]
+        public string ServerAlias
+        {
+            get => _serverAlias;
+            set => Set(nameof(ServerAlias), ref _serverAlias, value);
+        }
+
+        [DataMember]
+        [Required(AllowEmptyStrings = false, ErrorMessage = "Server address is required")]
+        public string ServerAddress
+        {
+            get => _serverAddress;
+            set
+            {
+                Set(nameof(ServerAddress), ref _serverAddress, value);
+                RevalidateProperty(value, nameof(ServerAddress));
+            }
+        }
+
+        [DataMember]
+        [Range(1, 65535)]
+        public int ServerPort
+        {
+            get => _serverPort;
+            set
+            {
+                Set(nameof(ServerPort), ref _serverPort, value);
+                RevalidateProperty(value, nameof(ServerPort));
+            }
+        }
+
+        [DataMember]
+        public bool ServerUseSSL
+        {
+            get => _serverUseSSL;
+            set => Set(nameof(ServerUseSSL), ref _serverUseSSL, value);
+        }
+
+        [DataMember]
+        public string UserName
+        {
+            get => _userName;
+            set => Set(nameof(UserName), ref _userName, value);
+        }
+
+        [DataMember]
+        public string UserPassword
+        {
+            get => _userPassword;
+            set => Set(nameof(UserPassword), ref _userPassword, value);
+        }
+
+        [DataMember]
+        public bool UseSingleSignOn { get; set; }
+
+        [DataMember]
+        public bool ConnectAutomatically
+        {
+            get => _connectAutomatically;
+            set => Set(nameof(ConnectAutomatically), ref _connectAutomatically, value);
+        }
+
+        [DataMember]
+        public SystemConfigurationType ConfigurationType { get; set; }
+
+        [DataMember]
+        public string Notes { get; set; }
+
+        [DataMember]
+        public ServerConnectionBandwidth ServerConnectionBandwidth { get; set; }
+
+        [DataMember]
+        public bool WarnOnInsecureCertificate { get; set; } = true;
+
+        [DataMember]
+        public bool UseFixedLatency { get; set; }
+
+        [DataMember]
+        public uint RtpLiveLatencyMs { get; set; }
+
+        [DataMember]
+        public string SystemId { get; set; }
+
+        /// <summary>
+        /// Second line shown under the alias in the login window's systems list.
+        /// </summary>
+        [IgnoreDataMember]
+        [XmlIgnore]
+        public string CustomSubTitle { get; set; }
+
+        /// <summary>
+        /// Result of the last login to this system; null when none was tried.
+        /// </summary>
+        [IgnoreDataMember]
+        [XmlIgnore]
+        public LoginStatus? LoginStatus
+        {
+            get => _loginStatus;
+            set => Set(nameof(LoginStatus), ref _loginStatus, value);
+        }
+
+        public bool Matches(string serverAddress, int serverPort)
+        {
+            return string.Equals(ServerAddress, serverAddress, StringComparison.OrdinalIgnoreCase) && ServerPort == serverPort;
+        }
+
+        public bool MatchesSystemModel(SystemModel system)
+        {
+            return system != null && Matches(system.Address, system.Port);
+        }
+
+        /// <summary>
+        /// The connection parameters of this entry, for logging in.
+        /// </summary>
+        public SystemModel ToSystemModel()
+        {
+            return new SystemModel
+            {
+                Name = ServerAlias,
+                Address = ServerAddress,
+                Port = ServerPort,
+                UseSsl = ServerUseSSL,
+                Username = UserName,
+                Password = UserPassword,
+                UseSingleSignOn = UseSingleSignOn,
+                SystemId = SystemId,
+                ConnectAutomatically = ConnectAutomatically
+            };
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is SystemConfigurationModel other && ConfigurationType == other.ConfigurationType && Matches(other.ServerAddress, other.ServerPort);
+        }
+
+        public override int GetHashCode()
+        {
+            return (ServerAddress?.ToUpperInvariant().GetHashCode() ?? 0) ^ ServerPort;
+        }
+    }
+}

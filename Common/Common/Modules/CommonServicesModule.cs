@@ -1,0 +1,21 @@
+using Dranetia.Phoenix.Common.Infrastructure;
+using Dranetia.Phoenix.Common.Interfaces;
+using Dranetia.Phoenix.Common.Services.ModalDialog;
+using Dranetia.Phoenix.Common.Util;
+using Unity;
+using Unity.Lifetime;
+
+namespace Dranetia.Phoenix.Common.Modules
+{
+    /// <summary>
+    /// The services every program of the client shares.
+    /// </summary>
+    public class CommonServicesModule : IModule
+    {
+        public void RegisterTypes(IUnityContainer container)
+        {
+            container.RegisterType<IModalDialogService, ModalDialogService>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IVersionInformationProvider, AssemblyVersionInformationProvider>("AssemblyVersion", new ContainerControlledLifetimeManager());
+        }
+    }
+}

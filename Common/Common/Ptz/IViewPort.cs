@@ -1,0 +1,21 @@
+using System.Windows;
+
+namespace Dranetia.Phoenix.Common.Ptz
+{
+    /// <summary>
+    /// The part of a video shown when it is digitally zoomed: a zoom level and the crop rectangle, in fractions of
+    /// the frame.
+    /// </summary>
+    public interface IViewPort
+    {
+        double ZoomLevel { get; set; }
+
+        Rect CropBounds { get; set; }
+
+        /// <summary>
+        /// Moves the crop rectangle, of the size the zoom level gives, to be centred as near the point as the frame
+        /// allows.
+        /// </summary>
+        void UpdateCropBounds(Point center);
+    }
+}

@@ -1,0 +1,77 @@
+using System;
+using System.Reactive.Linq;
+using System.Threading;
+using System.Windows;
+using Dranetia.Phoenix.Common.ViewModel;
+using Dranetia.Phoenix.Interfaces.Ptz;
+
+namespace Dranetia.Phoenix.Common.Ptz
+{
+    /// <summary>
+    /// The digital zoom of a video cell and its picture-in-picture map, which shows a snapshot of the whole frame
+    /// with the zoomed part marked.
+    /// </summary>
+    public class ZoomMapViewModel : CommonViewModelBase, IViewPort
+    {
+        private static readonly TimeSpan SNAPSHOT_INTERVAL = TimeSpan.FromSeconds(1);
+
+        private double _zoomLevel = 1;
+        private Rect _cropBounds = new Rect(0, 0, 1, 1);
+        private bool _showPictureInPicture;
+        private string _snapshotPath;
+        private IDisposable _snapshotTimer;
+
+        public ISnapshotter Snapshotter { get; set; }
+
+        public double ZoomLevel
+        {
+            get => _zoomLevel;
+            set => Set(ref _zoomLevel, value);
+        }
+
+        public Rect CropBounds
+        {
+            get => _cropBounds;
+            set => Set(ref _cropBounds, value);
+        }
+
+        public bool ShowPictureInPicture
+        {
+            get => _showPictureInPicture;
+            set => Set(ref _showPictureInPicture, value);
+        }
+
+        public string SnapshotPath
+        {
+            get => _snapshotPath;
+            private set => Set(ref _snapshotPath, value);
+        }
+
+        public void UpdateCropBounds(Point center)
+        {
+            double size = 1.0 / Math.Max(1.0, ZoomLevel);
+            double left = Math.Min(Math.Max(center.X - size / 2, 0), 1 - size);
+            double top = Math.Min(Math.Max(center.Y - size / 2, 0), 1 - size);
+            CropBounds = new Rect(left, top, size, size);
+        }
+
+        public void StartSnapShotTimer()
+        {
+            StopSnapShotTimer();
+            _snapshotTimer = Observable.Timer(TimeSpan.Zero, SNAPSHOT_INTERVAL).Subscribe(async _ =>
+            {
+                ISnapshotter snapshotter = Snapshotter;
+                if (snapshotter != null)
+                {
+                    SnapshotPath = await snapshotter.TakeSnapshotAsync(CancellationToken.None) ?? SnapshotPath;
+                }
+            });
+        }
+
+        public void StopSnapShotTimer()
+        {
+            _snapshotTimer?.Dispose();
+            _snapshotTimer = null;
+        }
+    }
+}

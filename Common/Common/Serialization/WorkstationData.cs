@@ -1,0 +1,28 @@
+using System.Reflection;
+using Dranetia.Phoenix.DataTypes.Enum;
+
+namespace Dranetia.Phoenix.Common.Serialization
+{
+    /// <summary>
+    /// What the client records about the workstation in WorkstationData.xml, for itself and for the communications service.
+    /// </summary>
+    public class WorkstationData
+    {
+        public WorkstationModeOption WorkstationMode { get; set; }
+
+        /// <summary>
+        /// The client program, which the communications service starts in shared display mode.
+        /// </summary>
+        public string AssemblyPath { get; set; }
+
+        /// <summary>
+        /// True when the user closed the client, which the communications service then doesn't start again.
+        /// </summary>
+        public bool DidUserInitiateShutdown { get; set; }
+
+        public void UpdateAssemblyPath()
+        {
+            AssemblyPath = Assembly.GetEntryAssembly()?.Location;
+        }
+    }
+}

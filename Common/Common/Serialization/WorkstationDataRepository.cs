@@ -1,0 +1,58 @@
+using System.IO;
+using System.Xml.Serialization;
+
+namespace Dranetia.Phoenix.Common.Serialization
+{
+    /// <summary>
+    /// Reads and writes WorkstationData.xml in the common application data folder.
+    /// </summary>
+    public class WorkstationDataRepository : IWorkstationDataRepository
+    {
+        private const string FILE_NAME = "WorkstationData.xml";
+        private static readonly XmlSerializer _serializer = new XmlSerializer(typeof(WorkstationData));
+        private readonly object _sync = new object();
+
+        public WorkstationData WorkstationData { get; private set; }
+
+        private static string FilePath => Path.Combine(CommonDirectories.CommonAppDataFolder, FILE_NAME);
+
+        /// <summary>
+        /// Reads the file again; without a file the data is new and empty.
+        /// </summary>
+        public WorkstationData Load()
+        {
+            lock (_sync)
+            {
+                if (File.Exists(FilePath))
+                {
+                    using (var stream = File.OpenRead(FilePath))
+                    {
+                        WorkstationData = (WorkstationData)_serializer.Deserialize(stream);
+                    }
+                }
+                else
+                {
+                    WorkstationData = new WorkstationData();
+                }
+                return WorkstationData;
+            }
+        }
+
+        public void Save()
+        {
+            lock (_sync)
+            {
+                if (WorkstationData == null)
+                {
+                    return;
+                }
+
+                Directory.CreateDirectory(CommonDirectories.CommonAppDataFolder);
+                using (var stream = File.Create(FilePath))
+                {
+                    _serializer.Serialize(stream, WorkstationData);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Windows;
+using Dranetia.Phoenix.Common.Interfaces;
+
+namespace Dranetia.Phoenix.Common.Services.ModalDialog
+{
+    public class ModalDialogService : IModalDialogService
+    {
+        public bool? ShowModalDialog(Window window)
+        {
+            return window.ShowDialog();
+        }
+
+        public bool? ShowModalDialog<T>(object viewModel, Window owner = null) where T : Window, new()
+        {
+            var window = new T();
+            if (viewModel != null)
+            {
+                window.DataContext = viewModel;
+            }
+            if (owner != null)
+            {
+                window.Owner = owner;
+            }
+            // A view model that asks to close closes its window.
+            if (viewModel is IRequestClose requestClose)
+            {
+                EventHandler close = (s, e) => window.Dispatcher.Invoke(window.Close);
+                requestClose.RequestClose += close;
+                window.Closed += (s, e) => requestClose.RequestClose -= close;
+            }
+            return window.ShowDialog();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace Dranetia.Phoenix.Common.Threading
+{
+    /// <summary>
+    /// Runs work on the UI thread.
+    /// </summary>
+    public interface IDispatcher
+    {
+        void Dispatch(Action action);
+
+        T Dispatch<T>(Func<T> func);
+    }
+}

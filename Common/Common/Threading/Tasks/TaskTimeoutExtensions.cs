@@ -1,0 +1,21 @@
+using System;
+using System.Threading.Tasks;
+
+namespace Dranetia.Phoenix.Common.Threading.Tasks
+{
+    public static class TaskTimeoutExtensions
+    {
+        /// <summary>
+        /// Completes as the task does, or throws TimeoutException when it has not completed within the timeout.
+        /// </summary>
+        public static async Task TimeoutAfter(this Task task, TimeSpan timeout)
+        {
+            if (task == await Task.WhenAny(task, Task.Delay(timeout)).ConfigureAwait(false))
+            {
+                await task.ConfigureAwait(false);
+                return;
+            }
+            throw new TimeoutException();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Dranetia.Phoenix.Common.Windows
+{
+    /// <summary>
+    /// The flags of Win32 SendMessageTimeout.
+    /// </summary>
+    [Flags]
+    public enum SendMessageTimeoutFlags : uint
+    {
+        SMTO_NORMAL = 0x0,
+        SMTO_BLOCK = 0x1,
+        SMTO_ABORTIFHUNG = 0x2,
+        SMTO_NOTIMEOUTIFNOTHUNG = 0x8
+    }
+}

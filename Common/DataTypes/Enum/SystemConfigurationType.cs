@@ -1,0 +1,13 @@
+namespace Dranetia.Phoenix.DataTypes.Enum
+{
+    /// <summary>
+    /// What an entry of the workstation's systems list stands for.
+    /// </summary>
+    public enum SystemConfigurationType
+    {
+        Single,
+        Msa,
+        Local,
+        WatchDog
+    }
+}

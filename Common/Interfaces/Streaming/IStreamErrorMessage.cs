@@ -1,0 +1,14 @@
+using Dranetia.Phoenix.DataTypes.Streaming;
+
+namespace Dranetia.Phoenix.Interfaces.Streaming
+{
+    /// <summary>
+    /// A stream error or warning as a cell shows it.
+    /// </summary>
+    public interface IStreamErrorMessage
+    {
+        StreamError StreamError { get; }
+
+        string Message { get; }
+    }
+}

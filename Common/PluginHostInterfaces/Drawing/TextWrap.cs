@@ -1,0 +1,8 @@
+namespace Dranetia.Phoenix.PluginHostInterfaces.Drawing
+{
+    public enum TextWrap
+    {
+        NO_WRAP,
+        WRAP
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dranetia.Phoenix.PluginHostInterfaces.Drawing
+{
+    public enum VerticalAlignment
+    {
+        TOP,
+        CENTER,
+        BOTTOM
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Dranetia.Phoenix.PluginHostInterfaces
+{
+    public interface IOCCHostLookupDatasourceIDs
+    {
+        List<string> LookupDatasourceIDs(string cameraNumber);
+    }
+}

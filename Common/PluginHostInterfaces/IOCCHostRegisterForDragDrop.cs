@@ -1,0 +1,7 @@
+namespace Dranetia.Phoenix.PluginHostInterfaces
+{
+    public interface IOCCHostRegisterForDragDrop
+    {
+        void RegisterForDragDrop(bool send);
+    }
+}

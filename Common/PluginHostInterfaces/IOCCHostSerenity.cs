@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace Dranetia.Phoenix.PluginHostInterfaces
+{
+    public interface IOCCHostSerenity
+    {
+        string GetAuthToken();
+
+        string GetBaseURI();
+
+        List<SystemInfo> GetConnectedSystems();
+    }
+}

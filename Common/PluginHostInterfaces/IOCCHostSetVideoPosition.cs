@@ -1,0 +1,9 @@
+using System;
+
+namespace Dranetia.Phoenix.PluginHostInterfaces
+{
+    public interface IOCCHostSetVideoPosition
+    {
+        void SetVideoPosition(DateTime utcTime);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dranetia.Phoenix.PluginHostInterfaces
+{
+    public interface IOCCHostVideoOverlay
+    {
+        void RegisterForVideoViewNotifications(bool send);
+    }
+}

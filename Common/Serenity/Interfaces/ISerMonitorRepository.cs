@@ -1,0 +1,17 @@
+// Stand-in for the video management server's client SDK (Dranetia.Serenity): the monitors of every connected system.
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Dranetia.Serenity.Utils;
+
+namespace Dranetia.Serenity.Interfaces
+{
+    public interface ISerMonitorRepository
+    {
+        IEnumerable<ISerMonitor> Resources { get; }
+        ObservableResult<ISerMonitor> Refresh();
+        Task<IList<ISerMonitor>> GetAll();
+        Task<IList<ISerMonitor>> GetMonitorsAsync(int number);
+        Task<ISerMonitor> GetMonitorByIdAsync(string systemId, string monitorId);
+        Task<ISerMonitor> GetMonitorByNumberAsync(string systemId, int number);
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the video management server's client SDK (Dranetia.Serenity): the tags of every connected system.
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Dranetia.Serenity.Interfaces
+{
+    public interface ISerTagRepository
+    {
+        Task<IList<ISerTag>> GetAll(IList<string> systemIds = null);
+        Task<IList<ISerTag>> Refresh(IList<string> systemIds = null);
+        Task<IList<ISerTag>> Refresh(CancellationToken token);
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using GalaSoft.MvvmLight.Messaging;
+using Dranetia.Phoenix.Common;
+using Dranetia.Phoenix.DataTypes.Enum;
+using Dranetia.Serenity.Interfaces.Custom;
+
+namespace Dranetia.Phoenix.Services.Keyboard
+{
+    /// <summary>
+    /// Keeps the current key bindings, the defaults overridden by the global then the user's preferences, and sends
+    /// KeyMappingTriggered for a bound key.
+    /// </summary>
+    public abstract class KeyboardShortcutManagerBase : IKeyboardShortcutManagerBase
+    {
+        private const string SHARED_USER_PREFERENCES_FILE = "SharedUserPreferences.json";
+
+        private static readonly IReadOnlyDictionary<PhoenixAction, KeyCombination> DefaultBindings = new Dictionary<PhoenixAction, KeyCombination>
+        {
+            { PhoenixAction.PlayPause, new KeyCombination(Key.Space, ModifierKeys.None) },
+            { PhoenixAction.NextFrame, new KeyCombination(Key.Right, ModifierKeys.None) },
+            { PhoenixAction.PreviousFrame, new KeyCombination(Key.Left, ModifierKeys.None) },
+            { PhoenixAction.FastForward, new KeyCombination(Key.Up, ModifierKeys.None) },
+            { PhoenixAction.FastReverse, new KeyCombination(Key.Down, ModifierKeys.None) },
+            { PhoenixAction.NextClip, new KeyCombination(Key.Right, ModifierKeys.Control) },
+            { PhoenixAction.PreviousClip, new KeyCombination(Key.Left, ModifierKeys.Control) },
+            { PhoenixAction.Jump30SecondsForward, new KeyCombination(Key.Right, ModifierKeys.Shift) },
+            { PhoenixAction.Jump30Seconds, new KeyCombination(Key.Left, ModifierKeys.Shift) },
+            { PhoenixAction.FullScreen, new KeyCombination(Key.F11, ModifierKeys.None) },
+            { PhoenixAction.Back, new KeyCombination(Key.Escape, ModifierKeys.None) },
+            { PhoenixAction.DigitalPtzMode, new KeyCombination(Key.D, ModifierKeys.Control) },
+            { PhoenixAction.TakeSnapshot, new KeyCombination(Key.S, ModifierKeys.Control) },
+            { PhoenixAction.MultiUpMode, new KeyCombination(Key.M, ModifierKeys.Control) },
+        };
+
+        private readonly IMessenger _messenger;
+        private volatile Dictionary<KeyCombination, PhoenixAction> _bindings;
+
+        protected KeyboardShortcutManagerBase(IMessenger messenger)
+        {
+            _messenger = messenger;
+            _bindings = Merge(null, null);
+        }
+
+        /// <summary>
+        /// The folder of the preferences file that the client shares with the programs it starts.
+        /// </summary>
+        protected string SharedUserPreferencesPath => CommonDirectories.CommonAppDataFolder;
+
+        protected string SharedUserPreferencesFullPath => Path.Combine(SharedUserPreferencesPath, SHARED_USER_PREFERENCES_FILE);
+
+        protected abstract Task<ISerPhxUserPreferences> GetGlobalPreferences();
+
+        protected abstract Task<ISerPhxUserPreferences> GetUserPreferences();
+
+        protected virtual void WriteUserPreferencesToFile(ISerPhxUserPreferences preferences)
+        {
+        }
+
+        /// <summary>
+        /// Reads the preferences again and rebuilds the bindings from them.
+        /// </summary>
+        public async Task UpdateCurrentBindings()
+        {
+            ISerPhxUserPreferences global = await GetGlobalPreferences().ConfigureAwait(false);
+            ISerPhxUserPreferences user = await GetUserPreferences().ConfigureAwait(false);
+            _bindings = Merge(global, user);
+        }
+
+        public bool OnKeypress(KeyCombination keyCombination, KeyMessageBase.KeyPressType pressType)
+        {
+            if (!_bindings.TryGetValue(keyCombination, out PhoenixAction action))
+            {
+                return false;
+            }
+            _messenger.Send(new KeyMappingTriggered(action, pressType));
+            return true;
+        }
+
+        private static Dictionary<KeyCombination, PhoenixAction> Merge(params ISerPhxUserPreferences[] layers)
+        {
+            var byAction = new Dictionary<PhoenixAction, KeyCombination>();
+            foreach (var binding in DefaultBindings)
+            {
+                byAction[binding.Key] = binding.Value;
+            }
+            foreach (ISerPhxUserPreferences layer in layers)
+            {
+                if (layer?.KeyboardShortcuts == null)
+                {
+                    continue;
+                }
+                foreach (var shortcut in layer.KeyboardShortcuts)
+                {
+                    if (Enum.TryParse(shortcut.Key, true, out PhoenixAction action))
+                    {
+                        byAction[action] = KeyCombination.Parse(shortcut.Value);
+                    }
+                }
+            }
+            var byKey = new Dictionary<KeyCombination, PhoenixAction>();
+            foreach (var binding in byAction)
+            {
+                if (!binding.Value.Equals(KeyCombination.None))
+                {
+                    byKey[binding.Value] = binding.Key;
+                }
+            }
+            return byKey;
+        }
+    }
+}

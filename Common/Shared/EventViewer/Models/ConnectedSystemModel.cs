@@ -1,0 +1,18 @@
+namespace Dranetia.Phoenix.Shared.EventViewer.Models
+{
+    /// <summary>
+    /// A system whose events the viewer shows, with what it needs to ask that system.
+    /// </summary>
+    public class ConnectedSystemModel
+    {
+        public string Id { get; set; }
+
+        public string Name { get; set; }
+
+        public string Address { get; set; }
+
+        public string AuthToken { get; set; }
+
+        public string BaseURI { get; set; }
+    }
+}

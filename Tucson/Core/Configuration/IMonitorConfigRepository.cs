@@ -1,0 +1,16 @@
+namespace Dranetia.Phoenix.UI.Tucson.Core.Configuration
+{
+    /// <summary>
+    /// The workstation's monitors and the settings kept for each (monitor number, decoder), as stored
+    /// in the monitor configuration file.
+    /// </summary>
+    public interface IMonitorConfigRepository
+    {
+        MonitorConfigCollection MonitorConfigCollection { get; }
+
+        /// <summary>
+        /// Writes the monitor configuration file; notify tells the listeners that it changed.
+        /// </summary>
+        void Save(bool notify);
+    }
+}

@@ -1,0 +1,32 @@
+using System.Threading.Tasks;
+using NodaTime;
+using Dranetia.Phoenix.DataTypes.Streaming;
+
+namespace Dranetia.Phoenix.UI.Tucson.Core
+{
+    /// <summary>
+    /// Drives the recorded playback of one video.
+    /// </summary>
+    public interface IPlaybackController
+    {
+        /// <summary>
+        /// The last request made of the decoder.
+        /// </summary>
+        PlayParameter LastRequestedPlayParameter { get; }
+
+        Task Play(PlayParameter playParameter, bool synchronize);
+
+        Task Pause(Instant position);
+
+        /// <summary>
+        /// Holds the video at the parameter's time until a play starts it.
+        /// </summary>
+        Task Queue(PlayParameter playParameter);
+
+        Task StepFrameForward();
+
+        Task StepForward(Instant stepToTime);
+
+        Task StepBackward(Instant stepToTime);
+    }
+}

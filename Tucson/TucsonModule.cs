@@ -1,0 +1,28 @@
+using Unity;
+using Unity.Lifetime;
+using Dranetia.Phoenix.UI.Tucson.Core;
+using Dranetia.Phoenix.UI.Tucson.Core.Configuration;
+
+namespace Dranetia.Phoenix.UI.Tucson
+{
+    /// <summary>
+    /// Registers the video engine's shared parts. Outside the main client (inPhoenixMode false) the engine serves one
+    /// program alone.
+    /// </summary>
+    public class TucsonModule
+    {
+        private readonly bool _inPhoenixMode;
+
+        public TucsonModule(bool inPhoenixMode)
+        {
+            _inPhoenixMode = inPhoenixMode;
+        }
+
+        public void RegisterTypes(IUnityContainer container)
+        {
+            container.RegisterType<ITimestampProvider, TimestampProvider>(new ContainerControlledLifetimeManager());
+            container.RegisterType<ITucsonConfig, TucsonConfig>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IAudioPlayer, AudioPlayer>();
+        }
+    }
+}

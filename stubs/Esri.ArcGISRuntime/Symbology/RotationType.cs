@@ -1,0 +1,9 @@
+// Stand-in for Esri.ArcGISRuntime.Symbology.RotationType.
+namespace Esri.ArcGISRuntime.Symbology
+{
+    public enum RotationType
+    {
+        Arithmetic,
+        Geographic
+    }
+}

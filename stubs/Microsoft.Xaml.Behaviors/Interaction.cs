@@ -1,0 +1,24 @@
+// Stand-in for Microsoft.Xaml.Behaviors.Wpf: the attached Behaviors collection of an element.
+using System.Windows;
+
+namespace Microsoft.Xaml.Behaviors
+{
+    public static class Interaction
+    {
+        private static readonly DependencyProperty BehaviorsProperty =
+            DependencyProperty.RegisterAttached("ShadowBehaviors", typeof(BehaviorCollection), typeof(Interaction),
+                new FrameworkPropertyMetadata(null));
+
+        public static BehaviorCollection GetBehaviors(DependencyObject obj)
+        {
+            var behaviors = (BehaviorCollection) obj.GetValue(BehaviorsProperty);
+            if (behaviors == null)
+            {
+                behaviors = new BehaviorCollection();
+                obj.SetValue(BehaviorsProperty, behaviors);
+                behaviors.Attach(obj);
+            }
+            return behaviors;
+        }
+    }
+}

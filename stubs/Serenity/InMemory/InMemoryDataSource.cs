@@ -1,0 +1,141 @@
+// Stand-in for the video management server's client SDK (Dranetia.Serenity): a data source of an in-memory system as the client sees it; no video is served.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Media.Imaging;
+using Dranetia.Serenity.Resources;
+using Dranetia.Serenity.Interfaces;
+
+namespace Dranetia.Serenity.InMemory
+{
+    public class InMemoryDataSource : SerResourceBase, ISerDataSource
+    {
+        private readonly SerDataSource _record;
+
+        internal InMemoryDataSource(SerDataSource record, SerSystemData system)
+        {
+            _record = record;
+            System = system;
+            SystemId = system?.Id;
+            SystemName = system?.Name;
+        }
+
+        internal SerDataSource Record => _record;
+
+        public string ID => _record.ID;
+        public string Name { get => _record.Name; set => _record.Name = value; }
+        public int? Number { get => _record.Number; set => _record.Number = value; }
+        public int? Index { get; set; }
+        public string IP => _record.IP;
+        public string State { get => _record.State; set => _record.State = value; }
+        public string DeviceId => _record.DeviceId;
+        public DataSourceType DataSourceType => _record.DataSourceType;
+        public bool Enabled { get => _record.Enabled; set => _record.Enabled = value; }
+        public bool IsPTZ => _record.IsPTZ;
+        public Dranetia.Phoenix.Interfaces.Devices.IStreamingDeviceInfo DeviceInfo => new InMemoryStreamingDeviceInfo(_record.IsImmersive);
+        public bool IsAggregated => false;
+        public bool IsAuthenticated => true;
+        public bool IdInconsistent => false;
+        public bool IsPixelSearchEnabled => false;
+        public bool Live { get => _record.Live; set => _record.Live = value; }
+        public bool Recorded { get => _record.Recorded; set => _record.Recorded = value; }
+        public bool Recording { get => _record.Recording; set => _record.Recording = value; }
+        public bool Capturing { get; set; }
+        public bool HasAudio => false;
+        public bool HasClips => false;
+        public bool HasMetadata => false;
+        public bool CanEdit => true;
+        public bool SupportsEdgeStorage => false;
+        public bool IsOnline => string.Equals(State, "online", StringComparison.OrdinalIgnoreCase);
+
+        public object UIData { get; set; }
+        /// <summary>
+        /// Kept as object so the type also loads where WPF is missing (the tests under Mono).
+        /// </summary>
+        private object _lastSnapShot;
+
+        public BitmapImage LastSnapShot
+        {
+            get => (BitmapImage)_lastSnapShot;
+            set => _lastSnapShot = value;
+        }
+        public ISerDataSource AudioDataSource => null;
+        public ISerDataSource MetadataDataSource { get; set; }
+        public ISerMember Member => null;
+        public ISerDevice EmbeddedDevice => null;
+        public ISerPtzController EmbeddedPtzController => null;
+        public IList<ISerDataInterface> DataInterfaces { get; } = new List<ISerDataInterface>();
+        public IList<ISerLinkedPtzInfo> LinkedPtzInfo { get; set; } = new List<ISerLinkedPtzInfo>();
+        public IList<DataSourceCapability> Capabilities { get; } = new List<DataSourceCapability>();
+
+        internal SerSystemData System { get; }
+
+        public bool CanSnapShot() => false;
+
+        public Task<BitmapImage> SnapShot(int width) => Task.FromResult<BitmapImage>(null);
+
+        /// <summary>
+        /// The PTZ flag is held in memory, so it is always accurate.
+        /// </summary>
+        public Task EnsurePtzCapabilitiesAreAccurate() => Task.CompletedTask;
+
+        /// <summary>
+        /// Keeps the data source's changed fields in its system.
+        /// </summary>
+        public Task<SerenityResponse> SaveAsync()
+        {
+            var held = System?.DataSources.Contains(_record) == true;
+            return Task.FromResult(new SerenityResponse(held, held ? null : "Unknown data source", this));
+        }
+
+        /// <summary>
+        /// The tags of this system that link this data source.
+        /// </summary>
+        public Task<IList<ISerTag>> GetTags()
+        {
+            if (System == null)
+            {
+                return Task.FromResult<IList<ISerTag>>(new List<ISerTag>());
+            }
+            lock (System.Tags)
+            {
+                return Task.FromResult<IList<ISerTag>>(System.Tags.Where(t => t.DataSourceIds.Contains(ID)).ToList<ISerTag>());
+            }
+        }
+
+        public Task<ISerDevice> GetDevice() => Task.FromResult<ISerDevice>(null);
+        public Task<ISerMember> GetMember() => Task.FromResult<ISerMember>(null);
+        public Task<ISerPtzController> GetPtzControllerFromCache() => Task.FromResult<ISerPtzController>(null);
+        public Task<ISerPtzController> GetPtzControllerFromServer() => Task.FromResult<ISerPtzController>(null);
+        public Task<IList<ISerDataStorage>> GetAllDataStoragesAsync(bool forceRefresh) => Task.FromResult<IList<ISerDataStorage>>(new List<ISerDataStorage>());
+        public Task<IList<ISerDataStorage>> GetDataStoragesAsync(bool forceRefresh) => Task.FromResult<IList<ISerDataStorage>>(new List<ISerDataStorage>());
+
+        public Task<IList<ISerClip>> GetClipsAsync(ClipType type, DateTime? startTimeUtc, DateTime? endTimeUtc, IDictionary<string, string> queryParams = null, bool edge = false)
+        {
+            return Task.FromResult<IList<ISerClip>>(new List<ISerClip>());
+        }
+
+        public Task<ISerDataSource> GetAudioDataSourceAsync(IEnumerable<ISerDataSource> dataSources = null) => Task.FromResult<ISerDataSource>(null);
+        public string GetAudioDataSourceId() => null;
+        public Task<ISerMultiview> GetMultiviewAsync() => Task.FromResult<ISerMultiview>(null);
+        public Task<ISerAnalyticConfigs> GetAnalyticConfigsAsync() => Task.FromResult<ISerAnalyticConfigs>(null);
+        public Task<List<ISerConfigVideoEncoding>> GetConfigVideoEncodingsAsync() => Task.FromResult(new List<ISerConfigVideoEncoding>());
+
+        /// <summary>
+        /// Licence answers of the stand-in always refuse.
+        /// </summary>
+        public Task<bool> GetIsAdvancedAnalyticsLicensedAsync() => Task.FromResult(false);
+
+        public Task<IList<string>> GetAnalyticsConformance() => Task.FromResult<IList<string>>(new List<string>());
+        public bool SupportsAnalyticConfigs() => false;
+
+        public void RefreshAlarmStatus()
+        {
+        }
+
+        public Task RefreshDataInterfaces() => Task.CompletedTask;
+        public Task RefreshEmbeddedDevice() => Task.CompletedTask;
+        public Task UpdateResourceMeta() => Task.CompletedTask;
+    }
+}

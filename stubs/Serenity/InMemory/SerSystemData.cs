@@ -1,0 +1,36 @@
+// Stand-in for the video management server's client SDK (Dranetia.Serenity): what one in-memory system holds.
+using System.Collections.Generic;
+using Dranetia.Serenity.Interfaces;
+using Dranetia.Serenity.Resources;
+using Newtonsoft.Json;
+
+namespace Dranetia.Serenity.InMemory
+{
+    public class SerSystemData
+    {
+        public string Id { get; set; }
+        public string Name { get; set; }
+        public string Host { get; set; }
+        public int Port { get; set; }
+        public string Version { get; set; } = "5.5";
+        public List<SerUser> Users { get; set; } = new List<SerUser>();
+        public List<SerRole> Roles { get; set; } = new List<SerRole>();
+        public List<SerTag> Tags { get; set; } = new List<SerTag>();
+        public List<SerSituation> Situations { get; set; } = new List<SerSituation>();
+        public List<SerDataSource> DataSources { get; set; } = new List<SerDataSource>();
+        public List<SerBookmark> Bookmarks { get; set; } = new List<SerBookmark>();
+        public List<SerEvent> Events { get; set; } = new List<SerEvent>();
+        public List<SerMonitor> Monitors { get; set; } = new List<SerMonitor>();
+        public List<SerDrawing> Drawings { get; set; } = new List<SerDrawing>();
+        public List<SerDevice> Devices { get; set; } = new List<SerDevice>();
+        public List<SerAccessPoint> AccessPoints { get; set; } = new List<SerAccessPoint>();
+        public List<SerAlarmInput> AlarmInputs { get; set; } = new List<SerAlarmInput>();
+        public List<InMemoryDataObject> DataObjects { get; set; } = new List<InMemoryDataObject>();
+
+        /// <summary>
+        /// The events clients posted, newest last.
+        /// </summary>
+        [JsonIgnore]
+        public List<ISerNewEvent> ClientEvents { get; } = new List<ISerNewEvent>();
+    }
+}

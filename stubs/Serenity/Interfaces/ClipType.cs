@@ -1,0 +1,18 @@
+// Stand-in for the video management server's client SDK (Dranetia.Serenity): ClipType.
+namespace Dranetia.Serenity.Interfaces
+{
+    public enum ClipType
+    {
+        Alarm,
+        All,
+        Analytic,
+        Event,
+        FULL,
+        Manual,
+        Motion,
+        None,
+        Normal,
+        Timed,
+        VixMindEvent
+    }
+}

@@ -1,0 +1,45 @@
+// Stand-in for the video management server's client SDK (Dranetia.Serenity): StorageSource.
+namespace Dranetia.Serenity.Interfaces.Custom
+{
+    public enum StorageSource
+    {
+        ANY,
+        All,
+        Archiver,
+        Auto,
+        BOTH_STORAGE,
+        Backup,
+        Camera,
+        CameraOnly,
+        Central,
+        CloudFirst,
+        CplusCloud,
+        DVR,
+        DataOpsDefaults,
+        Device,
+        Downloaded,
+        EDGE,
+        Edge,
+        EdgeNormalOnly,
+        Excamera,
+        JPEG,
+        LOCAL,
+        Live,
+        LocalSite,
+        None,
+        NotApplicable,
+        NotDownloaded,
+        NvrNormalOnly,
+        OperationCenter,
+        Preview,
+        Primary,
+        REMOTE,
+        Recorded,
+        Recording,
+        Sitestore,
+        SystemDefault,
+        TieredAndRecorded,
+        Unknown,
+        Video
+    }
+}

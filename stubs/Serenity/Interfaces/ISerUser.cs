@@ -1,0 +1,28 @@
+// Stand-in for the video management server's client SDK (Dranetia.Serenity): a user of a system.
+using System;
+using System.Threading.Tasks;
+using Dranetia.Serenity.Resources;
+
+namespace Dranetia.Serenity.Interfaces
+{
+    public interface ISerUser
+    {
+        string Name { get; }
+        string UPN { get; }
+        string FirstName { get; }
+        string LastName { get; }
+        string FriendlyName { get; }
+        string Domain { get; }
+        bool IsDomainLocal { get; }
+        bool IsLocalAdmin { get; }
+        bool HasAdministratorRole { get; }
+        DateTime PasswordExpiration { get; }
+        bool CanChangePassword();
+        bool IsSameAs(string userRepresentation);
+        Task<bool> HasAddPrivateTagPermission();
+        Task<bool> HasAddPublicTagPermission();
+        Task<ISerDataObjects> GetSerDataObjectsAsync(string clientType, bool create);
+        Task<ISerUserAccount> GetUserAccountAsync();
+        Task AddNewFolderTag(string name, string parentId = null);
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the video management server's client SDK (Dranetia.Serenity): the name of a user as another resource refers to it.
+namespace Dranetia.Serenity.Interfaces
+{
+    public interface ISerUserInfo
+    {
+        string Name { get; }
+        string FirstName { get; }
+        string LastName { get; }
+        string SystemId { get; }
+    }
+}

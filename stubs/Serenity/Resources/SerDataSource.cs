@@ -1,0 +1,22 @@
+// Stand-in for the video management server's client SDK (Dranetia.Serenity): a data source as an in-memory system holds it.
+using Dranetia.Serenity.Interfaces;
+
+namespace Dranetia.Serenity.Resources
+{
+    public class SerDataSource
+    {
+        public string ID { get; set; }
+        public string Name { get; set; }
+        public int? Number { get; set; }
+        public string IP { get; set; }
+        public string State { get; set; } = "online";
+        public string DeviceId { get; set; }
+        public DataSourceType DataSourceType { get; set; } = DataSourceType.CAMERA;
+        public bool Enabled { get; set; } = true;
+        public bool IsPTZ { get; set; }
+        public bool IsImmersive { get; set; }
+        public bool Live { get; set; } = true;
+        public bool Recorded { get; set; }
+        public bool Recording { get; set; }
+    }
+}

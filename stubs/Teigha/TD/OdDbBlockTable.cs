@@ -1,0 +1,7 @@
+// Stand-in for the Teigha (ODA) SDK: the BlockTable.
+namespace Teigha.TD
+{
+    public class OdDbBlockTable : OdDbSymbolTable
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the Teigha (ODA) SDK: the LinetypeTable.
+namespace Teigha.TD
+{
+    public class OdDbLinetypeTable : OdDbSymbolTable
+    {
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Teigha (ODA) SDK: the drawing context that ties a database to a device.
+using Teigha.Core;
+
+namespace Teigha.TD
+{
+    public class OdGiContextForDbDatabase : OdRxObject
+    {
+        public bool IsGsModelEnabled { get; private set; }
+        public OdDbDatabase Database { get; private set; }
+
+        public static OdGiContextForDbDatabase createObject() => new OdGiContextForDbDatabase();
+
+        public void enableGsModel(bool enable) => IsGsModelEnabled = enable;
+
+        public void setDatabase(OdDbDatabase db) => Database = db;
+
+        public OdDbDatabase getDatabase() => Database;
+    }
+}

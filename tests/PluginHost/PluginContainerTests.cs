@@ -1,0 +1,223 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reactive.Concurrency;
+using System.Threading;
+using System.Threading.Tasks;
+using Functional.Option;
+using Dranetia.Phoenix.Common.Logging;
+using Dranetia.Phoenix.Common.Threading;
+using Dranetia.Phoenix.DataTypes.Windows;
+using Dranetia.Phoenix.PluginHost;
+using Dranetia.Phoenix.PluginHost.Client;
+using Dranetia.Phoenix.PluginHost.Extensions;
+using Dranetia.Phoenix.PluginHost.Host;
+using Dranetia.Phoenix.PluginHost.Host.ClientCommunication;
+using Dranetia.Phoenix.PluginHost.Host.Core.Discovery;
+using Dranetia.Phoenix.PluginHost.IPC.Services;
+using Dranetia.Phoenix.PluginHostInterfaces;
+using Xunit;
+using CorePlugin = Dranetia.Phoenix.PluginHost.Host.Core.Plugin;
+using EventViewerPlugin = Dranetia.Phoenix.EventViewer.Plugin;
+
+namespace Dranetia.Phoenix.Tests.PluginHost
+{
+    /// <summary>
+    /// The host and a real plugin container process talking gRPC on the loopback address, with the
+    /// event viewer plugin in the container's Plugins folder.
+    /// </summary>
+    public class PluginContainerTests
+    {
+        private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(60);
+        private readonly ConsoleLogger _logger = new ConsoleLogger();
+
+        public PluginContainerTests()
+        {
+            // The container discovers what lies in the Plugins folder beside its program.
+            string baseDir = Path.GetDirectoryName(typeof(CorePlugin).Assembly.Location);
+            string plugins = Path.Combine(baseDir, "Plugins");
+            Directory.CreateDirectory(plugins);
+            string eventViewer = typeof(EventViewerPlugin).Assembly.Location;
+            File.Copy(eventViewer, Path.Combine(plugins, Path.GetFileName(eventViewer)), true);
+        }
+
+        [Fact]
+        public async Task DiscoveryStartsAContainerThatReportsThePluginsItCanCreate()
+        {
+            // Discovery reads each plugin's name from an instance; a runtime without WPF (Mono)
+            // cannot create one, and the container then reports none.
+            bool canCreate;
+            try
+            {
+                canCreate = CreateEventViewer();
+            }
+            catch (TypeLoadException)
+            {
+                canCreate = false;
+            }
+
+            using (var factory = new PluginFactory(new PluginDiscoveryService(_logger, null), new NoCredentials(), _logger,
+                       new SchedulerFactory(), null, new WindowDimensionProvider()))
+            {
+                var discovered = await WithTimeout(factory.DiscoverPlugins());
+
+                var eventViewer = discovered.Where(p => p.StartupInfo.MainClass == typeof(EventViewerPlugin).FullName).ToList();
+                Assert.Equal(canCreate ? 1 : 0, eventViewer.Count);
+                if (canCreate)
+                {
+                    Assert.Equal("Event Viewer", eventViewer[0].Name);
+                    Assert.True(factory.Get("1", eventViewer[0].StartupInfo.Key).HasValue);
+                }
+            }
+        }
+
+        [Fact]
+        public async Task AContainerReportsItsPortAndAFailedLoadLeavesNoPlugin()
+        {
+            var process = new CorePlugin(_logger);
+            var id = Guid.NewGuid().ToString();
+            var missing = Path.Combine(Path.GetTempPath(), "NoSuchPlugin.dll");
+
+            using (var server = new HostServer(null, Scheduler.Default, _logger))
+            {
+                // Started the way the plugin factory starts a plugin instance.
+                process.Start(server.Port, true, false, missing, id, false);
+                try
+                {
+                    int port = await WithTimeout(server.WaitForPluginToStart(id));
+                    using (var ipc = new PluginHostIpc(port))
+                    {
+                        var load = await ipc.PluginService.LoadPluginAsync(new LoadPluginRequest
+                        {
+                            Credentials = string.Empty,
+                            State = string.Empty,
+                            PluginStartUpInfo = new PluginStartupInfo
+                            {
+                                Name = "Missing",
+                                FullAssemblyPath = missing,
+                                AssemblyName = "NoSuchPlugin",
+                                MainClass = "NoSuchPlugin.Plugin",
+                                Key = "key",
+                                PluginID = "id",
+                                Version = "1",
+                                Bits = 64
+                            }.ToStartUpInfo(),
+                            Window = new Window(),
+                            VideoWindow = new Window(),
+                            OwnerWindow = new Window()
+                        });
+                        // The container answers with the load error (without WPF, the error of
+                        // the missing window classes comes first) and stays up without a plugin.
+                        Assert.False(load.DidSucceed);
+                        Assert.NotEmpty(load.Message);
+
+                        var state = await ipc.PluginService.GetPluginStateAsync(new Request());
+                        Assert.False(state.Response.DidSucceed);
+                        Assert.StartsWith("Plugin must be loaded first!", state.Response.Message);
+                    }
+                }
+                finally
+                {
+                    process.Stop();
+                }
+            }
+        }
+
+        [Fact]
+        public async Task TheHostPushesOnScreenDataSourcesToThePluginThatAsks()
+        {
+            var metaData = new PluginMetaData(new PluginStartupInfo { Name = "Listener", PluginID = "id", Key = "key" });
+            var model = new PluginModel(metaData, new System.Reactive.Disposables.CompositeDisposable(), new SchedulerFactory());
+
+            using (var server = new HostServer(null, Scheduler.Default, _logger))
+            {
+                server.Add(model, null);
+                var ipc = new PluginClientIpc(server.Port);
+                var headers = new Grpc.Core.Metadata { { "id", model.InstanceID } };
+
+                using (var call = ipc.NotificationService.PushDataSourceShown(new Request(), headers))
+                {
+                    // The stream is open once the host has subscribed the call to the model.
+                    var next = call.ResponseStream.MoveNext(System.Threading.CancellationToken.None);
+                    Assert.True(SpinWait.SpinUntil(() =>
+                    {
+                        model.DataSourcesShown.OnNext(new DataSource { UniqueIdentifier = "camera-3", Number = "3" });
+                        return next.Wait(100);
+                    }, Timeout));
+                    Assert.True(await next);
+                    Assert.Equal("camera-3", call.ResponseStream.Current.UniqueIdentifier);
+
+                    // Disposing the model completes the stream.
+                    model.Dispose();
+                    while (await WithTimeout(call.ResponseStream.MoveNext(System.Threading.CancellationToken.None)))
+                    {
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void LaunchContentCrossesAsJsonButOnlyWithLaunchTypes()
+        {
+            var factory = new LaunchContentFactory();
+            var overlay = (LaunchContent)factory.Get(new Dranetia.Phoenix.DataTypes.Plugins.PluginStartInfo("map-1", "key-1", "Map", Dranetia.Phoenix.Interfaces.Plugins.PluginType.Overlay));
+
+            var copy = overlay.Serialize().Deserialize();
+
+            var plugin = Assert.IsType<LaunchOverlayPlugin>(copy);
+            Assert.True(copy.IsPlugin());
+            Assert.Equal("map-1", plugin.PluginId);
+            Assert.Equal("Map", plugin.ReservedParams[LaunchContentConstants.PluginNameKey]);
+            Assert.Null("{\"$type\":\"System.IO.FileInfo, mscorlib\",\"fileName\":\"x\"}".Deserialize());
+        }
+
+        private static bool CreateEventViewer()
+        {
+            using ((IPlugin)Activator.CreateInstance(typeof(EventViewerPlugin), new SilentHost()))
+            {
+                return true;
+            }
+        }
+
+        private static async Task<T> WithTimeout<T>(Task<T> task)
+        {
+            if (await Task.WhenAny(task, Task.Delay(Timeout)) != task)
+            {
+                throw new TimeoutException("The plugin container did not answer in time.");
+            }
+            return await task;
+        }
+
+        private class NoCredentials : IPluginCredentialContainer
+        {
+            public Option<string> GetSavedPassword(string passwordKey) => Option<string>.None;
+
+            public void SavePassword(string passwordKey, string credentials)
+            {
+            }
+        }
+
+        private class SilentHost : IHost
+        {
+            public int HostProcessId => 0;
+
+            public object GetService(Type serviceType) => null;
+
+            public void ReportFatalError(string userMessage, string fullExceptionText)
+            {
+            }
+
+            public void RequestClose()
+            {
+            }
+
+            public void RequestFullScreen()
+            {
+            }
+
+            public void ReturnFromFullScreen()
+            {
+            }
+        }
+    }
+}
