@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 
 namespace Dranetia.Phoenix.Common.Logging
 {
@@ -17,7 +18,7 @@ namespace Dranetia.Phoenix.Common.Logging
         /// </summary>
         public static string FilePath { get; } = Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Dranetia", "Logs",
-            Path.GetFileNameWithoutExtension(Process.GetCurrentProcess().MainModule?.FileName ?? "Phoenix") + ".log");
+            (Assembly.GetEntryAssembly()?.GetName().Name ?? "Phoenix") + ".log");
 
         public static void Debug(string message) => Write("DEBUG", message);
 
