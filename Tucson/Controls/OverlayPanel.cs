@@ -36,5 +36,13 @@ namespace Dranetia.Phoenix.UI.Tucson.Controls
         /// The window (with its video underlay) the panel is in.
         /// </summary>
         public ILayer Layer => Window.GetWindow(this) as ILayer;
+
+        /// <summary>
+        /// Told when the element moved or was resized: the video and its overlays follow it on the next layout pass.
+        /// </summary>
+        public void OnVideoMoved()
+        {
+            InvalidateArrange();
+        }
     }
 }

@@ -1,9 +1,6 @@
-using Dranetia.Phoenix.Common.Bootstrap;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.Services;
-using Dranetia.Phoenix.Services.Application;
 using Dranetia.Phoenix.UI.Util;
-using Dranetia.Serenity.Resources.Invariants;
 using System.Windows.Controls;
 
 namespace Dranetia.Phoenix.UI.Alerts

@@ -1,4 +1,3 @@
-using Dranetia.Phoenix.Common.Log;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.UI.Playback;
 using System.Windows.Automation;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Dranetia.Phoenix.Common.Extensions;
-using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
 using Dranetia.Phoenix.UI.Exports;
 using Dranetia.Phoenix.UI.Tab;
 using Dranetia.Phoenix.UI.Util.DragDrop;

@@ -1,4 +1,3 @@
-using Dranetia.Phoenix.Common.Components.ComboBoxes;
 using Dranetia.Serenity.Interfaces;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;

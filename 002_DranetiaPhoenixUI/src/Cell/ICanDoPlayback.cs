@@ -1,6 +1,7 @@
 using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.DataTypes.Video;
+using Dranetia.Phoenix.Interfaces.Streaming;
 using Dranetia.Phoenix.Interfaces.Devices;
 using Dranetia.Phoenix.UI.Cell.Models;
 using Dranetia.Phoenix.UI.Playback.Managers;

@@ -6,7 +6,6 @@ using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Resources;
-using Dranetia.Phoenix.DataTypes.Playback;
 using Dranetia.Phoenix.DataTypes.Streaming;
 using Dranetia.Phoenix.Interfaces.Dimensions;
 using Dranetia.Phoenix.UI.Cell.Analytics;

@@ -11,56 +11,33 @@ using NodaTime;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Extensions;
-using Dranetia.Phoenix.Common.Helpers;
-using Dranetia.Phoenix.Common.IO;
-using Dranetia.Phoenix.UI.Shell;
 using Dranetia.Phoenix.UI.Tab.Navigation;
-using Dranetia.Phoenix.UI.Tab.Notifications.Blur;
-using Dranetia.Phoenix.Interfaces.Custom;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.DataTypes;
-using Dranetia.Phoenix.DataTypes.BookmarkExport;
 using Dranetia.Phoenix.Interfaces;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Cell.Analytics;
 using Dranetia.Phoenix.UI.Cell.Audio;
-using Dranetia.Phoenix.UI.Cell.Jog;
 using Dranetia.Phoenix.UI.Cell.Playback;
 using Dranetia.Phoenix.UI.Cell.Plugin;
 using Dranetia.Phoenix.UI.Cell.Ptz;
 using Dranetia.Phoenix.UI.Cell.Ptz.Mouse;
-using Dranetia.Phoenix.UI.ClearPointsDialog;
-using Dranetia.Phoenix.UI.Cell.Zoom;
 using Dranetia.Phoenix.UI.Cell.Util;
-using Dranetia.Phoenix.UI.Commands;
-using Dranetia.Phoenix.UI.Common.Dialog;
-using Dranetia.Phoenix.UI.Controls;
 using Dranetia.Phoenix.UI.Dialogs;
-using Dranetia.Phoenix.UI.Dialogs.SettingsDialog;
 using Dranetia.Phoenix.UI.Login;
-using Dranetia.Phoenix.UI.Monitors.SecurityDesk;
 using Dranetia.Phoenix.UI.Playback.Bookmarks;
-using Dranetia.Phoenix.UI.Popups;
 using Dranetia.Phoenix.UI.Tab.SyncPlayback;
 using Dranetia.Phoenix.UI.Tucson.Controls;
 using Dranetia.Phoenix.UI.Tucson.Core;
 using Dranetia.Phoenix.UI.Tucson.Core.Messages;
-using Dranetia.Phoenix.UI.Tucson.Streams;
 using Dranetia.Phoenix.UI.Util.Shutdown;
 using Dranetia.Phoenix.UI.ViewModel;
-using Dranetia.Phoenix.UI.VisualMarkupTool;
-using Dranetia.Phoenix.UI.Workspaces;
-using Dranetia.Phoenix.UI.PtzTools;
-using Dranetia.Phoenix.UI.PtzToolbar;
-using Dranetia.Serenity.Interfaces.Bookmarks;
-using Dranetia.Phoenix.UI.PtzTools.Zoom;
 
 namespace Dranetia.Phoenix.UI.Cell
 {
     using Util;
     using Common.Playback;
-    using Tools;
     using Tucson;
 
     /// <summary>

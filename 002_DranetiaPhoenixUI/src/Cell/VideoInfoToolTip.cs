@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using NodaTime;
+using Duration = NodaTime.Duration;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.UI.Tucson.Core;

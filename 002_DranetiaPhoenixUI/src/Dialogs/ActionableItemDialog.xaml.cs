@@ -1,6 +1,5 @@
 using Humanizer;
 using Dranetia.Phoenix.Common.Dialogs;
-using Dranetia.Serenity.Dialogs;
 using System.Windows.Controls;
 
 namespace Dranetia.Phoenix.UI.Dialogs

@@ -2,7 +2,6 @@ using Dranetia.Phoenix.Common.Commands;
 using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
 using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.Logging;
-using Dranetia.Phoenix.Common.Messenger;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.UI.Messages;
 using Dranetia.Phoenix.UI.Util.Connection;

@@ -20,6 +20,7 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using Dranetia.Phoenix.Common.Interfaces;
 
 namespace Dranetia.Phoenix.UI.Dialogs
 {

@@ -16,6 +16,7 @@ using System;
 using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
 using System.Threading.Tasks;
+using Dranetia.Phoenix.Common.Interfaces;
 
 namespace Dranetia.Phoenix.UI.Dialogs
 {

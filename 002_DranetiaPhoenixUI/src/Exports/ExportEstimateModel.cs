@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Dranetia.Phoenix.Common.ViewModel;
+using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
 
 namespace Dranetia.Phoenix.UI.Exports

@@ -5,12 +5,13 @@ using System.Windows;
 using System.Windows.Markup;
 using Dranetia.Phoenix.Common.Components;
 using Dranetia.Phoenix.Common.Extensions;
-using Dranetia.Phoenix.Common.PerMonitorDpi;
 using Dranetia.Phoenix.UI.Playback.Managers;
 using Dranetia.Phoenix.UI.Tab;
 using Dranetia.Phoenix.UI.Tab.SyncPlayback;
 using Dranetia.Phoenix.UI.Tucson.Controls;
 using Dranetia.Phoenix.UI.Core.Commands;
+using Dranetia.Phoenix.Common.Windows;
+using Dranetia.Phoenix.Common.Dialogs;
 
 namespace Dranetia.Phoenix.UI.FullScreen
 {

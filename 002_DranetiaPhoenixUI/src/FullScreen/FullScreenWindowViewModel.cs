@@ -22,7 +22,7 @@ namespace Dranetia.Phoenix.UI.FullScreen
         {
             // This view model does not act on the gesture itself; it broadcasts it on the default
             // messenger for the main application to handle.
-            Messenger.Default.Send(new GlobalKeybindingCommandMessage(key));
+            Messenger.Default.Send(new GlobalKeybindingCommandMessage((KeyGesture)key));
         }
     }
 }

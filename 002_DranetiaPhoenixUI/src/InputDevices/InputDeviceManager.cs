@@ -91,7 +91,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
         /// </summary>
         private InputDeviceMode _previousMode;
 
-        private InputDeviceMode _currentMode = InputDeviceMode.NavigationMode;
+        private InputDeviceMode _currentMode = InputDeviceMode.NAVIGATION;
 
         private ITabCell _selectedCell;
         /// <summary>
@@ -261,42 +261,42 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         private void PtzMode()
         {
-            SetModeOnInputDevices(InputDeviceMode.PtzMode);
+            SetModeOnInputDevices(InputDeviceMode.PTZ);
         }
 
         private void DigitalPtzMode()
         {
-            SetModeOnInputDevices(InputDeviceMode.DigitalPtzMode);
+            SetModeOnInputDevices(InputDeviceMode.DIGITAL_PTZ);
         }
 
         private void NavigationMode()
         {
-            SetModeOnInputDevices(InputDeviceMode.NavigationMode);
+            SetModeOnInputDevices(InputDeviceMode.NAVIGATION);
         }
 
         private void PlaybackMode()
         {
-            SetModeOnInputDevices(InputDeviceMode.PlaybackMode);
+            SetModeOnInputDevices(InputDeviceMode.PLAYBACK);
         }
 
         private void CallUpMode()
         {
-            SetModeOnInputDevices(InputDeviceMode.CellCallUpMode);
+            SetModeOnInputDevices(InputDeviceMode.CALL_UP);
         }
 
         private void CallUpModePlusCell()
         {
-            SetModeOnInputDevices(InputDeviceMode.CellCallUpPlusCell);
+            SetModeOnInputDevices(InputDeviceMode.CALL_UP_CELL_ON);
         }
 
         private void DatePickerMode()
         {
-            SetModeOnInputDevices(InputDeviceMode.DatePickerMode);
+            SetModeOnInputDevices(InputDeviceMode.DATE_PICKER);
         }
 
         private void DialogEnterMode()
         {
-            SetModeOnInputDevices(InputDeviceMode.DialogEnterMode);
+            SetModeOnInputDevices(InputDeviceMode.DIALOG_ENTER);
         }
 
         public void ShutdownAllInputDevices()
@@ -315,11 +315,11 @@ namespace Dranetia.Phoenix.UI.InputDevices
         public void Connected(DeviceTypeId deviceTypeId)
         {
             LogMessageFormat1("{0} connected", deviceTypeId);
-            if (deviceTypeId == DeviceTypeId.GSeriesKeyboard)
+            if (deviceTypeId == DeviceTypeId.G910)
             {
                 _keyboardShortcutManager.MaxKeyboardGkeys = GKeys.G15;
             }
-            else if (deviceTypeId == DeviceTypeId.GSeriesKeyboardNavigationPanel)
+            else if (deviceTypeId == DeviceTypeId.G710)
             {
                 _keyboardShortcutManager.MaxKeyboardGkeys = GKeys.G28;
             }
@@ -332,7 +332,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
         public void Disconnected(DeviceTypeId deviceTypeId)
         {
             LogMessageFormat1("{0} disconnected", deviceTypeId);
-            if (deviceTypeId == DeviceTypeId.GSeriesKeyboard || deviceTypeId == DeviceTypeId.GSeriesKeyboardNavigationPanel)
+            if (deviceTypeId == DeviceTypeId.G910 || deviceTypeId == DeviceTypeId.G710)
             {
                 _keyboardShortcutManager.MaxKeyboardGkeys = GKeys.Zero;
             }
@@ -468,7 +468,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
          /// </summary>
          public void ToggleSyncPlayback()
         {
-            if (CurrentMode == InputDeviceMode.PtzMode || CurrentMode == InputDeviceMode.DigitalPtzMode)
+            if (CurrentMode == InputDeviceMode.PTZ || CurrentMode == InputDeviceMode.DIGITAL_PTZ)
                 return;
 
             LogMessage("Toggle Sync Playback");
@@ -641,7 +641,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
         /// </summary>
         public void WantNavigationMode()
         {
-            if (CurrentMode == InputDeviceMode.DatePickerMode || CurrentMode == InputDeviceMode.PtzMode || CurrentMode == InputDeviceMode.DigitalPtzMode)
+            if (CurrentMode == InputDeviceMode.DATE_PICKER || CurrentMode == InputDeviceMode.PTZ || CurrentMode == InputDeviceMode.DIGITAL_PTZ)
             {
                 return;
             }
@@ -680,7 +680,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         private bool IsAPtzMode()
         {
-            if (CurrentMode == InputDeviceMode.PtzMode || CurrentMode == InputDeviceMode.DigitalPtzMode)
+            if (CurrentMode == InputDeviceMode.PTZ || CurrentMode == InputDeviceMode.DIGITAL_PTZ)
             {
                 return true;
             }
@@ -1060,7 +1060,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
         /// </summary>
         private void CheckCellStateForPlayback()
         {
-            if (CurrentMode == InputDeviceMode.PlaybackMode)
+            if (CurrentMode == InputDeviceMode.PLAYBACK)
             {
                 Log.Info("Allow Joystick or Keyboard input to be sent to cell.");
                 var capabilityNavigation = _workspaceManager.GetActiveTabViewModel()?.Capabilities.Navigation;
@@ -1079,7 +1079,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void NavigateLeft()
         {
-            if (CurrentMode != InputDeviceMode.NavigationMode)
+            if (CurrentMode != InputDeviceMode.NAVIGATION)
             {
                 LogNotInNavigationMessage("NavigateLeft");
                 return;
@@ -1093,7 +1093,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void NavigateRight()
         {
-            if (CurrentMode != InputDeviceMode.NavigationMode)
+            if (CurrentMode != InputDeviceMode.NAVIGATION)
             {
                 LogNotInNavigationMessage("NavigateRight");
                 return;
@@ -1107,7 +1107,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void NavigateUp()
         {
-            if (CurrentMode != InputDeviceMode.NavigationMode)
+            if (CurrentMode != InputDeviceMode.NAVIGATION)
             {
                 LogNotInNavigationMessage("NavigateUp");
                 return;
@@ -1120,7 +1120,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void NavigateDown()
         {
-            if (CurrentMode != InputDeviceMode.NavigationMode)
+            if (CurrentMode != InputDeviceMode.NAVIGATION)
             {
                 LogNotInNavigationMessage("NavigateDown");
                 return;
@@ -1137,7 +1137,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
         /// </summary>
         public void NavigateStop()
         {
-            if (CurrentMode != InputDeviceMode.NavigationMode)
+            if (CurrentMode != InputDeviceMode.NAVIGATION)
             {
                 LogNotInNavigationMessage("NavigateStop");
             }
@@ -1171,7 +1171,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
         /// </summary>
         private void CallUpAction(Action<ITabCapabilityCallUpDialog> action, [System.Runtime.CompilerServices.CallerMemberName] String callerName = "")
         {
-            if (CurrentMode != InputDeviceMode.CellCallUpMode && CurrentMode != InputDeviceMode.CellCallUpPlusCell)
+            if (CurrentMode != InputDeviceMode.CALL_UP && CurrentMode != InputDeviceMode.CALL_UP_CELL_ON)
             {
                 LogNotInCellCallUpMessage(callerName);
                 return;
@@ -1239,7 +1239,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
         public void DatePickerEnter()
         {
             bool isPopupOpen = _jumpToTimePopupIsOpen;
-            if (CurrentMode != InputDeviceMode.DatePickerMode)
+            if (CurrentMode != InputDeviceMode.DATE_PICKER)
             {
                 LogNotInDatePickerModeMessage("DatePickerEnter");
                 return;
@@ -1252,7 +1252,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void DatePickerLeft()
         {
-            if (CurrentMode != InputDeviceMode.DatePickerMode)
+            if (CurrentMode != InputDeviceMode.DATE_PICKER)
             {
                 LogNotInDatePickerModeMessage("DatePickerLeft");
                 return;
@@ -1267,7 +1267,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void DatePickerRight()
         {
-            if (CurrentMode != InputDeviceMode.DatePickerMode)
+            if (CurrentMode != InputDeviceMode.DATE_PICKER)
             {
                 LogNotInDatePickerModeMessage("DatePickerRight");
                 return;
@@ -1280,7 +1280,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void DatePickerUp()
         {
-            if (CurrentMode != InputDeviceMode.DatePickerMode)
+            if (CurrentMode != InputDeviceMode.DATE_PICKER)
             {
                 LogNotInDatePickerModeMessage("DatePickerUp");
                 return;
@@ -1293,7 +1293,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void DatePickerDown()
         {
-            if (CurrentMode != InputDeviceMode.DatePickerMode)
+            if (CurrentMode != InputDeviceMode.DATE_PICKER)
             {
                 LogNotInDatePickerModeMessage("DatePickerDown");
                 return;
@@ -1306,7 +1306,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void DatePickerStop()
         {
-            if (CurrentMode != InputDeviceMode.DatePickerMode)
+            if (CurrentMode != InputDeviceMode.DATE_PICKER)
             {
                 LogNotInDatePickerModeMessage("DatePickerStop");
                 return;
@@ -1319,7 +1319,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void DatePickerJumpLeft()
         {
-            if (CurrentMode != InputDeviceMode.DatePickerMode)
+            if (CurrentMode != InputDeviceMode.DATE_PICKER)
             {
                 LogNotInDatePickerModeMessage("DatePickerJumpLeft");
                 return;
@@ -1333,7 +1333,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void DatePickerJumpRight()
         {
-            if (CurrentMode != InputDeviceMode.DatePickerMode)
+            if (CurrentMode != InputDeviceMode.DATE_PICKER)
             {
                 LogNotInDatePickerModeMessage("DatePickerJumpRight");
                 return;
@@ -1372,17 +1372,17 @@ namespace Dranetia.Phoenix.UI.InputDevices
             // already active. On close, the mode is restored only if a saved mode is still pending
             // and Enter mode is current. Resetting _previousMode afterwards marks the saved mode
             // as used.
-            if (message.IsOpen && CurrentMode != InputDeviceMode.DialogEnterMode)
+            if (message.IsOpen && CurrentMode != InputDeviceMode.DIALOG_ENTER)
             {
                 _previousMode = CurrentMode;
                 DialogEnterMode();
             }
-            else if(!message.IsOpen && _previousMode != InputDeviceMode.DialogEnterMode)
+            else if(!message.IsOpen && _previousMode != InputDeviceMode.DIALOG_ENTER)
             {
-                if (CurrentMode == InputDeviceMode.DialogEnterMode)
+                if (CurrentMode == InputDeviceMode.DIALOG_ENTER)
                 {
                     SetModeOnInputDevices(_previousMode);
-                    _previousMode = InputDeviceMode.DialogEnterMode;
+                    _previousMode = InputDeviceMode.DIALOG_ENTER;
                 }
             }
         }
@@ -1400,17 +1400,17 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
             // Same save-and-restore pattern as the Enter dialog. Because _previousMode is shared,
             // opening one dialog while the other is open overwrites the mode saved by the first.
-            if (_jumpToTimePopupIsOpen && CurrentMode != InputDeviceMode.DatePickerMode)
+            if (_jumpToTimePopupIsOpen && CurrentMode != InputDeviceMode.DATE_PICKER)
             {
                 _previousMode = CurrentMode;
                 DatePickerMode();
             }
-            else if (!_jumpToTimePopupIsOpen && _previousMode != InputDeviceMode.DatePickerMode)
+            else if (!_jumpToTimePopupIsOpen && _previousMode != InputDeviceMode.DATE_PICKER)
             {
-                if (CurrentMode == InputDeviceMode.DatePickerMode)
+                if (CurrentMode == InputDeviceMode.DATE_PICKER)
                 {
                     SetModeOnInputDevices(_previousMode);
-                    _previousMode = InputDeviceMode.DatePickerMode;
+                    _previousMode = InputDeviceMode.DATE_PICKER;
                 }
             }
         }
@@ -1462,7 +1462,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
             // updates the info, and the mode stays unchanged.
             if (modeInfo == InputDeviceModeInfo.SyncPlaybackActive)
             {
-                SetModeOnInputDevices(InputDeviceMode.NavigationMode);
+                SetModeOnInputDevices(InputDeviceMode.NAVIGATION);
             }
         }
 
@@ -1570,34 +1570,34 @@ namespace Dranetia.Phoenix.UI.InputDevices
                         PtzHome();
                         break;
                     case PhoenixAction.Layout1Plus12:
-                        ChangeLayout(LayoutType.L1Plus12);
+                        ChangeLayout(LayoutType.ONE_PLUS_TWELVE_CELL);
                         break;
                     case PhoenixAction.Layout1x1:
-                        ChangeLayout(LayoutType.L1X1);
+                        ChangeLayout(LayoutType.ONE_CELL);
                         break;
                     case PhoenixAction.Layout2x2:
-                        ChangeLayout(LayoutType.L2X2);
+                        ChangeLayout(LayoutType.FOUR_CELL);
                         break;
                     case PhoenixAction.Layout3x3:
-                        ChangeLayout(LayoutType.L3X3);
+                        ChangeLayout(LayoutType.NINE_CELL);
                         break;
                     case PhoenixAction.Layout4x4:
-                        ChangeLayout(LayoutType.L4X4);
+                        ChangeLayout(LayoutType.SIXTEEN_CELL);
                         break;
                     case PhoenixAction.Layout5x5:
-                        ChangeLayout(LayoutType.L5X5);
+                        ChangeLayout(LayoutType.TWENTY_FIVE_CELL);
                         break;
                     case PhoenixAction.Layout6x6:
-                        ChangeLayout(LayoutType.L6X6);
+                        ChangeLayout(LayoutType.THIRTY_SIX_CELL);
                         break;
                     case PhoenixAction.Layout7x7:
-                        ChangeLayout(LayoutType.L7X7);
+                        ChangeLayout(LayoutType.FORTY_NINE_CELL);
                         break;
                     case PhoenixAction.Layout8x8:
-                        ChangeLayout(LayoutType.L8X8);
+                        ChangeLayout(LayoutType.SIXTY_FOUR_CELL);
                         break;
                     case PhoenixAction.Layout9x9:
-                        ChangeLayout(LayoutType.L9X9);
+                        ChangeLayout(LayoutType.EIGHTY_ONE_CELL);
                         break;
                     case PhoenixAction.LiveSequenceNext:
                         LiveSequenceNext();
@@ -1663,7 +1663,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
                             }
                         }
 
-                        if (CurrentMode == InputDeviceMode.PlaybackMode)
+                        if (CurrentMode == InputDeviceMode.PLAYBACK)
                         {
                             switch (message.Action)
                             {
@@ -1707,7 +1707,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
                             return;
                         }
 
-                        if (CurrentMode == InputDeviceMode.NavigationMode)
+                        if (CurrentMode == InputDeviceMode.NAVIGATION)
                         {
                             switch (message.Action) //Navigation
                             {

@@ -11,8 +11,8 @@ namespace Dranetia.Phoenix.UI.InputDevices
         /// </summary>
         public static bool IsAPtzMode(this InputDeviceMode mode)
         {
-            return mode == InputDeviceMode.CameraPanTiltZoom ||
-                mode == InputDeviceMode.PtzNotReconciled;
+            return mode == InputDeviceMode.PTZ ||
+                mode == InputDeviceMode.PTZ_NOT_RECONCILED;
         }
 
         #endregion METHODS

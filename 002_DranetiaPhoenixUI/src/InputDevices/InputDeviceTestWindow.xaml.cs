@@ -91,11 +91,11 @@ namespace Dranetia.Phoenix.UI.InputDevices
       public void UpdateMode()
       {
          var mode = _inputDeviceManager.CurrentMode;
-         if (mode == PhoenixInputDevices.Interfaces.InputDeviceMode.Navigation)
+         if (mode == PhoenixInputDevices.Interfaces.InputDeviceMode.NAVIGATION)
          {
             CurrentModeTxt.Text = "Navigation";
          }
-         else if (mode == PhoenixInputDevices.Interfaces.InputDeviceMode.Playback)
+         else if (mode == PhoenixInputDevices.Interfaces.InputDeviceMode.PLAYBACK)
          {
             CurrentModeTxt.Text = "Playback";
          }

@@ -191,7 +191,7 @@ namespace Dranetia.Phoenix.UI.Login
 			// changing ConnectAutomatically here does not touch the loaded configuration until
 			// LoginToServerSucceeded copies it back.
 			VxSystemConfigs = LoginManager.ConfigurationModel?.Sites?
-				.Where(sc => sc.ConfigurationType == SystemConfigurationType.V5)
+				.Where(sc => sc.ConfigurationType == SystemConfigurationType.Single)
 				.Select(sc =>
 				{
 					var data = new SystemConfigurationModel(sc);
@@ -241,7 +241,7 @@ namespace Dranetia.Phoenix.UI.Login
 					selectedSystem = AvailableSystemConfigs.FirstOrDefault(sc =>
 						sc.Matches(_windowsUserConfig.LoginWindowLastSystem.ServerAddress, _windowsUserConfig.LoginWindowLastSystem.ServerPort));
 				}
-				else if (_windowsUserConfig.LoginWindowLastSystem.ConfigurationType == SystemConfigurationType.MSA)
+				else if (_windowsUserConfig.LoginWindowLastSystem.ConfigurationType == SystemConfigurationType.Msa)
 				{
 					selectedSystem = _msaSystemConfig;
 				}
@@ -249,7 +249,7 @@ namespace Dranetia.Phoenix.UI.Login
 
 			// Falls back when the saved system is missing, has no address and is not MSA, or
 			// matches no entry in the list.
-			selectedSystem ??= AvailableSystemConfigs.FirstOrDefault(sc => sc.ConfigurationType != SystemConfigurationType.MSA);
+			selectedSystem ??= AvailableSystemConfigs.FirstOrDefault(sc => sc.ConfigurationType != SystemConfigurationType.Msa);
 
 			SelectedSystemConfig = selectedSystem;
 		}
@@ -292,7 +292,7 @@ namespace Dranetia.Phoenix.UI.Login
 			SingleSignOnInfoModel ssoInfo = null;
 
 			// V7.x.x.x
-			if (SelectedSystemConfig.ConfigurationType == SystemConfigurationType.MSA)
+			if (SelectedSystemConfig.ConfigurationType == SystemConfigurationType.Msa)
 			{
 				if (MSAShowSystemSelector)
 				{
@@ -595,12 +595,12 @@ namespace Dranetia.Phoenix.UI.Login
 					return;
 				}
 
-				if (result.SystemConfiguration.ConfigurationType == SystemConfigurationType.V5)
+				if (result.SystemConfiguration.ConfigurationType == SystemConfigurationType.Single)
 				{
 					LoginManager.ConfigurationModel.CurrentSite.UserName = result.LoginName;
 					LoginManager.ConfigurationModel.CurrentSite.UserPassword = passwordText;
 				}
-				else if (result.SystemConfiguration.ConfigurationType == SystemConfigurationType.MSA)
+				else if (result.SystemConfiguration.ConfigurationType == SystemConfigurationType.Msa)
 				{
 					// Auto-connect flags come from the V5 copies built in the constructor. Lookup
 					// is by Id, and sites with no copy keep their own flag.
@@ -786,7 +786,7 @@ namespace Dranetia.Phoenix.UI.Login
 			}
 		}
 
-		private bool IsMSASelected => SelectedSystemConfig?.ConfigurationType == SystemConfigurationType.MSA;
+		private bool IsMSASelected => SelectedSystemConfig?.ConfigurationType == SystemConfigurationType.Msa;
 
 		/// <summary>
 		/// True when MSA with No Login Mode is enabled and MSA is selected.
@@ -901,7 +901,7 @@ namespace Dranetia.Phoenix.UI.Login
 
 			var loginNameKey = GetLoginNameKey();
 
-			if (SelectedSystemConfig.ConfigurationType == SystemConfigurationType.MSA)
+			if (SelectedSystemConfig.ConfigurationType == SystemConfigurationType.Msa)
 			{
 				// With no auto-connect systems, there is nothing to log in to automatically, so
 				// the selector opens with an explanation.

@@ -10,6 +10,7 @@ using Communication.Services;
 using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
+using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Resources;

@@ -31,7 +31,7 @@ namespace Dranetia.Phoenix.UI.Messages
         /// <summary>
         /// Shortcut for a key-down press.
         /// </summary>
-        public ArrowKeyMessage(DIRECTION direction) : base(KeyPressType.DOWN)
+        public ArrowKeyMessage(DIRECTION direction) : base(KeyPressType.KeyDown)
         {
             Direction = direction;
 

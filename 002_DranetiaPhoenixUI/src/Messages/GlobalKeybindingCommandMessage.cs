@@ -12,7 +12,7 @@ namespace Dranetia.Phoenix.UI.Messages
         /// <summary>
         /// Shortcut for a key-down press.
         /// </summary>
-        public GlobalKeybindingCommandMessage(KeyGesture gesture) : base(KeyPressType.DOWN)
+        public GlobalKeybindingCommandMessage(KeyGesture gesture) : base(KeyPressType.KeyDown)
         {
             Gesture = gesture;
 

@@ -10,7 +10,7 @@ namespace Dranetia.Phoenix.UI.Prime
         /// A null high-visibility value leaves the current theme untouched; only a set value picks
         /// between the regular and high-visibility dictionaries.
         /// </summary>
-        public static void ApplyMissionControlTheme(DependencyObject d)
+        public static void ApplyMissionControlTheme(this DependencyObject d)
         {
             var isHighVisibility = UXGHelper.GetIsHighVisibility(d);
             if (isHighVisibility != null)

@@ -1,8 +1,8 @@
 using System;
+using Dranetia.Phoenix.Common.Events;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using Dranetia.Phoenix.Common.Events;
 using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Phoenix.UI.Exports;
 using Dranetia.Phoenix.UI.Tab.TabMode;

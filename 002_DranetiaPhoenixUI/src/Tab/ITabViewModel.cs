@@ -22,7 +22,7 @@ namespace Dranetia.Phoenix.UI.Tab
         Task LoadVideo(CellViewModelBase cell, string dataSourceId, bool autoMaximizeMode = false, bool autoPtzMode = false, 
             Dranetia.Serenity.Interfaces.Custom.ISerPlaybackState singlePlaybackStateToRestore = null, 
             bool sendCollabTabNotification = true,
-            Dranetia.Phoenix.DataTypes.Video.VideoRotation rotation = Dranetia.Phoenix.DataTypes.Video.VideoRotation.RV_000,
+            Dranetia.Phoenix.DataTypes.Video.VideoRotation rotation = Dranetia.Phoenix.DataTypes.Video.VideoRotation.Rotate0,
             bool selectCell = true,
             Dranetia.Serenity.Interfaces.Custom.StorageSource dataStorageSource = Dranetia.Serenity.Interfaces.Custom.StorageSource.Unknown,
             bool fullView = false);

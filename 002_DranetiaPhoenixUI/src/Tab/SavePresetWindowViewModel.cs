@@ -1,6 +1,7 @@
 namespace Dranetia.Phoenix.UI.Tab
 {
   using System;
+  using Dranetia.Phoenix.Interfaces.User;
   using System.Collections.ObjectModel;
   using System.Linq;
   using System.Threading.Tasks;
@@ -10,7 +11,6 @@ namespace Dranetia.Phoenix.UI.Tab
   using GalaSoft.MvvmLight.Command;
   using GalaSoft.MvvmLight.Messaging;
 
-  using Dranetia.Phoenix.Interfaces.User;
   using Dranetia.Phoenix.Shared.Util;
   using Dranetia.Phoenix.UI.Login;
   using Dranetia.Phoenix.UI.Tab.Messages;

@@ -1,8 +1,8 @@
 using System.Windows;
+using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
 using System.Windows.Data;
 using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Components;
-using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
 using Dranetia.Phoenix.UI.Tab.Messages;
 
 namespace Dranetia.Phoenix.UI.Tab

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using GalaSoft.MvvmLight.Messaging;
-using Dranetia.Phoenix.Common.Components.PopupButtons;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.UI.Util;

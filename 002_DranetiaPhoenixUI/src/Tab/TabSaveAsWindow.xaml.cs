@@ -1,13 +1,12 @@
 namespace Dranetia.Phoenix.UI.Tab
 {
    using System.Windows;
+   using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
    using System.Windows.Threading;
 
-   using GongSolutions.Wpf.DragDrop.Utilities;
 
    using Dranetia.Phoenix.Common.Dialogs;
    using Dranetia.Phoenix.Common.Extensions;
-   using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
 
    /// <summary>
    /// Interaction logic for TabSaveAsWindow.xaml

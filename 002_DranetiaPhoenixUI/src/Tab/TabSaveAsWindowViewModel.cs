@@ -18,7 +18,6 @@ namespace Dranetia.Phoenix.UI.Tab
    using Dranetia.Phoenix.UI.Util.Keyboard;
    using Dranetia.Phoenix.UI.ViewModel;
 
-   using Serenity.Models.GlobalWindow;
 
    /// <summary>
    /// Backs the save-as and edit tab dialog: validates the name and shortcut as they change, then

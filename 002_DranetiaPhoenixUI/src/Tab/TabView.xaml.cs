@@ -1,18 +1,16 @@
 namespace Dranetia.Phoenix.UI.Tab
 {
    using System.Windows;
+   using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
 
-   using GongSolutions.Wpf.DragDrop;
 
    using Dranetia.Phoenix.Common.Behaviors;
    using Dranetia.Phoenix.Common.Extensions;
-   using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
    using Dranetia.Phoenix.Common.Logging;
    using Dranetia.Phoenix.Common.Resources;
    using Dranetia.Phoenix.Common.Themes;
    using Dranetia.Phoenix.DataTypes.CollabTab;
    using Dranetia.Phoenix.UI.Tab.TabMode;
-   using Dranetia.Phoenix.UI.Tile;
 
    /// <summary>
    /// Interaction logic for TabView.xaml

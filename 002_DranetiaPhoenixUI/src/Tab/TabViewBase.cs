@@ -1,4 +1,5 @@
 using System;
+using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Windows;
@@ -7,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Extensions;
-using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.ViewModel;
 using Dranetia.Phoenix.Common.Windows;

@@ -7,7 +7,6 @@ using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.UI.Cell;
 using Dranetia.Phoenix.UI.Cell.Audio.Messages;
 using Dranetia.Phoenix.UI.Cell.Maps;
-using Dranetia.Phoenix.UI.Cell.PTZ;
 using Dranetia.Phoenix.UI.Messages;
 using Dranetia.Phoenix.UI.Playback.Managers;
 using Dranetia.Phoenix.UI.Tab.Investigation;
@@ -18,7 +17,6 @@ using Dranetia.Phoenix.UI.Tab.ViewModel;
 using Dranetia.Phoenix.UI.Tucson.Core.Configuration;
 using Dranetia.Phoenix.UI.Util;
 using Dranetia.Phoenix.UI.Util.DragDrop;
-using Dranetia.Phoenix.UI.Util.PTZ;
 using Dranetia.Phoenix.UI.Util.Shutdown;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Serenity.Interfaces;
@@ -631,6 +629,99 @@ namespace Dranetia.Phoenix.UI.Tab
                 Messenger.Send(new RequestCellSelectedMessage(emptyViewModel.CellInfo.Id));
             }
             ProcessSendCollabTabNotification(calledFromControlOrder);
+        }
+
+        /// <summary>
+        /// Loads the data source of the parameter into its cell.
+        /// </summary>
+        public virtual Task LoadVideo(Dranetia.Phoenix.UI.Prime.SourceList.LoadVideoParameter parameter)
+        {
+            return LoadVideo(parameter.Cell, parameter.DataSource?.ID, parameter.AutoMaximizeMode, parameter.AutoPtzMode,
+                parameter.ToPlaybackState(), selectCell: parameter.SelectCell, dataStorageSource: parameter.DataStorageSource);
+        }
+
+        /// <summary>
+        /// Replaces the cell with a video cell of the data source, on the same place of the layout.
+        /// </summary>
+        public async Task LoadVideo(CellViewModelBase cell, string dataSourceId, bool autoMaximizeMode = false, bool autoPtzMode = false,
+            ISerPlaybackState singlePlaybackStateToRestore = null,
+            bool sendCollabTabNotification = true,
+            Dranetia.Phoenix.DataTypes.Video.VideoRotation rotation = Dranetia.Phoenix.DataTypes.Video.VideoRotation.Rotate0,
+            bool selectCell = true,
+            StorageSource dataStorageSource = StorageSource.Unknown,
+            bool fullView = false)
+        {
+            if (cell == null || string.IsNullOrEmpty(dataSourceId) || CollectionExtensions.IndexOf(CellViewModels, cell) == -1)
+            {
+                return;
+            }
+
+            var cellInfo = WorkspaceManager.CreateCell();
+            cellInfo.ContentType = CellContentType.Video;
+            cellInfo.DataSourceID = dataSourceId;
+            cellInfo.PreviousDataSourceID = cell.CellInfo?.DataSourceID;
+            cellInfo.DataStorageSource = dataStorageSource;
+            cellInfo.VideoRotation = (int)rotation;
+            cellInfo.SinglePlaybackState = singlePlaybackStateToRestore;
+
+            var videoCell = ViewModelLocator.LocateViewModel<VideoCellViewModel>(new ViewModelContext(new Dictionary<string, object>
+            {
+                {CellViewModelBase.CellDefinitionKey, CurrentLayout.Cells[(int)cell.CellDefinition.Index]},
+                {CellViewModelBase.CellInfoKey, cellInfo},
+            }));
+            videoCell.AutoPtzMode = autoPtzMode;
+
+            var selectNewCell = selectCell || cell.IsSelected;
+            await ReplaceCell(cell, videoCell);
+
+            if (selectNewCell)
+            {
+                cell.IsSelected = false;
+                videoCell.IsSelected = true;
+                Messenger.Send(new RequestCellSelectedMessage(videoCell.CellInfo.Id));
+            }
+            if (fullView)
+            {
+                videoCell.IsFullViewEnabled = true;
+            }
+            if (autoMaximizeMode)
+            {
+                videoCell.MaximizeCell(false);
+            }
+            if (sendCollabTabNotification)
+            {
+                ProcessSendCollabTabNotification();
+            }
+        }
+
+        /// <summary>
+        /// Replaces the cell with a map cell showing the map of mapInfo.
+        /// </summary>
+        public async Task LoadMap(CellViewModelBase cellToReplace, Dranetia.Phoenix.Interfaces.Maps.IMapStartInfo mapInfo)
+        {
+            if (cellToReplace == null || mapInfo == null || CollectionExtensions.IndexOf(CellViewModels, cellToReplace) == -1)
+            {
+                return;
+            }
+
+            var cellInfo = WorkspaceManager.CreateCell();
+            cellInfo.ContentType = CellContentType.Map;
+            cellInfo.MapID = mapInfo.ID;
+
+            var mapCell = ViewModelLocator.LocateViewModel<MapCellViewModel>(new ViewModelContext(new Dictionary<string, object>
+            {
+                {CellViewModelBase.CellDefinitionKey, CurrentLayout.Cells[(int)cellToReplace.CellDefinition.Index]},
+                {CellViewModelBase.CellInfoKey, cellInfo},
+            }));
+
+            var selectNewCell = cellToReplace.IsSelected;
+            await ReplaceCell(cellToReplace, mapCell);
+            if (selectNewCell)
+            {
+                cellToReplace.IsSelected = false;
+                mapCell.IsSelected = true;
+            }
+            ProcessSendCollabTabNotification();
         }
 
         /// <summary>

@@ -1,4 +1,6 @@
 using System;
+using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
+using Dranetia.Phoenix.Common.Messages;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
@@ -12,9 +14,7 @@ using Dranetia.Phoenix.Common.Behaviors;
 using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.Common.Extensions;
-using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
 using Dranetia.Phoenix.Common.Logging;
-using Dranetia.Phoenix.Common.Messages;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.Common.ViewModel;

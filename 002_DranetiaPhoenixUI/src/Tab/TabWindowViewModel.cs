@@ -1,14 +1,13 @@
 using GalaSoft.MvvmLight.Command;
+using Dranetia.Phoenix.Common.Messages;
 using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Behaviors;
 using Dranetia.Phoenix.Common.Commands;
 using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
-using Dranetia.Phoenix.Common.Messages;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.DataTypes.Enum;
-using Dranetia.Phoenix.Interfaces.Utility;
 using Dranetia.Phoenix.Services.Keyboard;
 using Dranetia.Phoenix.UI.Messages;
 using Dranetia.Phoenix.UI.Prime;
@@ -17,7 +16,6 @@ using Dranetia.Phoenix.UI.Tab.ViewModel;
 using Dranetia.Phoenix.UI.Tucson.Core;
 using Dranetia.Phoenix.UI.Util;
 using Dranetia.Phoenix.UI.Util.Keyboard;
-using Dranetia.Phoenix.UI.Util.Enums;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,9 +29,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 using CommonServiceLocator;
-using Dranetia.Phoenix.UI.Messages.Enum;
-using Dranetia.Phoenix.UI.Tucson.Components.ViewModel.Graphics;
-using Dranetia.Serenity.Resources.Custom.Enums;
 using Dranetia.Serenity.Resources.Custom.Messages;
 
 namespace Dranetia.Phoenix.UI.Tab

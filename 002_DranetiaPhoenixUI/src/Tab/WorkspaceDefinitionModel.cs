@@ -1,14 +1,11 @@
 using System;
+using Dranetia.Phoenix.Common.Extensions.User;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Dranetia.Phoenix.Common.Components;
 using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Extensions;
-using Dranetia.Phoenix.Common.Extensions.Collections;
-using Dranetia.Phoenix.Common.Extensions.User;
 using Dranetia.Phoenix.Common.Logging;
-using Dranetia.Phoenix.Common.Messages.Workspace;
-using Dranetia.Phoenix.Common.Messages.LifeCycleMgmt;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.ViewModel;
 using Dranetia.Phoenix.Common.Services;

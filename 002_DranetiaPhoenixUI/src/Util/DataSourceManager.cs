@@ -2,8 +2,8 @@ using System.Diagnostics.CodeAnalysis;
 using Dranetia.Phoenix.UI.Cell.Models;
 using Dranetia.Phoenix.Communication;
 using Dranetia.Phoenix.Common.Extensions;
-using Dranetia.Phoenix.Common.Paging;
 using Dranetia.Phoenix.Common.Logging;
+using Dranetia.Phoenix.Common.Paging;
 
 namespace Dranetia.Phoenix.UI.Util
 {

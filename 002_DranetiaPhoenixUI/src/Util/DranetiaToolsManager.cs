@@ -1,3 +1,4 @@
+using Dranetia.Phoenix.Common.NamedPipes;
 namespace Dranetia.Phoenix.UI.Util
 {
     using System;
@@ -11,7 +12,6 @@ namespace Dranetia.Phoenix.UI.Util
     using Dranetia.Phoenix.Common.Extensions;
     using Dranetia.Phoenix.Common.Interfaces;
     using Dranetia.Phoenix.Common.Logging;
-    using Dranetia.Phoenix.Common.NamedPipes;
     using Dranetia.Phoenix.Common.Windows;
     using Dranetia.Serenity.Interfaces;
     using System.Windows.Forms;

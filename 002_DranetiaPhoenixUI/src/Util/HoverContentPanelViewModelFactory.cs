@@ -1,3 +1,4 @@
+using Dranetia.Phoenix.UI.Util.Workspace;
 namespace Dranetia.Phoenix.UI.Util
 {
     using Dranetia.Phoenix.Common.Threading;

@@ -1,5 +1,5 @@
-using Dranetia.Phoenix.Common.Paging;
 using Dranetia.Phoenix.UI.Cell.Models;
+using Dranetia.Phoenix.Common.Paging;
 
 namespace Dranetia.Phoenix.UI.Util
 {

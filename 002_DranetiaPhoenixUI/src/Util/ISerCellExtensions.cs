@@ -7,7 +7,6 @@ using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Serenity.Resources.Custom;
 using System;
-using Dranetia.Serenity.Utils.Custom;
 
 namespace Dranetia.Phoenix.UI.Util
 {

@@ -1,6 +1,6 @@
+using Dranetia.Phoenix.UI.Util.Joystick;
 namespace Dranetia.Phoenix.UI.Util
 {
-    using Dranetia.Phoenix.UI.Util.Joystick;
 
     /// <summary>
     /// Holds at most one joystick listener; the most recent setter replaces any earlier one.

@@ -9,10 +9,8 @@ using Dranetia.Phoenix.Common.Mail;
 using Dranetia.Phoenix.UI.Tucson.Core;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Resources.Custom;
-using Dranetia.Serenity.Utils.Custom;
 using System.Threading.Tasks;
 using System.Threading;
-using Dranetia.Phoenix.Communication.LogExtraction;
 
 namespace Dranetia.Phoenix.UI.Util
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Serenity.Resources.Custom;
-using Dranetia.Phoenix.UI.Control;
 using Dranetia.Phoenix.UI.Properties;
 using System;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dranetia.Phoenix.UI.Control;
 
 namespace Dranetia.Phoenix.UI.Util
 {

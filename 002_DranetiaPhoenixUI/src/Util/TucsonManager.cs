@@ -7,7 +7,6 @@ using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
-using Dranetia.Phoenix.Common.Messages;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.Windows;
@@ -27,6 +26,7 @@ using Communication.Services;
 using Humanizer;
 
 using NodaTime;
+using Dranetia.Phoenix.Common.Messages;
 
 
 

@@ -8,7 +8,6 @@ using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.DataTypes.Enum;
-using Dranetia.Phoenix.DataTypes.Exceptions;
 using Dranetia.Phoenix.UI.Tab;
 using Dranetia.Phoenix.UI.Tab.Messages;
 using Dranetia.Phoenix.UI.Util.Messages;

@@ -14,10 +14,8 @@ using Dranetia.Serenity.Utils;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using Dranetia.Phoenix.UI.Cell;
-using Dranetia.Phoenix.DataTypes.Exceptions;
 using Dranetia.Phoenix.UI.Tab.Messages;
 using System;
-using Dranetia.Phoenix.Interfaces.User;
 using Dranetia.Phoenix.UI.Exports;
 using Dranetia.Phoenix.UI.Messages;
 using Dranetia.Phoenix.Common.Logging;
@@ -28,11 +26,9 @@ using Dranetia.Phoenix.Interfaces.Plugins;
 using Dranetia.Phoenix.Interfaces.Streaming;
 using Dranetia.Phoenix.Maps.Models;
 using Dranetia.Phoenix.UI.Playback.Bookmarks;
-using Dranetia.Phoenix.UI.Sources;
 using System.Linq;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
-using Dranetia.Phoenix.UI.MonitorWall;
 using Dranetia.Phoenix.UI.Tab.MonitorWallTab;
 
 namespace Dranetia.Phoenix.UI.Util

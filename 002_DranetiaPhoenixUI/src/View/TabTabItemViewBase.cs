@@ -6,7 +6,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Dranetia.Phoenix.Common.Extensions;
-using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.UI.Cell;

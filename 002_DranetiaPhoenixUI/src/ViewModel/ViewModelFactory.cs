@@ -1,9 +1,9 @@
+using Dranetia.Phoenix.Interfaces.Monitor;
 using System;
 using Dranetia.Phoenix.Common.Services.ModalDialog;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.Common.ViewModel;
-using Dranetia.Phoenix.Interfaces.Monitor;
 using Dranetia.Phoenix.PluginHost.Host;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Alerts;

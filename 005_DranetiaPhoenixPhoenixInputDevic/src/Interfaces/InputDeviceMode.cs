@@ -12,6 +12,7 @@ namespace Dranetia.Phoenix.PhoenixInputDevices.Interfaces
         CALL_UP_CELL_ON,
         DIGITAL_PTZ,
         DATE_PICKER,
-        DIALOG_ENTER
+        DIALOG_ENTER,
+        PTZ_NOT_RECONCILED
     }
 }

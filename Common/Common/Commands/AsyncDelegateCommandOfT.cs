@@ -8,7 +8,7 @@ namespace Dranetia.Phoenix.Common.Commands
     /// Runs an asynchronous delegate with the command parameter each time it is executed; a
     /// parameter of another type is passed as default(T).
     /// </summary>
-    public class AsyncDelegateCommand<T> : IAsyncCommand
+    public class AsyncDelegateCommand<T> : IAsyncCommand<T>
     {
         private readonly Func<T, Task> _execute;
         private readonly Func<T, bool> _canExecute;
@@ -26,7 +26,7 @@ namespace Dranetia.Phoenix.Common.Commands
             return _canExecute == null || _canExecute(parameter is T t ? t : default(T));
         }
 
-        public Task ExecuteAsync(object parameter = null)
+        public virtual Task ExecuteAsync(object parameter = null)
         {
             return _execute(parameter is T t ? t : default(T));
         }

@@ -7,7 +7,7 @@ namespace Dranetia.Phoenix.Common.Commands
     /// <summary>
     /// An asynchronous command with a parameter that ignores executions while a previous one is still running.
     /// </summary>
-    public class AsyncOneAtATimeCommand<T> : IAsyncCommand
+    public class AsyncOneAtATimeCommand<T> : IAsyncCommand<T>
     {
         private readonly Func<T, Task> _execute;
         private readonly Func<T, bool> _canExecute;

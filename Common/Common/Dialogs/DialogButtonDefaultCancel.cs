@@ -9,5 +9,16 @@ namespace Dranetia.Phoenix.Common.Dialogs
             : base(text, false, true, true)
         {
         }
+
+        /// <summary>
+        /// A default and cancel button that runs the command when clicked.
+        /// </summary>
+        public DialogButtonDefaultCancel(string text, System.Windows.Input.ICommand command)
+            : base(text, command)
+        {
+            DefaultButton = true;
+            CancelButton = true;
+            Result = false;
+        }
     }
 }

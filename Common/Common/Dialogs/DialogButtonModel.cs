@@ -1,3 +1,5 @@
+using System.Windows.Input;
+
 namespace Dranetia.Phoenix.Common.Dialogs
 {
     /// <summary>
@@ -9,16 +11,37 @@ namespace Dranetia.Phoenix.Common.Dialogs
         {
             Text = text;
             Result = result;
-            IsDefault = isDefault;
-            IsCancel = isCancel;
+            DefaultButton = isDefault;
+            CancelButton = isCancel;
         }
+
+        /// <summary>
+        /// A button that runs the command with the parameter when clicked, and then closes the
+        /// dialog unless AutoClosesDialog is turned off.
+        /// </summary>
+        public DialogButtonModel(string text, ICommand command = null, object commandParameter = null)
+        {
+            Text = text;
+            Command = command;
+            CommandParameter = commandParameter;
+        }
+
+        public ICommand Command { get; }
+
+        public object CommandParameter { get; }
+
+        public bool DefaultButton { get; set; }
+
+        public bool CancelButton { get; set; }
+
+        public bool AutoClosesDialog { get; set; } = true;
 
         public string Text { get; }
 
-        public bool? Result { get; }
+        public bool? Result { get; protected set; }
 
-        public bool IsDefault { get; }
+        public bool IsDefault => DefaultButton;
 
-        public bool IsCancel { get; }
+        public bool IsCancel => CancelButton;
     }
 }

@@ -17,6 +17,53 @@ namespace Dranetia.Phoenix.Common.Disk
             return File.ReadAllText(path);
         }
 
+        public void Copy(string sourceFileName, string destFileName, bool overwrite)
+        {
+            File.Copy(sourceFileName, destFileName, overwrite);
+        }
+
+        public FileAttributes GetAttributes(string path)
+        {
+            return File.GetAttributes(path);
+        }
+
+        public void SetAttributes(string path, FileAttributes attributes)
+        {
+            File.SetAttributes(path, attributes);
+        }
+
+        /// <summary>
+        /// Whether the file can be written: it can be opened for writing, or, when it does not exist,
+        /// created in its folder.
+        /// </summary>
+        public bool IsFileWriteable(string path)
+        {
+            try
+            {
+                if (File.Exists(path))
+                {
+                    using (File.Open(path, FileMode.Open, FileAccess.Write))
+                    {
+                        return true;
+                    }
+                }
+                var probe = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(path)), Path.GetRandomFileName());
+                using (File.Create(probe, 1, FileOptions.DeleteOnClose))
+                {
+                    return true;
+                }
+            }
+            catch (System.Exception)
+            {
+                return false;
+            }
+        }
+
+        public void WriteAllBytes(string path, byte[] bytes)
+        {
+            File.WriteAllBytes(path, bytes);
+        }
+
         public bool CheckDiskSpace(string directory, IEnumerable<FileInfo> files, int factor)
         {
             long needed = files.Where(f => f.Exists).Sum(f => f.Length) * factor;

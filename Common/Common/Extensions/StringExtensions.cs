@@ -16,6 +16,38 @@ namespace Dranetia.Phoenix.Common.Extensions
         }
 
         /// <summary>
+        /// True unless both are equal (ordinal) or both null.
+        /// </summary>
+        public static bool IsDifferent(this string value, string other)
+        {
+            return !string.Equals(value, other);
+        }
+
+        /// <summary>
+        /// The pieces between the given positions: "abcdef" split at 2 and 4 gives "ab", "cd", "ef".
+        /// </summary>
+        public static System.Collections.Generic.List<string> SplitByIndex(this string value, params int[] indexes)
+        {
+            var parts = new System.Collections.Generic.List<string>();
+            var start = 0;
+            foreach (var index in indexes)
+            {
+                parts.Add(value.Substring(start, index - start));
+                start = index;
+            }
+            parts.Add(value.Substring(start));
+            return parts;
+        }
+
+        /// <summary>
+        /// Compares the way people read: "Camera 2" before "Camera 10".
+        /// </summary>
+        public static int NaturalCompare(this string value, string other)
+        {
+            return new Collections.StringNaturalComparer().Compare(value, other);
+        }
+
+        /// <summary>
         /// The folder path ending with a separator, so a file name can be appended.
         /// </summary>
         public static string IncludeTrailingBackslash(this string path)
@@ -34,6 +66,20 @@ namespace Dranetia.Phoenix.Common.Extensions
         public static bool Contains(this string source, string value, System.StringComparison comparison)
         {
             return source != null && source.IndexOf(value, comparison) >= 0;
+        }
+
+        /// <summary>
+        /// The text with every character that a file name may not hold taken out.
+        /// </summary>
+        public static string RemoveIllegalPathCharacters(this string value)
+        {
+            if (string.IsNullOrEmpty(value))
+            {
+                return value;
+            }
+
+            var illegal = System.IO.Path.GetInvalidFileNameChars();
+            return new string(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(value, c => System.Array.IndexOf(illegal, c) < 0)));
         }
     }
 }

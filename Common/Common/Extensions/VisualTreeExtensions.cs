@@ -6,9 +6,18 @@ namespace Dranetia.Phoenix.Common.Extensions
     public static class VisualTreeExtensions
     {
         /// <summary>
+        /// Whether itemIndex is the last index of the ItemsControl that holds this item container.
+        /// </summary>
+        public static bool IsLastItemInItemsControl(this DependencyObject container, int itemIndex)
+        {
+            var itemsControl = System.Windows.Controls.ItemsControl.ItemsControlFromItemContainer(container);
+            return itemsControl != null && itemIndex == itemsControl.Items.Count - 1;
+        }
+
+        /// <summary>
         /// The nearest ancestor of type T in the visual tree (the element itself when it is one), or null.
         /// </summary>
-        public static T FindVisualParent<T>(this DependencyObject element) where T : DependencyObject
+        public static T FindVisualParent<T>(this DependencyObject element) where T : class
         {
             while (element != null)
             {
@@ -21,6 +30,29 @@ namespace Dranetia.Phoenix.Common.Extensions
                     : LogicalTreeHelper.GetParent(element);
             }
             return null;
+        }
+
+        /// <summary>
+        /// Every descendant of type T in the visual tree, depth first.
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<T> FindVisualChildren<T>(this DependencyObject element) where T : DependencyObject
+        {
+            if (element == null)
+            {
+                yield break;
+            }
+            for (var i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
+            {
+                var child = VisualTreeHelper.GetChild(element, i);
+                if (child is T found)
+                {
+                    yield return found;
+                }
+                foreach (var descendant in child.FindVisualChildren<T>())
+                {
+                    yield return descendant;
+                }
+            }
         }
     }
 }

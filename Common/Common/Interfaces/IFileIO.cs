@@ -16,5 +16,7 @@ namespace Dranetia.Phoenix.Common.Interfaces
         bool Exists(string path);
 
         string ReadAllText(string path);
+
+        void WriteAllBytes(string path, byte[] bytes);
     }
 }

@@ -1,5 +1,6 @@
 using System;
-using System.ComponentModel.DataAnnotations;
+using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using Dranetia.Phoenix.Common.ViewModel;
@@ -52,10 +53,10 @@ namespace Dranetia.Phoenix.Common.Model
             UseFixedLatency = source.UseFixedLatency;
             RtpLiveLatencyMs = source.RtpLiveLatencyMs;
             SystemId = source.SystemId;
+            CustomFields = source.CustomFields.Select(field => new CustomFieldModel(field.Name) { Value = field.Value }).ToList();
         }
 
         [DataMember]
-        [StringLength(500)]
         public string ServerAlias
         {
             get => _serverAlias;
@@ -63,27 +64,17 @@ namespace Dranetia.Phoenix.Common.Model
         }
 
         [DataMember]
-        [Required(AllowEmptyStrings = false, ErrorMessage = "Server address is required")]
         public string ServerAddress
         {
             get => _serverAddress;
-            set
-            {
-                Set(nameof(ServerAddress), ref _serverAddress, value);
-                RevalidateProperty(value, nameof(ServerAddress));
-            }
+            set => Set(nameof(ServerAddress), ref _serverAddress, value);
         }
 
         [DataMember]
-        [Range(1, 65535)]
         public int ServerPort
         {
             get => _serverPort;
-            set
-            {
-                Set(nameof(ServerPort), ref _serverPort, value);
-                RevalidateProperty(value, nameof(ServerPort));
-            }
+            set => Set(nameof(ServerPort), ref _serverPort, value);
         }
 
         [DataMember]
@@ -137,6 +128,19 @@ namespace Dranetia.Phoenix.Common.Model
 
         [DataMember]
         public string SystemId { get; set; }
+
+        /// <summary>
+        /// The values this site holds for the user-defined columns of the systems list.
+        /// </summary>
+        [DataMember]
+        public List<CustomFieldModel> CustomFields
+        {
+            // Created on first read, since a file saved without custom fields leaves it unset.
+            get => _customFields ?? (_customFields = new List<CustomFieldModel>());
+            set => _customFields = value;
+        }
+
+        private List<CustomFieldModel> _customFields;
 
         /// <summary>
         /// Second line shown under the alias in the login window's systems list.

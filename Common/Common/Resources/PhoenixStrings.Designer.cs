@@ -646,6 +646,7 @@ namespace Dranetia.Phoenix.Common.Resources
         public static string LogOffRequiredTitle => ResourceManager.GetString("LogOffRequiredTitle", Culture);
 
         public static string LogOutPromptLabel => ResourceManager.GetString("LogOutPromptLabel", Culture);
+        public static string ExitPromptLabel => ResourceManager.GetString("ExitPromptLabel", Culture);
 
         public static string LoginFailedTitle => ResourceManager.GetString("LoginFailedTitle", Culture);
 

@@ -19,5 +19,20 @@ namespace Dranetia.Phoenix.Common.Threading
                 target.Dispatcher.Invoke(action, priority);
             }
         }
+
+        /// <summary>
+        /// Runs the action on the dispatcher's thread, at once when already there.
+        /// </summary>
+        public static void DispatchIfNeeded(this Dispatcher dispatcher, Action action, DispatcherPriority priority = DispatcherPriority.Normal)
+        {
+            if (dispatcher.CheckAccess())
+            {
+                action();
+            }
+            else
+            {
+                dispatcher.Invoke(action, priority);
+            }
+        }
     }
 }

@@ -38,6 +38,14 @@ namespace Dranetia.Phoenix.Common.ViewModel
         }
 
         /// <summary>
+        /// Checks one property, named by the caller, against its validation attributes; true when valid.
+        /// </summary>
+        public bool ValidateProperty(object value, [CallerMemberName] string propertyName = null)
+        {
+            return RevalidateProperty(value, propertyName);
+        }
+
+        /// <summary>
         /// Checks every property against its validation attributes and records the errors; true when all are valid.
         /// </summary>
         public bool ValidateObject()

@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
 using System.Windows;
+using Dranetia.Phoenix.Common.ViewModel;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using Dranetia.Phoenix.Common.Dialogs;
@@ -35,10 +39,23 @@ namespace Dranetia.Phoenix.Common.Windows
             _modalDialogService.ShowModalDialog(window);
         }
 
-        public string ShowOpenFileDialog(string title, string defaultExtension, string filter)
+        public string ShowOpenFileDialog(string title, string defaultExtension, string filter, string defaultPath = null)
         {
-            var dialog = new OpenFileDialog { Title = title, DefaultExt = defaultExtension, Filter = filter, CheckFileExists = false };
+            var dialog = new OpenFileDialog { Title = title, DefaultExt = defaultExtension, Filter = filter, CheckFileExists = false, InitialDirectory = defaultPath };
             return dialog.ShowDialog() == true ? dialog.FileName : null;
+        }
+
+        public IEnumerable<string> ShowOpenFilesDialog(string title, string defaultExtension, string filter, string defaultPath = null)
+        {
+            var dialog = new OpenFileDialog { Title = title, DefaultExt = defaultExtension, Filter = filter, Multiselect = true, InitialDirectory = defaultPath };
+            return dialog.ShowDialog() == true ? dialog.FileNames : new string[0];
+        }
+
+        public T ShowWindow<T>(string windowPositionSettingKey = null, CommonViewModelBase viewModel = null, ApplicationSettingsBase appSettings = null, Window owner = null) where T : Window
+        {
+            T window = CreateWindow<T>(viewModel, owner);
+            window.Show();
+            return window;
         }
 
         public string ShowSelectFolderDialog(string initialDirectory)
@@ -48,12 +65,12 @@ namespace Dranetia.Phoenix.Common.Windows
             return dialog.ShowDialog() == true ? System.IO.Path.GetDirectoryName(dialog.FileName) : null;
         }
 
-        public T CreateWindow<T>(object dataContext, Window owner) where T : Window, new()
+        public T CreateWindow<T>(CommonViewModelBase viewModel = null, Window owner = null) where T : Window
         {
-            var window = new T();
-            if (dataContext != null)
+            var window = Activator.CreateInstance<T>();
+            if (viewModel != null)
             {
-                window.DataContext = dataContext;
+                window.DataContext = viewModel;
             }
             if (owner != null && owner != window)
             {

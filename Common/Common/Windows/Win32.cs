@@ -14,6 +14,52 @@ namespace Dranetia.Phoenix.Common.Windows
         [DllImport("user32.dll", SetLastError = true)]
         public static extern bool SystemParametersInfo(SPI uiAction, uint uiParam, ref bool pvParam, SPIF fWinIni);
 
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        private class NetResource
+        {
+            public int Scope;
+            public int Type = 1; // RESOURCETYPE_DISK
+            public int DisplayType;
+            public int Usage;
+            public string LocalName;
+            public string RemoteName;
+            public string Comment;
+            public string Provider;
+        }
+
+        [DllImport("mpr.dll", CharSet = CharSet.Unicode)]
+        private static extern int WNetAddConnection2(NetResource netResource, string password, string userName, int flags);
+
+        /// <summary>
+        /// Connects the workstation to the network share of the path with the given account.
+        /// </summary>
+        public static HRESULT AddNetworkConnection(string path, string userName, string password)
+        {
+            var share = path;
+            var parts = path.TrimStart('\\').Split('\\');
+            if (parts.Length >= 2)
+            {
+                share = @"\\" + parts[0] + @"\" + parts[1];
+            }
+            return new HRESULT(WNetAddConnection2(new NetResource { RemoteName = share }, password, userName, 0));
+        }
+
+        [DllImport("dwmapi.dll", EntryPoint = "DwmIsCompositionEnabled")]
+        private static extern int NativeDwmIsCompositionEnabled(out bool enabled);
+
+        [DllImport("dwmapi.dll", EntryPoint = "DwmEnableComposition")]
+        private static extern int NativeDwmEnableComposition(uint compositionAction);
+
+        /// <summary>
+        /// Whether desktop composition (DWM) is on.
+        /// </summary>
+        public static bool IsDwmCompositionEnabled => NativeDwmIsCompositionEnabled(out var enabled) == 0 && enabled;
+
+        public static void DwmEnableComposition(bool enable)
+        {
+            NativeDwmEnableComposition(enable ? 1u : 0u);
+        }
+
         [DllImport("user32.dll", SetLastError = true)]
         public static extern bool SystemParametersInfo(SPI uiAction, uint uiParam, bool pvParam, SPIF fWinIni);
 
@@ -49,6 +95,23 @@ namespace Dranetia.Phoenix.Common.Windows
 
         [DllImport("user32.dll", SetLastError = true)]
         public static extern IntPtr GetParent(IntPtr hWnd);
+
+        [DllImport("user32.dll", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool ShowWindow(IntPtr hWnd, ShowWindowOptions nCmdShow);
+
+        [DllImport("user32.dll", EntryPoint = "GetWindowPlacement", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool NativeGetWindowPlacement(IntPtr hWnd, [In, Out] WINDOWPLACEMENT placement);
+
+        /// <summary>
+        /// How the window is shown (normal, minimized, maximized); null when it cannot be read.
+        /// </summary>
+        public static WINDOWPLACEMENT GetWindowPlacement(IntPtr hWnd)
+        {
+            var placement = new WINDOWPLACEMENT();
+            return NativeGetWindowPlacement(hWnd, placement) ? placement : null;
+        }
 
         [DllImport("user32.dll", SetLastError = true)]
         [return: MarshalAs(UnmanagedType.Bool)]

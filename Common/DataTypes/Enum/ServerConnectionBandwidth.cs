@@ -6,6 +6,14 @@ namespace Dranetia.Phoenix.DataTypes.Enum
     public enum ServerConnectionBandwidth
     {
         Broadband,
-        Limited
+        Limited,
+        Speed512Kbps,
+        Speed1Mbps,
+        Speed5Mbps,
+        Speed10Mbps,
+        Speed50Mbps,
+        Speed100Mbps,
+        Speed1Gbps,
+        Speed10Gbps
     }
 }

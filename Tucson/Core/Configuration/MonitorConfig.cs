@@ -1,3 +1,6 @@
+using System;
+using System.Windows;
+using System.Xml.Serialization;
 using Dranetia.Phoenix.Common.ViewModel;
 
 namespace Dranetia.Phoenix.UI.Tucson.Core.Configuration
@@ -8,6 +11,92 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Configuration
     public class MonitorConfig : SeObservableObject
     {
         private int? _monitorNumber;
+        private bool _acceptAllIncomingVideo;
+        private ConnectionOption _connectionOption;
+        private ConnectionState _connectionState;
+        private string _decoderId;
+        private bool _hasNonUniqueId;
+        private string _monitorNumberNonUniqueText;
+
+        /// <summary>
+        /// The screen this entry is for.
+        /// </summary>
+        public MonitorInfo Monitor { get; set; } = new MonitorInfo();
+
+        /// <summary>
+        /// Where the screen sits on the desktop; entries are matched by it.
+        /// </summary>
+        public Point TopLeft
+        {
+            get => Monitor.TopLeft;
+            set => Monitor.TopLeft = value;
+        }
+
+        public bool AcceptAllIncomingVideo
+        {
+            get => _acceptAllIncomingVideo;
+            set => Set(nameof(AcceptAllIncomingVideo), ref _acceptAllIncomingVideo, value);
+        }
+
+        public ConnectionOption ConnectionOption
+        {
+            get => _connectionOption;
+            set => Set(nameof(ConnectionOption), ref _connectionOption, value);
+        }
+
+        public string DecoderId
+        {
+            get => _decoderId;
+            set => Set(nameof(DecoderId), ref _decoderId, value);
+        }
+
+        [XmlIgnore]
+        public ConnectionState ConnectionState
+        {
+            get => _connectionState;
+            set
+            {
+                if (Set(nameof(ConnectionState), ref _connectionState, value))
+                {
+                    RaisePropertyChanged(nameof(IsConnected));
+                }
+            }
+        }
+
+        [XmlIgnore]
+        public bool IsConnected => ConnectionState == ConnectionState.Connected;
+
+        [XmlIgnore]
+        public Exception ConnectionException { get; set; }
+
+        /// <summary>
+        /// Another monitor already uses this monitor number or decoder.
+        /// </summary>
+        [XmlIgnore]
+        public bool HasNonUniqueId
+        {
+            get => _hasNonUniqueId;
+            set => Set(nameof(HasNonUniqueId), ref _hasNonUniqueId, value);
+        }
+
+        [XmlIgnore]
+        public string MonitorNumberNonUniqueText
+        {
+            get => _monitorNumberNonUniqueText;
+            set => Set(nameof(MonitorNumberNonUniqueText), ref _monitorNumberNonUniqueText, value);
+        }
+
+        /// <summary>
+        /// The monitor number when the configuration window opened.
+        /// </summary>
+        [XmlIgnore]
+        public int? OriginalMonitorNumber { get; set; }
+
+        /// <summary>
+        /// The monitor number before the last change.
+        /// </summary>
+        [XmlIgnore]
+        public int? LastMonitorNumber { get; private set; }
 
         /// <summary>
         /// The number the server knows this monitor by; null when none is set.
@@ -15,12 +104,21 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Configuration
         public int? MonitorNumber
         {
             get => _monitorNumber;
-            set => Set(nameof(MonitorNumber), ref _monitorNumber, value);
+            set
+            {
+                var previous = _monitorNumber;
+                if (Set(nameof(MonitorNumber), ref _monitorNumber, value))
+                {
+                    LastMonitorNumber = previous;
+                }
+            }
         }
 
         public MonitorConfig Clone()
         {
-            return (MonitorConfig)MemberwiseClone();
+            var clone = (MonitorConfig)MemberwiseClone();
+            clone.Monitor = new MonitorInfo { DeviceName = Monitor.DeviceName, TopLeft = Monitor.TopLeft, Width = Monitor.Width, Height = Monitor.Height };
+            return clone;
         }
     }
 }

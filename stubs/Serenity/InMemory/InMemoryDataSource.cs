@@ -106,8 +106,27 @@ namespace Dranetia.Serenity.InMemory
 
         public Task<ISerDevice> GetDevice() => Task.FromResult<ISerDevice>(null);
         public Task<ISerMember> GetMember() => Task.FromResult<ISerMember>(null);
-        public Task<ISerPtzController> GetPtzControllerFromCache() => Task.FromResult<ISerPtzController>(null);
-        public Task<ISerPtzController> GetPtzControllerFromServer() => Task.FromResult<ISerPtzController>(null);
+        public Task<ISerPtzController> GetPtzControllerFromCache() => Task.FromResult(GetPtzController());
+        public Task<ISerPtzController> GetPtzControllerFromServer() => Task.FromResult(GetPtzController());
+
+        /// <summary>
+        /// The signed-in user of the system that handed out this data source.
+        /// </summary>
+        internal SerUser User { get; set; }
+
+        private InMemoryPtzController _ptzController;
+
+        /// <summary>
+        /// Only a PTZ camera has a controller; the camera's position and lock are kept with its record, so every user's controller shares them.
+        /// </summary>
+        private ISerPtzController GetPtzController()
+        {
+            if (!IsPTZ)
+            {
+                return null;
+            }
+            return _ptzController = _ptzController ?? new InMemoryPtzController(_record, User);
+        }
         public Task<IList<ISerDataStorage>> GetAllDataStoragesAsync(bool forceRefresh) => Task.FromResult<IList<ISerDataStorage>>(new List<ISerDataStorage>());
         public Task<IList<ISerDataStorage>> GetDataStoragesAsync(bool forceRefresh) => Task.FromResult<IList<ISerDataStorage>>(new List<ISerDataStorage>());
 

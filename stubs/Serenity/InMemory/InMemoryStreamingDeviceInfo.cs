@@ -11,5 +11,7 @@ namespace Dranetia.Serenity.InMemory
         }
 
         public bool IsImmersive { get; }
+
+        public StreamingDeviceType DeviceType => IsImmersive ? StreamingDeviceType.Immersive : StreamingDeviceType.Video;
     }
 }

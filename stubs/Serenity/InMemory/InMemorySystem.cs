@@ -332,7 +332,7 @@ namespace Dranetia.Serenity.InMemory
             IList<ISerDataSource> all;
             lock (_data.DataSources)
             {
-                all = _data.DataSources.Select(d => (ISerDataSource)new InMemoryDataSource(d, _data)).ToList();
+                all = _data.DataSources.Select(d => (ISerDataSource)new InMemoryDataSource(d, _data) { User = _user }).ToList();
             }
             pageCallback?.Invoke(new PageData<ISerDataSource>(all, all.Count, all.Count));
             return Task.FromResult(all);
@@ -343,7 +343,7 @@ namespace Dranetia.Serenity.InMemory
             lock (_data.DataSources)
             {
                 var record = _data.DataSources.FirstOrDefault(d => d.ID == id);
-                return Task.FromResult<ISerDataSource>(record == null ? null : new InMemoryDataSource(record, _data));
+                return Task.FromResult<ISerDataSource>(record == null ? null : new InMemoryDataSource(record, _data) { User = _user });
             }
         }
 

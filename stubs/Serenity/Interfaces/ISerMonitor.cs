@@ -15,7 +15,7 @@ namespace Dranetia.Serenity.Interfaces
         bool CanEdit { get; }
         bool IsDirty { get; }
         int? MaximizedCell { get; set; }
-        IEnumerable<ISerMonitorCell> Cells { get; }
+        IReadOnlyList<ISerMonitorCell> Cells { get; }
         Task RefreshCells();
         Task<SerenityResponse> SaveAsync();
         Task<bool> DeleteAsync();

@@ -11,6 +11,8 @@ namespace Dranetia.Serenity.Interfaces
         event EventHandler<PtzEventArgs> PtzStopped;
 
         int? z { get; }
+        ILimits Limits { get; }
+        ISerLimit PresetIndexRange { get; }
         bool CanLock { get; }
         bool CanSendLinkedPtzPoint { get; }
         bool IsClickToCenterAvailable { get; }
@@ -29,7 +31,7 @@ namespace Dranetia.Serenity.Interfaces
         Task RefreshPresetsAndPatterns();
         Task SetPtzLock(SerPtzLockState lockState);
         Task<SerPtzLockState> GetPtzLock();
-        Task<ISerUserInfo> GetPtzUser();
+        Task<ISerUser> GetPtzUser();
         void SendLinkedPtzPoint(SerOpteraPtzPoint point);
     }
 }

@@ -5,7 +5,7 @@ using Dranetia.Serenity.Resources;
 
 namespace Dranetia.Serenity.Interfaces
 {
-    public interface ISerUser
+    public interface ISerUser : Dranetia.Phoenix.Interfaces.User.IEmployeeInfo
     {
         string Name { get; }
         string UPN { get; }

@@ -11,5 +11,10 @@ namespace Dranetia.Serenity.Resources
 
         public bool IsSuccess { get; }
         public string Message { get; }
+
+        public static implicit operator bool(ChangeResult result)
+        {
+            return result != null && result.IsSuccess;
+        }
     }
 }

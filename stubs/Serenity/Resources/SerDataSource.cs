@@ -18,5 +18,12 @@ namespace Dranetia.Serenity.Resources
         public bool Live { get; set; } = true;
         public bool Recorded { get; set; }
         public bool Recording { get; set; }
+        public SerPtzLimits PtzLimits { get; set; }
+        public SerLimit PresetIndexRange { get; set; }
+        public SerPtzPresets Presets { get; set; }
+        public bool LinkedPtz { get; set; }
+
+        [Newtonsoft.Json.JsonIgnore]
+        internal InMemory.InMemoryPtzController.State PtzState { get; set; }
     }
 }

@@ -25,7 +25,7 @@ namespace Dranetia.Serenity.Resources
 
         public string SystemId => System?.Id;
         public bool CanEdit => System != null;
-        public IEnumerable<ISerMonitorCell> Cells => MonitorCells;
+        public IReadOnlyList<ISerMonitorCell> Cells => MonitorCells;
 
         public Task RefreshCells()
         {

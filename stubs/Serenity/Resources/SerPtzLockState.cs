@@ -13,6 +13,9 @@ namespace Dranetia.Serenity.Resources
 
         public uint? ExpireTime { get; }
         public bool Lock { get; }
-        public ISerUserInfo Owner { get; set; }
+        /// <summary>
+        /// The name of the user holding the lock.
+        /// </summary>
+        public string Owner { get; set; }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Dranetia.Phoenix.Common.ViewModel;
 using Dranetia.Phoenix.Common.Extensions;
+using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
 using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.UI.Alerts.Helpers;

@@ -9,7 +9,6 @@ using GalaSoft.MvvmLight;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.ViewModel;
-using Dranetia.Phoenix.Shared.Extensions;
 using Dranetia.Phoenix.UI.Alerts.Converters;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Utils;

@@ -8,17 +8,12 @@ using System.Windows.Data;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Command;
 using Dranetia.Phoenix.Common;
-using Dranetia.Phoenix.Common.Analytics;
-using Dranetia.Phoenix.Common.Analytics.LPR;
 using Dranetia.Phoenix.Common.Commands;
-using Dranetia.Phoenix.Common.Components.ObjectDetectionDesignerControl.Models;
-using Dranetia.Phoenix.Common.Components.ObjectDetectionDesignerControl.ShapeModels;
 using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.DataTypes.Video;
-using Dranetia.Phoenix.Shared.Analytics;
 using Dranetia.Serenity.Enums;
 using Dranetia.Serenity.Interfaces;
 

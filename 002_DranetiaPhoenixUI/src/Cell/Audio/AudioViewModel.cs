@@ -5,7 +5,6 @@ using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.DataTypes.Streaming;
 using Dranetia.Phoenix.DataTypes.Video;
 using Dranetia.Phoenix.Interfaces.Streaming;
-using Dranetia.Phoenix.Shared.Utilities.Extensions;
 using Dranetia.Phoenix.UI.Cell.Audio.Messages;
 using Dranetia.Phoenix.UI.Core.Exceptions;
 using Dranetia.Phoenix.UI.Tucson.Core;

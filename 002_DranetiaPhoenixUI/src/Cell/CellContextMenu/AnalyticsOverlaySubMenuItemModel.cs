@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Util;
-using Dranetia.Phoenix.DataTypes.Overlays;
 using Dranetia.Phoenix.UI.Cell.CellContextMenu.Interfaces;
 using Dranetia.Phoenix.UI.Cell.Helpers;
 

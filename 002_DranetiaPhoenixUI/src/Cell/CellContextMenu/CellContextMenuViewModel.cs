@@ -13,13 +13,11 @@ using Dranetia.Phoenix.Common.Commands;
 using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
-using Dranetia.Phoenix.Common.Paging;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.Common.ViewModel;
 using Dranetia.Phoenix.Common.Windows;
-using Dranetia.Phoenix.DataTypes.Overlays;
 using Dranetia.Phoenix.DataTypes.Streaming;
 using Dranetia.Phoenix.DataTypes.Video;
 using Dranetia.Phoenix.Interfaces.Devices;
@@ -31,7 +29,6 @@ using Dranetia.Phoenix.UI.Cell.Helpers;
 using Dranetia.Phoenix.UI.Cell.Ptz;
 using Dranetia.Phoenix.UI.Messages;
 using Dranetia.Phoenix.UI.Prime.SourceList;
-using Dranetia.Phoenix.UI.Properties;
 using Dranetia.Phoenix.UI.Tab.TabMode;
 using Dranetia.Phoenix.UI.Tags;
 using Dranetia.Phoenix.UI.Tucson.Controls;
@@ -45,7 +42,6 @@ using Unity;
 using IPreset = Dranetia.Phoenix.Interfaces.Ptz.IPreset;
 using PresetComparer = Dranetia.Phoenix.Common.Collections.PresetComparer;
 using static Dranetia.Phoenix.UI.Cell.Analytics.CellAdvancedAnalyticsConstants;
-using Dranetia.Phoenix.Common.Extensions.StreamErrorExtensions;
 
 
 namespace Dranetia.Phoenix.UI.Cell.CellContextMenu

@@ -1,11 +1,9 @@
 using Dranetia.Phoenix.DataTypes;
-using Dranetia.Phoenix.DataTypes.Overlays;
 using Dranetia.Phoenix.UI.Cell.CellContextMenu.Interfaces;
 using System.Windows.Input;
 using System.Windows;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Serenity.Interfaces;
-using Dranetia.Serenity.Proxy;
 
 namespace Dranetia.Phoenix.UI.Cell.CellContextMenu
 {

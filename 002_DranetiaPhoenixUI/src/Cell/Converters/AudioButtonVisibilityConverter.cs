@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 using Dranetia.Phoenix.Common.Resources;
-using Dranetia.Phoenix.Common.Utilities;
 
 namespace Dranetia.Phoenix.UI.Cell.Converters
 {

@@ -1,17 +1,14 @@
 using Dranetia.Phoenix.Common;
-using Dranetia.Phoenix.Common.Config;
 using Dranetia.Phoenix.Common.Converters;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.DataTypes;
-using Dranetia.Phoenix.DataTypes.Live;
 using Dranetia.Phoenix.DataTypes.Video;
 using Dranetia.Phoenix.UI.Cell;
 using Dranetia.Phoenix.UI.Cell.Controls;
 using Dranetia.Phoenix.UI.Cell.Helpers;
-using Dranetia.Phoenix.UI.Cell.Interfaces;
 using NodaTime;
 using System;
 using System.Globalization;

@@ -11,16 +11,13 @@ using Dranetia.Phoenix.DataTypes.Video;
 using Dranetia.Phoenix.Interfaces.Devices;
 using Dranetia.Phoenix.Interfaces.Streaming;
 using Dranetia.Phoenix.Shared.Util;
-using Dranetia.Phoenix.UI.Cell.Helpers.EventArgs;
 using Dranetia.Phoenix.UI.Core.Exceptions;
-using Dranetia.Phoenix.UI.Core.Navigation;
 using Dranetia.Phoenix.UI.Login;
 using Dranetia.Phoenix.UI.Playback.Managers;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Serenity.Utils;
-using Dranetia.Phoenix.UI.ViewModel.Video;
 using static Dranetia.Serenity.Resources.SerConstants;
 
 namespace Dranetia.Phoenix.UI.Cell.Helpers

@@ -2,7 +2,6 @@ using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Playback.Managers;
-using Dranetia.Serenity.BaseInterfaces;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
 using System.Collections.Generic;

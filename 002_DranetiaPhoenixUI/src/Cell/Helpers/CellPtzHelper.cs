@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using NodaTime;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Logging;
-using Dranetia.Phoenix.Common.Exceptions;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Ptz;

@@ -7,7 +7,6 @@ using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Threading;
-using Dranetia.Phoenix.UI.Cell.Timeline;
 using Dranetia.Phoenix.UI.Playback.Managers;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;

@@ -9,7 +9,6 @@ using System.Windows.Data;
 using Dranetia.Phoenix.Common.Collections;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
-using Dranetia.Phoenix.Common.Paging;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.UI.Playback.Bookmarks;
 using Dranetia.Phoenix.UI.Playback.Managers;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Runtime.Remoting.Messaging;
 using System.Threading.Tasks;
-using Dranetia.Phoenix.Common.Paging;
 using Dranetia.Phoenix.DataTypes.Video;
 using Dranetia.Phoenix.UI.Playback.Bookmarks;
 using Dranetia.Phoenix.Common.Extensions;

@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using Dranetia.Phoenix.UI.Playback.Bookmarks;
-using Dranetia.Phoenix.UI.ViewModel.Collections;
 
 namespace Dranetia.Phoenix.UI.Cell.Models
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using Dranetia.Phoenix.DataTypes.Enum;
-using Dranetia.Phoenix.Services.PixelSearch;
 
 namespace Dranetia.Phoenix.UI.Cell.PixelSearch
 {

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Dranetia.Phoenix.Common.Threading;
-using Dranetia.Phoenix.DataTypes.Overlays;
 using Dranetia.Phoenix.Interfaces.Log;
 using Dranetia.Phoenix.PluginHost.IPC.Services;
 using Dranetia.Phoenix.UI.Tucson.Core;

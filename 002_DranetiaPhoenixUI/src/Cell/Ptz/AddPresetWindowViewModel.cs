@@ -2,7 +2,6 @@ using GalaSoft.MvvmLight.Command;
 using System.Threading.Tasks;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Phoenix.UI.Cell.CellContextMenu.Interfaces;
-using Dranetia.Phoenix.UI.Cell.Ptz.PresetsPatternsHome;
 using Dranetia.Phoenix.UI.Util;
 using Dranetia.Phoenix.Interfaces.Cell;
 using Dranetia.Phoenix.Common.Resources;

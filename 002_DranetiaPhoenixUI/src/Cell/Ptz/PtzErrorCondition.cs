@@ -35,7 +35,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz
 		/// <summary>
 		/// Typed shortcut; the generic constraint enforces the same rule as the constructor check.
 		/// </summary>
-		public static PtzErrorCondition Create<T>(Action<Exception, bool> actionToTakeUponMatchingException, bool rethrow) where T : Exception
+		public static PtzErrorCondition Create<T>(Action<Exception, bool> actionToTakeUponMatchingException, bool rethrow = false) where T : Exception
 		{
 			return new PtzErrorCondition(typeof(T), actionToTakeUponMatchingException, rethrow);
 		}

@@ -2,9 +2,9 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz
 {
     using System;
     using Dranetia.Phoenix.Common.Extensions;
-    using Dranetia.Phoenix.DataTypes.Ptz;
     using Dranetia.Phoenix.Interfaces.Units;
     using Dranetia.Phoenix.PhoenixInputDevices.Util.Joystick;
+    using Dranetia.Serenity.Interfaces;
     using Dranetia.Serenity.Transport;
 
     /// <summary>
@@ -92,25 +92,25 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz
             else
             {
                 JoystickVelocityZ = JoystickDataBase.ConvertJoystickValueToCameraValue(
-                    value: currentZ,
-                    oldMinimum: -1000,
-                    oldMaximum: 1000,
-                    newMinimum: limits.VZ.Min(),
-                    newMaximum: limits.VZ.Max());
+                    joystickValue: currentZ,
+                    joystickMinimum: -1000,
+                    joystickMaximum: 1000,
+                    cameraMinimum: limits.VZ.Min(),
+                    cameraMaximum: limits.VZ.Max());
             }
 
             var velocityX = JoystickDataBase.ConvertJoystickValueToCameraValue(
-                value: currentX,
-                oldMinimum: -1000,
-                oldMaximum: 1000,
-                newMinimum: limits.VX.Min(),
-                newMaximum: limits.VX.Max());
+                joystickValue: currentX,
+                joystickMinimum: -1000,
+                joystickMaximum: 1000,
+                cameraMinimum: limits.VX.Min(),
+                cameraMaximum: limits.VX.Max());
             var velocityY = JoystickDataBase.ConvertJoystickValueToCameraValue(
-                value: currentY,
-                oldMinimum: -1000,
-                oldMaximum: 1000,
-                newMinimum: limits.VY.Min(),
-                newMaximum: limits.VY.Max());
+                joystickValue: currentY,
+                joystickMinimum: -1000,
+                joystickMaximum: 1000,
+                cameraMinimum: limits.VY.Min(),
+                cameraMaximum: limits.VY.Max());
             // The mapped velocity is used directly on version four or newer; older versions get
             // the velocity reshaped against the axis maximum.
             if (SerCoreSupportedVersion.IsSerenityVersionFourOrGreater())
@@ -121,11 +121,11 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz
             else
             {
                 JoystickVelocityX = NonLinearCameraCurveHack.ApplyHack(
-                    joystickVelocity: velocityX,
-                    maxCameraVelocity: limits.VX.Max());
+                    linearValue: velocityX,
+                    cameraMaximum: limits.VX.Max());
                 JoystickVelocityY = NonLinearCameraCurveHack.ApplyHack(
-                    joystickVelocity: velocityY,
-                    maxCameraVelocity: limits.VY.Max());
+                    linearValue: velocityY,
+                    cameraMaximum: limits.VY.Max());
             }
 
 

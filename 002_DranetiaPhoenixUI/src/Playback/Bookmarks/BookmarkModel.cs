@@ -3,19 +3,14 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using Dranetia.Phoenix.Common;
-using Dranetia.Phoenix.Common.Events.Bookmarks;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Resources;
-using Dranetia.Phoenix.Common.UI.Commands;
-using Dranetia.Phoenix.Common.Utilities;
 using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.Common.ViewModel;
 using Dranetia.Phoenix.Interfaces.Streaming;
-using Dranetia.Phoenix.UI.Playback.Streaming;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Utils;
-using MVVMHelper = Dranetia.Phoenix.UI.Playback.Util.MVVMHelper;
 using NodaTime;
 
 namespace Dranetia.Phoenix.UI.Playback.Bookmarks

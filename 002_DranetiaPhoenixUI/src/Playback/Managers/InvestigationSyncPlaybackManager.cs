@@ -408,7 +408,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
         {
             if (giveUserFeedback)
             {
-                FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.GoToPreviousClip);
+                FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.JumpToPreviousClip);
             }
 
             var previousClip = SyncPlaybackGroup.OfType<VideoCellViewModelBase>()
@@ -439,7 +439,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
         {
             if (giveUserFeedback)
             {
-                FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.GoToNextClip);
+                FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.JumpToNextClip);
             }
 
             var nextClip = SyncPlaybackGroup.OfType<VideoCellViewModelBase>()

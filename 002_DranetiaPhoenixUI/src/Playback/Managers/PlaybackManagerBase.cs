@@ -409,7 +409,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
             {
                 if (giveUserFeedback)
                 {
-                    FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.PreviousClip);
+                    FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.JumpToPreviousClip);
                 }
                 return ScrubberViewModel.JumpToPreviousClipAsync();
             }
@@ -424,7 +424,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
             {
                 if (giveUserFeedback)
                 {
-                    FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.NextClip);
+                    FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.JumpToNextClip);
                 }
                 return ScrubberViewModel.JumpToNextClipAsync();
             }

@@ -1,7 +1,6 @@
 using Dranetia.Phoenix.Common.Playback.Managers;
 using Dranetia.Phoenix.UI.Cell;
 using Dranetia.Phoenix.Common.Threading;
-using Dranetia.Phoenix.Common.UtilityHelpers;
 using NodaTime;
 using Dranetia.Phoenix.UI.Core.Components.TimelineControl;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Extensions;
-using Dranetia.Phoenix.Common.Helpers;
 using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.Resources;
 using PhoenixStrings = Dranetia.Phoenix.Common.Resources.PhoenixStrings;

@@ -6,7 +6,6 @@ using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.ViewModel;
 using Dranetia.Phoenix.Common.Windows;
-using Dranetia.Phoenix.UI.Browser;
 using Dranetia.Phoenix.UI.Login;
 using Dranetia.Phoenix.UI.Login.Models;
 using Dranetia.Phoenix.UI.Login.PreLoginChecks;

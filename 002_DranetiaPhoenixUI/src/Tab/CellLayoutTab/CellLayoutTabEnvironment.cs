@@ -1,16 +1,14 @@
 using Dranetia.Phoenix.UI.Tab.Capabilities;
+using Dranetia.Phoenix.Common.Helpers;
 using Dranetia.Phoenix.UI.Tab.CellLayoutTab.Capabilities;
-using Dranetia.Phoenix.UI.Tab.Layouts;
 
 namespace Dranetia.Phoenix.UI.Tab.CellLayoutTab
 {
     using Dranetia.Phoenix.Common.Extensions;
-    using Dranetia.Phoenix.Common.Helpers;
     using Dranetia.Phoenix.Common.Logging;
     using Dranetia.Phoenix.Common.Threading;
     using Dranetia.Phoenix.PluginHost.Host;
     using Dranetia.Phoenix.UI.Login;
-    using Dranetia.Phoenix.UI.Maps.W3Geo;
     using Dranetia.Phoenix.UI.Monitors;
     using Dranetia.Phoenix.UI.Prime.Salvo.SavedViews;
     using Dranetia.Phoenix.UI.Tab.CollabTab;

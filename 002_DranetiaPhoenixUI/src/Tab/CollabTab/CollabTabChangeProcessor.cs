@@ -10,7 +10,6 @@ using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.PluginHost.Host;
 using Dranetia.Phoenix.UI.ControlOrder;
-using Dranetia.Phoenix.UI.Vw.Tab;
 
 namespace Dranetia.Phoenix.UI.Tab.CollabTab
 {

@@ -1,11 +1,11 @@
 using GalaSoft.MvvmLight.Command;
+using Dranetia.Phoenix.Interfaces.User;
 using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.Threading;
-using Dranetia.Phoenix.Interfaces.User;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.ClientPush;
 using Dranetia.Phoenix.UI.Login;

@@ -16,7 +16,6 @@ using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Cell;
 using Dranetia.Phoenix.UI.Core.Components.TimelineControl;
-using Dranetia.Phoenix.UI.DragAndDrop.DragAndDrop;
 using Dranetia.Phoenix.UI.Exports;
 using Dranetia.Phoenix.UI.Playback;
 using Dranetia.Phoenix.UI.Playback.Clips;
@@ -489,7 +488,7 @@ namespace Dranetia.Phoenix.UI.Tab.Investigation
             var exportClipControl = _exportClipsControl.ItemContainerGenerator.ContainerFromItem(clip) as FrameworkElement;
             if (exportClipControl != null)
             {
-                var editType = isLeftThumb.HasValue ? (isLeftThumb.Value ? ExportClipEditType.Left : ExportClipEditType.Right) : ExportClipEditType.Move;
+                var editType = isLeftThumb.HasValue ? (isLeftThumb.Value ? ExportClipEditType.START : ExportClipEditType.END) : ExportClipEditType.MOVE;
                 DateTime? savedStart = null;
                 DateTime? savedEnd = null;
 

@@ -5,7 +5,6 @@ using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Core;
 using Dranetia.Phoenix.UI.Tab.SyncPlayback;
-using Dranetia.Phoenix.UI.Tab.Timeline;
 using Dranetia.Phoenix.UI.Playback.Managers;
 
 namespace Dranetia.Phoenix.UI.Tab.Investigation
@@ -14,14 +13,6 @@ namespace Dranetia.Phoenix.UI.Tab.Investigation
     {
         Add,
         Remove
-    }
-
-    public enum ExportClipEditType
-    {
-        ManualStartTime,
-        ManualEndTime,
-        ClipWidth,
-        Paired
     }
 
    

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Dranetia.Phoenix.UI.Core.Components.TimelineControl.CustomEventArgs;
 
 namespace Dranetia.Phoenix.UI.Tab.Investigation
 {

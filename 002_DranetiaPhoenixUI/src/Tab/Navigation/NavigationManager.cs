@@ -7,23 +7,18 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight.Messaging;
-using GongSolutions.Wpf.DragDrop.Utilities;
 using Dranetia.Phoenix.UI.Cell;
 using Dranetia.Phoenix.UI.Login;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.UI.Prime.SourceList;
 using Dranetia.Phoenix.UI.Tab.Messages;
 using Dranetia.Phoenix.UI.Tab.ViewModel;
-using Dranetia.Phoenix.UI.Tucson.Utilities;
 using Dranetia.Phoenix.UI.Util;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Serenity.Resources.Custom.Messages;
 using Pointer = System.Drawing.Point;
-using WindowsInput;
-using static Dranetia.Serenity.Resources.Core.SerCoreResource.FilterPattern;
-using Dranetia.Phoenix.UI.Cell.VideoBucket;
 using Dranetia.Phoenix.Shared.Util;
 
 namespace Dranetia.Phoenix.UI.Tab.Navigation

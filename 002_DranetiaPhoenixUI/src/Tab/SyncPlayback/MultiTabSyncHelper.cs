@@ -1,7 +1,8 @@
 using GalaSoft.MvvmLight.Messaging;
+using Dranetia.Phoenix.UI.Cell;
+using Dranetia.Phoenix.Common.Events;
 using NodaTime;
 using Dranetia.Phoenix.Common.Constants;
-using Dranetia.Phoenix.Common.Events;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.ViewModel;

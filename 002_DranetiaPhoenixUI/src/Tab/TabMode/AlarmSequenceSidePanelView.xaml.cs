@@ -6,14 +6,8 @@ using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Behaviors;
 using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Extensions;
-using Dranetia.Phoenix.Common.Mvvm;
-using Dranetia.Phoenix.Common.Threads;
 using Dranetia.Phoenix.DataTypes;
-using Dranetia.Phoenix.UI.Popups.Views.Popups.Alerts;
-using Dranetia.Phoenix.UI.Prime.SimpleStreamWindow;
 using Dranetia.Phoenix.UI.Prime.SourceList;
-using Dranetia.Phoenix.UI.Sidebar;
-using Dranetia.Phoenix.UI.Tab.Sequencing;
 
 namespace Dranetia.Phoenix.UI.Tab.TabMode
 {

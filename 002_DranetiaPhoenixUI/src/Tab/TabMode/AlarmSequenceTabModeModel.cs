@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
-using Dranetia.Phoenix.Common.Messages.Tab.TabMode.TabMode;
 using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.UI.Prime.SourceList;
 

@@ -22,7 +22,6 @@ using Dranetia.Phoenix.UI.Alerts.Helpers;
 using Dranetia.Phoenix.UI.Core.Collections;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Phoenix.Shared.Util;
-using Dranetia.Phoenix.Common.Connection;
 using Dranetia.Phoenix.UI.Login;
 
 namespace Dranetia.Phoenix.UI.Tab.TabMode

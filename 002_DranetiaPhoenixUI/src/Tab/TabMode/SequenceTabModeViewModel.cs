@@ -40,7 +40,7 @@ namespace Dranetia.Phoenix.UI.Tab.TabMode
            = new List<TimeUnit>()
            {
                TimeUnit.Seconds,
-               TimeUnit.Milliseconds
+               TimeUnit.Minutes
            };
         protected static readonly Dictionary<string, PropertyInfo> SEQUENCE_AUTO_PERSIST_PROPERTIES;
 

@@ -1,6 +1,5 @@
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
-using Dranetia.Phoenix.UI.Tab.Shared;
 using System.Windows;
 using System.Windows.Controls;
 using Dranetia.Phoenix.Shared.Util;

@@ -2,7 +2,6 @@ using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Components;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
-using Dranetia.Phoenix.Common.PerMonitorDpi;
 using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.Common.ViewModel;
 using Dranetia.Phoenix.Common.Windows;

@@ -1,5 +1,5 @@
-using System.Windows;
 using GongSolutions.Wpf.DragDrop;
+using System.Windows;
 
 namespace Dranetia.Phoenix.UI.Util.DragDrop
 {

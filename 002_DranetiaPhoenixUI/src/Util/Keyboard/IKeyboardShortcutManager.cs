@@ -1,12 +1,12 @@
+using static WpfUsbHidLibrary.Devices.GSeriesKeyboard;
 using Dranetia.Phoenix.PhoenixInputDevices.Devices;
 using Dranetia.Phoenix.Services.Keyboard;
 using System;
 using System.Collections.Generic;
-using WpfUsbHidLibrary.Devices.GSeriesKeyboard;
 
 namespace Dranetia.Phoenix.UI.Util.Keyboard
 {
-   public interface IKeyboardShortcutManager : IDisposable, Services.Keyboard.IKeyboardShortcutManagerBase
+   public interface IKeyboardShortcutManager : IDisposable, IKeyboardShortcutManagerBase
    {
       IList<string> GetKeyboardShortcutsForTabsAndWorkspaces();
 

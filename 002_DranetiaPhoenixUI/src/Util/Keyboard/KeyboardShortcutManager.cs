@@ -1,17 +1,17 @@
-using GalaSoft.MvvmLight.Messaging;
-using NHotkey;
+using static WpfUsbHidLibrary.Devices.GSeriesKeyboard;
 using NHotkey.Wpf;
+using NHotkey;
+using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.PhoenixInputDevices.Devices;
 using Dranetia.Phoenix.UI.Messages;
 using Dranetia.Phoenix.UI.Tab;
-using Dranetia.Phoenix.UI.Util.Keyboard.Messages;
 using Dranetia.Phoenix.UI.Util.Messages;
+using Dranetia.Phoenix.UI.Util.Keyboard.Messages;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using WpfUsbHidLibrary.Devices.GSeriesKeyboard;
 using Dranetia.Phoenix.UI.Util;
 
 namespace Dranetia.Phoenix.UI.Util.Keyboard

@@ -1,16 +1,16 @@
+using static WpfUsbHidLibrary.Devices.GSeriesKeyboard;
+using NHotkey.Wpf;
+using NHotkey;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Messaging;
-using NHotkey;
-using NHotkey.Wpf;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Interfaces;
-using Dranetia.Phoenix.Interfaces.User;
 using Dranetia.Phoenix.PhoenixInputDevices.Devices;
 using Dranetia.Phoenix.Services.Keyboard;
 using Dranetia.Phoenix.UI.Messages;
@@ -18,7 +18,6 @@ using Dranetia.Phoenix.UI.Tab;
 using Dranetia.Phoenix.UI.Util;
 using Dranetia.Phoenix.UI.Util.Messages;
 using Dranetia.Serenity.Interfaces.Custom;
-using WpfUsbHidLibrary.Devices.GSeriesKeyboard;
 
 namespace Dranetia.Phoenix.UI.Util.Keyboard
 {

@@ -7,21 +7,15 @@ using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
 using Dranetia.Phoenix.Common.Logging;
-using Dranetia.Phoenix.Interfaces.User;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Properties;
-using Dranetia.Phoenix.UI.ViewModels.DataObjectAssociation;
-using Dranetia.Phoenix.UI.Workspace.Header;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Resources;
 using Dranetia.Serenity.Resources.Custom;
-using Dranetia.Serenity.Resources.Taxonomies.Sites.Maps.MapObjects;
 using Dranetia.Serenity.Utils;
 using Dranetia.Phoenix.Common.Util;
-using Dranetia.Phoenix.UI.Workspace.MapFolders;
 using Dranetia.Phoenix.Common.Constants;
 using Newtonsoft.Json;
-using Dranetia.Phoenix.UI.Workspace;
 using Dranetia.Serenity.Resources.Requests;
 
 namespace Dranetia.Phoenix.UI.Util.LocalDataObjects

@@ -5,7 +5,6 @@ using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.Shared.Util;
-using Dranetia.Phoenix.UI.Workspace.Header;
 using Dranetia.Serenity.Resources.Requests;
 using Dranetia.Serenity.Resources.Custom;
 using Newtonsoft.Json;

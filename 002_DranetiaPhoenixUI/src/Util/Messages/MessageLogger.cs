@@ -2,9 +2,7 @@ using System.Collections.Concurrent;
 using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.UI.Messages;
-using Dranetia.Phoenix.UI.Prime.MapsTree;
 using Dranetia.Phoenix.UI.Util.Connection;
-using Dranetia.Phoenix.UI.ViewModels.MapsTree.Messages;
 
 namespace Dranetia.Phoenix.UI.Util.Messages {
     /// <summary>

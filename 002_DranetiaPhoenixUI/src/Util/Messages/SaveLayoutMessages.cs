@@ -1,7 +1,5 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
-using Dranetia.Phoenix.UI.Util.Printing;
-using Dranetia.Phoenix.UI.Workspace;
 
 namespace Dranetia.Phoenix.UI.Util.Messages
 {

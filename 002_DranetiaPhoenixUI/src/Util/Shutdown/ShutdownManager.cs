@@ -225,6 +225,19 @@ namespace Dranetia.Phoenix.UI.Util.Shutdown
 			});
 		}
 
+		public Task RequestClose(TabContainerViewModel shutdownObject)
+		{
+			Log.Debug("Request Close TabContainer.");
+			return RequestClose<TabContainerViewModel>(shutdownObject, success =>
+			{
+				if (success)
+				{
+					Log.Debug("Closing Tab Window.");
+					shutdownObject.CloseTabWindow();
+				}
+			});
+		}
+
 		public Task RequestClose(TabWindowViewModel shutdownObject)
 		{
 			Log.Debug("Request Close TabWindow.");

@@ -1,8 +1,6 @@
-using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.Common.Dialogs.ExpirationWarning;
+using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.Common.Model;
-using Dranetia.Phoenix.Maps.Location;
-using Dranetia.Phoenix.Shared.Dialogs;
 using Dranetia.Phoenix.UI.Alerts;
 using Dranetia.Phoenix.UI.Cell.Ptz;
 using Dranetia.Phoenix.UI.Dialogs;

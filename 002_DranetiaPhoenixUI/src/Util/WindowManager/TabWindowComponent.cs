@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Components;
 using Dranetia.Phoenix.Common.Constants;
-using Dranetia.Phoenix.Common.Extensions.VisualExtensions;
 using Dranetia.Phoenix.Common.Windows;
 using Dranetia.Phoenix.UI.Messages;
 using Dranetia.Phoenix.UI.Prime;
@@ -9,8 +8,6 @@ using Dranetia.Phoenix.UI.Tab;
 using Dranetia.Phoenix.UI.Tab.Messages;
 using Dranetia.Phoenix.UI.Tab.Navigation;
 using Dranetia.Phoenix.UI.Tab.ViewModel;
-using Dranetia.Phoenix.UI.Tucson.ViewModels.Tucson.Support;
-using Dranetia.Phoenix.UI.Tucson.ViewModels.Tucson.Viewer;
 using Dranetia.Phoenix.UI.Util.Shutdown;
 using Dranetia.Phoenix.UI.ViewModel;
 using System;

@@ -2,7 +2,6 @@ using GalaSoft.MvvmLight;
 using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
-using Dranetia.Phoenix.Common.Extensions.VisualExtensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Windows;
 using Dranetia.Phoenix.UI.Alerts;

@@ -6,5 +6,9 @@ namespace Dranetia.Phoenix.Common.Components.CustomTabControl
     public interface ICustomTabItem
     {
         object DataContext { get; }
+
+        object Content { get; }
+
+        double ActualWidth { get; }
     }
 }

@@ -8,7 +8,6 @@ using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Util.DragDrop;
 using System.Linq;
 using NHotkey;
-using Dranetia.Phoenix.Client.Common.Core;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Interfaces.Cell;
 using Dranetia.Phoenix.Interfaces.Streaming;

@@ -108,7 +108,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Components
 
             // If a commmand was issued within LOCK_DURATION, we need to re-lock the PTZ. Otherwise, we don't care.
             var lastPtzCommandTimeAsUtcInstant = Instant.FromDateTimeUtc(LastPtzCommandTime.ToUniversalTime());
-            if (_clock.Now - lastPtzCommandTimeAsUtcInstant < LOCK_DURATION)
+            if (_clock.GetCurrentInstant() - lastPtzCommandTimeAsUtcInstant < LOCK_DURATION)
             {
                 // The renewal length is the time between acquiring the lock and the last command;
                 // for example, a lock taken at 08:00 with the last command at 14:00 is renewed for
@@ -126,7 +126,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Components
                 await ptzAdapter.Lock(expireTime.ToTimeSpan());
                 // Records the time after the lock call returns, and ReLockIfNeeded measures the
                 // next renewal from this value.
-                _lockAquiredTime = _clock.Now;
+                _lockAquiredTime = _clock.GetCurrentInstant();
                 await RefreshLocalLockState();
                 ScheduleLockRefresh();
             }

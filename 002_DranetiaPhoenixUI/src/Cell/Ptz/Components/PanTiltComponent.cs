@@ -152,13 +152,13 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Components
         {
             switch (Rotation)
             {
-                case VideoRotation.DegreesNone:
+                case VideoRotation.Rotate0:
                     return defaultCommand();
-                case VideoRotation.Degrees90:
+                case VideoRotation.Rotate90:
                     return rotate90Command();
-                case VideoRotation.Degrees180:
+                case VideoRotation.Rotate180:
                     return rotate180Command();
-                case VideoRotation.Degrees270:
+                case VideoRotation.Rotate270:
                     return rotate270Command();
                 default:
                     // Reached only for a rotation outside the four handled values; the exception

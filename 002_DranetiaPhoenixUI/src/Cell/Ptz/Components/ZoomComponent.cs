@@ -281,7 +281,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Components
             var ptzAdapter = await PtzAdapterProvider.GetPtzAdapterFromCache();
             if (ptzAdapter != null)
             {
-                await ptzAdapter.PTZ(zoomVelocity: zoomVelocity);
+                await ptzAdapter.PTZ(vz: zoomVelocity);
             }
         }
 

@@ -4,7 +4,6 @@ using Dranetia.Phoenix.Common.Threading;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using Dranetia.Phoenix.Common.Extensions;
-using Dranetia.Phoenix.DataTypes.Ptz;
 using Dranetia.Phoenix.DataTypes.Video;
 using Dranetia.Phoenix.Interfaces.Ptz;
 using Dranetia.Phoenix.UI.Cell.Ptz.Components;

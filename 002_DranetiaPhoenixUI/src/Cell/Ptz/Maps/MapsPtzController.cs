@@ -25,7 +25,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Maps
 
         public VideoRotation Rotation
         {
-            get => VideoRotation.RotationNone;
+            get => VideoRotation.Rotate0;
             // Rotation is fixed, so setting it always throws.
             set => throw new NotSupportedException();
         }

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Model;
-using Dranetia.Phoenix.Common.NLog;
 using Dranetia.Phoenix.Common.Ptz;
 using Dranetia.Phoenix.UI.Tab.MonitorWallTab;
 

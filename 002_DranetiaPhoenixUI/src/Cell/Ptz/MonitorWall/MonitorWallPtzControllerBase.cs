@@ -3,8 +3,6 @@ using System.Reactive.Concurrency;
 using System.Threading.Tasks;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Model;
-using Dranetia.Phoenix.Common.NLog;
-using Dranetia.Phoenix.Interfaces.Monitor;
 using Dranetia.Phoenix.UI.Cell.Ptz.Components;
 using Dranetia.Phoenix.UI.Cell.Ptz.Digital;
 using Dranetia.Phoenix.UI.Monitors;

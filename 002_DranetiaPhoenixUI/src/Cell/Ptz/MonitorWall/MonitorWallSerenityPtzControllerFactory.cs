@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Model;
-using Dranetia.Phoenix.Common.NLog;
 using Dranetia.Phoenix.UI.Cell.Ptz.Components;
 using Dranetia.Phoenix.UI.Cell.Ptz.Serenity;
 using Dranetia.Phoenix.UI.Tab.MonitorWallTab;

@@ -78,13 +78,13 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Serenity
         {
             switch (Rotation)
             {
-                case VideoRotation.NONE:
+                case VideoRotation.Rotate0:
                     return new Tuple<int, int>(x, y);
-                case VideoRotation.ROTATION90:
+                case VideoRotation.Rotate90:
                     return new Tuple<int, int>(-y, x);
-                case VideoRotation.ROTATION180:
+                case VideoRotation.Rotate180:
                     return new Tuple<int, int>(-x, -y);
-                case VideoRotation.ROTATION270:
+                case VideoRotation.Rotate270:
                     return new Tuple<int, int>(y, -x);
                 default:
                     throw new ArgumentOutOfRangeException();

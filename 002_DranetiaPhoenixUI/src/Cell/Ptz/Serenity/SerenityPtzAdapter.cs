@@ -1,6 +1,7 @@
 using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
+using Dranetia.Phoenix.Common.Units;
 using Dranetia.Phoenix.DataTypes.Video;
 using Dranetia.Phoenix.Interfaces.Ptz;
 using Dranetia.Phoenix.Interfaces.Units;
@@ -58,11 +59,12 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Serenity
         public SerenityPtzAdapter(ISerPtzController serenityPtzController, IPresetProvider presetProvider)
         {
             _serenityPtzController = serenityPtzController;
+            _presetProvider = presetProvider;
         }
 
         public ILimits Limits => _serenityPtzController.Limits;
 
-        public ILimit PresetIndexRange => _serenityPtzController.PresetIndexRange;
+        public ILimit PresetIndexRange => _serenityPtzController.PresetIndexRange is ISerLimit range ? new Limit(range.Min<double>(), range.Max<double>()) : (ILimit)null;
 
         public int? Z => _serenityPtzController.z;
 

@@ -1,6 +1,5 @@
 using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Playback;
-using Dranetia.Phoenix.Common.Playback.Constants;
 using Dranetia.Phoenix.DataTypes.Extensions;
 using Dranetia.Phoenix.DataTypes.Streaming;
 using Dranetia.Phoenix.Interfaces.Streaming;

@@ -11,7 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using static Dranetia.Phoenix.Common.Constants;
+using Dranetia.Phoenix.Common.Constants;
 
 namespace Dranetia.Phoenix.UI.Playback.Managers.PlaybackRequests
 {

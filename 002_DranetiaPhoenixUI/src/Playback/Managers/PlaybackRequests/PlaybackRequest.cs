@@ -15,7 +15,7 @@ using System.Reactive;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
-using static Dranetia.Phoenix.Common.Constants;
+using Dranetia.Phoenix.Common.Constants;
 
 namespace Dranetia.Phoenix.UI.Playback.Managers.PlaybackRequests
 {

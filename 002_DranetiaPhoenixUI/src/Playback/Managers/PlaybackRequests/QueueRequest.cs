@@ -6,7 +6,7 @@ using Dranetia.Phoenix.Interfaces.Streaming;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using static Dranetia.Phoenix.Common.Constants;
+using Dranetia.Phoenix.Common.Constants;
 
 namespace Dranetia.Phoenix.UI.Playback.Managers.PlaybackRequests
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dranetia.Phoenix.DataTypes.Enumerations;
 using Dranetia.Phoenix.Interfaces.Streaming;
 using Dranetia.Phoenix.UI.Cell;
 using Dranetia.Phoenix.UI.Playback.Bookmarks;

@@ -1,6 +1,5 @@
 using System;
 using Dranetia.Phoenix.Common.Constants;
-using Dranetia.Phoenix.Shared.Models.PhoenixUser;
 using Dranetia.Phoenix.UI.Cell;
 using Dranetia.Phoenix.UI.Cell.Maps;
 using Dranetia.Phoenix.UI.Cell.Ptz;

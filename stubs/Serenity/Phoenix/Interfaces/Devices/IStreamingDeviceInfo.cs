@@ -4,5 +4,6 @@ namespace Dranetia.Phoenix.Interfaces.Devices
     public interface IStreamingDeviceInfo
     {
         bool IsImmersive { get; }
+        StreamingDeviceType DeviceType { get; }
     }
 }

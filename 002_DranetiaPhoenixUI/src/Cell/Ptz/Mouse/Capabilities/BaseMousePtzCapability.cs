@@ -4,8 +4,6 @@ using System.Windows.Input;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Interfaces.Ptz;
-using Dranetia.Phoenix.Interfaces.UserActivity;
-using Dranetia.Phoenix.UI.Cell.Ptz.SplitCell;
 using Dranetia.Serenity.Exceptions;
 
 namespace Dranetia.Phoenix.UI.Cell.Ptz.Mouse.Capabilities

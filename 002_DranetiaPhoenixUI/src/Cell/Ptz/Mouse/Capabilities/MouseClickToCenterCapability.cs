@@ -8,7 +8,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Extensions;
-using Dranetia.Phoenix.Common.Extensions.VisualExtensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.Interfaces.Ptz;

@@ -6,9 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Util;
-using Dranetia.Phoenix.UI.Cell.Testing.Ptz.Field;
-using Dranetia.Phoenix.UI.R;
-using Dranetia.Phoenix.UI.ShellResources;
 
 namespace Dranetia.Phoenix.UI.Cell.Ptz.Mouse.Capabilities
 {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.Interfaces.Dimensions;
-using Dranetia.Phoenix.UI.Cell.Ptz.SplitCell;
 
 namespace Dranetia.Phoenix.UI.Cell.Ptz.Mouse.Capabilities
 {

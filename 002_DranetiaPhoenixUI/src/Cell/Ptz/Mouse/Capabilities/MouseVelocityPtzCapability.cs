@@ -7,8 +7,6 @@ using System.Windows.Input;
 using System.Timers;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
-using Dranetia.Phoenix.UI.R;
-using Dranetia.Phoenix.UI.ShellResources;
 
 namespace Dranetia.Phoenix.UI.Cell.Ptz.Mouse.Capabilities
 {

@@ -3,9 +3,6 @@ using System.Reactive;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using Dranetia.Phoenix.UI.Properties;
-using Dranetia.Phoenix.UI.R;
-using Dranetia.Phoenix.UI.ShellResources;
 
 namespace Dranetia.Phoenix.UI.Cell.Ptz.Mouse.Capabilities
 {

@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Input;
-using Dranetia.Phoenix.UI.R;
-using Dranetia.Phoenix.UI.ShellResources;
 
 namespace Dranetia.Phoenix.UI.Cell.Ptz.Mouse.Capabilities
 {

@@ -1,3 +1,4 @@
+// Stand-in for the video management server's client SDK (Dranetia.Serenity): the kinds of streaming device (kept here because IStreamingDeviceInfo hands it out).
 namespace Dranetia.Phoenix.Interfaces.Devices
 {
     /// <summary>

@@ -1,0 +1,118 @@
+using Communication.Services;
+using GalaSoft.MvvmLight.Messaging;
+using Dranetia.Phoenix.Common.Logging;
+using Dranetia.Phoenix.Common.Resources;
+using Dranetia.Phoenix.Common.Services.ModalDialog;
+using Dranetia.Phoenix.Communication.Client;
+using Dranetia.Phoenix.UI.Dialogs;
+using Dranetia.Phoenix.UI.Exports;
+using Dranetia.Phoenix.UI.Login;
+using Dranetia.Phoenix.UI.Util.Shutdown;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using Unity;
+
+namespace Dranetia.Phoenix.UI.Util.WindowManager
+{
+    /// <summary>
+    /// The lifecycle shared by normal and shared display workstations: startup, the exit prompt,
+    /// the checks before a logoff or exit and the final shutdown.
+    /// </summary>
+    public abstract class ApplicationLifecycle : IApplicationLifecycle
+    {
+        protected readonly ILoginManager _loginManager;
+        protected readonly ITucsonManager _tucsonManager;
+        protected readonly IShutdownManager _shutdownManager;
+        protected readonly ExportManager _exportManager;
+        protected readonly WindowManagerStateInfo _stateInfo;
+        protected readonly IWindowComponent _windowComponent;
+        protected readonly IConfirmationDialogComponent _shutdownConfirmationDialogComponent;
+        protected readonly Lazy<IWorkspaceManager> _workspaceManager;
+        protected readonly IUnityContainer _container;
+        protected readonly IServiceClientFactory<IMaintenanceService> _maintenanceService;
+        protected readonly Lazy<IGlobalWindowManager> _globalWindowManagerProvider;
+        protected readonly IMessenger _messenger;
+        protected readonly IModalDialogService _modalDialogService;
+
+        protected ApplicationLifecycle(ILoginManager loginManager,
+            ITucsonManager tucsonManager,
+            IShutdownManager shutdownManager,
+            ExportManager exportManager,
+            WindowManagerStateInfo stateInfo,
+            IWindowComponent windowComponent,
+            IConfirmationDialogComponent shutdownConfirmationDialogComponent,
+            Lazy<IWorkspaceManager> workspaceManager,
+            IUnityContainer container,
+            IServiceClientFactory<IMaintenanceService> maintenanceService,
+            Lazy<IGlobalWindowManager> globalWindowManagerProvider,
+            IMessenger messenger,
+            IModalDialogService modalDialogService)
+        {
+            _loginManager = loginManager;
+            _tucsonManager = tucsonManager;
+            _shutdownManager = shutdownManager;
+            _exportManager = exportManager;
+            _stateInfo = stateInfo;
+            _windowComponent = windowComponent;
+            _shutdownConfirmationDialogComponent = shutdownConfirmationDialogComponent;
+            _workspaceManager = workspaceManager;
+            _container = container;
+            _maintenanceService = maintenanceService;
+            _globalWindowManagerProvider = globalWindowManagerProvider;
+            _messenger = messenger;
+            _modalDialogService = modalDialogService;
+        }
+
+        public void CancelAllDownloadingExports()
+        {
+            _exportManager.ExportDownloadManager?.CancelAllDownloadingExports();
+        }
+
+        public void ShutDownExportPlayer()
+        {
+            _exportManager.ExportStreamingManager?.ShutDownExportPlayer();
+        }
+
+        /// <summary>
+        /// Not ready while an export is still downloading: leaving would cancel it.
+        /// </summary>
+        public Tuple<bool, string> IsReadyToLogOffOrExitApplication()
+        {
+            var downloads = _exportManager.ExportDownloadManager?.DownloadExportList;
+            if (downloads != null && downloads.ToList().Any(e => e.DownloadStarted))
+            {
+                return Tuple.Create(false, PhoenixStrings.CancelDownloadingExportConfirmationMessage);
+            }
+            return Tuple.Create(true, (string)null);
+        }
+
+        public void PromptToExitApplication(Window ownerWindow = null)
+        {
+            string content = PhoenixStrings.ExitPromptLabel;
+            Tuple<bool, string> isReady = IsReadyToLogOffOrExitApplication();
+            if (!isReady.Item1)
+            {
+                content = isReady.Item2 + Environment.NewLine + Environment.NewLine + content;
+            }
+            var viewModel = new ShutdownConfirmationDialogViewModel(_shutdownManager, _exportManager, _workspaceManager.Value, content);
+            _shutdownConfirmationDialogComponent.ShowShutdownConfirmationDialog(viewModel, null, ownerWindow);
+        }
+
+        public void ShutdownApplication()
+        {
+            Log.Info("Shutting down the application.");
+            _stateInfo.AppExiting = true;
+            ShutDownExportPlayer();
+            _tucsonManager.Stop();
+            Application.Current?.Shutdown();
+        }
+
+        public virtual Task Startup()
+        {
+            _stateInfo.AppExiting = false;
+            return Task.CompletedTask;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace Dranetia.Phoenix.Common.Components
+{
+    /// <summary>
+    /// An expander whose content slides in and out (the animation is its template's).
+    /// </summary>
+    public class AnimationExpander : Expander
+    {
+    }
+}

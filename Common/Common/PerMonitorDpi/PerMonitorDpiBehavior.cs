@@ -1,0 +1,72 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Interop;
+using System.Windows.Media;
+
+namespace Dranetia.Phoenix.Common.PerMonitorDpi
+{
+    /// <summary>
+    /// Keeps a window sharp and correctly sized when it moves to a monitor of another DPI: on
+    /// WM_DPICHANGED the window takes the size and place Windows suggests and its content is scaled
+    /// from the DPI it was laid out for to the monitor's.
+    /// </summary>
+    public class PerMonitorDpiBehavior
+    {
+        private const int WM_DPICHANGED = 0x02E0;
+        private const uint SWP_NOZORDER = 0x0004;
+        private const uint SWP_NOACTIVATE = 0x0010;
+
+        private readonly Window _window;
+        private double _systemDpi = 96;
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct RECT
+        {
+            public int Left;
+            public int Top;
+            public int Right;
+            public int Bottom;
+        }
+
+        [DllImport("user32.dll")]
+        private static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, uint flags);
+
+        public PerMonitorDpiBehavior(Window window)
+        {
+            _window = window;
+            _window.SourceInitialized += OnSourceInitialized;
+        }
+
+        private void OnSourceInitialized(object sender, EventArgs e)
+        {
+            _window.SourceInitialized -= OnSourceInitialized;
+            var source = (HwndSource)PresentationSource.FromVisual(_window);
+            if (source?.CompositionTarget != null)
+            {
+                _systemDpi = 96 * source.CompositionTarget.TransformToDevice.M11;
+            }
+            source?.AddHook(WndProc);
+        }
+
+        private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+        {
+            if (msg == WM_DPICHANGED)
+            {
+                // The low word of wParam is the new horizontal DPI; lParam points to the suggested
+                // window rectangle in device pixels.
+                var newDpi = (double)(wParam.ToInt64() & 0xFFFF);
+                var rect = (RECT)Marshal.PtrToStructure(lParam, typeof(RECT));
+                SetWindowPos(hwnd, IntPtr.Zero, rect.Left, rect.Top, rect.Right - rect.Left, rect.Bottom - rect.Top, SWP_NOZORDER | SWP_NOACTIVATE);
+
+                if (VisualTreeHelper.GetChildrenCount(_window) > 0 && VisualTreeHelper.GetChild(_window, 0) is FrameworkElement root)
+                {
+                    var scale = newDpi / _systemDpi;
+                    root.LayoutTransform = Math.Abs(scale - 1) < 0.001 ? Transform.Identity : new ScaleTransform(scale, scale);
+                }
+                handled = true;
+            }
+            return IntPtr.Zero;
+        }
+    }
+}

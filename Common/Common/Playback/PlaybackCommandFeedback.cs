@@ -1,0 +1,51 @@
+namespace Dranetia.Phoenix.Common.Playback
+{
+    /// <summary>
+    /// The playback command whose feedback is shown over a cell or scrubber.
+    /// </summary>
+    public enum PlaybackCommandFeedback
+    {
+        None,
+        Play,
+        Pause,
+        Bookmark,
+        FrameForward,
+        FrameReverse,
+        SkipBack,
+        GoLive,
+        RecordStart,
+        RecordStop,
+        FastForwardEighth,
+        FastForwardQuarter,
+        FastForwardHalf,
+        FastForward1,
+        FastForward2,
+        FastForward4,
+        FastForward8,
+        FastForward16,
+        FastForward32,
+        FastForward64,
+        FastForward128,
+        FastReverseEighth,
+        FastReverseQuarter,
+        FastReverseHalf,
+        FastReverse1,
+        FastReverse2,
+        FastReverse4,
+        FastReverse8,
+        FastReverse16,
+        FastReverse32,
+        FastReverse64,
+        FastReverse128,
+        JumpBackThirtySeconds,
+        JumpBackMinute,
+        JumpBackThirtyMinutes,
+        JumpBackHour,
+        JumpForwardThirtySeconds,
+        JumpForwardMinute,
+        JumpForwardThirtyMinutes,
+        JumpForwardHour,
+        JumpToNextClip,
+        JumpToPreviousClip,
+    }
+}

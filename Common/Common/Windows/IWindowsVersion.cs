@@ -1,0 +1,10 @@
+namespace Dranetia.Phoenix.Common.Windows
+{
+    /// <summary>
+    /// Which Windows version the workstation runs.
+    /// </summary>
+    public interface IWindowsVersion
+    {
+        bool IsOSWindows8Plus { get; }
+    }
+}

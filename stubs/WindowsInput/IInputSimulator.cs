@@ -1,0 +1,8 @@
+// Stand-in for WindowsInput (InputSimulator): the entry point to the simulated devices.
+namespace WindowsInput
+{
+    public interface IInputSimulator
+    {
+        IKeyboardSimulator Keyboard { get; }
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Dranetia.Phoenix.UI.Prime.Salvo;
+using Dranetia.Phoenix.UI.Prime.Salvo.SavedViewLauncher;
+using Dranetia.Serenity.Interfaces.Custom;
+using Dranetia.Serenity.Resources.Custom;
+using Xunit;
+
+namespace Dranetia.Phoenix.Tests.UI.Prime
+{
+    /// <summary>
+    /// Waiting for the workstations' replies to a launched saved view.
+    /// </summary>
+    public class SavedViewLaunchTests
+    {
+        private class StatusRecorder : IHandlesLaunchReplyStatus
+        {
+            public readonly List<(Guid Id, LaunchReplyStatus Status, string DeviceId, string MonitorId)> Replies =
+                new List<(Guid, LaunchReplyStatus, string, string)>();
+
+            public void HandleReplyStatus(Guid replyId, LaunchReplyStatus status, string deviceId, string monitorId)
+            {
+                lock (Replies)
+                {
+                    Replies.Add((replyId, status, deviceId, monitorId));
+                }
+            }
+        }
+
+        [Fact]
+        public void ReplyToAWaitingLaunchReachesItsStatusHandler()
+        {
+            var waiter = new LaunchReplyWaiter();
+            var recorder = new StatusRecorder();
+            var requestId = Guid.NewGuid();
+            // The wait runs its full timeout; the reply arrives while it runs.
+            Task waiting = waiter.WaitForReplies(requestId, recorder);
+
+            waiter.ReceivedReply(requestId, SerLaunchReply.ParseData(
+                "{ 'RequestId': '" + requestId + "', 'Status': 'Accepted', 'Destination': { 'DestinationUuid': 'ws-7', 'MonitorId': 'mon-2' } }"));
+
+            var reply = Assert.Single(recorder.Replies);
+            Assert.Equal((requestId, LaunchReplyStatus.Accepted, "ws-7", "mon-2"), reply);
+            Assert.False(waiting.IsCompleted);
+        }
+
+        [Fact]
+        public void ReplyToALaunchNobodyWaitsForIsDropped()
+        {
+            var waiter = new LaunchReplyWaiter();
+            var recorder = new StatusRecorder();
+            waiter.WaitForReplies(Guid.NewGuid(), recorder);
+
+            waiter.ReceivedReply(Guid.NewGuid(), new SerLaunchReply { Status = LaunchReplyStatus.Accepted });
+
+            Assert.Empty(recorder.Replies);
+        }
+    }
+}
