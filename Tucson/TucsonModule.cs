@@ -22,6 +22,7 @@ namespace Dranetia.Phoenix.UI.Tucson
         {
             container.RegisterType<ITimestampProvider, TimestampProvider>(new ContainerControlledLifetimeManager());
             container.RegisterType<ITucsonConfig, TucsonConfig>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IMonitorConfigRepository, MonitorConfigRepository>(new ContainerControlledLifetimeManager());
             container.RegisterType<IAudioPlayer, AudioPlayer>();
         }
     }

@@ -20,6 +20,8 @@ namespace Dranetia.Phoenix.Tests.UI.Alerts
         {
             public ISerSystem SerSystem { get; set; }
             public ISerRepository Repository { get; set; }
+            public ISerUser SerUser { get; set; }
+            public System.Security.Cryptography.X509Certificates.X509Certificate ServerCertificate { get; set; }
         }
 
         private static async Task<ISecurityManager> SignIn(string user, string password)

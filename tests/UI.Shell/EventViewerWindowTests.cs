@@ -25,6 +25,8 @@ namespace Dranetia.Phoenix.Tests.UI.Shell
         {
             public ISerSystem SerSystem { get; set; }
             public ISerRepository Repository { get; set; }
+            public ISerUser SerUser { get; set; }
+            public System.Security.Cryptography.X509Certificates.X509Certificate ServerCertificate { get; set; }
         }
 
         [Fact]

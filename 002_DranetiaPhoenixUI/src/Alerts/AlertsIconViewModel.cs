@@ -4,8 +4,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 
-using Dranetia.Phoenix.Services.Application;
-using Dranetia.Phoenix.Services.Window;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Tab.Messages;
 using Dranetia.Phoenix.UI.Util;

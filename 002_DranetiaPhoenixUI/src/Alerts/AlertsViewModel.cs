@@ -15,7 +15,6 @@ using Dranetia.Phoenix.Common.Commands;
 using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Resources;
-using Dranetia.Phoenix.Services.Window;
 using Dranetia.Phoenix.UI.Util;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Serenity.Interfaces.Custom;

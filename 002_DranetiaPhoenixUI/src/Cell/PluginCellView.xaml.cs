@@ -1,7 +1,6 @@
 namespace Dranetia.Phoenix.UI.Cell
 {
     using Dranetia.Phoenix.Common.Extensions;
-    using Dranetia.Phoenix.UI.Util.Interfaces;
     using System.Windows;
     using Dranetia.Phoenix.UI.Cell;
     using Dranetia.Phoenix.UI.Tab;

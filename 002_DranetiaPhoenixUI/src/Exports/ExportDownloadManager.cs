@@ -8,7 +8,6 @@ using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.UI.Exports.Messages;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Threading;
-using Dranetia.Phoenix.DataTypes.Exceptions;
 using Dranetia.Serenity.Utils;
 using System.Dynamic;
 using Dranetia.Phoenix.DataTypes;

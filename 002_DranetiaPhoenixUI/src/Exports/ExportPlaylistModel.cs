@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using Dranetia.Phoenix.Common.ViewModel;
-using Dranetia.Phoenix.UI.Modules.OpsCenter.Common;
 
 namespace Dranetia.Phoenix.UI.Exports
 {

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Dranetia.Phoenix.Common.ListViewSorting;
 
 namespace Dranetia.Phoenix.UI.Exports
 {

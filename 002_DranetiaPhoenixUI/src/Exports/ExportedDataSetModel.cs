@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Dialogs;
-using Dranetia.Phoenix.Common.Enums;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Extensions.User;
 using Dranetia.Phoenix.Common.Logging;

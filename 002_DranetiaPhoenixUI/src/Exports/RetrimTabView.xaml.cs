@@ -12,7 +12,6 @@ using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.UI.Cell;
 using Dranetia.Phoenix.UI.Core.Components;
-using Dranetia.Phoenix.UI.Core.Components.Messages;
 using Dranetia.Phoenix.UI.Core.Components.TimelineControl;
 using Dranetia.Phoenix.UI.Tab;
 using Dranetia.Phoenix.UI.Tab.Investigation;

@@ -7,8 +7,6 @@ using Dranetia.Phoenix.UI.Playback.Investigaton;
 using Dranetia.Phoenix.UI.Playback.Managers;
 using Dranetia.Phoenix.UI.Tab;
 using Dranetia.Phoenix.UI.Tab.Investigation;
-using Dranetia.Phoenix.UI.Timeline.XmlSegments;
-using Dranetia.Phoenix.UI.Utility.Helper;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Serenity.Interfaces.Custom;
 using System;

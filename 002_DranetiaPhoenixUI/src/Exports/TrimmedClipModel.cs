@@ -1,5 +1,4 @@
 using Dranetia.Phoenix.Common.ViewModel;
-using Dranetia.Phoenix.UI.Modules.OpsCenter.Common;
 using Dranetia.Serenity.Interfaces;
 using System;
 using System.Runtime.Serialization;

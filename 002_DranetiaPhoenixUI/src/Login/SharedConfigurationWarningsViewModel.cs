@@ -6,7 +6,6 @@ using Dranetia.Phoenix.Common.Disk;
 using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.ViewModel;
-using Dranetia.Phoenix.Common.ViewModel.Cameras;
 using Dranetia.Phoenix.UI.Resources;
 using PhoenixStrings = Dranetia.Phoenix.Common.Resources.PhoenixStrings;
 

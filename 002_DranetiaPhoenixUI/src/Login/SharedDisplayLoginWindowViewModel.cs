@@ -4,9 +4,7 @@ using Dranetia.Phoenix.Common.Components;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.Dialogs;
-using Dranetia.Phoenix.Common.Security;
 using Dranetia.Phoenix.UI.Login.Components;
-using Dranetia.Phoenix.UI.Login.Properties;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Serenity.Interfaces;
 

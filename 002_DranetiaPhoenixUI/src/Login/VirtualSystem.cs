@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using NSubstitute;
 using Dranetia.Phoenix.Common.Paging;
-using Dranetia.Phoenix.Common.Virtualization;
 using Dranetia.Phoenix.Interfaces.User;
 using Dranetia.Phoenix.UI.Util.LocalDataObjects;
 using Dranetia.Serenity.Interfaces;

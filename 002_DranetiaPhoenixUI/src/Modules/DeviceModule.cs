@@ -6,7 +6,6 @@ using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.PhoenixInputDevices.Devices;
 using Dranetia.Phoenix.PhoenixInputDevices.Interfaces;
 using Dranetia.Phoenix.UI.InputDevices;
-using Dranetia.Phoenix.UI.InputDevices.Messages;
 using WpfUsbHidLibrary.Devices;
 using GalaSoft.MvvmLight.Ioc;
 using System;

@@ -5,7 +5,6 @@ using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.Common.Windows;
-using Dranetia.Phoenix.Common.Windows.Helpers;
 using Dranetia.Phoenix.Common.Windows.Registry;
 using Dranetia.Phoenix.Communication.Client;
 using Dranetia.Phoenix.Interfaces.Log;
@@ -61,7 +60,6 @@ using Dranetia.Phoenix.Services.Video;
 using Dranetia.Phoenix.UI.Exports;
 using System.Windows;
 using System;
-using Dranetia.Phoenix.Communication.Events;
 using Dranetia.Phoenix.Common.Audio;
 using Dranetia.Phoenix.Common.Networking;
 using Dranetia.Phoenix.Common.Serialization;
@@ -99,7 +97,7 @@ namespace Dranetia.Phoenix.UI.Modules
             container.RegisterType<ITopWindowKeyUpDownHelper, TopWindowKeyUpDownHelper>();
             container.RegisterType<IVncConfigurationManager, VncConfigurationManager>();
             container.RegisterType<IHttpClientFactory, HttpClientFactory>();
-            container.RegisterType<INtpClient, NtpClient>();
+            container.RegisterType<INtpClient, NtpHelper>();
             container.RegisterType<ICellDataSourceHelper, CellDataSourceHelper>();
             container.RegisterType<LogToSupportHelper, LogToSupportHelper>();
             // The constructor is pinned to the overload taking these two types. The maintenance

@@ -25,7 +25,6 @@ using Dranetia.Phoenix.UI.Tab;
 using Dranetia.Phoenix.UI.Tab.Investigation;
 using Dranetia.Phoenix.UI.Tab.SyncPlayback;
 using Dranetia.Phoenix.UI.Tags;
-using Dranetia.Phoenix.UI.Tasks;
 
 using Unity;
 using Unity.Lifetime;

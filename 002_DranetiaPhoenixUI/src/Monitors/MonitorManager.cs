@@ -15,7 +15,6 @@ using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.Interfaces.Monitor;
 using Dranetia.Phoenix.DataTypes.Enum;
-using Dranetia.Phoenix.Shared.MonitorWalls;
 using Dranetia.Phoenix.UI.Login;
 using Dranetia.Phoenix.UI.Login.Messages;
 using Dranetia.Phoenix.UI.Tab;

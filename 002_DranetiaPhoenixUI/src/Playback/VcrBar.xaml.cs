@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Dranetia.Phoenix.UI.Playback.Managers;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.Playback;
-using Dranetia.Phoenix.UI.Cell.ViewModel;
 using Dranetia.Phoenix.UI.Tab.ViewModel;
 using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.UI.Messages;

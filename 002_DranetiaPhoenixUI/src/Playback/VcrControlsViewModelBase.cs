@@ -5,10 +5,8 @@ using System.Windows.Input;
 using Dranetia.Phoenix.Common.Commands;
 using Dranetia.Phoenix.Common.Components;
 using Dranetia.Phoenix.Common.Playback;
-using Dranetia.Phoenix.UI.Cell.ViewModel;
 using Dranetia.Phoenix.UI.Messages;
 using Dranetia.Phoenix.UI.Playback.Managers;
-using Dranetia.Phoenix.UI.Services.BoundKeys.Model;
 using Dranetia.Phoenix.UI.Tab.CollabTab;
 using Dranetia.Phoenix.UI.ViewModel;
 

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using Dranetia.Phoenix.Common.Constants;
-using Dranetia.Phoenix.Common.Diagnostics;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Windows;
 using Dranetia.Phoenix.UI.Login;

@@ -1,5 +1,4 @@
 using System;
-using Dranetia.Phoenix.UI.Cell.ViewModel;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;

@@ -1,5 +1,4 @@
 using System;
-using Dranetia.Phoenix.UI.Input;
 using Dranetia.Phoenix.Common.Events;
 using System.Collections.Generic;
 using System.ComponentModel;

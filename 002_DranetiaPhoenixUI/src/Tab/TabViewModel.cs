@@ -1,8 +1,5 @@
 using System;
 using Dranetia.Phoenix.Common.Paging;
-using Dranetia.Phoenix.UI.Cell.Video;
-using Dranetia.Phoenix.Common.Configuration;
-using Dranetia.Phoenix.Common.Services.Local;
 using Dranetia.Phoenix.Common.Collections;
 using Dranetia.Phoenix.Common.Events;
 using System.Collections.Generic;

@@ -11,6 +11,7 @@ using System.Windows.Data;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Components.TagSelector;
+using Dranetia.Phoenix.Common.Collections;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
 using Dranetia.Phoenix.Common.Interfaces;

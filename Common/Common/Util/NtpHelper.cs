@@ -11,7 +11,7 @@ namespace Dranetia.Phoenix.Common.Util
     /// Reads the Windows time service's NTP server from the registry and asks NTP servers for the time
     /// (SNTP, UDP port 123).
     /// </summary>
-    public class NtpHelper : INtpHelper
+    public class NtpHelper : INtpHelper, INtpClient
     {
         private const string W32TIME_PARAMETERS = @"SYSTEM\CurrentControlSet\Services\W32Time\Parameters";
         private const int NTP_PORT = 123;

@@ -18,6 +18,7 @@ namespace Dranetia.Serenity.Interfaces
         bool HasAdministratorRole { get; }
         DateTime PasswordExpiration { get; }
         bool CanChangePassword();
+        Task ChangePassword(string currentPassword, string newPassword);
         bool IsSameAs(string userRepresentation);
         Task<bool> HasAddPrivateTagPermission();
         Task<bool> HasAddPublicTagPermission();

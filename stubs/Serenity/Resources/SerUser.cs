@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Dranetia.Serenity.Exceptions;
 using Dranetia.Serenity.InMemory;
 using Dranetia.Serenity.Interfaces;
 using Newtonsoft.Json;
@@ -30,6 +31,20 @@ namespace Dranetia.Serenity.Resources
         public bool HasAdministratorRole => Roles.Any(r => r.StartsWith(ADMINISTRATOR_ROLE, StringComparison.OrdinalIgnoreCase));
 
         public bool CanChangePassword() => !IsLocalAdmin;
+
+        /// <summary>
+        /// Replaces the password when the old one is right and the user may change it.
+        /// </summary>
+        public Task ChangePassword(string currentPassword, string newPassword)
+        {
+            if (!CanChangePassword() || currentPassword != Password)
+            {
+                return Task.FromException(new SerenityException(global::System.Net.HttpStatusCode.Forbidden, SerenityCode.Unauthorized, "Invalid user name or password"));
+            }
+            Password = newPassword;
+            PasswordExpiration = DateTime.MaxValue;
+            return Task.CompletedTask;
+        }
 
         public bool IsSameAs(string userRepresentation)
         {

@@ -3,12 +3,9 @@ using System.Windows.Controls;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Dranetia.Phoenix.Common;
-using Dranetia.Phoenix.Common.Analytics;
-using Dranetia.Phoenix.Common.Components.ObjectDetectionDesignerControl.ShapeModels;
 using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.DataTypes.Video;
-using Dranetia.Phoenix.Shared.Analytics;
 using Dranetia.Serenity.Enums;
 using Dranetia.Serenity.Interfaces;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Dranetia.Phoenix.Common.Components;
 using Dranetia.Phoenix.Common.Extensions;
-using Dranetia.Phoenix.Common.Input;
 using Dranetia.Phoenix.Common.ViewModel;
 using Dranetia.Phoenix.UI.Util;
 using Dranetia.Phoenix.UI.Util.Joystick;

@@ -9,7 +9,6 @@ using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.Services.ModalDialog;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.ViewModel;
-using Dranetia.Phoenix.Shared.Dialogs;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Alerts;
 using Dranetia.Phoenix.UI.Cell.Ptz;

@@ -1,6 +1,5 @@
 using System;
 using GalaSoft.MvvmLight.Messaging;
-using Dranetia.Phoenix.Common.Base;
 using Dranetia.Phoenix.UI.Cell.Models;
 
 namespace Dranetia.Phoenix.UI.Exports.Messages

@@ -7,7 +7,6 @@ using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Networking;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.Services.ModalDialog;
-using Dranetia.Phoenix.Common.Version;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Util;
 using Dranetia.Serenity.Exceptions;

@@ -5,7 +5,6 @@ using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.Threading;
-using Dranetia.Phoenix.Shared.Dialogs;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Services.SSO;
 using Dranetia.Phoenix.UI.Util;

@@ -4,7 +4,6 @@ using Dranetia.Phoenix.Common.Networking;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.ViewModel;
-using Dranetia.Phoenix.Shared.Dialogs;
 using Dranetia.Phoenix.UI.Login.Components;
 using Dranetia.Phoenix.UI.Login.Messages;
 using Dranetia.Phoenix.UI.Monitors;

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using Dranetia.Phoenix.Common.Components;
 using Dranetia.Phoenix.Common.Threading;
-using Dranetia.Phoenix.UI.Playback.Streaming;
 
 namespace Dranetia.Phoenix.UI.Playback.Bookmarks
 {

@@ -17,7 +17,6 @@ using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.DataTypes.Enum;
 using Dranetia.Phoenix.Interfaces.Streaming;
-using Dranetia.Phoenix.Shared.Dialogs;
 using Dranetia.Phoenix.UI.Core;
 using Dranetia.Phoenix.UI.Login;
 using Dranetia.Phoenix.UI.Util;

@@ -1,14 +1,9 @@
 using GalaSoft.MvvmLight.Ioc;
 using Dranetia.Phoenix.Common.Components;
 using Dranetia.Phoenix.Common.Dialogs;
-using Dranetia.Phoenix.Common.Environment;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.Resources;
-using Dranetia.Phoenix.Common.Services.Diagnostics;
-using Dranetia.Phoenix.Common.Services.Localization;
-using Dranetia.Phoenix.UI.Components;
-using Dranetia.Phoenix.UI.Diagnostics;
 using Dranetia.Phoenix.UI.Services.SSO;
 using Dranetia.Phoenix.UI.ViewModel;
 using System;

@@ -13,7 +13,6 @@ using System.Windows;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Command;
 using Dranetia.Phoenix.Common.Constants;
-using Dranetia.Phoenix.Common.Trace;
 
 namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
 {

@@ -16,12 +16,9 @@ using Dranetia.Phoenix.Common.Commands;
 using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
-using Dranetia.Phoenix.Common.Helpers;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Resources;
-using Dranetia.Phoenix.Common.Utilities;
 using Dranetia.Phoenix.Shared.Util;
-using Dranetia.Phoenix.UI.Helpers;
 using Dranetia.Phoenix.UI.Login;
 using Dranetia.Phoenix.UI.Tab;
 using Dranetia.Phoenix.UI.Tab.Messages;
@@ -31,7 +28,6 @@ using Dranetia.Phoenix.UI.Util.DragDrop;
 using Dranetia.Phoenix.UI.Util.Messages;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Serenity.Interfaces.Custom;
-using Dranetia.Serenity.Logging;
 
 namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
 {

@@ -1,7 +1,5 @@
 using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.ViewModel;
-using Dranetia.Phoenix.Common.ViewModel.Commands;
-using Dranetia.Phoenix.Shared.Context;
 using Dranetia.Phoenix.UI.Prime.User;
 using Dranetia.Serenity.Interfaces;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.ViewModel;
 using Dranetia.Phoenix.Shared.Util;
-using Dranetia.Phoenix.UI.Prime.SourceList.DataSourceEdit;
 using Dranetia.Phoenix.UI.Util;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Serenity.Interfaces;

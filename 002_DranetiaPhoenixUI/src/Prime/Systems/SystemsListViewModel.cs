@@ -27,7 +27,6 @@ using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.UI.Login;
 using Dranetia.Phoenix.UI.Login.Messages;
 using Dranetia.Phoenix.UI.Messages;
-using Dranetia.Phoenix.UI.Plugins;
 using Dranetia.Phoenix.UI.Prime.Configuration;
 using Dranetia.Phoenix.UI.Properties;
 using Dranetia.Phoenix.UI.Services.SSO;

@@ -5,9 +5,7 @@ using Dranetia.Phoenix.Interfaces.User;
 using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Extensions.User;
 using Dranetia.Phoenix.Common.Extensions;
-using Dranetia.Phoenix.Shared.Util.ManagersAndHelpers.Siamese;
 using Dranetia.Serenity;
-using Dranetia.Phoenix.Platform.TokenProvider.Core.Interfaces;
 using Dranetia.Phoenix.UI.Util;
 
 namespace Dranetia.Phoenix.UI.Prime.User

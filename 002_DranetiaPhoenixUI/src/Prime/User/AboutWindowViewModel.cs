@@ -10,7 +10,6 @@ using System.Windows;
 using GalaSoft.MvvmLight.Command;
 using NodaTime.Extensions;
 using Dranetia.Phoenix.Common;
-using Dranetia.Phoenix.Common.Configuration;
 using Dranetia.Phoenix.Common.Converters;
 using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.Common.Events;
@@ -23,7 +22,6 @@ using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.Windows;
 using Dranetia.Phoenix.PluginHost.Host;
 using Dranetia.Phoenix.Services;
-using Dranetia.Phoenix.Services.Dialog;
 using Dranetia.Phoenix.UI.Login;
 using Dranetia.Phoenix.UI.Prime.PluginsList;
 using Dranetia.Phoenix.UI.Util;
@@ -32,7 +30,6 @@ using Dranetia.Serenity.Interfaces;
 using Humanizer;
 using Dranetia.Phoenix.Common.Services.ModalDialog;
 using Dranetia.Phoenix.Interfaces;
-using Dranetia.Phoenix.Shared.Dialogs;
 
 namespace Dranetia.Phoenix.UI.Prime.User
 {

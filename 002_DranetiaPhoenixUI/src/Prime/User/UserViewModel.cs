@@ -17,7 +17,6 @@ using Dranetia.Phoenix.UI.Login;
 using Dranetia.Phoenix.UI.Login.Messages;
 using Dranetia.Phoenix.UI.Prime.Configuration;
 using Dranetia.Phoenix.UI.Prime.Salvo.SavedViews;
-using Dranetia.Phoenix.UI.Security;
 using Dranetia.Phoenix.UI.Tags;
 using Dranetia.Phoenix.UI.Util;
 using Dranetia.Phoenix.UI.View;

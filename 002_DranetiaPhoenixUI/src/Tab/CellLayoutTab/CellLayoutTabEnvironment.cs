@@ -1,5 +1,4 @@
 using Dranetia.Phoenix.UI.Tab.Capabilities;
-using Dranetia.Phoenix.Common.Helpers;
 using Dranetia.Phoenix.UI.Tab.CellLayoutTab.Capabilities;
 
 namespace Dranetia.Phoenix.UI.Tab.CellLayoutTab

@@ -1,5 +1,4 @@
 using System;
-using Dranetia.Phoenix.Common.Diagnostics;
 using Dranetia.Phoenix.UI.Properties;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

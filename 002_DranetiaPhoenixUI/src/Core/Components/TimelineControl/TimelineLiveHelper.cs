@@ -2,7 +2,6 @@ using System.Windows;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.UI.Playback.Managers;
-using Dranetia.Phoenix.UI.Playback.StreamProviders;
 
 namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
 {

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Dranetia.Phoenix.Common.Logging;
-using Dranetia.Phoenix.Common.ModelEx;
 using Dranetia.Phoenix.Common.Playback.Scrubber.View;
 using Dranetia.Phoenix.Common.Playback.Scrubber.ViewModel;
 using Dranetia.Phoenix.Common.ViewModel;

@@ -1,13 +1,9 @@
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.Playback;
-using Dranetia.Phoenix.Common.Playback.Metadata;
 using Dranetia.Phoenix.Common.Playback.Scrubber.ViewModel;
 using Dranetia.Phoenix.Common.Threading;
-using Dranetia.Phoenix.Shared.Models.Cell.Player;
 using Dranetia.Phoenix.UI.Cell.Models;
-using Dranetia.Phoenix.UI.Cell.Models.Analytics;
-using Dranetia.Phoenix.UI.Playback.BookmarkText;
 using Dranetia.Phoenix.UI.Playback.Bookmarks;
 using Dranetia.Phoenix.UI.Playback.Managers;
 using System;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.UI.Tab;
-using Dranetia.Phoenix.UI.ViewModel.Tab;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Serenity.Resources;

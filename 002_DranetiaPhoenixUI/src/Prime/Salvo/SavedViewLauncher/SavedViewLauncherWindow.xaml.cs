@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Resources;
-using Dranetia.Phoenix.UI.Prime.Salvo.SavedViewLauncher.Presenters;
-using Dranetia.Phoenix.UI.ViewModel.Overlay.Salvo.SavedViewLauncher;
 
 namespace Dranetia.Phoenix.UI.Prime.Salvo.SavedViewLauncher
 {

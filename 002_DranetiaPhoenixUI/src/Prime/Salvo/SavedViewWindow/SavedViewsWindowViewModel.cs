@@ -16,7 +16,6 @@ using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Prime.Salvo.Models;
-using Dranetia.Phoenix.UI.Prime.Salvo.Notification;
 using Dranetia.Phoenix.UI.Tab;
 using Dranetia.Phoenix.UI.Util;
 using Dranetia.Phoenix.UI.Util.Keyboard;

@@ -1,5 +1,4 @@
 using Dranetia.Phoenix.UI.Properties;
-using Dranetia.Phoenix.UI.Shell;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
