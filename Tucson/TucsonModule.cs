@@ -1,3 +1,4 @@
+using Dranetia.Phoenix.Common.Infrastructure;
 using Unity;
 using Unity.Lifetime;
 using Dranetia.Phoenix.UI.Tucson.Core;
@@ -9,9 +10,16 @@ namespace Dranetia.Phoenix.UI.Tucson
     /// Registers the video engine's shared parts. Outside the main client (inPhoenixMode false) the engine serves one
     /// program alone.
     /// </summary>
-    public class TucsonModule
+    public class TucsonModule : IModule
     {
         private readonly bool _inPhoenixMode;
+
+        /// <summary>
+        /// The main client's registration (Bootstrapper.RegisterModule).
+        /// </summary>
+        public TucsonModule() : this(true)
+        {
+        }
 
         public TucsonModule(bool inPhoenixMode)
         {
@@ -24,6 +32,7 @@ namespace Dranetia.Phoenix.UI.Tucson
             container.RegisterType<ITucsonConfig, TucsonConfig>(new ContainerControlledLifetimeManager());
             container.RegisterType<IMonitorConfigRepository, MonitorConfigRepository>(new ContainerControlledLifetimeManager());
             container.RegisterType<IAudioPlayer, AudioPlayer>();
+            container.RegisterType<IDecoderFactory, DecoderFactory>(new ContainerControlledLifetimeManager());
         }
     }
 }

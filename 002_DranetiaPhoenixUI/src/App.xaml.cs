@@ -18,7 +18,6 @@ using Dranetia.Phoenix.DataTypes.Enum;
 using Dranetia.Phoenix.UI.Login;
 using Dranetia.Phoenix.UI.MainWindow;
 using Dranetia.Phoenix.UI.Modules;
-using Dranetia.Phoenix.UI.Modules.Device;
 using Dranetia.Phoenix.UI.Properties;
 using Dranetia.Phoenix.UI.Tucson;
 using Dranetia.Phoenix.UI.Tucson.Core;
@@ -57,6 +56,8 @@ namespace Dranetia.Phoenix.UI {
         [System.STAThreadAttribute()]
         [System.LoaderOptimizationAttribute(System.LoaderOptimization.MultiDomainHost)]
         protected override async void OnStartup(StartupEventArgs e) {
+            AppDomain.CurrentDomain.UnhandledException += OnAppDomainUnhandledException;
+            TaskScheduler.UnobservedTaskException += OnUnobservedTaskException;
             PhoenixStrings.Culture = new CultureSelector().SetCulture();
             SerenityApplicationSettings.Initialize(true, true, Settings.Default.UseDeprecatedPtzClient);
 
@@ -66,7 +67,7 @@ namespace Dranetia.Phoenix.UI {
             base.OnStartup(e);
 
             // Changed default frame rate from 60 fps to 30 fps.
-            Timeline.DesiredFrameRateProperty.OverrideMetadata(typeof(Timeline), 
+            System.Windows.Media.Animation.Timeline.DesiredFrameRateProperty.OverrideMetadata(typeof(System.Windows.Media.Animation.Timeline), 
                 new FrameworkPropertyMetadata { DefaultValue = 30 });
 
             // Because OnStartup is async void, these lines run only after the window manager's
@@ -122,7 +123,7 @@ namespace Dranetia.Phoenix.UI {
                 .RegisterModule<TucsonModule>()
                 .RegisterModule<CommonServicesModule>();
             
-            if (configurationModel.WorkstationMode == WorkstationModeOption.SharedDisplay) {
+            if (configurationModel.WorkstationMode == WorkstationModeOption.SharedDisplayMode) {
                 // Bootstrap Shared Display modules
                 bootstrapper.RegisterModule<SharedDisplayModule>();
             } else {
@@ -149,7 +150,7 @@ namespace Dranetia.Phoenix.UI {
             var globalWindowManager = ServiceLocator.Current.GetInstance<IGlobalWindowManager>();
             globalWindowManager.WorkstationName = configurationModel.WorkstationName;
 
-            if (configurationModel != null && configurationModel.WorkstationMode == WorkstationModeOption.SharedDisplay) {
+            if (configurationModel != null && configurationModel.WorkstationMode == WorkstationModeOption.SharedDisplayMode) {
                 globalWindowManager.IsSharedDisplayMode = true;
                 ConfigurationFileHelper.MigrateSharedDisplayNumberIfNeeded(configurationModel);
                 // In shared-display mode the global handler is detached, so dispatcher exceptions

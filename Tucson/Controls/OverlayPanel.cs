@@ -11,7 +11,7 @@ namespace Dranetia.Phoenix.UI.Tucson.Controls
     /// The element a cell's video and its overlays are drawn on. The renderer is a stand-in, so it shows its
     /// children only; it keeps the crop of the video and the window the video goes to.
     /// </summary>
-    public class OverlayPanel : Grid, IElement
+    public class OverlayPanel : Grid, IOverlayPanel, IVideoable, IOverlayable, IDisposable
     {
         private bool _isHidden;
 
@@ -43,6 +43,51 @@ namespace Dranetia.Phoenix.UI.Tucson.Controls
         public void OnVideoMoved()
         {
             InvalidateArrange();
+        }
+
+        /// <summary>
+        /// The stand-in renderer draws video and overlays on the panel itself.
+        /// </summary>
+        public IVideoable Video => this;
+
+        public IOverlayable Overlay => this;
+
+        public FrameworkElement Visual => this;
+
+        public bool IsReady => IsLoaded;
+
+        /// <summary>
+        /// Whether the still of the last frame covers the video (while a sequence reloads it).
+        /// </summary>
+        public bool IsSwapImageShown { get; private set; }
+
+        public void OnUpdateRequested(object requester)
+        {
+            InvalidateVisual();
+        }
+
+        public void UpdateSwapImage()
+        {
+            InvalidateVisual();
+        }
+
+        public void ShowSwapImage()
+        {
+            IsSwapImageShown = true;
+        }
+
+        public void HideSwapImage()
+        {
+            IsSwapImageShown = false;
+        }
+
+        /// <summary>
+        /// Lets go of the view model and the children once the cell view is done with the panel.
+        /// </summary>
+        public void Dispose()
+        {
+            DataContext = null;
+            Children.Clear();
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the video engine's audio renderer: a plain replacement that lets the client's code run.
 using System.Threading.Tasks;
 using Dranetia.Phoenix.DataTypes.Streaming;
+using Dranetia.Phoenix.Interfaces.Streaming;
 
 namespace Dranetia.Phoenix.UI.Tucson.Core
 {
@@ -18,15 +19,19 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
 
         public PlayParameter PlayParameter { get; private set; }
 
+        public AudioModel AudioModel { get; private set; }
+
         public Task LoadNewSource(string uri, ProtocolType protocol)
         {
             Source = uri;
+            AudioModel = uri == null ? null : new AudioModel(uri);
             return Task.CompletedTask;
         }
 
         public Task UnloadSource()
         {
             Source = null;
+            AudioModel = null;
             PlayParameter = null;
             return Task.CompletedTask;
         }

@@ -11,5 +11,10 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
         }
 
         public string Id { get; }
+
+        /// <summary>
+        /// The monitor the decoder shows video on.
+        /// </summary>
+        public Configuration.MonitorInfo Monitor { get; set; }
     }
 }

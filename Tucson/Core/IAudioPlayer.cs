@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using Dranetia.Phoenix.DataTypes.Streaming;
+using Dranetia.Phoenix.Interfaces.Streaming;
 
 namespace Dranetia.Phoenix.UI.Tucson.Core
 {
@@ -11,6 +12,11 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
         bool IsLoaded { get; }
 
         bool IsMuted { get; }
+
+        /// <summary>
+        /// The loaded source; null when none is.
+        /// </summary>
+        AudioModel AudioModel { get; }
 
         Task LoadNewSource(string uri, ProtocolType protocol);
 

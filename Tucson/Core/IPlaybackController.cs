@@ -28,5 +28,26 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
         Task StepForward(Instant stepToTime);
 
         Task StepBackward(Instant stepToTime);
+
+        /// <summary>
+        /// The media time the video is at now.
+        /// </summary>
+        Instant GetCurrentPlaybackTime();
+
+        Task Play(Instant time, double speed, bool waitForOut);
+
+        Task GoLive();
+
+        /// <summary>
+        /// Playback has reached a stretch with no recording; ExitGap when it has passed.
+        /// </summary>
+        Task EnterGap();
+
+        Task ExitGap();
+
+        /// <summary>
+        /// Low latency trades smoothness for delay (used while steering a PTZ camera).
+        /// </summary>
+        Task SetLowLatencyMode(bool isLowLatency);
     }
 }

@@ -1,6 +1,10 @@
 // Stand-in for the starter of the video engine's processes: a plain replacement that lets the client's code run.
+using System.Collections.Generic;
 using System.Threading.Tasks;
+using Size = System.Windows.Size;
 using Dranetia.Phoenix.Common.Logging;
+using Dranetia.Phoenix.Common.Windows;
+using Duration = NodaTime.Duration;
 
 namespace Dranetia.Phoenix.UI.Tucson.Core
 {
@@ -9,7 +13,51 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
     /// </summary>
     public class Orchestrator : IOrchestrator
     {
+        private readonly IDecoderFactory _decoderFactory;
+        private readonly List<ILayer> _layers = new List<ILayer>();
+
+        public Orchestrator(IDecoderFactory decoderFactory)
+        {
+            _decoderFactory = decoderFactory;
+        }
+
         public bool IsStarted { get; private set; }
+
+        public bool HasEnhancedDecoders => _decoderFactory.HasEnhancedDecoders;
+
+        /// <summary>
+        /// The stand-in engine draws no graphics, so a layer is always clear.
+        /// </summary>
+        public void ClearGraphicLayer(int layerId)
+        {
+        }
+
+        public void Register(ILayer layer)
+        {
+            lock (_layers)
+            {
+                if (layer != null && !_layers.Contains(layer))
+                {
+                    _layers.Add(layer);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The stand-in's decoders draw at their monitor's resolution: none mismatched.
+        /// </summary>
+        public Task<IDictionary<DecoderBase, Size>> GetMismatchedDecoderResolutions()
+        {
+            return Task.FromResult<IDictionary<DecoderBase, Size>>(new Dictionary<DecoderBase, Size>());
+        }
+
+        /// <summary>
+        /// The stand-in's decoders run on the workstation's clock: none diverges.
+        /// </summary>
+        public Task<IDictionary<int, Duration>> GetDecodersWithDivergentTime(Duration maximumDivergence)
+        {
+            return Task.FromResult<IDictionary<int, Duration>>(new Dictionary<int, Duration>());
+        }
 
         public Task StartAsync(string arguments)
         {

@@ -29,6 +29,46 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
 
         public PlayParameter LastRequestedPlayParameter { get; private set; }
 
+        public bool IsLowLatency { get; private set; }
+
+        public bool IsInGap { get; private set; }
+
+        public Instant GetCurrentPlaybackTime()
+        {
+            return LastRequestedPlayParameter.GetCurrentPlaybackTime(_clock);
+        }
+
+        public Task Play(Instant time, double speed, bool waitForOut)
+        {
+            return Apply(new PlayParameter(speed, time, _clock.GetCurrentInstant(), DecoderOperation.Play, speed));
+        }
+
+        public Task GoLive()
+        {
+            var live = PlayParameter.CreateLivePlayParameter(0);
+            live.Time = _clock.GetCurrentInstant();
+            live.RequestTime = live.Time;
+            return Apply(live);
+        }
+
+        public Task EnterGap()
+        {
+            IsInGap = true;
+            return Task.CompletedTask;
+        }
+
+        public Task ExitGap()
+        {
+            IsInGap = false;
+            return Task.CompletedTask;
+        }
+
+        public Task SetLowLatencyMode(bool isLowLatency)
+        {
+            IsLowLatency = isLowLatency;
+            return Task.CompletedTask;
+        }
+
         public Task Play(PlayParameter playParameter, bool synchronize)
         {
             return Apply(playParameter.MakeCopy());

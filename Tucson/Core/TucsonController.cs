@@ -1,9 +1,13 @@
 // Stand-in for a video of the video engine (decoder and renderer): a plain replacement that lets the client's code run.
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using Functional.Option;
 using NodaTime;
+using Dranetia.Phoenix.DataTypes.Overlays;
 using Dranetia.Phoenix.DataTypes.Streaming;
 using Dranetia.Phoenix.DataTypes.Video;
 using Dranetia.Phoenix.Interfaces.Devices;
@@ -23,6 +27,11 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
         private readonly ITimestampProvider _timestampProvider;
         private readonly PlaybackController _playbackController;
         private readonly Timer _clockTimer;
+        private readonly TaskCompletionSource<bool> _videoAdded = new TaskCompletionSource<bool>();
+        private readonly Dictionary<string, OverlayDrawing> _overlays = new Dictionary<string, OverlayDrawing>();
+        private readonly Instant _createdAt;
+        private bool _isSelfDowngraded;
+        private bool _isPartOfSyncPlaybackGroup;
 
         public TucsonController(VideoEndPoint endPoint, PlayParameter startParameter, VideoConfiguration configuration,
             IReceiveStreamMessages receiver, IAudioPlayer audioPlayer, ITimestampProvider timestampProvider, IClock clock)
@@ -35,6 +44,7 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
             _clock = clock;
             _timestampProvider = timestampProvider;
             _playbackController = new PlaybackController(startParameter, clock, OnPosition);
+            _createdAt = clock.GetCurrentInstant();
             // While playing, the media time reached is reported ten times a second.
             _clockTimer = new Timer(_ => ReportPlayingPosition(), null, TimeSpan.FromMilliseconds(100), TimeSpan.FromMilliseconds(100));
             if (configuration != null && configuration.PipelineType != PipelineType.None)
@@ -74,10 +84,223 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
 
         public bool IsDisposed { get; private set; }
 
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// Completes once the controller was given the element its video is drawn on.
+        /// </summary>
+        public Task VideoAdded => _videoAdded.Task;
+
+        public ElementCreationMonitor ElementCreationMonitor { get; private set; }
+
+        public bool IsStopped { get; private set; }
+
+        public bool IsSpinnerShown { get; private set; }
+
+        public bool IsLiveTimestampEnabled { get; private set; }
+
+        public bool IsLatencyMeasurementToolShown { get; private set; }
+
+        /// <summary>
+        /// The ONVIF analytics overlays drawn: active overlays, bounding boxes, detection zones,
+        /// counting lines and counts.
+        /// </summary>
+        public (bool Active, bool BoundingBoxes, bool DetectionZones, bool CountingLines, bool CountingLineCounts) OnvifAnalyticsOverlays { get; private set; }
+
+        /// <summary>
+        /// When the PTZ of the camera last started (true) or stopped moving.
+        /// </summary>
+        public (bool Started, Instant Time)? LastPtzMovement { get; private set; }
+
+        public IReadOnlyDictionary<string, OverlayDrawing> Overlays => _overlays;
+
+        /// <summary>
+        /// The stand-in shows its video on the client's own screen, never on an enhanced decoder.
+        /// </summary>
+        public bool IsDisplayedLocally => true;
+
+        public bool IsDisplayedOnEnhancedDecoder => false;
+
+        /// <summary>
+        /// Nothing is buffered ahead, so the buffer always counts as full.
+        /// </summary>
+        public int BufferingPercent => 100;
+
+        public bool IsSelfDowngraded
+        {
+            get => _isSelfDowngraded;
+            private set
+            {
+                if (_isSelfDowngraded != value)
+                {
+                    _isSelfDowngraded = value;
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsSelfDowngraded)));
+                }
+            }
+        }
+
+        public bool IsPartOfSyncPlaybackGroup
+        {
+            get => _isPartOfSyncPlaybackGroup;
+            private set
+            {
+                if (_isPartOfSyncPlaybackGroup != value)
+                {
+                    _isPartOfSyncPlaybackGroup = value;
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsPartOfSyncPlaybackGroup)));
+                }
+            }
+        }
+
+        public bool IsLive()
+        {
+            return _playbackController.LastRequestedPlayParameter.IsLive();
+        }
+
+        /// <summary>
+        /// Moves the video to the monitor's element; the video counts as added once that element exists.
+        /// </summary>
+        public void SwitchElement(ElementCreationMonitor elementCreationMonitor)
+        {
+            ElementCreationMonitor = elementCreationMonitor;
+            elementCreationMonitor?.ElementCreated.ContinueWith(t => _videoAdded.TrySetResult(true), TaskContinuationOptions.OnlyOnRanToCompletion);
+        }
+
+        public Task Stop()
+        {
+            IsStopped = true;
+            PlayParameter current = _playbackController.LastRequestedPlayParameter;
+            return _playbackController.Pause(current.GetCurrentPlaybackTime(_clock));
+        }
+
+        public Task ShowHideSpinner(bool show)
+        {
+            IsSpinnerShown = show;
+            return Task.CompletedTask;
+        }
+
+        public void EnableDisableLiveTimestamp(bool enable)
+        {
+            IsLiveTimestampEnabled = enable;
+        }
+
+        public void ShowLatencyMeasurementTool(bool show)
+        {
+            IsLatencyMeasurementToolShown = show;
+        }
+
+        public void ConfigureOnvifAnalyticsOverlays(bool? showActiveOverlays, bool? showBoundingBoxes, bool? showDetectionZones,
+            bool? showCountingLines, bool? showCountingLineCounts)
+        {
+            var current = OnvifAnalyticsOverlays;
+            OnvifAnalyticsOverlays = (showActiveOverlays ?? current.Active, showBoundingBoxes ?? current.BoundingBoxes,
+                showDetectionZones ?? current.DetectionZones, showCountingLines ?? current.CountingLines,
+                showCountingLineCounts ?? current.CountingLineCounts);
+        }
+
+        public void NotifyPtzStartedOrStopped(bool started, Instant time)
+        {
+            LastPtzMovement = (started, time);
+        }
+
+        public void JoinSyncPlaybackGroup()
+        {
+            IsPartOfSyncPlaybackGroup = true;
+        }
+
+        public void LeaveSyncPlaybackGroup()
+        {
+            IsPartOfSyncPlaybackGroup = false;
+        }
+
+        public Task EnterGap()
+        {
+            return _playbackController.EnterGap();
+        }
+
+        public Task ExitGap()
+        {
+            return _playbackController.ExitGap();
+        }
+
+        /// <summary>
+        /// Switches to the lighter stream (the controller's own choice when the client is overloaded).
+        /// </summary>
+        public Task DowngradeVideoQuality()
+        {
+            IsSelfDowngraded = true;
+            return Task.CompletedTask;
+        }
+
+        public Task UpgradeVideoQuality()
+        {
+            IsSelfDowngraded = false;
+            return Task.CompletedTask;
+        }
+
+        public Task RestoreVideoQuality()
+        {
+            IsSelfDowngraded = false;
+            return Task.CompletedTask;
+        }
+
+        public Task DrawOverlay(OverlayDrawing overlay)
+        {
+            lock (_overlays)
+            {
+                _overlays[overlay.OverlayId] = overlay;
+            }
+            return Task.CompletedTask;
+        }
+
+        public Task UpdateOverlay(OverlayDrawing overlay)
+        {
+            return DrawOverlay(overlay);
+        }
+
+        public Task<bool> RemoveOverlay(string overlayId)
+        {
+            lock (_overlays)
+            {
+                return Task.FromResult(overlayId != null && _overlays.Remove(overlayId));
+            }
+        }
+
+        public Task RemoveAllOverlays()
+        {
+            lock (_overlays)
+            {
+                _overlays.Clear();
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The stand-in decodes nothing: while playing it reports its nominal frame rate and the frames that
+        /// rate gives since the call-up, and nothing received over the network.
+        /// </summary>
+        public Task<Option<VideoStatistics>> GetVideoStats(bool includeCallupTiming)
+        {
+            if (IsDisposed)
+            {
+                return Task.FromResult(Option<VideoStatistics>.None);
+            }
+
+            bool playing = !_playbackController.LastRequestedPlayParameter.IsPaused() && !IsStopped;
+            double frameRate = playing ? TimeSpan.TicksPerSecond / (double)Dranetia.Phoenix.UI.Tucson.Core.PlaybackController.FrameInterval.BclCompatibleTicks : 0;
+            Instant now = _clock.GetCurrentInstant();
+            int decodedFrames = (int)((now - _createdAt).TotalSeconds * frameRate);
+            CallupTiming callupTiming = includeCallupTiming ? new CallupTiming(_createdAt, now) : null;
+            var stats = new VideoStatistics(0, 0, false, 0, decodedFrames, false, callupTiming, 0,
+                new Framerates(frameRate, frameRate), new DisplayJitter(0, 0));
+            return Task.FromResult(Option.Create(stats));
+        }
+
         public VideoDetail GetVideoDetail()
         {
             Instant lastFrame = _playbackController.LastRequestedPlayParameter.GetCurrentPlaybackTime(_clock);
-            return new VideoDetail(lastFrame, 30, Size.Empty);
+            Uri.TryCreate(EndPoint?.Uri ?? string.Empty, UriKind.Absolute, out Uri url);
+            return new VideoDetail(lastFrame, 30, Size.Empty) { Url = url };
         }
 
         public Task UpdateVideoInformation(CancellationToken cancellationToken = default(CancellationToken))
@@ -90,9 +313,9 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
             return videoId == Id;
         }
 
-        public void Reset()
+        public Task Reset()
         {
-            _playbackController.Play(_playbackController.LastRequestedPlayParameter, false);
+            return _playbackController.Play(_playbackController.LastRequestedPlayParameter, false);
         }
 
         public void Rotate(VideoRotation rotation)
@@ -126,6 +349,7 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
         public Task DisposeAsync()
         {
             IsDisposed = true;
+            _videoAdded.TrySetCanceled();
             _clockTimer.Dispose();
             return Task.CompletedTask;
         }

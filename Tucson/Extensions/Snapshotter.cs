@@ -9,6 +9,7 @@ using System.Windows.Media.Imaging;
 using NodaTime;
 using Dranetia.Phoenix.Interfaces.Ptz;
 using Dranetia.Phoenix.UI.Tucson.Core;
+using Dranetia.Serenity.Interfaces.Custom;
 
 namespace Dranetia.Phoenix.UI.Tucson.Extensions
 {
@@ -19,11 +20,15 @@ namespace Dranetia.Phoenix.UI.Tucson.Extensions
     {
         private readonly ITucsonController _controller;
 
-        public Snapshotter(ITucsonController controller, string directory)
+        /// <summary>
+        /// Snapshots go to the folder the user chose in the preferences (none without preferences).
+        /// </summary>
+        public Snapshotter(ITucsonController controller, ISerPhxUserPreferences userPreferences)
         {
             _controller = controller;
-            Directory = directory;
+            Directory = userPreferences?.SnapshotFolderPath;
         }
+
 
         public string Directory { get; }
 
@@ -31,6 +36,27 @@ namespace Dranetia.Phoenix.UI.Tucson.Extensions
         {
             SnapshotInfo info = await _controller.TakeStreamSnapshot(cancellationToken).ConfigureAwait(false);
             return info?.Path;
+        }
+
+        /// <summary>
+        /// A still of the video with the caption (and the frame's time) written on it; null when there
+        /// is no frame to take.
+        /// </summary>
+        public async Task<BitmapSource> TakeSnapshotAsync(CancellationToken cancellationToken, string caption)
+        {
+            SnapshotInfo info = await _controller.TakeStreamSnapshot(cancellationToken);
+            if (info?.Path == null || !File.Exists(info.Path))
+            {
+                return null;
+            }
+
+            var image = new BitmapImage();
+            image.BeginInit();
+            image.CacheOption = BitmapCacheOption.OnLoad;
+            image.UriSource = new Uri(info.Path);
+            image.EndInit();
+            image.Freeze();
+            return DrawOverlayOnImage(image, caption, info.Time, Brushes.Black);
         }
 
         /// <summary>

@@ -24,5 +24,16 @@ namespace Dranetia.Phoenix.UI.Tucson.Properties
             get => (ushort)this[nameof(SysPort)];
             set => this[nameof(SysPort)] = value;
         }
+
+        /// <summary>
+        /// How far behind now live video is asked for, in milliseconds.
+        /// </summary>
+        [UserScopedSetting]
+        [DefaultSettingValue("0")]
+        public int LiveBuffer
+        {
+            get => (int)this[nameof(LiveBuffer)];
+            set => this[nameof(LiveBuffer)] = value;
+        }
     }
 }

@@ -36,5 +36,30 @@ namespace Functional.Option
         {
             return value == null ? None : new Option<T>(value);
         }
+
+        public static implicit operator Option<T>(OptionNone none)
+        {
+            return None;
+        }
+
+        /// <summary>
+        /// The result of some(value) when there is a value, else of none().
+        /// </summary>
+        public TResult Match<TResult>(System.Func<TResult> none, System.Func<T, TResult> some)
+        {
+            return HasValue ? some(_value) : none();
+        }
+
+        public void Match(System.Action none, System.Action<T> some)
+        {
+            if (HasValue)
+            {
+                some(_value);
+            }
+            else
+            {
+                none();
+            }
+        }
     }
 }

@@ -10,5 +10,7 @@ namespace Functional.Option
         {
             return value;
         }
+
+        public static OptionNone None => default(OptionNone);
     }
 }

@@ -24,6 +24,11 @@ namespace GongSolutions.Wpf.DragDrop
 
         UIElement VisualTargetItem { get; }
 
+        /// <summary>
+        /// How the items of the target are laid out, which decides where an insert is drawn.
+        /// </summary>
+        System.Windows.Controls.Orientation VisualTargetOrientation { get; }
+
         Type DropTargetAdorner { get; set; }
 
         DragDropEffects Effects { get; set; }

@@ -35,6 +35,8 @@ namespace Dranetia.Phoenix.Tests.ExportPlayer
             public void Dispatch(Action action) => action();
 
             public T Dispatch<T>(Func<T> func) => func();
+
+            public System.Windows.Threading.Dispatcher UnderlyingDispatcher => null;
         }
 
         private sealed class Cell : IHaveTucsonController

@@ -32,7 +32,6 @@ using Dranetia.Phoenix.UI.Properties;
 using GalaSoft.MvvmLight.Messaging;
 using static Dranetia.Phoenix.Shared.Alerts.WebSocketManager;
 using Newtonsoft.Json.Linq;
-using static Dranetia.Phoenix.Shared.SpillGuardConstants;
 using System.Diagnostics;
 
 
@@ -943,7 +942,7 @@ namespace Dranetia.Phoenix.UI.Alerts
 
             // Query results are flagged as a linear process so the sound manager can treat the
             // retroactive catch-up differently from live events.
-            _alertSoundManager.AlertAdded(alert, isLinearProcess: (eventSource == EventSource.QUERY_REQUEST));
+            _alertSoundManager.AlertAdded(alert, isFromRetroactiveQuery: (eventSource == EventSource.QUERY_REQUEST));
             AlertUpdated(alert, isNew: true, isSnoozeChanged: false, isSuppressedChanged: false); // this needs to be last so event metadata is set correctly from subclasses
 
             return alert;

@@ -28,6 +28,11 @@ namespace Dranetia.Phoenix.UI.Cell
         /// <summary>
         /// The cell (this) already contains asset, but another cell contains the asset being dragged into cell (this).
         /// </summary>
-        Swapped
+        Swapped,
+
+        /// <summary>
+        /// The cell can take a drop: it is empty.
+        /// </summary>
+        Available = Empty
     }
 }

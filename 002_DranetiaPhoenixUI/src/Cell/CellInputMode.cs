@@ -18,6 +18,11 @@ namespace Dranetia.Phoenix.UI.Cell
         /// <summary>
         /// Asks the device to provide input for playback operations.
         /// </summary>
-        PlaybackInputMode
+        PlaybackInputMode,
+
+        /// <summary>
+        /// Live video with input going to navigation, as a monitor wall cell starts.
+        /// </summary>
+        LiveVideoMode = NavigationInputMode
     }
 }

@@ -15,6 +15,7 @@ using System.Windows.Data;
 using Panel = System.Windows.Controls.Panel;
 using System.Windows.Threading;
 using Dranetia.Phoenix.Common.Logging;
+using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
 
 namespace Dranetia.Phoenix.UI.Cell
 {

@@ -64,6 +64,8 @@ using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Serenity.Resources.Custom.Messages;
 using Timer = System.Timers.Timer;
+using Dranetia.Phoenix.Common.Components.ComboBoxes;
+using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
 
 namespace Dranetia.Phoenix.UI.Cell
 {
@@ -360,7 +362,7 @@ namespace Dranetia.Phoenix.UI.Cell
             Messenger.Default.Send(new NewTabWindowMessage(newDropWindowCoords, null, null, this, null, null, null, null, null, LaunchContentSourceTriggerType.DRAG_AND_DROP));
         }
 
-        public async Task<bool> MonitorExists(int monitorNumber, int? cellIndex)
+        public async Task<bool> MonitorExists(int monitorNumber, int? cellIndex = null)
         {
             bool exists = false;
             // With a cell index, the check is for that cell of the monitor; otherwise only the
@@ -1579,7 +1581,7 @@ namespace Dranetia.Phoenix.UI.Cell
             var tabViewModel = ParentTabViewModel;
             // A 1x1 layout has nothing to maximize into. A cell that is already maximized stays
             // allowed, so it can still be restored.
-            if (tabViewModel == null || tabViewModel.CurrentLayout.ID == LayoutType.OneByOne.ToString() && !IsMaximizedCellActivated)
+            if (tabViewModel == null || tabViewModel.CurrentLayout.ID == LayoutType.ONE_CELL.ToString() && !IsMaximizedCellActivated)
             {
                 return false;
             }
@@ -1602,7 +1604,7 @@ namespace Dranetia.Phoenix.UI.Cell
                 return;
             }
 
-            if (tabViewModel.CurrentLayout.ID == LayoutType.OneByOne.ToString() && !IsMaximizedCellActivated)
+            if (tabViewModel.CurrentLayout.ID == LayoutType.ONE_CELL.ToString() && !IsMaximizedCellActivated)
             {
                 return;
             }

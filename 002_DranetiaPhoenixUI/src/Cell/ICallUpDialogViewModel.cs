@@ -1,6 +1,7 @@
 using Dranetia.Serenity.Interfaces;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
+using Dranetia.Phoenix.Common.Components.ComboBoxes;
 
 namespace Dranetia.Phoenix.UI.Cell
 {
@@ -13,7 +14,7 @@ namespace Dranetia.Phoenix.UI.Cell
         /// <summary>
         /// cellIndex is nullable, so the check can be made for a monitor without naming a cell.
         /// </summary>
-        Task<bool> MonitorExists(int monitorNumber, int? cellIndex);
+        Task<bool> MonitorExists(int monitorNumber, int? cellIndex = null);
         Task<bool> CanEditMonitor(int monitorNumber);
 
         bool ShowSystemNames { get; }

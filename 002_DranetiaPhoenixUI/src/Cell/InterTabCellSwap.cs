@@ -152,7 +152,7 @@ namespace Dranetia.Phoenix.UI.Cell
 			
 			var playbackState = videoCell.SyncPlaybackManager.GetPlaybackState();
 			videoCell.CellInfo.SinglePlaybackState = playbackState;
-			videoCell.SyncPlaybackManager.LeaveSyncPlaybackGroup(videoCell, addPlaybackUpdates: true, useDefaultSpeed: true);
+			videoCell.SyncPlaybackManager.LeaveSyncPlaybackGroup(videoCell, true, true);
 			// The restore is started without waiting, so the swap goes on while it runs.
 			videoCell.RestoreSinglePlaybackState().RunAsync(); 
 		}

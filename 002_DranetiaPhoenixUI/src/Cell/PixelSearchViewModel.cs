@@ -20,6 +20,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using Dranetia.Phoenix.Common.Events;
+using Dranetia.Phoenix.Services.PixelSearch;
 
 namespace Dranetia.Phoenix.UI.Cell
 {

@@ -23,6 +23,8 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Media.Imaging;
 using System.Text.RegularExpressions;
+using Dranetia.Phoenix.UI.Tucson.Extensions;
+using Dranetia.Phoenix.Common.Threading.Tasks;
 
 namespace Dranetia.Phoenix.UI.Cell
 {
@@ -124,7 +126,7 @@ namespace Dranetia.Phoenix.UI.Cell
                     ), null, false, false)
                 , new DialogButtonCancel(PhoenixStrings.CancelButton));
 
-            _globalWindowManager.ShowConfirmationDialog(_configDialogViewModel, null);
+            _globalWindowManager.ShowConfirmationDialog(_configDialogViewModel);
         }
 
         private void OnUserLoggedOff(UserLogoffMessage msg)

@@ -43,6 +43,8 @@ namespace Dranetia.Phoenix.UI.Cell
         AssigningCellPlugin,
         ActivatingLinkedPtz,
         DeactivatingLinkedPtz,
-        AssigningMapToCell
+        AssigningMapToCell,
+        TurnLinkedPtzOn = ActivatingLinkedPtz,
+        TurnLinkedPtzOff = DeactivatingLinkedPtz
     }
 }

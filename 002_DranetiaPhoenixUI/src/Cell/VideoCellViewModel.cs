@@ -21,6 +21,7 @@ using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Phoenix.UI.Tucson.Controls;
 using Dranetia.Phoenix.UI.Cell.Plugin;
+using PropertyChanged;
 // ReSharper restore RedundantUsingDirective
 
 namespace Dranetia.Phoenix.UI.Cell

@@ -10,7 +10,6 @@ using System.Windows.Input;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using NodaTime;
-using Option;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Extensions;
@@ -44,6 +43,10 @@ using Dranetia.Phoenix.UI.Util.Shutdown;
 using Dranetia.Serenity.Exceptions;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
+using Dranetia.Phoenix.Interfaces.Overlays;
+using Dranetia.Phoenix.Interfaces.Streaming;
+using Dranetia.Phoenix.UI.Tucson.SourceManagers;
+using Dranetia.Phoenix.DataTypes.Streaming;
 
 namespace Dranetia.Phoenix.UI.Cell
 {
@@ -65,7 +68,7 @@ namespace Dranetia.Phoenix.UI.Cell
         IHaveAuxAndRelays,
         ICellAdvancedAnalyticsSupport
     {
-        public void OnVideoCellChange(double aspectRatio)
+        public void OnVideoCellChange(double aspectRatio = -1)
         {
             if (aspectRatio > 0)
             {
@@ -894,7 +897,7 @@ namespace Dranetia.Phoenix.UI.Cell
             try
             {
                 // Default to PTZ mode
-                if (DataSource.IsPTZ && !Util.Keyboard.KeysDown.IsAltKeyHeldDown())
+                if (DataSource.IsPTZ && !UI.Util.Keyboard.KeysDown.IsAltKeyHeldDown())
                 {
                     ActivatePtzCommand.Execute(null);
                 }

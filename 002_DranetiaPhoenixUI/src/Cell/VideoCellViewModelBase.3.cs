@@ -34,6 +34,8 @@ using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
 using System.Threading;
 using System.Threading.Tasks;
+using Dranetia.Phoenix.Common.Threading;
+using Dranetia.Phoenix.Common.Threading.Tasks;
 
 namespace Dranetia.Phoenix.UI.Cell
 {
@@ -403,7 +405,7 @@ namespace Dranetia.Phoenix.UI.Cell
                 if (playbackState.Speed > 0)
                 {
                     var date = playbackState.PlayParameter.Anchor.ToDateTimeUtc();
-                    _playbackManager.Seek(date, forceSeek: true);
+                    _playbackManager.Seek(date);
                 }
             }
             else

@@ -183,7 +183,7 @@ namespace Dranetia.Phoenix.UI.Cell
 
         protected void CellVcrControlsViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (string.Equals(e.PropertyName, nameof(VideoCellVcrControlsViewModel.JumpToTimePopupIsOpen)))
+            if (string.Equals(e.PropertyName, nameof(CellVcrControlsViewModel.JumpToTimePopupIsOpen)))
             {
                 Messenger.Default.Send(new JumpToTimePopupChangeMessage(CellVcrControlsViewModel.JumpToTimePopupIsOpen));
 
@@ -261,7 +261,7 @@ namespace Dranetia.Phoenix.UI.Cell
         private async Task ExecuteStorageSourceChangedCommand()
         {
             await UpdateDataSourceStorage(true);
-            await ReloadCellContentAsync(isStorageStateChanged: true);
+            await ReloadCellContentAsync();
         }
 
         private Task ExecuteRemoveSelfDowngradeCommand()
@@ -874,7 +874,7 @@ namespace Dranetia.Phoenix.UI.Cell
         {
             // The saved single state is removed after restoring so a later join backs up fresh
             // state.
-            await RestoreSinglePlaybackState(removeAfterRestore: true);
+            await RestoreSinglePlaybackState();
         }
 
         #endregion

@@ -49,6 +49,10 @@ using GalaSoft.MvvmLight.Ioc;
 using Application = System.Windows.Application;
 using Dranetia.Phoenix.UI.Cell.Helpers;
 using Dranetia.Phoenix.UI.Prime.Configuration;
+using Dranetia.Phoenix.Interfaces.Dimensions;
+using Dranetia.Phoenix.UI.Tucson.SourceManagers;
+using Dranetia.Phoenix.UI.Resources;
+using Dranetia.Phoenix.Common.Threading;
 
 namespace Dranetia.Phoenix.UI.Cell
 {
@@ -275,7 +279,7 @@ namespace Dranetia.Phoenix.UI.Cell
             }
             else if (msg.UserPreferenceName.Equals("ShowAdvancedAnalyticsActiveOverlays"))
             {
-                ApplyAdvancedAnalyticsSettings(showOverlays: (bool)msg.UserPreferenceValue);
+                ApplyAdvancedAnalyticsSettings(showActiveOverlays: (bool)msg.UserPreferenceValue);
             }
             base.UserPreferencesChangedHandler(msg);
         }

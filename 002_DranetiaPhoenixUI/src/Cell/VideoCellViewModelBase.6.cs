@@ -36,7 +36,6 @@ using Dranetia.Phoenix.UI.Util.Shutdown;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Serenity.Exceptions;
 using Dranetia.Serenity.Interfaces;
-using Phoenix.VideoXpert.Data.Ptz;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -46,7 +45,8 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using MouseButtons = Dranetia.Phoenix.Common.Types.MouseButtons;
+using Dranetia.Phoenix.UI.Tucson.SourceManagers;
+using Dranetia.Phoenix.Common.Threading;
 
 #endregion Using Directives
 
@@ -696,7 +696,7 @@ namespace Dranetia.Phoenix.UI.Cell
         /// <summary>
         /// -1 stands for "no controller".
         /// </summary>
-        int IHaveElement.ID => TucsonController?.Id ?? -1;
+        int IHaveElement.ID => (int?)TucsonController?.Id ?? -1;
 
         public bool IsCleaningUp { get; private set; }
 

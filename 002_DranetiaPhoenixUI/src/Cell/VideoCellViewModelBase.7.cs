@@ -37,12 +37,15 @@ using Dranetia.Phoenix.UI.Prime.SourceList;
 using Dranetia.Phoenix.UI.Tucson.Controls;
 using Dranetia.Phoenix.UI.Tucson.Core;
 using Dranetia.Phoenix.UI.Tucson.Core.Immersive;
+using Immersive = Dranetia.Phoenix.UI.Tucson.Core.Immersive;
 using Dranetia.Phoenix.UI.Tucson.Core.Messages;
 using Dranetia.Phoenix.UI.Util.Shutdown;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Serenity.Enums;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
+using Dranetia.Phoenix.Common.Events;
+using Dranetia.Serenity.Utils;
 
 namespace Dranetia.Phoenix.UI.Cell
 {
@@ -449,7 +452,7 @@ namespace Dranetia.Phoenix.UI.Cell
 
                 // The ONVIF flag is set when the conformance list contains the AdvancedMotion
                 // member's enum member string value.
-                HasOnvifAnalytics = conformance.Contains(AnalyticConformance.AdvancedMotion.ToEnumMemberValue());
+                HasOnvifAnalytics = conformance.Contains(AnalyticConformance.AdvancedMotion.GetEnumMemberValue());
 
                 // Onvif analytics have no /configs support, so fall back to counting lines
                 if (!AvailableAdvancedAnalyticsBehaviorTypes.Any())

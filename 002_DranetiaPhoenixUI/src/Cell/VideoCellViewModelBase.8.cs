@@ -33,6 +33,8 @@ using Dranetia.Phoenix.UI.Tucson.Core;
 using Dranetia.Phoenix.UI.Tucson.Core.Messages;
 using Dranetia.Phoenix.UI.Util.Shutdown;
 using Dranetia.Phoenix.UI.ViewModel;
+using Dranetia.Phoenix.DataTypes.Streaming;
+using Dranetia.Serenity.Interfaces.Custom;
 
 namespace Dranetia.Phoenix.UI.Cell
 {

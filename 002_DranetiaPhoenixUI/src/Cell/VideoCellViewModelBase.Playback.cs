@@ -15,6 +15,10 @@ using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
 using System;
 using System.Threading.Tasks;
+using Dranetia.Phoenix.Common.Threading;
+using Dranetia.Phoenix.Common.Threading.Tasks;
+using Dranetia.Phoenix.UI.Tucson.Extensions;
+using Dranetia.Phoenix.UI.Util;
 
 namespace Dranetia.Phoenix.UI.Cell
 {
@@ -429,7 +433,7 @@ namespace Dranetia.Phoenix.UI.Cell
                 DataSource = _cellDataSourceHelper!.DataSource;
                 DataInterface = SecondaryDataInterface = null;
                 Log.DebugException(ex);
-                this.StreamErrorMessage = new Tucson.Core.Messages.AdHocStreamErrorMessage(StreamError.DataSourceInterfaceNotFound);
+                this.StreamErrorMessage = new AdHocStreamErrorMessage(StreamError.DataSourceInterfaceNotFound);
                 return true;
             }
 
@@ -490,7 +494,7 @@ namespace Dranetia.Phoenix.UI.Cell
 
                 // Streaming is marked as started only when no stream error is set. This is a
                 // reference comparison against the shared no-error instance.
-                if (StreamErrorMessage == Tucson.Core.Messages.NoErrorStreamMessage.Instance)
+                if (StreamErrorMessage == NoErrorStreamMessage.Instance)
                 {
                     StreamingStateChanged(false);
                 }

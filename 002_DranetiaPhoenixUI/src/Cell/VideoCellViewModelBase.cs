@@ -68,6 +68,9 @@ using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
 using GalaSoft.MvvmLight;
 using Dranetia.Phoenix.UI.Tab;
+using Dranetia.Phoenix.Interfaces.Overlays;
+using Dranetia.Phoenix.UI.Tucson.SourceManagers;
+using Dranetia.Phoenix.Common.Events;
 
 namespace Dranetia.Phoenix.UI.Cell
 {

@@ -7,7 +7,6 @@ using GalaSoft.MvvmLight.CommandWpf;
 
 namespace Dranetia.Phoenix.UI.Cell
 {
-    using PtzTools.Zoom;
 
     /// <summary>
     /// Interaction logic for zoomslider.xaml

@@ -49,7 +49,7 @@ namespace Dranetia.Phoenix.UI.ControlOrder
             
             // The fourth argument is passed as false and storage is always StorageSource.All; the
             // task completes when the tab finishes loading.
-            return tabViewModel.LoadVideo(cell, _dataSourceId, _autoMaximize, false, _playbackState, rotation: _rotation, storageSource: StorageSource.All);
+            return tabViewModel.LoadVideo(cell, _dataSourceId, _autoMaximize, false, _playbackState, rotation: _rotation, dataStorageSource: StorageSource.All);
         }
 
         public override string ToString()

@@ -208,7 +208,7 @@ namespace Dranetia.Phoenix.UI.Dialogs
             _globalWindowManager.ShowConfirmationDialog(new ConfirmationDialogViewModel(
                                                                PhoenixStrings.LoginFailedTitle,
                                                                PhoenixStrings.WorkstationConfigLoginFailedDialogMessage,
-                                                               new DialogButtonCancel(PhoenixStrings.OkButton, null, null)), null);
+                                                               new DialogButtonCancel(PhoenixStrings.OkButton, null, null)), (Window)null);
         }
 
         /// <summary>

@@ -503,7 +503,7 @@ namespace Dranetia.Phoenix.UI.Exports
                 _currentLoadRequest = null;
             }
 
-            _currentLoadRequest = new LoadExportArchiveListRequest(_exportSerenityManager, _exportArchiveListThreadSafe, forceRefresh: false);
+            _currentLoadRequest = new LoadExportArchiveListRequest(_exportSerenityManager, _exportArchiveListThreadSafe, false);
 
             IsLoading = true;
             try
@@ -978,7 +978,7 @@ namespace Dranetia.Phoenix.UI.Exports
                             _globalWindowManager.ShowConfirmationDialog(new ConfirmationDialogViewModel(PhoenixStrings.LowDiskSpace, message,
                                 new DialogButtonModel(PhoenixStrings.OkButton, new RelayCommand(() =>
                                     UserExportDownloadAction = ExportDownloadActions.Cancel)
-                                )), null);
+                                )));
 
                             // UserExportDownloadAction is a field that keeps its value between
                             // calls. Its default is Continue, and the dialog's OK command sets it
@@ -999,7 +999,7 @@ namespace Dranetia.Phoenix.UI.Exports
                                 _globalWindowManager.ShowConfirmationDialog(new ConfirmationDialogViewModel(PhoenixStrings.LowDiskSpace, message,
                                     new DialogButtonModel(PhoenixStrings.OkButton, new RelayCommand(() =>
                                         UserExportDownloadAction = ExportDownloadActions.Cancel)
-                                    )), null);
+                                    )));
 
                                 if (UserExportDownloadAction == ExportDownloadActions.Cancel)
                                     return;

@@ -367,7 +367,7 @@ namespace Dranetia.Phoenix.UI.Exports
 
             CameraNumber = dataSource.Number;
             Name = dataSource.Name;
-            CameraType = dataSource.IsPTZ ? CameraType.PTZ : CameraType.Fixed;
+            CameraType = dataSource.IsPTZ ? CameraType.PTZ : CameraType.FIXED;
         }
 
         public void SaveEdit()

@@ -153,7 +153,7 @@ namespace Dranetia.Phoenix.UI.Exports
         /// Resets the check box to unchecked on every showing; the button captions from a previous
         /// call to the other overload are kept.
         /// </summary>
-        public void ShowDialog(string messageText, Func<Task> yesAction, Func<Task> noAction, string actionModifierText = null, bool warnAboutAltExports = false)
+        public void ShowDialog(string messageText, Func<Task> yesAction, Func<Task> noAction = null, string actionModifierText = null, bool warnAboutAltExports = false)
         {
             MessageText = messageText;
             YesAction = yesAction;

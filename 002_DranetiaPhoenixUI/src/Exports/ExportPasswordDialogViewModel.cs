@@ -74,7 +74,7 @@ namespace Dranetia.Phoenix.UI.Exports
         /// <summary>
         /// The callbacks given here replace those from any earlier showing.
         /// </summary>
-        public void ShowDialog(string password, string exportName, Func<Task> copyToClipboardAction, Func<Task> okAction)
+        public void ShowDialog(string password, string exportName, Func<Task> copyToClipboardAction = null, Func<Task> okAction = null)
         {
             Password = password;
             ExportName = exportName;

@@ -298,7 +298,7 @@ namespace Dranetia.Phoenix.UI.Exports
             get { return false; }
         }
 
-        event System.EventHandler<Common.Components.IsDraggingChangedEventArgs> ILayer.IsDraggingChanged
+        event System.EventHandler<Common.Dialogs.IsDraggingChangedEventArgs> ILayer.IsDraggingChanged
         {
             add { base.IsDraggingChanged += value; }
             remove { base.IsDraggingChanged -= value; }

@@ -4,6 +4,7 @@ namespace Dranetia.Phoenix.UI.Exports
     using Dranetia.Phoenix.Common.Logging;
     using System.Linq;
     using Dranetia.Phoenix.Common.Threading;
+    using Dranetia.Phoenix.Common.Extensions;
     using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
     using System.Collections.Generic;
     using System;

@@ -15,7 +15,6 @@ using Dranetia.Phoenix.UI.Core.Components;
 using Dranetia.Phoenix.UI.Core.Components.TimelineControl;
 using Dranetia.Phoenix.UI.Tab;
 using Dranetia.Phoenix.UI.Tab.Investigation;
-using ToolBar = Dranetia.Phoenix.UI.Core.ToolBar;
 using Dranetia.Phoenix.UI.Tab.SyncPlayback;
 using Dranetia.Phoenix.UI.Tab.Navigation;
 using Dranetia.Phoenix.Common.ViewModel;
@@ -44,7 +43,7 @@ namespace Dranetia.Phoenix.UI.Exports
 
             var sharedViewModel = (SyncPlaybackBarViewModelBase)InvestigationPlaybackBar.DataContext;
             sharedViewModel.CurrentTabViewModel = tabViewModel;
-            sharedViewModel.Initialize(GetHashCode());
+            sharedViewModel.Initialize(GetHashCode(), true);
         }
 
         private void RetrimTabView_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)

@@ -3,6 +3,7 @@ using Dranetia.Phoenix;
 using Dranetia.Phoenix.Common.Commands;
 using Dranetia.Phoenix.Common.Components;
 using Dranetia.Phoenix.Common.Extensions;
+using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.Threading;

@@ -12,6 +12,7 @@ using Dranetia.Phoenix.UI.Tucson.Controls;
 using Dranetia.Phoenix.UI.Core.Commands;
 using Dranetia.Phoenix.Common.Windows;
 using Dranetia.Phoenix.Common.Dialogs;
+using Dranetia.Phoenix.Common.PerMonitorDpi;
 
 namespace Dranetia.Phoenix.UI.FullScreen
 {

@@ -42,6 +42,7 @@ using WindowsInput;
 using WindowsInput.Native;
 using WpfUsbHidLibrary;
 using WpfUsbHidLibrary.Devices;
+using static WpfUsbHidLibrary.Devices.GSeriesKeyboard;
 
 namespace Dranetia.Phoenix.UI.InputDevices
 {
@@ -248,11 +249,11 @@ namespace Dranetia.Phoenix.UI.InputDevices
             {
                 if (capabilitySyncPlayback.IsMemberOfSyncPlaybackGroup(_selectedCell))
                 {
-                    SetModeInfoOnInputDevices(InputDeviceModeInfo.SyncPlaybackActive);
+                    SetModeInfoOnInputDevices(InputDeviceModeInfo.SYNC_ALL_IN);
                 }
                 else
                 {
-                    SetModeInfoOnInputDevices(InputDeviceModeInfo.SyncPlaybackNotActive);
+                    SetModeInfoOnInputDevices(InputDeviceModeInfo.SYNC_ALL_OUT);
                 }
             }
         }
@@ -332,7 +333,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
             LogMessageFormat1("{0} disconnected", deviceTypeId);
             if (deviceTypeId == DeviceTypeId.G910 || deviceTypeId == DeviceTypeId.G710)
             {
-                _keyboardShortcutManager.MaxKeyboardGkeys = GKeys.Zero;
+                _keyboardShortcutManager.MaxKeyboardGkeys = GKeys.None;
             }
         }
 
@@ -1453,12 +1454,12 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         private void HandleSyncPlaybackChangeMessage(SyncPlaybackChangeMessage message)
         {
-            InputDeviceModeInfo modeInfo = message.IsSyncPlaybackActive ? InputDeviceModeInfo.SyncPlaybackActive : InputDeviceModeInfo.SyncPlaybackNotActive;
+            InputDeviceModeInfo modeInfo = message.IsSyncPlaybackActive ? InputDeviceModeInfo.SYNC_ALL_IN : InputDeviceModeInfo.SYNC_ALL_OUT;
 
             SetModeInfoOnInputDevices(modeInfo);
             // Turning sync playback on forces navigation mode on all devices. Turning it off only
             // updates the info, and the mode stays unchanged.
-            if (modeInfo == InputDeviceModeInfo.SyncPlaybackActive)
+            if (modeInfo == InputDeviceModeInfo.SYNC_ALL_IN)
             {
                 SetModeOnInputDevices(InputDeviceMode.NAVIGATION);
             }

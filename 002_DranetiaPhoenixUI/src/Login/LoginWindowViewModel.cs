@@ -543,7 +543,7 @@ namespace Dranetia.Phoenix.UI.Login
 				serenityException.SerenityError.CanChangePassword)
 			{
 				var windowModel = new ChangePasswordWindowViewModel(_schedulerFactory, serenityException.SerenityError,
-					result.System?.Username, result.System?.SystemListDisplayName);
+					result.System?.Username, result.System?.Name);
 				_globalWindowManager.ShowChangePasswordWindow(windowModel);
 				return true;
 			}
@@ -850,10 +850,10 @@ namespace Dranetia.Phoenix.UI.Login
 			// Titles are grouped case-insensitively. Duplicates get their address added: two
 			// "Lobby" systems show as "Lobby (a), Lobby (b)", and a single "Gate" shows as "Gate".
 			var systemTitles = string.Join(", ",
-				GetConnectAutomaticallySystems().GroupBy(s => s.Title.ToLower()).Select(s =>
+				GetConnectAutomaticallySystems().GroupBy(s => s.ServerAlias.ToLower()).Select(s =>
 						string.Join(", ", s.Count() > 1 ?
-							s.Select(ds => ds.Title + " (" + ds.ServerAddress + ")")
-							: s.Select(ds => ds.Title)
+							s.Select(ds => ds.ServerAlias + " (" + ds.ServerAddress + ")")
+							: s.Select(ds => ds.ServerAlias)
 						)
 				));
 
@@ -981,7 +981,7 @@ namespace Dranetia.Phoenix.UI.Login
 					PhoenixStrings.UpgradeMSALoginChangesTitle,
 					PhoenixStrings.UpgradeMSALoginChangesMessage)
 				{ DialogWidth = 525 },
-					owner: this);
+					this);
 
 				// The flag is cleared inside the dispatched action, so the message appears at most
 				// once once it has been shown.

@@ -4,7 +4,6 @@ using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.UI.Util.WindowManager;
 using GalaSoft.MvvmLight.Command;
-using ApplicationLoader;
 using Dranetia.Phoenix.UI.Login.Types;
 
 namespace Dranetia.Phoenix.UI.Login

@@ -39,7 +39,6 @@ using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Serenity.Interfaces.Transport;
 using Dranetia.Serenity.Utils;
 using Unity;
-using IsolationLevel = Dranetia.Phoenix.Shared.Util.IsolationLevel;
 
 namespace Dranetia.Phoenix.UI.Login
 {

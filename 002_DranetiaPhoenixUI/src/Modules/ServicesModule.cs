@@ -252,7 +252,7 @@ namespace Dranetia.Phoenix.UI.Modules
             // This resolves the concrete EventManager now, during registration, and stores that
             // one object as IEventManager. Every dependency of its constructor must be registered
             // above this line, or resolution fails or picks up a default Unity-built object.
-            container.RegisterInstance<IEventManager>(container.Resolve<Events.EventManager>(), new ContainerControlledLifetimeManager());
+            container.RegisterInstance<Events.IEventManager>(container.Resolve<Events.EventManager>(), new ContainerControlledLifetimeManager());
 
             // These are resolved eagerly for the same reason as IEventManager. Their constructor
             // dependencies must already be registered at this point.

@@ -30,6 +30,7 @@ using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Serenity.Interfaces.Transport;
 using Dranetia.Serenity.Resources.Custom;
 using Dranetia.Serenity.Utils;
+using Logging = Dranetia.Phoenix.Common.Logging;
 
 namespace Dranetia.Phoenix.UI.Monitors
 {

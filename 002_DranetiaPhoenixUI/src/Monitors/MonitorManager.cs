@@ -25,6 +25,8 @@ using Dranetia.Serenity.Transport;
 using Dranetia.Serenity.Utils;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Core;
+using Dranetia.Phoenix.Shared.MonitorWalls;
+using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
 
 namespace Dranetia.Phoenix.UI.Monitors
 {

@@ -6,6 +6,7 @@ using Dranetia.Phoenix.Common.Components;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Playback;
+using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.ViewModel;
 using Dranetia.Phoenix.PluginHost;
 using Dranetia.Phoenix.UI.Cell;

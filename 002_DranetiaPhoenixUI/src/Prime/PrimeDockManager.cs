@@ -44,6 +44,7 @@ namespace Dranetia.Phoenix.UI.Prime
         public void DockPrimeInTabWindow(ICanDockPrime dockCandidate, 
             PrimeDockPosition position = PrimeDockPosition.None, bool doWindowRepositionLogic = true)
         {
+            EnsurePrimeView();
             // Position falls back in order: the candidate's own side, then the last saved side,
             // then Right.
             if (position == PrimeDockPosition.None)
@@ -104,6 +105,7 @@ namespace Dranetia.Phoenix.UI.Prime
         //Call this to undock prime and have it appear on top for a standalone mode
         public PrimeWindow UndockPrimeToStandaloneWindow()
         {
+            EnsurePrimeView();
             Point? primeWindowLocation = null;
             double? newWindowHeight = null;
 
@@ -190,6 +192,17 @@ namespace Dranetia.Phoenix.UI.Prime
             Messenger.Default.Send(new ActiveWorkspaceIsDirtyMessage());
 
             return window1;
+        }
+
+        /// <summary>
+        /// The side panel is created the first time it is placed after a login (logoff drops it).
+        /// </summary>
+        private void EnsurePrimeView()
+        {
+            if (_windowManagerStateInfo.PrimeView == null)
+            {
+                _windowManagerStateInfo.PrimeView = new PrimeView();
+            }
         }
 
         public bool IsPrimeHere(ICanDockPrime window)

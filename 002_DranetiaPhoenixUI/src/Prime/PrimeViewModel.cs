@@ -161,7 +161,7 @@ namespace Dranetia.Phoenix.UI.Prime
         private void ExecuteLogoutCommand()
         {
             // Logs off without asking the user to confirm.
-            Messenger.Default.Send(new RequestUserLogoffMessage(promptConfirmation: false));
+            Messenger.Default.Send(new RequestUserLogoffMessage(forceLogoff: true));
         }
 
         public IPrimeDockManager PrimeDockManager => _primeDockManager;

@@ -960,7 +960,7 @@ namespace Dranetia.Phoenix.UI.Tab
                     cell.SinglePlaybackState = new SerPlaybackState()
                     {
                         Timestamp = anchor,
-                        PlayParameter = new PlayParameter(0, NodaTime.Instant.FromDateTimeUtc(anchor), NodaTime.SystemClock.Instance.Now,
+                        PlayParameter = new PlayParameter(0, NodaTime.Instant.FromDateTimeUtc(anchor), NodaTime.SystemClock.Instance.GetCurrentInstant(),
                                                           Dranetia.Phoenix.Interfaces.Streaming.DecoderOperation.Scrub, 1),
                         VcrMode = VcrMode.Playing,
                         StartRange = anchor.AddMinutes(-30),

@@ -17,6 +17,8 @@ namespace Dranetia.Phoenix.UI.Tab
    using Dranetia.Phoenix.UI.Util;
    using Dranetia.Phoenix.UI.Util.Keyboard;
    using Dranetia.Phoenix.UI.ViewModel;
+   using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
+   using Dranetia.Phoenix.Common.Extensions;
 
 
    /// <summary>
@@ -477,7 +479,7 @@ namespace Dranetia.Phoenix.UI.Tab
          // below.
          tabDefinition.SetTabModeAsync(tabMode).RunAsync();
 
-         tabDefinition.PrepareForSerialization();
+         tabDefinition.PrepareForSerialization(_tabViewModel);
          // A shortcut held by another tab is taken over before saving, so two tabs do not share
          // it.
          if (SelectedShortcut.HasValue() && _workspaceManager.IsKeyboardShortcutInUse(
@@ -489,7 +491,7 @@ namespace Dranetia.Phoenix.UI.Tab
          {
             OverwritePresetShortcutRequest request = new OverwritePresetShortcutRequest();
             request.Shortcut = tabDefinition.KeyboardShortcut;
-            request.Type = tabDefinition.SaveAsGlobalTab ? PresetShortcutType.Global : PresetShortcutType.Local;
+            request.Type = tabDefinition.SaveAsGlobalTab ? PresetShortcutType.GlobalShortcut : PresetShortcutType.PersonalShortcut;
             request.Owner = tabDefinition.Owner;
             await _workspaceManager.OverwriteTabShortcuts(new System.Collections.Generic.List<OverwritePresetShortcutRequest>() { request }, false, tabDefinition);
          }

@@ -131,7 +131,7 @@ namespace Dranetia.Phoenix.UI.Tab
             {
                 // Focus is taken only while this window is in the foreground, so changes in a
                 // background window do not steal focus from the active one.
-                if (Win32.IsForegroundWindow(FindParent<Window>()))
+                if (Win32.IsForegroundWindow(this.FindParent<Window>()))
                 {
                     // Focus is deferred through the dispatcher so it lands after the container has
                     // generated its new cells.

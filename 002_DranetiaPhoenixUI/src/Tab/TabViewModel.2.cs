@@ -20,6 +20,7 @@ using Dranetia.Phoenix.UI.Util.DragDrop;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
+using Dranetia.Phoenix.Common.Threading;
 
 namespace Dranetia.Phoenix.UI.Tab
 {
@@ -171,7 +172,7 @@ namespace Dranetia.Phoenix.UI.Tab
                         var nextIndex = TabDefinition.SelectedCellIndex < CurrentLayout.Cells.Count ? (uint)TabDefinition.SelectedCellIndex : 0;
                         Log.Debug($@"Send CellSelectedMessage Tab:{DisplayName} Cell:{nextIndex}", @"D:\a\1\s\UI\Tab\TabViewModel.cs", "LoadTabAsyncInternal", 671);
 
-                        _navigationManager.SelectCell(nextIndex, this, sendMessage: false);
+                        _navigationManager.SelectCell(nextIndex, this, focusCell: false);
                     }
 
                     cancellationToken.ThrowIfCancellationRequested();
@@ -313,7 +314,7 @@ namespace Dranetia.Phoenix.UI.Tab
 
                 // Back up the sync state before the cells are individually removed, so that tabs without cells 
                 // (such as a fresh map) can still save playback state for the tab.
-                CurrentSyncPlaybackManager.BackupSyncPlaybackState(saveToTab: true);
+                CurrentSyncPlaybackManager.BackupSyncPlaybackState(true);
 
                 // ToList starts every cell unload right away. The list is cleared next, while
                 // those tasks may still be running.
@@ -358,7 +359,7 @@ namespace Dranetia.Phoenix.UI.Tab
             var oldViewModels = new List<CellViewModelBase>(CellViewModels);
             var visibleViewModels = new List<CellViewModelBase>();
 
-            CurrentSyncPlaybackManager?.BackupSyncPlaybackState(saveToTab: true);
+            CurrentSyncPlaybackManager?.BackupSyncPlaybackState(true);
 
             var serTab = TabDefinition.Tab;
 
@@ -447,7 +448,7 @@ namespace Dranetia.Phoenix.UI.Tab
             {
                 var nextIndex = selectedIndex < CurrentLayout.Cells.Count ? (uint)selectedIndex : 0;
                 Log.Debug("Send CellSelectedMessage Tab:" + DisplayName + "  Cell:" + nextIndex, @"D:\a\1\s\UI\Tab\TabViewModel.cs", "ReloadTabAsyncInternal", 963);
-                _navigationManager.SelectCell(nextIndex, this, sendMessage: false);
+                _navigationManager.SelectCell(nextIndex, this, focusCell: false);
             }
 
             // Select is lazy. The cell loads only start when the list is built inside the
@@ -676,7 +677,7 @@ namespace Dranetia.Phoenix.UI.Tab
 
                     if (hasDigitalStateChanged)
                     {
-                        ProcessSendCollabTabNotification(isTabSave: false);
+                        ProcessSendCollabTabNotification(false);
                     }
                 }
             }

@@ -292,12 +292,12 @@ namespace Dranetia.Phoenix.UI.Tab
         {
             // When a preference changes, the tab's override is cleared to null so the getter falls
             // back to the new preference.
-            if (msg.UserPreferenceName.Equals(nameof(UserPreferenceModel.VideoAspectRatioOption)))
+            if (msg.UserPreferenceName.Equals(nameof(ISerPhxUserPreferences.VideoAspectRatioOption)))
             {
                 TabDefinition.VideoAspectRatio = null;
                 NotifyPropertyChanged(nameof(VideoAspectRatio));
             }
-            else if (msg.UserPreferenceName.Equals(nameof(UserPreferenceModel.CollapseSpaceBetweenCells)))
+            else if (msg.UserPreferenceName.Equals(nameof(ISerPhxUserPreferences.CollapseSpaceBetweenCells)))
             {
                 TabDefinition.CollapseSpaceBetweenCells = null;
                 NotifyPropertyChanged(nameof(CollapseSpaceBetweenCells));

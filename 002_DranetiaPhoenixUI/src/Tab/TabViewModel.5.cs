@@ -26,6 +26,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Threading;
+using Dranetia.Phoenix.Common.Threading;
 
 namespace Dranetia.Phoenix.UI.Tab
 {

@@ -30,6 +30,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using CommonServiceLocator;
 using Dranetia.Serenity.Resources.Custom.Messages;
+using Dranetia.Serenity.Interfaces.Custom;
 
 namespace Dranetia.Phoenix.UI.Tab
 {
@@ -309,7 +310,7 @@ namespace Dranetia.Phoenix.UI.Tab
         {
             // Other preferences are ignored. The value is cast straight to bool, so this
             // preference must always arrive as a boolean.
-            if (msg.UserPreferenceName != nameof(IUserPreferences.ShowTimeInWindow))
+            if (msg.UserPreferenceName != nameof(ISerPhxUserPreferences.ShowTimeInWindow))
                 return;
 
             IsLiveTimeVisible = (bool)msg.UserPreferenceValue;

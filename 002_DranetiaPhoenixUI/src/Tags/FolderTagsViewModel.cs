@@ -234,7 +234,7 @@ namespace Dranetia.Phoenix.UI.Tags
             bool saved;
             try
             {
-                saved = await folder.Tag.SaveAsync();
+                saved = (await folder.Tag.SaveAsync()).IsSuccess;
             }
             catch (Exception ex)
             {

@@ -1199,7 +1199,7 @@ namespace Dranetia.Phoenix.UI.Tags
                 PhoenixStrings.ClearTagsButton,
                 YesAction,
                 CancelConfirmation,
-                isOkActionDisabled: tagsToUnlink.Count == 0);
+                disableYesButton: tagsToUnlink.Count == 0);
 
             IsConfirmationMessageVisible = true;
         }
@@ -1231,7 +1231,7 @@ namespace Dranetia.Phoenix.UI.Tags
                 PhoenixStrings.DeleteButtonText,
                 null,
                 CancelConfirmation,
-                isOkActionDisabled: false)
+                disableYesButton: false)
             {
                 ShowCancelButton = true,
                 IsLoading = true

@@ -501,7 +501,7 @@ namespace Dranetia.Phoenix.UI.Util
          _appLifecycleComponent.ShutdownApplication();
       }
 
-      public TabWindow NewTabWindow<TViewModel>(WindowContext windowContext, bool show)
+      public TabWindow NewTabWindow<TViewModel>(WindowContext windowContext, bool show = true)
          where TViewModel : SeViewModelBase
       {
          return _customUiComponent.NewTabWindow<TViewModel>(windowContext, show);
@@ -654,7 +654,7 @@ namespace Dranetia.Phoenix.UI.Util
       public void ShowLoadSharedMasterListConfigurationWarning(LoadSharedConfigResult loadResult, bool cacheFilesExist)
       {
          // Shown only for a non-null result that is not Success; a null loadResult shows nothing.
-         if (loadResult != null && loadResult.Result != SystemConfigResult.Success)
+         if (loadResult != null && loadResult.Result != GET_FILES_RESULT.SUCCESS)
          {
             var vm = _viewModelFactoryProvider.Value.CreateSharedConfigurationWarningsViewModel(loadResult, cacheFilesExist);
             var dialog = new SharedConfigurationWarningsView() { DataContext = vm };

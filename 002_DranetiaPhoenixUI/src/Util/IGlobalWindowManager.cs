@@ -54,7 +54,7 @@ namespace Dranetia.Phoenix.UI.Util
 		/// TViewModel sets which tab view model the new window is built for; pass show as false to
 		/// create the window without displaying it yet.
 		/// </summary>
-		TabWindow NewTabWindow<TViewModel>(WindowContext windowContext, bool show)
+		TabWindow NewTabWindow<TViewModel>(WindowContext windowContext, bool show = true)
          where TViewModel : SeViewModelBase;
       IList<TWindow> GetOpenedWindows<TWindow>()
         where TWindow : Window;

@@ -20,13 +20,13 @@ namespace Dranetia.Phoenix.UI.Util
         {
             if (cell == null)
             {
-                return PlayParameter.CreateLivePlayParameter(Settings.Default.LiveBuffer);
+                return PlayParameter.CreateLivePlayParameter(Tucson.Properties.Settings.Default.LiveBuffer);
             }
 
             var playbackState = cell.SinglePlaybackState;
             if (playbackState == null || playbackState.VcrMode == VcrMode.None)
             {
-                return PlayParameter.CreateLivePlayParameter(Settings.Default.LiveBuffer);
+                return PlayParameter.CreateLivePlayParameter(Tucson.Properties.Settings.Default.LiveBuffer);
             }
 
             // NodaTime.Instant.FromDateTimeUtc throws unless Kind is Utc, so Local and Unspecified
@@ -37,7 +37,7 @@ namespace Dranetia.Phoenix.UI.Util
 
             // Resumes recorded playback at the stored speed and time, with the current clock as
             // the reference point.
-            return new PlayParameter(playbackState.Speed, time, NodaTime.SystemClock.Instance.Now, DecoderOperation.TimePlay, 1.0);
+            return new PlayParameter(playbackState.Speed, time, NodaTime.SystemClock.Instance.GetCurrentInstant(), DecoderOperation.TimePlay, 1.0);
         }
 
         // Reset is used when a cell is no longer associated with a device or archive.
@@ -52,7 +52,7 @@ namespace Dranetia.Phoenix.UI.Util
             cell.PluginKey = null;
             cell.PluginState = null;
             cell.PreviousPtzState = null;
-            cell.PreviousPtzStatus = ViewNodeModel.PtzViewStatus.None;
+            cell.PreviousPtzStatus = (int)CameraPtzStatus.None;
             cell.RejoinSync = false;
             cell.SinglePlaybackState = null;
             cell.SyncPlaybackState = null;
@@ -72,7 +72,7 @@ namespace Dranetia.Phoenix.UI.Util
             cell.RejoinSync = false;
 
             cell.PreviousPtzState = null;
-            cell.PreviousPtzStatus = ViewNodeModel.PtzViewStatus.None;
+            cell.PreviousPtzStatus = (int)CameraPtzStatus.None;
 
             cell.SinglePlaybackState = null;
             cell.SyncPlaybackState = null;

@@ -219,7 +219,7 @@ namespace Dranetia.Phoenix.UI.Util
                 }
 
                 // The returned items may be null, so fall back to an empty sequence
-                var workspaces = serWorkspaces?.Items ?? Enumerable.Empty<ISerDataObject>();
+                var workspaces = serWorkspaces?.Items ?? Enumerable.Empty<SerDataObject>();
                 foreach (var serDataObject in workspaces)
                 {
                     try

@@ -1,3 +1,4 @@
+using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -636,12 +637,12 @@ namespace Dranetia.Phoenix.UI.Util
                         // The cell opens paused at the anchor time, with a 60-minute window that
                         // runs 30 minutes before and after it.
                         var dt = launchContent.PlayParameter.Anchor.ToDateTimeUtc();
-                        var pbState = new SerPlaybackState(mode: VcrMode.PAUSE, 
-                            rate: 0, 
-                            playbackTime: dt, 
-                            startTime: dt.AddMinutes(-TIME_HALF_SEC), 
-                            endTime: dt.AddMinutes(TIME_HALF_SEC), 
-                            windowDuration: TIME_HALF_SEC * 2);
+                        var pbState = new SerPlaybackState(VcrMode.PAUSE, 
+                            0, 
+                            dt, 
+                            dt.AddMinutes(-TIME_HALF_SEC), 
+                            dt.AddMinutes(TIME_HALF_SEC), 
+                            TIME_HALF_SEC * 2);
                         cell.SinglePlaybackState = pbState;
                     }
                 }

@@ -1,3 +1,4 @@
+using Dranetia.Phoenix.Common.Threading;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +16,7 @@ using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Serenity.Resources.Custom;
 using Dranetia.Serenity.Resources.Requests;
 using Dranetia.Serenity.Utils;
+using WindowState = System.Windows.WindowState;
 
 namespace Dranetia.Phoenix.UI.Util
 {
@@ -101,7 +103,7 @@ namespace Dranetia.Phoenix.UI.Util
                 return;
             }
 
-            if (_loginManager.ConfigurationModel.WorkstationMode == WorkstationModeOption.SharedDisplay)
+            if (_loginManager.ConfigurationModel.WorkstationMode == WorkstationModeOption.SharedDisplayMode)
             {
                 SaveSharedDisplayWindow();
                 return;
@@ -669,7 +671,7 @@ namespace Dranetia.Phoenix.UI.Util
             foreach (var overwritePresetShortcutRequest in overwritePresetShortcutRequests)
             {
                 ITabDefinitionModel tab = null;
-                if (overwritePresetShortcutRequest.Type == PresetShortcutType.UserShortcut)
+                if (overwritePresetShortcutRequest.Type == PresetShortcutType.PersonalShortcut)
                 {
                     // A user shortcut is cleared only on a personal tab of the same owner; the tab
                     // currently being saved is excluded so it keeps the shortcut it is taking

@@ -29,6 +29,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using EnumExtensions = Dranetia.Serenity.Resources.Custom.EnumExtensions;
+using WindowState = System.Windows.WindowState;
 
 namespace Dranetia.Phoenix.UI.Util
 {
@@ -50,7 +51,7 @@ namespace Dranetia.Phoenix.UI.Util
             {
                 WorkspaceDefinitionModel workspace = null;
 
-                if (overwritePresetShortcutRequest.Type == PresetShortcutType.ClientShortcut)
+                if (overwritePresetShortcutRequest.Type == PresetShortcutType.PersonalShortcut)
                 {
                     // A client shortcut matches only a non-global workspace with a non-empty owner
                     // equal to the request's owner. Only the first match per request is cleared.
@@ -271,7 +272,7 @@ namespace Dranetia.Phoenix.UI.Util
             var overwritePresetShortcutRequest = new OverwritePresetShortcutRequest
             {
                 Shortcut = keyboardShortcutDisplayString,
-                Type =  isGlobal ? PresetShortcutType.GlobalShortcut : PresetShortcutType.ClientShortcut,
+                Type =  isGlobal ? PresetShortcutType.GlobalShortcut : PresetShortcutType.PersonalShortcut,
                 Owner = owner
             };
             var overwritePresetShortcutRequests = new List<OverwritePresetShortcutRequest>();

@@ -1,3 +1,4 @@
+using Dranetia.Phoenix.Interfaces.User;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
 using Newtonsoft.Json;

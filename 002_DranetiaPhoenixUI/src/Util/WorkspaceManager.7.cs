@@ -193,7 +193,7 @@ namespace Dranetia.Phoenix.UI.Util
                         var seekTime = NodaTime.Instant.FromDateTimeUtc(bookmark.Time);
                         // Playback starts at the bookmark time, converted from UTC, so the tab
                         // opens seeking to the bookmarked moment.
-                        IPlayParameter playParameters = new PlayParameter(1, seekTime, SystemClock.Instance.Now, DecoderOperation.PreP, 1);
+                        var playParameters = new PlayParameter(1, seekTime, SystemClock.Instance.GetCurrentInstant(), DecoderOperation.PreP, 1);
                         OpenItemInTab(tabViewModelBase, new DataSourceStartInfo(bookmark.DataSourceId, TimeSpan.Zero, playParameters));
                     }
                     else if (plugin != null)
@@ -229,17 +229,17 @@ namespace Dranetia.Phoenix.UI.Util
             }
             else if (startInfo is BookmarkModel bookmark)
             {
-                _messenger.Send(new NewTabWindowMessage(bookmarkModel: bookmark, sourceTrigger: sourceTrigger));
+                _messenger.Send(new NewTabWindowMessage(bookmark: bookmark, sourceTrigger: sourceTrigger));
             }
             else if (startInfo is IPluginStartInfo pluginStartInfo)
             {
                 // Handle plugin
-                _messenger.Send(new NewTabWindowMessage(pluginStartInfo: pluginStartInfo, sourceTrigger: sourceTrigger));
+                _messenger.Send(new NewTabWindowMessage(plugin: pluginStartInfo, sourceTrigger: sourceTrigger));
             }
             else if (startInfo is MapDrawingModel mapDrawingModel)
             {
                 // Handle map
-                _messenger.Send(new NewTabWindowMessage(mapDrawingModel: mapDrawingModel, sourceTrigger: sourceTrigger));
+                _messenger.Send(new NewTabWindowMessage(map: mapDrawingModel, sourceTrigger: sourceTrigger));
             }
         }
 

@@ -153,7 +153,7 @@ namespace Dranetia.Phoenix.UI.Util
 
 		public ISerTab CreateMonitorWallTab()
 		{
-			var newTab = CreateTab(LayoutType.FiveByFive);
+			var newTab = CreateTab(LayoutType.TWENTY_FIVE_CELL);
 			newTab.TabType= TabType.Alarm;
 			return newTab;
 		}

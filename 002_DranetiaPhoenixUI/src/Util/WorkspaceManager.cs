@@ -1,3 +1,4 @@
+using Dranetia.Phoenix.Interfaces.User;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using Dranetia.Phoenix.Common;
@@ -174,7 +175,7 @@ namespace Dranetia.Phoenix.UI.Util
             {
                 if (_tabListFilter == null)
                 {
-                    _tabListFilter = new Resources.Custom.SerTabListFilter();
+                    _tabListFilter = new SerTabListFilter();
                     _tabListFilter.CategoryType = _tabWorkspaceHelper.GetDefaultCategoryIndex(_loginManager.ConfigurationModel.UseMultipleSites);
                     _tabListFilter.TabMode = (int)TabModeEnum.Stream;
                 }
@@ -193,7 +194,7 @@ namespace Dranetia.Phoenix.UI.Util
             {
                 if (_workspaceListFilter == null)
                 {
-                    _workspaceListFilter = new Resources.Custom.SerWorkspaceListFilter();
+                    _workspaceListFilter = new SerWorkspaceListFilter();
                     _workspaceListFilter.CategoryType = _tabWorkspaceHelper.GetDefaultCategoryIndex(_loginManager.ConfigurationModel.UseMultipleSites);
                 }
                 
@@ -314,7 +315,7 @@ namespace Dranetia.Phoenix.UI.Util
         /// </summary>
         public Dranetia.Phoenix.UI.Tab.TabWindow GetWindow(ISerWindow window)
         {
-            if (window?.WindowType != TabWindow.WindowType)
+            if (window?.WindowType != WindowType.TabWindow)
             {
                 return null;
             }
@@ -480,7 +481,7 @@ namespace Dranetia.Phoenix.UI.Util
             else if (_globalWindowManager.IsSharedDisplayMode)
             {
                 // If shutdown workspace is a shared display, then load from data file
-                var filePath = Dranetia.Phoenix.Common.Constants.CommonDirectories.CommonAppDataFolder.IncludeTrailingBackslash() + SHARED_DISPLAY_DATA_FILE;
+                var filePath = Dranetia.Phoenix.Common.CommonDirectories.CommonAppDataFolder.IncludeTrailingBackslash() + SHARED_DISPLAY_DATA_FILE;
                 // A missing or empty file yields no workspace, and the method returns null.
                 var data = DataFileHelper.ReadDataFromFile(filePath);
 

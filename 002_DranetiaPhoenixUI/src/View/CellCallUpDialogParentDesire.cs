@@ -18,6 +18,8 @@ namespace Dranetia.Phoenix.UI.View
         /// <summary>
         /// This container wants the Cell Call Up Dialog kept away.
         /// </summary>
-        DoesNotWantCellCallUpDialog
+        DoesNotWantCellCallUpDialog,
+        UseCell = WantsCellCallUpDialog,
+        RevertToPrevious = DoesNotWantCellCallUpDialog
     }
 }

@@ -1,3 +1,4 @@
+using Dranetia.Phoenix.Common.Instrumentation.Dispatcher;
 using System;
 using System.Linq;
 using System.Windows;

@@ -7,7 +7,7 @@ namespace Dranetia.Phoenix.PluginHost.Host
     /// A discovered plugin as the client lists it; two are the same plugin when their id and key
     /// match.
     /// </summary>
-    public class PluginMetaData
+    public class PluginMetaData : IPluginStartInfo
     {
         public PluginMetaData(PluginStartupInfo startupInfo)
         {
@@ -16,7 +16,18 @@ namespace Dranetia.Phoenix.PluginHost.Host
 
         public PluginStartupInfo StartupInfo { get; }
 
+        public string ID => StartupInfo.PluginID;
+
+        public string Key => StartupInfo.Key;
+
         public string Name => StartupInfo.Name;
+
+        public string Version => StartupInfo.Version;
+
+        /// <summary>
+        /// A plugin started from the list is started without a data source.
+        /// </summary>
+        public Dranetia.Phoenix.Interfaces.Streaming.IDataSourceStartInfo DataSourceStartInfo => null;
 
         public string Description => StartupInfo.Description;
 

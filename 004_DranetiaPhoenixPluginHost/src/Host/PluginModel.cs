@@ -124,6 +124,18 @@ namespace Dranetia.Phoenix.PluginHost.Host
             }
         }
 
+        /// <summary>
+        /// Hands the (map) plugin the data source to center on.
+        /// </summary>
+        public async Task CenterOnMap(DataSource dataSource)
+        {
+            var response = await Ipc.PluginService.SetDataSourceAsync(new SetDataSourceRequest { DataSource = dataSource });
+            if (!response.DidSucceed)
+            {
+                throw new PluginException("Failed to center the plugin on the data source.", response.Message);
+            }
+        }
+
         public async Task RunApplication()
         {
             await Ipc.PluginService.RunApplicationAsync(new Request());

@@ -16,6 +16,19 @@ namespace Dranetia.Phoenix.Common.Collections
         private int _deferCount;
         private bool _changedWhileDeferred;
 
+        /// <summary>
+        /// A collection to be filled and read on the dispatcher's thread.
+        /// </summary>
+        public static BatchedObservableCollection<T> Create(Dranetia.Phoenix.Common.Threading.IDispatcher dispatcher)
+        {
+            return new BatchedObservableCollection<T>();
+        }
+
+        /// <summary>
+        /// The object to lock while the collection is changed from several threads.
+        /// </summary>
+        public object SynchronizeRoot { get; } = new object();
+
         public IDisposable DeferNotification()
         {
             _deferCount++;

@@ -9,6 +9,29 @@ namespace Dranetia.Phoenix.Common.Collections
     {
         private readonly object _sync = new object();
 
+        /// <summary>
+        /// The lock each change holds; hold it to read or change several items at once.
+        /// </summary>
+        public object SynchronizeRoot => _sync;
+
+        public static SynchronizedObservableCollection<T> Create(Dranetia.Phoenix.Common.Threading.IDispatcher dispatcher)
+        {
+            return new SynchronizedObservableCollection<T>();
+        }
+
+        /// <summary>
+        /// A collection starting with the given items.
+        /// </summary>
+        public static SynchronizedObservableCollection<T> Create(Dranetia.Phoenix.Common.Threading.IDispatcher dispatcher, System.Collections.Generic.IEnumerable<T> items)
+        {
+            var collection = Create(dispatcher);
+            foreach (var item in items ?? System.Linq.Enumerable.Empty<T>())
+            {
+                collection.Add(item);
+            }
+            return collection;
+        }
+
         protected override void InsertItem(int index, T item)
         {
             lock (_sync)

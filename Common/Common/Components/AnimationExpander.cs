@@ -7,5 +7,12 @@ namespace Dranetia.Phoenix.Common.Components
     /// </summary>
     public class AnimationExpander : Expander
     {
+        /// <summary>
+        /// Collapses the expander at once, without its animation.
+        /// </summary>
+        public void CollapseImmediately()
+        {
+            IsExpanded = false;
+        }
     }
 }

@@ -13,6 +13,33 @@ namespace Dranetia.Phoenix.Common.Components
 
         public string MaskedText { get; private set; } = string.Empty;
 
+        /// <summary>
+        /// True once the user typed in the box since it was cleared.
+        /// </summary>
+        public bool IsPasswordChanged { get; private set; }
+
+        /// <summary>
+        /// Set while the box is a required field that is still empty.
+        /// </summary>
+        public bool IsWarningMode { get; private set; }
+
+        public new void Clear()
+        {
+            MaskedText = string.Empty;
+            IsPasswordChanged = false;
+            base.Clear();
+        }
+
+        public void SetFocus()
+        {
+            Focus();
+        }
+
+        public void UpdateIsWarningMode(bool isWarningMode)
+        {
+            IsWarningMode = isWarningMode;
+        }
+
         protected override void OnPreviewTextInput(TextCompositionEventArgs e)
         {
             Replace(e.Text);
@@ -52,6 +79,7 @@ namespace Dranetia.Phoenix.Common.Components
         {
             int start = SelectionStart;
             MaskedText = MaskedText.Remove(start, SelectionLength).Insert(start, input);
+            IsPasswordChanged = true;
             Text = new string(MASK, MaskedText.Length);
             CaretIndex = start + input.Length;
         }

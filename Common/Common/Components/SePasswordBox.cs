@@ -14,7 +14,11 @@ namespace Dranetia.Phoenix.Common.Components
         public static readonly DependencyProperty IsMaskedProperty = DependencyProperty.Register("IsMasked",
             typeof(bool), typeof(SePasswordBox), new PropertyMetadata(true, OnIsMaskedChanged));
 
+        public static readonly DependencyProperty IsWarningModeProperty = DependencyProperty.Register("IsWarningMode",
+            typeof(bool), typeof(SePasswordBox), new PropertyMetadata(false));
+
         private readonly PasswordBox _passwordBox = new PasswordBox();
+        private bool _isSettingText;
         private readonly TextBox _textBox = new TextBox { Visibility = Visibility.Collapsed };
 
         public SePasswordBox()
@@ -25,6 +29,10 @@ namespace Dranetia.Phoenix.Common.Components
             Content = grid;
             _passwordBox.PasswordChanged += (s, e) =>
             {
+                if (!_isSettingText)
+                {
+                    IsPasswordChanged = true;
+                }
                 if (_textBox.Text != _passwordBox.Password)
                 {
                     _textBox.Text = _passwordBox.Password;
@@ -57,10 +65,51 @@ namespace Dranetia.Phoenix.Common.Components
         public string Text
         {
             get { return _passwordBox.Password; }
-            set { _passwordBox.Password = value ?? string.Empty; }
+            set
+            {
+                _isSettingText = true;
+                try
+                {
+                    _passwordBox.Password = value ?? string.Empty;
+                    IsPasswordChanged = false;
+                }
+                finally
+                {
+                    _isSettingText = false;
+                }
+            }
         }
 
         public string MaskedText => Text;
+
+        /// <summary>
+        /// True once the user changed the text since it was set or cleared.
+        /// </summary>
+        public bool IsPasswordChanged { get; private set; }
+
+        /// <summary>
+        /// Shows the field as a required one that is still missing.
+        /// </summary>
+        public bool IsWarningMode
+        {
+            get { return (bool) GetValue(IsWarningModeProperty); }
+            set { SetValue(IsWarningModeProperty, value); }
+        }
+
+        public void Clear()
+        {
+            Text = string.Empty;
+        }
+
+        public void SetFocus()
+        {
+            (IsMasked ? (UIElement) _passwordBox : _textBox).Focus();
+        }
+
+        public void UpdateIsWarningMode(bool isWarningMode)
+        {
+            IsWarningMode = isWarningMode;
+        }
 
         private static void OnIsMaskedChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {

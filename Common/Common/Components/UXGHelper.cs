@@ -10,6 +10,22 @@ namespace Dranetia.Phoenix.Common.Components
     /// </summary>
     public static class UXGHelper
     {
+        /// <summary>
+        /// Set on an element whose mouse presses must not start a drag.
+        /// </summary>
+        public static readonly DependencyProperty DisableDragHelperProperty = DependencyProperty.RegisterAttached(
+            "DisableDragHelper", typeof(bool), typeof(UXGHelper), new FrameworkPropertyMetadata(false));
+
+        public static bool GetDisableDragHelper(DependencyObject d)
+        {
+            return (bool)d.GetValue(DisableDragHelperProperty);
+        }
+
+        public static void SetDisableDragHelper(DependencyObject d, bool value)
+        {
+            d.SetValue(DisableDragHelperProperty, value);
+        }
+
         public static readonly DependencyProperty IsHighVisibilityProperty = DependencyProperty.RegisterAttached(
             "IsHighVisibility", typeof(bool?), typeof(UXGHelper), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits));
 
@@ -21,6 +37,22 @@ namespace Dranetia.Phoenix.Common.Components
         public static void SetIsHighVisibility(DependencyObject d, bool? value)
         {
             d.SetValue(IsHighVisibilityProperty, value);
+        }
+
+        /// <summary>
+        /// Set on a list item whose item starts with a single click instead of a double click.
+        /// </summary>
+        public static readonly DependencyProperty SingleClickLaunchProperty = DependencyProperty.RegisterAttached(
+            "SingleClickLaunch", typeof(bool), typeof(UXGHelper), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.Inherits));
+
+        public static bool GetSingleClickLaunch(DependencyObject d)
+        {
+            return (bool)d.GetValue(SingleClickLaunchProperty);
+        }
+
+        public static void SetSingleClickLaunch(DependencyObject d, bool value)
+        {
+            d.SetValue(SingleClickLaunchProperty, value);
         }
 
         /// <summary>
@@ -45,6 +77,17 @@ namespace Dranetia.Phoenix.Common.Components
             {
                 merged.Add(new ResourceDictionary { Source = wanted });
             }
+        }
+
+        /// <summary>
+        /// The colors of the user experience guidelines.
+        /// </summary>
+        public static class Colors
+        {
+            /// <summary>
+            /// The accent of mode 1A (linked PTZ indicators).
+            /// </summary>
+            public static readonly System.Windows.Media.Color Mode1AColor = System.Windows.Media.Color.FromRgb(0x00, 0xA3, 0xE0);
         }
     }
 }

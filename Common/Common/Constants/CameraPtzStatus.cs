@@ -12,6 +12,22 @@ namespace Dranetia.Phoenix.Common.Constants
         Ptz = Active,
         DigitalPtz = Digital,
         On = Active,
-        Off = Inactive
+        Off = Inactive,
+        Default = Inactive,
+        None = Inactive,
+        Stop = Inactive,
+        Stopped = Inactive,
+        Disabled = Inactive,
+        FullView = Inactive,
+        OnBoard = Active,
+        Physical = Active,
+        PTZEnabled = Active,
+        PtzEnabled = Active,
+        Enabled = Active,
+        Moving = Active,
+        FocusAbsolute = Active,
+        DigitalActive = Digital,
+        DigitalPTZ = Digital,
+        DigitalPtzEnabled = Digital
     }
 }

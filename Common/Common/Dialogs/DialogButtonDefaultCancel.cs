@@ -5,6 +5,14 @@ namespace Dranetia.Phoenix.Common.Dialogs
     /// </summary>
     public class DialogButtonDefaultCancel : DialogButtonModel
     {
+        /// <summary>
+        /// The Cancel button.
+        /// </summary>
+        public DialogButtonDefaultCancel()
+            : this(Dranetia.Phoenix.Common.Resources.PhoenixStrings.CancelButton)
+        {
+        }
+
         public DialogButtonDefaultCancel(string text)
             : base(text, false, true, true)
         {
@@ -13,8 +21,8 @@ namespace Dranetia.Phoenix.Common.Dialogs
         /// <summary>
         /// A default and cancel button that runs the command when clicked.
         /// </summary>
-        public DialogButtonDefaultCancel(string text, System.Windows.Input.ICommand command)
-            : base(text, command)
+        public DialogButtonDefaultCancel(string text, System.Windows.Input.ICommand command, object commandParameter = null)
+            : base(text, command, commandParameter)
         {
             DefaultButton = true;
             CancelButton = true;

@@ -7,7 +7,7 @@ namespace Dranetia.Phoenix.Common.Dialogs
     /// </summary>
     public class DialogButtonModel
     {
-        public DialogButtonModel(string text, bool? result, bool isDefault = false, bool isCancel = false)
+        protected DialogButtonModel(string text, bool? result, bool isDefault = false, bool isCancel = false)
         {
             Text = text;
             Result = result;
@@ -19,11 +19,22 @@ namespace Dranetia.Phoenix.Common.Dialogs
         /// A button that runs the command with the parameter when clicked, and then closes the
         /// dialog unless AutoClosesDialog is turned off.
         /// </summary>
-        public DialogButtonModel(string text, ICommand command = null, object commandParameter = null)
+        public DialogButtonModel(string text, ICommand command = null, object commandParameter = null,
+            bool isDefaultButton = false, bool isCancelButton = false)
         {
             Text = text;
             Command = command;
             CommandParameter = commandParameter;
+            DefaultButton = isDefaultButton;
+            CancelButton = isCancelButton;
+        }
+
+        /// <summary>
+        /// A button that is neither the default nor the cancel button and runs the command when clicked.
+        /// </summary>
+        public static DialogButtonModel CreateCustomButton(string text, ICommand command, object commandParameter = null)
+        {
+            return new DialogButtonModel(text, command, commandParameter);
         }
 
         public ICommand Command { get; }

@@ -28,5 +28,10 @@ namespace Dranetia.Phoenix.Common.Dialogs
             get => _dialogWidth;
             set => Set(ref _dialogWidth, value);
         }
+
+        /// <summary>
+        /// Information or warning, for the dialog's look.
+        /// </summary>
+        public DialogStatus DialogStatus { get; set; }
     }
 }

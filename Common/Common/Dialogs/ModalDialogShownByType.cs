@@ -6,6 +6,10 @@ namespace Dranetia.Phoenix.Common.Dialogs
     public enum ModalDialogShownByType
     {
         MainWindow,
-        ChildWindow
+        ChildWindow,
+        /// <summary>
+        /// Shown while the application starts, before any window of it exists.
+        /// </summary>
+        AppStartup
     }
 }

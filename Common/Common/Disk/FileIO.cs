@@ -59,9 +59,49 @@ namespace Dranetia.Phoenix.Common.Disk
             }
         }
 
+        public void WriteAllText(string path, string contents)
+        {
+            File.WriteAllText(path, contents);
+        }
+
         public void WriteAllBytes(string path, byte[] bytes)
         {
             File.WriteAllBytes(path, bytes);
+        }
+
+        /// <summary>
+        /// Whether a file can be created in the folder (a probe file is created and deleted).
+        /// </summary>
+        public bool IsFolderWriteable(string folder)
+        {
+            try
+            {
+                var probe = Path.Combine(folder, Path.GetRandomFileName());
+                using (File.Create(probe, 1, FileOptions.DeleteOnClose))
+                {
+                    return true;
+                }
+            }
+            catch (System.Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The local time the file was created.
+        /// </summary>
+        public System.DateTime GetCreationTime(string path)
+        {
+            return File.GetCreationTime(path);
+        }
+
+        /// <summary>
+        /// Copies the file over the destination, off the calling thread.
+        /// </summary>
+        public System.Threading.Tasks.Task CopyFileAsync(string sourceFileName, string destFileName)
+        {
+            return System.Threading.Tasks.Task.Run(() => File.Copy(sourceFileName, destFileName, true));
         }
 
         public bool CheckDiskSpace(string directory, IEnumerable<FileInfo> files, int factor)

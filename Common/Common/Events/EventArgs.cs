@@ -11,5 +11,10 @@ namespace Dranetia.Phoenix.Common.Events
         }
 
         public T Value { get; }
+
+        /// <summary>
+        /// The value, as the event's handlers name it.
+        /// </summary>
+        public T Parameter => Value;
     }
 }

@@ -25,6 +25,32 @@ namespace Dranetia.Phoenix.Common.Extensions
         /// </summary>
         public TimeSpan? Range => End - Start;
 
+        /// <summary>
+        /// Whether the time lies in the span, ends included; never for an invalid span.
+        /// </summary>
+        public bool IsWithinRange(DateTime time)
+        {
+            return IsValid && time >= Start.Value && time <= End.Value;
+        }
+
+        /// <summary>
+        /// Whether the two ranges overlap; an open end reaches as far as time goes.
+        /// </summary>
+        public bool Intersects(DateTimeRangeNullable other)
+        {
+            if (other == null)
+            {
+                return false;
+            }
+            return (!Start.HasValue || !other.End.HasValue || Start.Value < other.End.Value)
+                && (!other.Start.HasValue || !End.HasValue || other.Start.Value < End.Value);
+        }
+
+        public bool Intersects(DateTimeRange other)
+        {
+            return Intersects(new DateTimeRangeNullable(other.Start, other.End));
+        }
+
         public bool Equals(DateTimeRangeNullable other)
         {
             return other != null && Start == other.Start && End == other.End;

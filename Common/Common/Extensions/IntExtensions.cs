@@ -12,5 +12,21 @@ namespace Dranetia.Phoenix.Common.Extensions
         {
             return value >= minimum && value <= maximum;
         }
+
+        /// <summary>
+        /// The next position in a cycle of count positions (after the last comes 0).
+        /// </summary>
+        public static int GetNextSequencingIndex(this int index, int count)
+        {
+            return count <= 0 ? 0 : (index + 1) % count;
+        }
+
+        /// <summary>
+        /// The previous position in a cycle of count positions (before 0 comes the last).
+        /// </summary>
+        public static int GetPrevSequencingIndex(this int index, int count)
+        {
+            return count <= 0 ? 0 : ((index - 1) % count + count) % count;
+        }
     }
 }

@@ -1,3 +1,5 @@
+using System.Linq;
+
 namespace Dranetia.Phoenix.Common.Extensions
 {
     /// <summary>
@@ -16,6 +18,22 @@ namespace Dranetia.Phoenix.Common.Extensions
                 return value;
             }
             return defaultValue;
+        }
+
+        /// <summary>
+        /// The first value that is a T (a command's parameters found by type), or the default.
+        /// </summary>
+        /// <summary>
+        /// The element at the index, or null when there is none.
+        /// </summary>
+        public static object Get(this object[] values, int index)
+        {
+            return values != null && index >= 0 && index < values.Length ? values[index] : null;
+        }
+
+        public static T GetFirstOrDefault<T>(this object[] values)
+        {
+            return values == null ? default(T) : values.OfType<T>().FirstOrDefault();
         }
     }
 }

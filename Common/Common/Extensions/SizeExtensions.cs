@@ -11,5 +11,13 @@ namespace Dranetia.Phoenix.Common.Extensions
         {
             return new Point(point.X / size.Width, point.Y / size.Height);
         }
+
+        /// <summary>
+        /// Width times height, e.g. 1920 x 1080 gives 2073600.
+        /// </summary>
+        public static double GetArea(this Size size)
+        {
+            return size.Width * size.Height;
+        }
     }
 }

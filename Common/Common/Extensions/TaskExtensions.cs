@@ -7,9 +7,9 @@ namespace Dranetia.Phoenix.Common.Extensions
     public static class TaskExtensions
     {
         /// <summary>
-        /// Lets a task run on without awaiting it; a fault is logged.
+        /// Lets a task run on without awaiting it; a fault is logged. The task returned never faults.
         /// </summary>
-        public static async void RunAsync(this Task task)
+        public static async Task RunAsync(this Task task)
         {
             try
             {
@@ -19,6 +19,31 @@ namespace Dranetia.Phoenix.Common.Extensions
             {
                 Log.WarnException(e);
             }
+        }
+
+        /// <summary>
+        /// Lets a task run on without awaiting it, as <see cref="RunAsync"/> does.
+        /// </summary>
+        public static void Forget(this Task task)
+        {
+            task.RunAsync();
+        }
+
+        /// <summary>
+        /// Waits for the task, or ends with OperationCanceledException as soon as the token is
+        /// cancelled; the task itself keeps running.
+        /// </summary>
+        public static async Task AllowCancelToInterrupt(this Task task, System.Threading.CancellationToken cancellationToken)
+        {
+            var cancelled = new TaskCompletionSource<bool>();
+            using (cancellationToken.Register(() => cancelled.TrySetResult(true)))
+            {
+                if (await Task.WhenAny(task, cancelled.Task) != task)
+                {
+                    throw new System.OperationCanceledException(cancellationToken);
+                }
+            }
+            await task;
         }
     }
 }

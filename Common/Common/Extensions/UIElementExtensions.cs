@@ -9,9 +9,9 @@ namespace Dranetia.Phoenix.Common.Extensions
         /// <summary>
         /// Focuses the element once the dispatcher has handled the pending layout and input work.
         /// </summary>
-        public static void DispatcherFocus(this UIElement element, Dispatcher dispatcher)
+        public static void DispatcherFocus(this UIElement element, Dispatcher dispatcher = null)
         {
-            dispatcher.BeginInvoke(new Action(() => element.Focus()), DispatcherPriority.Input);
+            (dispatcher ?? element.Dispatcher).BeginInvoke(new Action(() => element.Focus()), DispatcherPriority.Input);
         }
     }
 }

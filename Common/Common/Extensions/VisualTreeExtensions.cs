@@ -15,6 +15,22 @@ namespace Dranetia.Phoenix.Common.Extensions
         }
 
         /// <summary>
+        /// The nearest visual parent (or the element itself) of the type that matches the predicate.
+        /// </summary>
+        public static T FindVisualParent<T>(this DependencyObject element, System.Func<T, bool> predicate) where T : class
+        {
+            while (element != null)
+            {
+                if (element is T match && predicate(match))
+                {
+                    return match;
+                }
+                element = System.Windows.Media.VisualTreeHelper.GetParent(element);
+            }
+            return null;
+        }
+
+        /// <summary>
         /// The nearest ancestor of type T in the visual tree (the element itself when it is one), or null.
         /// </summary>
         public static T FindVisualParent<T>(this DependencyObject element) where T : class
@@ -53,6 +69,14 @@ namespace Dranetia.Phoenix.Common.Extensions
                     yield return descendant;
                 }
             }
+        }
+
+        /// <summary>
+        /// The first descendant of type T in the visual tree (depth first), or null.
+        /// </summary>
+        public static T GetVisualChild<T>(this Visual element) where T : Visual
+        {
+            return System.Linq.Enumerable.FirstOrDefault(element.FindVisualChildren<T>());
         }
     }
 }

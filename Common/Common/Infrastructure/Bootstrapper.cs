@@ -6,7 +6,7 @@ namespace Dranetia.Phoenix.Common.Infrastructure
     /// <summary>
     /// Starts a program's container: makes it the service locator and registers the program's modules in order.
     /// </summary>
-    public class Bootstrapper
+    public class Bootstrapper : IBootstrapper
     {
         private readonly IUnityContainer _container;
 
@@ -17,9 +17,10 @@ namespace Dranetia.Phoenix.Common.Infrastructure
             ServiceLocator.SetLocatorProvider(() => locator);
         }
 
-        public void RegisterModule<T>() where T : IModule, new()
+        public IBootstrapper RegisterModule<T>() where T : IModule, new()
         {
             new T().RegisterTypes(_container);
+            return this;
         }
     }
 }

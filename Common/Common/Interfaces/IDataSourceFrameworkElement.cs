@@ -6,7 +6,7 @@ namespace Dranetia.Phoenix.Common.Interfaces
     /// A view element that shows a data source and has its DataSourceModel kept up to date by the
     /// managers it registers with.
     /// </summary>
-    public interface IDataSourceFrameworkElement
+    public interface IDataSourceFrameworkElement : IFrameworkElement
     {
         DataSourceModel DataSourceModel { get; }
     }

@@ -18,5 +18,9 @@ namespace Dranetia.Phoenix.Common.Interfaces
         string ReadAllText(string path);
 
         void WriteAllBytes(string path, byte[] bytes);
+
+        void Copy(string sourceFileName, string destFileName, bool overwrite);
+
+        void WriteAllText(string path, string contents);
     }
 }

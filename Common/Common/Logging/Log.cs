@@ -28,9 +28,24 @@ namespace Dranetia.Phoenix.Common.Logging
 
         public static void DebugFormat1(string format, object arg) => Write("DEBUG", string.Format(format, arg));
 
+        public static void DebugFormat3(string format, object arg0, object arg1, object arg2) => Write("DEBUG", string.Format(format, arg0, arg1, arg2));
+
+        // The forms below name the source file, member and line the line was written from.
+        public static void Debug(string message, string file, string member, int line) => Write("DEBUG", At(message, file, member, line));
+
+        public static void DebugFormat1(string format, object arg, string file, string member, int line) => Write("DEBUG", At(string.Format(format, arg), file, member, line));
+
+        public static void DebugException(Exception exception, string file, string member, int line) => Write("DEBUG", At(exception.ToString(), file, member, line));
+
+        public static void WarnException(string message, Exception exception, string file, string member, int line) => Write("WARN", At(message + " " + exception, file, member, line));
+
+        private static string At(string message, string file, string member, int line) => $"{Path.GetFileName(file)}({line}) {member}: {message}";
+
         public static void DebugException(Exception exception) => Write("DEBUG", exception.ToString());
 
         public static void DebugException(string message, Exception exception) => Write("DEBUG", message + " " + exception);
+
+        public static void DebugException(Exception exception, string message) => DebugException(message, exception);
 
         public static void Info(string message) => Write("INFO", message);
 
@@ -49,6 +64,8 @@ namespace Dranetia.Phoenix.Common.Logging
         public static void WarnException(Exception exception) => Write("WARN", exception.ToString());
 
         public static void WarnException(string message, Exception exception) => Write("WARN", message + " " + exception);
+
+        public static void WarnException(Exception exception, string message) => WarnException(message, exception);
 
         public static void Error(string message) => Write("ERROR", message);
 

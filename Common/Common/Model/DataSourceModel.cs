@@ -17,6 +17,22 @@ namespace Dranetia.Phoenix.Common.Model
         private bool _isAlarmActive;
         private bool _isStreaming;
         private bool _isOnline;
+        private bool _isActiveInSequence;
+
+        /// <summary>
+        /// Whether a sequencing tab shows the data source in one of its cells now.
+        /// </summary>
+        public bool IsActiveInSequence
+        {
+            get => _isActiveInSequence;
+            set => Set(ref _isActiveInSequence, value);
+        }
+
+        /// <summary>
+        /// One line on the data source's state, for a tab mode's diagnostics.
+        /// </summary>
+        public virtual string DiagnosticsString =>
+            $"{DataSourceID} \"{Name}\": online={IsOnline}, streaming={IsStreaming}, alarm={IsAlarmActive}, in sequence={IsActiveInSequence}";
 
         [DataMember]
         public virtual string DataSourceID

@@ -18,6 +18,27 @@ namespace Dranetia.Phoenix.Common.Model
 
         public string OppositeEventType { get; }
 
+        /// <summary>
+        /// The name shown to users.
+        /// </summary>
+        public string UserFriendlyName => Name ?? EventType ?? string.Empty;
+
+        /// <summary>
+        /// The category the event type names first ("analytics/..." counts as ANALYTIC).
+        /// </summary>
+        public SituationType Type
+        {
+            get
+            {
+                var category = EventType?.Split('/')[0].ToUpperInvariant() ?? string.Empty;
+                if (category.StartsWith("ANALYTIC", System.StringComparison.Ordinal))
+                {
+                    return SituationType.ANALYTIC;
+                }
+                return System.Enum.TryParse(category, out SituationType type) ? type : SituationType.UNKNOWN;
+            }
+        }
+
         public override string ToString()
         {
             return Name;

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using Dranetia.Phoenix.Common.ViewModel;
 using Dranetia.Phoenix.DataTypes.Enum;
+using Dranetia.Phoenix.Interfaces.Streaming;
 
 namespace Dranetia.Phoenix.Common.Model
 {
@@ -52,9 +54,16 @@ namespace Dranetia.Phoenix.Common.Model
             WarnOnInsecureCertificate = source.WarnOnInsecureCertificate;
             UseFixedLatency = source.UseFixedLatency;
             RtpLiveLatencyMs = source.RtpLiveLatencyMs;
+            DesiredProtocol = source.DesiredProtocol;
             SystemId = source.SystemId;
-            CustomFields = source.CustomFields.Select(field => new CustomFieldModel(field.Name) { Value = field.Value }).ToList();
+            CustomFields = new ObservableCollection<CustomFieldModel>(source.CustomFields.Select(field => new CustomFieldModel(field.Name) { Value = field.Value }));
         }
+
+        /// <summary>
+        /// Identifies the entry's system: its address (case ignored) and port.
+        /// </summary>
+        [XmlIgnore]
+        public string Id => $"{ServerAddress?.ToUpperInvariant()}:{ServerPort}";
 
         [DataMember]
         public string ServerAlias
@@ -126,6 +135,20 @@ namespace Dranetia.Phoenix.Common.Model
         [DataMember]
         public uint RtpLiveLatencyMs { get; set; }
 
+        /// <summary>
+        /// The ways the user allows this system's streams to be reached; null when never set.
+        /// </summary>
+        [DataMember]
+        public ProtocolType? DesiredProtocol { get; set; }
+
+        /// <summary>
+        /// The allowed ways to reach the streams: every supported transport when none was chosen.
+        /// </summary>
+        public ProtocolType GetDesiredProtocol()
+        {
+            return DesiredProtocol ?? ProtocolType.AnySupported;
+        }
+
         [DataMember]
         public string SystemId { get; set; }
 
@@ -133,14 +156,14 @@ namespace Dranetia.Phoenix.Common.Model
         /// The values this site holds for the user-defined columns of the systems list.
         /// </summary>
         [DataMember]
-        public List<CustomFieldModel> CustomFields
+        public ObservableCollection<CustomFieldModel> CustomFields
         {
             // Created on first read, since a file saved without custom fields leaves it unset.
-            get => _customFields ?? (_customFields = new List<CustomFieldModel>());
+            get => _customFields ?? (_customFields = new ObservableCollection<CustomFieldModel>());
             set => _customFields = value;
         }
 
-        private List<CustomFieldModel> _customFields;
+        private ObservableCollection<CustomFieldModel> _customFields;
 
         /// <summary>
         /// Second line shown under the alias in the login window's systems list.
@@ -185,7 +208,8 @@ namespace Dranetia.Phoenix.Common.Model
                 Password = UserPassword,
                 UseSingleSignOn = UseSingleSignOn,
                 SystemId = SystemId,
-                ConnectAutomatically = ConnectAutomatically
+                ConnectAutomatically = ConnectAutomatically,
+                SystemConfig = this
             };
         }
 

@@ -23,6 +23,11 @@ namespace Dranetia.Phoenix.Common.Model
         public bool ConnectAutomatically { get; set; }
         public Exception ConnectionException { get; set; }
 
+        /// <summary>
+        /// The systems-list entry this site was made from (ToSystemModel), where its login status is shown.
+        /// </summary>
+        public SystemConfigurationModel SystemConfig { get; set; }
+
         public string Name
         {
             get => _name;
@@ -35,11 +40,56 @@ namespace Dranetia.Phoenix.Common.Model
             set => Set(ref _connectionStatus, value);
         }
 
+        /// <summary>
+        /// The site's name as the first line of a message about it.
+        /// </summary>
+        public string NameWithHeader()
+        {
+            return Name + Environment.NewLine;
+        }
+
         public void ClearCredentials()
         {
             Username = null;
             Password = null;
             AuthToken = null;
+        }
+
+        /// <summary>
+        /// The values of the user-defined columns of the systems list, from the systems-list entry.
+        /// </summary>
+        public SystemCustomFields SystemCustomFields => new SystemCustomFields(SystemConfig?.CustomFields);
+
+        /// <summary>
+        /// The key two models of the same site share: address (lower case) and port, e.g. "vms1:443".
+        /// </summary>
+        public string GetUniqueKey()
+        {
+            return $"{Address?.ToLowerInvariant()}:{Port}";
+        }
+
+        /// <summary>
+        /// Takes over the other model's site settings and credentials, keeping this instance (and
+        /// its connection state); with keepCredentialsIfBlank, blank credentials leave the stored ones.
+        /// </summary>
+        public void UpdateFrom(SystemModel other, bool keepCredentialsIfBlank)
+        {
+            Address = other.Address;
+            Port = other.Port;
+            UseSsl = other.UseSsl;
+            UseSingleSignOn = other.UseSingleSignOn;
+            ConnectAutomatically = other.ConnectAutomatically;
+            SystemConfig = other.SystemConfig;
+            Name = other.Name;
+            if (!keepCredentialsIfBlank || !string.IsNullOrEmpty(other.Username))
+            {
+                Username = other.Username;
+            }
+            if (!keepCredentialsIfBlank || !string.IsNullOrEmpty(other.Password))
+            {
+                Password = other.Password;
+            }
+            RaisePropertyChanged(nameof(SystemCustomFields));
         }
 
         /// <summary>

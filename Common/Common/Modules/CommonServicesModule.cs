@@ -1,5 +1,6 @@
 using Dranetia.Phoenix.Common.Infrastructure;
 using Dranetia.Phoenix.Common.Interfaces;
+using Dranetia.Phoenix.Common.Services.ForegroundApp;
 using Dranetia.Phoenix.Common.Services.ModalDialog;
 using Dranetia.Phoenix.Common.Util;
 using Unity;
@@ -16,6 +17,7 @@ namespace Dranetia.Phoenix.Common.Modules
         {
             container.RegisterType<IModalDialogService, ModalDialogService>(new ContainerControlledLifetimeManager());
             container.RegisterType<IVersionInformationProvider, AssemblyVersionInformationProvider>("AssemblyVersion", new ContainerControlledLifetimeManager());
+            container.RegisterType<IForegroundAppService, ForegroundAppService>(new ContainerControlledLifetimeManager());
         }
     }
 }

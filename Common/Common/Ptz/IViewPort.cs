@@ -17,5 +17,20 @@ namespace Dranetia.Phoenix.Common.Ptz
         /// allows.
         /// </summary>
         void UpdateCropBounds(Point center);
+
+        /// <summary>
+        /// Shows the given part of the frame (in fractions of it).
+        /// </summary>
+        void UpdateCropBounds(Rect cropBounds);
+
+        /// <summary>
+        /// The size of the video's frames, in pixels.
+        /// </summary>
+        Size VideoResolution { get; set; }
+
+        /// <summary>
+        /// Back to the whole frame, unzoomed.
+        /// </summary>
+        System.Threading.Tasks.Task Reset();
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Reactive.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using Dranetia.Phoenix.Common.ViewModel;
 using Dranetia.Phoenix.Interfaces.Ptz;
@@ -20,6 +21,7 @@ namespace Dranetia.Phoenix.Common.Ptz
         private bool _showPictureInPicture;
         private string _snapshotPath;
         private IDisposable _snapshotTimer;
+        private Size _videoResolution = Size.Empty;
 
         public ISnapshotter Snapshotter { get; set; }
 
@@ -53,6 +55,40 @@ namespace Dranetia.Phoenix.Common.Ptz
             double left = Math.Min(Math.Max(center.X - size / 2, 0), 1 - size);
             double top = Math.Min(Math.Max(center.Y - size / 2, 0), 1 - size);
             CropBounds = new Rect(left, top, size, size);
+        }
+
+        public void UpdateCropBounds(Rect cropBounds)
+        {
+            CropBounds = cropBounds;
+            if (cropBounds.Width > 0)
+            {
+                ZoomLevel = 1.0 / cropBounds.Width;
+            }
+        }
+
+        public Size VideoResolution
+        {
+            get => _videoResolution;
+            set => Set(ref _videoResolution, value);
+        }
+
+        public Task Reset()
+        {
+            ZoomLevel = 1;
+            CropBounds = new Rect(0, 0, 1, 1);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Takes a new still of the video for the picture in picture at once.
+        /// </summary>
+        public async Task UpdateSnapshot(CancellationToken cancellationToken)
+        {
+            ISnapshotter snapshotter = Snapshotter;
+            if (snapshotter != null)
+            {
+                SnapshotPath = await snapshotter.TakeSnapshotAsync(cancellationToken) ?? SnapshotPath;
+            }
         }
 
         public void StartSnapShotTimer()

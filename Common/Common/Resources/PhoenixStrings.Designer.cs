@@ -434,6 +434,7 @@ namespace Dranetia.Phoenix.Common.Resources
         public static string ExpirationWarningMessageSup => ResourceManager.GetString("ExpirationWarningMessageSup", Culture);
 
         public static string ExpirationWarningMessageSupMsa => ResourceManager.GetString("ExpirationWarningMessageSupMsa", Culture);
+        public static string SupLicenseDescription => ResourceManager.GetString("SupLicenseDescription", Culture);
 
         public static string ExportArchiveFilterHint => ResourceManager.GetString("ExportArchiveFilterHint", Culture);
 
@@ -562,6 +563,8 @@ namespace Dranetia.Phoenix.Common.Resources
         public static string HttpCommunicationErrorMessage => ResourceManager.GetString("HttpCommunicationErrorMessage", Culture);
 
         public static string IPTZFailed => ResourceManager.GetString("IPTZFailed", Culture);
+
+        public static string IRIlluminatorAutoText => ResourceManager.GetString("IRIlluminatorAutoText", Culture);
 
         public static string IRIlluminatorOffText => ResourceManager.GetString("IRIlluminatorOffText", Culture);
 
@@ -1177,6 +1180,18 @@ namespace Dranetia.Phoenix.Common.Resources
         public static string TabError => ResourceManager.GetString("TabError", Culture);
 
         public static string TabLayoutsHeader => ResourceManager.GetString("TabLayoutsHeader", Culture);
+
+        public static string PrimeSourcesHeader => ResourceManager.GetString("PrimeSourcesHeader", Culture);
+
+        public static string PrimeBookmarksHeader => ResourceManager.GetString("PrimeBookmarksHeader", Culture);
+
+        public static string PrimeMapsHeader => ResourceManager.GetString("PrimeMapsHeader", Culture);
+
+        public static string PrimePluginsHeader => ResourceManager.GetString("PrimePluginsHeader", Culture);
+
+        public static string PrimeTabsHeader => ResourceManager.GetString("PrimeTabsHeader", Culture);
+
+        public static string PrimeSystemsHeader => ResourceManager.GetString("PrimeSystemsHeader", Culture);
 
         public static string TabModeAlarmSequenceText => ResourceManager.GetString("TabModeAlarmSequenceText", Culture);
 

@@ -1,3 +1,4 @@
+using System;
 using System.Reflection;
 using Dranetia.Phoenix.DataTypes.Enum;
 
@@ -19,6 +20,16 @@ namespace Dranetia.Phoenix.Common.Serialization
         /// True when the user closed the client, which the communications service then doesn't start again.
         /// </summary>
         public bool DidUserInitiateShutdown { get; set; }
+
+        /// <summary>
+        /// When the client last went through the pushed events (UTC); later pushed events are still unseen.
+        /// </summary>
+        public DateTime LastLogoff { get; set; }
+
+        /// <summary>
+        /// The user asked not to be warned again that the Windows performance settings are not the optimal ones.
+        /// </summary>
+        public bool SuppressPerformanceWarning { get; set; }
 
         public void UpdateAssemblyPath()
         {

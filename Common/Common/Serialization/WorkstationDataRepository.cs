@@ -12,7 +12,22 @@ namespace Dranetia.Phoenix.Common.Serialization
         private static readonly XmlSerializer _serializer = new XmlSerializer(typeof(WorkstationData));
         private readonly object _sync = new object();
 
-        public WorkstationData WorkstationData { get; private set; }
+        private WorkstationData _workstationData;
+
+        /// <summary>
+        /// The workstation's data, read from the file on first use.
+        /// </summary>
+        public WorkstationData WorkstationData
+        {
+            get
+            {
+                lock (_sync)
+                {
+                    return _workstationData ?? Load();
+                }
+            }
+            private set => _workstationData = value;
+        }
 
         private static string FilePath => Path.Combine(CommonDirectories.CommonAppDataFolder, FILE_NAME);
 
@@ -42,7 +57,7 @@ namespace Dranetia.Phoenix.Common.Serialization
         {
             lock (_sync)
             {
-                if (WorkstationData == null)
+                if (_workstationData == null)
                 {
                     return;
                 }

@@ -15,6 +15,8 @@ namespace Dranetia.Phoenix.Common.Threading
             _dispatcher = dispatcher ?? throw new ArgumentNullException(nameof(dispatcher));
         }
 
+        public Dispatcher UnderlyingDispatcher => _dispatcher;
+
         public void Dispatch(Action action)
         {
             if (_dispatcher.CheckAccess())

@@ -21,6 +21,22 @@ namespace Dranetia.Phoenix.Common.Threading
         }
 
         /// <summary>
+        /// The function's result, computed on the object's thread (at once when already there).
+        /// </summary>
+        public static T DispatchIfNeeded<T>(this DispatcherObject target, Func<T> func)
+        {
+            return target.Dispatcher.CheckAccess() ? func() : target.Dispatcher.Invoke(func);
+        }
+
+        /// <summary>
+        /// The function's value, computed on the dispatcher's thread (at once when already there).
+        /// </summary>
+        public static T DispatchIfNeeded<T>(this Dispatcher dispatcher, Func<T> func)
+        {
+            return dispatcher.CheckAccess() ? func() : dispatcher.Invoke(func);
+        }
+
+        /// <summary>
         /// Runs the action on the dispatcher's thread, at once when already there.
         /// </summary>
         public static void DispatchIfNeeded(this Dispatcher dispatcher, Action action, DispatcherPriority priority = DispatcherPriority.Normal)
@@ -33,6 +49,14 @@ namespace Dranetia.Phoenix.Common.Threading
             {
                 dispatcher.Invoke(action, priority);
             }
+        }
+
+        /// <summary>
+        /// Runs the action on the dispatcher's thread, as <see cref="IDispatcher.Dispatch(Action)"/> does.
+        /// </summary>
+        public static void Dispatch(this Dispatcher dispatcher, Action action)
+        {
+            dispatcher.DispatchIfNeeded(action);
         }
     }
 }

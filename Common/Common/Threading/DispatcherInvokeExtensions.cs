@@ -21,6 +21,43 @@ namespace Dranetia.Phoenix.Common.Threading
             }
         }
 
+        /// <summary>
+        /// The priority is the WPF dispatcher's business; through an IDispatcher the action runs as
+        /// any other.
+        /// </summary>
+        public static Task InvokeAsync(this IDispatcher dispatcher, Action action, System.Windows.Threading.DispatcherPriority priority)
+        {
+            return dispatcher.InvokeAsync(action);
+        }
+
+        public static Task<T> InvokeAsync<T>(this IDispatcher dispatcher, Func<T> func, System.Windows.Threading.DispatcherPriority priority)
+        {
+            return dispatcher.InvokeAsync(func);
+        }
+
+        /// <summary>
+        /// As above; the source file and line name the caller for instrumentation.
+        /// </summary>
+        public static Task InvokeAsync(this IDispatcher dispatcher, Action action, System.Windows.Threading.DispatcherPriority priority,
+            string callerFile, int callerLine)
+        {
+            return dispatcher.InvokeAsync(action);
+        }
+
+        public static Task<T> InvokeAsync<T>(this IDispatcher dispatcher, Func<T> func, System.Windows.Threading.DispatcherPriority priority,
+            string callerFile, int callerLine)
+        {
+            return dispatcher.InvokeAsync(func);
+        }
+
+        /// <summary>
+        /// Runs the action on the UI thread; the priority is the WPF dispatcher's business.
+        /// </summary>
+        public static void Dispatch(this IDispatcher dispatcher, Action action, System.Windows.Threading.DispatcherPriority priority)
+        {
+            dispatcher.Dispatch(action);
+        }
+
         public static Task<T> InvokeAsync<T>(this IDispatcher dispatcher, Func<T> func)
         {
             try

@@ -10,5 +10,10 @@ namespace Dranetia.Phoenix.Common.Threading
         void Dispatch(Action action);
 
         T Dispatch<T>(Func<T> func);
+
+        /// <summary>
+        /// The WPF dispatcher the work runs on (null where there is none).
+        /// </summary>
+        System.Windows.Threading.Dispatcher UnderlyingDispatcher { get; }
     }
 }

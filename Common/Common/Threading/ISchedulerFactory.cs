@@ -13,6 +13,8 @@ namespace Dranetia.Phoenix.Common.Threading
 
         IScheduler GetEventLoopScheduler(string name);
 
+        IScheduler GetThreadPoolScheduler();
+
         IActionDelayer GetActionDelayer(System.TimeSpan delay, bool runImmediately, bool keepInvoking);
     }
 }

@@ -28,6 +28,11 @@ namespace Dranetia.Phoenix.Common.Threading
             return new EventLoopScheduler(start => new Thread(start) { Name = name, IsBackground = true });
         }
 
+        public IScheduler GetThreadPoolScheduler()
+        {
+            return ThreadPoolScheduler.Instance;
+        }
+
         public IActionDelayer GetActionDelayer(System.TimeSpan delay, bool runImmediately, bool keepInvoking)
         {
             return new ActionDelayer(delay, runImmediately, keepInvoking);

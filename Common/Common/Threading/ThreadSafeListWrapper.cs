@@ -29,6 +29,19 @@ namespace Dranetia.Phoenix.Common.Threading
             lock (Lock) { WrappedList.Add(item); }
         }
 
+        public void Insert(int index, T item)
+        {
+            lock (Lock) { WrappedList.Insert(index, item); }
+        }
+
+        /// <summary>
+        /// The items by the key chosen, as taken at one moment; a key met twice throws ArgumentException.
+        /// </summary>
+        public Dictionary<TKey, T> ToDictionary<TKey>(Func<T, TKey> keySelector)
+        {
+            lock (Lock) { return WrappedList.ToDictionary(keySelector); }
+        }
+
         public bool Remove(T item)
         {
             lock (Lock) { return WrappedList.Remove(item); }

@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using Dranetia.Phoenix.Interfaces.Units;
 
 namespace Dranetia.Phoenix.Common.Units
@@ -26,6 +28,26 @@ namespace Dranetia.Phoenix.Common.Units
         public double Maximum { get; }
 
         public double Default { get; }
+
+        public T Min<T>()
+        {
+            return (T)Convert.ChangeType(Minimum, typeof(T), CultureInfo.InvariantCulture);
+        }
+
+        public T Max<T>()
+        {
+            return (T)Convert.ChangeType(Maximum, typeof(T), CultureInfo.InvariantCulture);
+        }
+
+        public int Min()
+        {
+            return (int)Minimum;
+        }
+
+        public int Max()
+        {
+            return (int)Maximum;
+        }
 
         public double Clamp(double value)
         {

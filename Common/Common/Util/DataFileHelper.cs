@@ -14,5 +14,13 @@ namespace Dranetia.Phoenix.Common.Util
         {
             return path != null && File.Exists(path) ? File.ReadAllText(path) : null;
         }
+
+        /// <summary>
+        /// Writes the text to the file, replacing it; the folder must exist.
+        /// </summary>
+        public static void WriteDataToFile(string data, string path)
+        {
+            File.WriteAllText(path, data ?? string.Empty);
+        }
     }
 }

@@ -6,6 +6,7 @@ using Dranetia.Phoenix.Common.ViewModel;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using Dranetia.Phoenix.Common.Dialogs;
+using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Services.ModalDialog;
 
 namespace Dranetia.Phoenix.Common.Windows
@@ -20,6 +21,15 @@ namespace Dranetia.Phoenix.Common.Windows
         public CommonGlobalWindowManager(IModalDialogService modalDialogService)
         {
             _modalDialogService = modalDialogService;
+        }
+
+        /// <summary>
+        /// Sets the given position and size of the window; a null value stays as it is.
+        /// </summary>
+        public static void MoveAndResizeWindow(Window window, double? left = null, double? top = null,
+            double? width = null, double? height = null)
+        {
+            window.MoveAndResizeWindow(left, top, width, height);
         }
 
         public void ShowErrorDialog(ErrorDialogViewModel viewModel)
@@ -37,6 +47,12 @@ namespace Dranetia.Phoenix.Common.Windows
                 window.MaxWidth = viewModel.Width;
             }
             _modalDialogService.ShowModalDialog(window);
+        }
+
+        public bool? ShowConfirmationDialog(ConfirmationDialogViewModel viewModel, Dranetia.Serenity.Interfaces.Custom.ISerWindow owner = null)
+        {
+            _modalDialogService.ShowModalDialog(new ConfirmationDialog(viewModel));
+            return viewModel.DialogResult;
         }
 
         public string ShowOpenFileDialog(string title, string defaultExtension, string filter, string defaultPath = null)

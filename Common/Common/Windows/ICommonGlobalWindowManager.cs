@@ -14,6 +14,11 @@ namespace Dranetia.Phoenix.Common.Windows
         void ShowErrorDialog(ErrorDialogViewModel viewModel);
 
         /// <summary>
+        /// Shows the dialog modally; the result is the one of the button that closed it.
+        /// </summary>
+        bool? ShowConfirmationDialog(ConfirmationDialogViewModel viewModel, Dranetia.Serenity.Interfaces.Custom.ISerWindow owner = null);
+
+        /// <summary>
         /// The path of the file chosen, or null when the dialog was cancelled.
         /// </summary>
         string ShowOpenFileDialog(string title, string defaultExtension, string filter, string defaultPath = null);

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows;
+using Dranetia.Phoenix.Common.Dialogs;
 
 namespace Dranetia.Phoenix.Common.Windows
 {
@@ -16,5 +17,7 @@ namespace Dranetia.Phoenix.Common.Windows
         IntPtr UnderlayWindowHandle { get; }
 
         Task<IntPtr> UnderlayProcessStarted { get; }
+
+        event EventHandler<IsDraggingChangedEventArgs> IsDraggingChanged;
     }
 }

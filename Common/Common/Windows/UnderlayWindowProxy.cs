@@ -15,6 +15,14 @@ namespace Dranetia.Phoenix.Common.Windows
     {
         private readonly TaskCompletionSource<IntPtr> _started = new TaskCompletionSource<IntPtr>();
 
+        /// <summary>
+        /// An underlay of black, as video is shown on.
+        /// </summary>
+        public UnderlayWindowProxy(Window window)
+            : this(window, Colors.Black)
+        {
+        }
+
         public UnderlayWindowProxy(Window window, Color backgroundColor)
         {
             BackgroundColor = backgroundColor;

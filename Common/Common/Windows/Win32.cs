@@ -126,7 +126,80 @@ namespace Dranetia.Phoenix.Common.Windows
         private static extern bool NativeGetWindowRect(IntPtr hWnd, out NativeRect rect);
 
         [DllImport("user32.dll", EntryPoint = "SetWindowLongPtr", SetLastError = true)]
-        private static extern IntPtr SetWindowLongPtr(IntPtr hWnd, int nIndex, IntPtr dwNewLong);
+        public static extern IntPtr SetWindowLongPtr(IntPtr hWnd, int nIndex, IntPtr dwNewLong);
+
+        [DllImport("user32.dll", EntryPoint = "GetWindowLongPtr", SetLastError = true)]
+        public static extern IntPtr GetWindowLongPtr(IntPtr hWnd, int nIndex);
+
+        public const int GWL_EXSTYLE = -20;
+        public const int WS_EX_TRANSPARENT = 0x00000020;
+        public const int WS_EX_LAYERED = 0x00080000;
+
+        [DllImport("user32.dll")]
+        public static extern IntPtr GetForegroundWindow();
+
+        /// <summary>
+        /// Whether the window is the one the user works in now.
+        /// </summary>
+        public static bool IsForegroundWindow(System.Windows.Window window)
+        {
+            return window != null && new System.Windows.Interop.WindowInteropHelper(window).Handle == GetForegroundWindow();
+        }
+
+        /// <summary>
+        /// The top-level window at the top of the z-order (under the parent; IntPtr.Zero: the desktop).
+        /// </summary>
+        [DllImport("user32.dll", SetLastError = true)]
+        public static extern IntPtr GetTopWindow(IntPtr hWndParent);
+
+        /// <summary>
+        /// The window after (GW_HWNDNEXT, 2) or before (GW_HWNDPREV, 3) this one in the z-order.
+        /// </summary>
+        [DllImport("user32.dll", EntryPoint = "GetWindow", SetLastError = true)]
+        public static extern IntPtr GetNextWindow(IntPtr hWnd, uint wCmd);
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct NativePoint
+        {
+            public int X;
+            public int Y;
+        }
+
+        [DllImport("user32.dll", EntryPoint = "GetCursorPos")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool NativeGetCursorPos(out NativePoint point);
+
+        /// <summary>
+        /// Where the mouse cursor is on the screen, in physical pixels.
+        /// </summary>
+        public static System.Windows.Point GetCursorPosition()
+        {
+            NativeGetCursorPos(out NativePoint point);
+            return new System.Windows.Point(point.X, point.Y);
+        }
+
+        /// <summary>
+        /// The state of a key or mouse button right now: negative while it is held down.
+        /// </summary>
+        [DllImport("user32.dll")]
+        public static extern short GetAsyncKeyState(int virtualKey);
+
+        /// <summary>
+        /// The x coordinate packed in the low word of a mouse message's lParam (signed, for
+        /// screens left of the primary one).
+        /// </summary>
+        public static int GetXFromLParam(IntPtr lParam)
+        {
+            return unchecked((short)(long)lParam);
+        }
+
+        /// <summary>
+        /// The y coordinate packed in the high word of a mouse message's lParam.
+        /// </summary>
+        public static int GetYFromLParam(IntPtr lParam)
+        {
+            return unchecked((short)((long)lParam >> 16));
+        }
 
         /// <summary>
         /// The window's bounds on the screen, in physical pixels.
@@ -143,6 +216,21 @@ namespace Dranetia.Phoenix.Common.Windows
         public static void SetWindowOwner(IntPtr window, IntPtr owner)
         {
             SetWindowLongPtr(window, GWL_HWNDPARENT, owner);
+        }
+
+        [DllImport("user32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
+        public static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
+
+        [DllImport("user32.dll", EntryPoint = "PostMessage", SetLastError = true)]
+        private static extern bool NativePostMessage(HandleRef hWnd, uint msg, IntPtr wParam, IntPtr lParam);
+
+        /// <summary>
+        /// Asks the window to close (posts WM_CLOSE), as its close button would.
+        /// </summary>
+        public static bool CloseWindow(HandleRef hWnd)
+        {
+            const uint WM_CLOSE = 0x0010;
+            return NativePostMessage(hWnd, WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
         }
     }
 }

@@ -50,4 +50,22 @@ namespace Dranetia.Phoenix.Common.Windows
                 (_window.WindowState == WindowState.Minimized ? WindowState.Normal : _window.WindowState).ToString());
         }
     }
+
+    public static class WindowSaveRestorePositionExtensions
+    {
+        /// <summary>
+        /// Restores the window's bounds from the setting when it is shown, and saves them there when it closes.
+        /// </summary>
+        public static WindowSaveRestorePositionHelper EnabledSaveRestorePositionHelper(this Window window, string settingKey, ApplicationSettingsBase settings)
+        {
+            var helper = new WindowSaveRestorePositionHelper(window, settingKey, settings);
+            window.SourceInitialized += (s, e) => helper.OnWindowShown();
+            window.Closing += (s, e) =>
+            {
+                helper.SaveCurrentWindowPosition();
+                settings.Save();
+            };
+            return helper;
+        }
+    }
 }

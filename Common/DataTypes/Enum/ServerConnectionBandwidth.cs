@@ -14,6 +14,20 @@ namespace Dranetia.Phoenix.DataTypes.Enum
         Speed50Mbps,
         Speed100Mbps,
         Speed1Gbps,
-        Speed10Gbps
+        Speed10Gbps,
+        FiveHundredTwelveKbps = Speed512Kbps,
+        OneMbps = Speed1Mbps,
+        FiveMbps = Speed5Mbps,
+        TenMbps = Speed10Mbps,
+        Low = Speed512Kbps,
+        Medium = Speed5Mbps,
+        Limit512Kbps = Speed512Kbps,
+        Limit1Mbps = Speed1Mbps,
+        Limit5Mbps = Speed5Mbps,
+        Limit10Mbps = Speed10Mbps,
+        Limit50Mbps = Speed50Mbps,
+        Limit100Mbps = Speed100Mbps,
+        Limit1Gbps = Speed1Gbps,
+        Unlimited = Speed10Gbps
     }
 }

@@ -6,6 +6,7 @@ namespace Dranetia.Phoenix.DataTypes.Enum
     public enum WorkstationModeOption
     {
         Standard,
-        SharedDisplayMode
+        SharedDisplayMode,
+        SharedMode = SharedDisplayMode
     }
 }

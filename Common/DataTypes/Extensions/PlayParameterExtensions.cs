@@ -14,5 +14,21 @@ namespace Dranetia.Phoenix.DataTypes.Extensions
             DateTime current = param.GetCurrentPlaybackTime(clock).ToDateTimeUtc();
             return current >= start && current <= end;
         }
+
+        /// <summary>
+        /// Gives the target the values of the source (nothing when either is missing).
+        /// </summary>
+        public static void Update(Dranetia.Phoenix.DataTypes.Streaming.PlayParameter target, IPlayParameter source)
+        {
+            if (target == null || source == null)
+            {
+                return;
+            }
+            target.Speed = source.Speed;
+            target.Time = source.Time;
+            target.RequestTime = source.RequestTime;
+            target.DecoderOperation = source.DecoderOperation;
+            target.ResumeSpeed = source.ResumeSpeed;
+        }
     }
 }

@@ -13,6 +13,20 @@ namespace Dranetia.Phoenix.DataTypes.Streaming
             Message = message ?? streamError.ToString();
         }
 
+        /// <summary>
+        /// An error the cell found itself, in live (true) or recorded video; such errors are not
+        /// recovered by reconnecting.
+        /// </summary>
+        public AdHocStreamErrorMessage(StreamError streamError, bool isLive)
+            : this(streamError)
+        {
+            IsLive = isLive;
+        }
+
+        public bool? IsLive { get; }
+
+        public bool IsRecoverable => false;
+
         public StreamError StreamError { get; }
 
         public string Message { get; }

@@ -1,3 +1,4 @@
+using Functional.Option;
 using Dranetia.Phoenix.Interfaces.Streaming;
 
 namespace Dranetia.Phoenix.DataTypes.Streaming
@@ -20,6 +21,16 @@ namespace Dranetia.Phoenix.DataTypes.Streaming
         public VideoInfo Info { get; }
 
         public bool IsRecoverable { get; }
+
+        /// <summary>
+        /// Whether the failed stream was live; None when the decoder could not tell.
+        /// </summary>
+        public Option<bool> IsLive { get; set; }
+
+        /// <summary>
+        /// The decoder's id of the failed stream.
+        /// </summary>
+        public string StreamId { get; set; }
 
         public string Message { get; }
     }

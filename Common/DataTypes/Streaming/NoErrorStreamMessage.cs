@@ -16,5 +16,7 @@ namespace Dranetia.Phoenix.DataTypes.Streaming
         public StreamError StreamError => StreamError.None;
 
         public string Message => string.Empty;
+
+        public bool IsRecoverable => false;
     }
 }

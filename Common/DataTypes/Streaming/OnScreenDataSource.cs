@@ -1,18 +1,28 @@
+using System;
+
 namespace Dranetia.Phoenix.DataTypes.Streaming
 {
     /// <summary>
-    /// A data source shown in a cell, by id and camera number.
+    /// A data source shown in a cell, by its id; two entries with the same id are the same source.
     /// </summary>
-    public class OnScreenDataSource
+    public class OnScreenDataSource : IEquatable<OnScreenDataSource>
     {
-        public OnScreenDataSource(string id, string number)
+        public OnScreenDataSource(string dataSourceID)
         {
-            ID = id;
-            Number = number;
+            DataSourceID = dataSourceID;
         }
 
-        public string ID { get; }
+        public string DataSourceID { get; }
 
-        public string Number { get; }
+        public bool Equals(OnScreenDataSource other)
+        {
+            return other != null && string.Equals(DataSourceID, other.DataSourceID, StringComparison.Ordinal);
+        }
+
+        public override bool Equals(object obj) => Equals(obj as OnScreenDataSource);
+
+        public override int GetHashCode() => DataSourceID?.GetHashCode() ?? 0;
+
+        public override string ToString() => DataSourceID;
     }
 }

@@ -8,13 +8,26 @@ namespace Dranetia.Phoenix.DataTypes.Streaming
     /// </summary>
     public class PlayParameter : IPlayParameter
     {
-        public PlayParameter(double speed, Instant time, Instant requestTime, DecoderOperation decoderOperation, double resumeSpeed)
+        public PlayParameter(double speed, Instant time, Instant requestTime, DecoderOperation operation, double resumeSpeed)
         {
             Speed = speed;
             Time = time;
             RequestTime = requestTime;
-            DecoderOperation = decoderOperation;
+            DecoderOperation = operation;
             ResumeSpeed = resumeSpeed;
+        }
+
+        /// <summary>
+        /// The same from wall-clock times (local times are converted, unspecified ones taken as UTC).
+        /// </summary>
+        public PlayParameter(double speed, System.DateTime time, System.DateTime requestTime, DecoderOperation operation = DecoderOperation.Play, double resumeSpeed = 1.0)
+            : this(speed, ToInstant(time), ToInstant(requestTime), operation, resumeSpeed)
+        {
+        }
+
+        private static Instant ToInstant(System.DateTime time)
+        {
+            return Instant.FromDateTimeUtc(time.Kind == System.DateTimeKind.Local ? time.ToUniversalTime() : System.DateTime.SpecifyKind(time, System.DateTimeKind.Utc));
         }
 
         /// <summary>
@@ -41,17 +54,58 @@ namespace Dranetia.Phoenix.DataTypes.Streaming
         public double ResumeSpeed { get; set; }
 
         /// <summary>
+        /// How close to now the playback time may be and still count as close to live.
+        /// </summary>
+        private static readonly Duration CLOSE_TO_LIVE = Duration.FromSeconds(10);
+
+        private bool _isLive;
+
+        /// <summary>
+        /// The media time the request starts from (the same as Time).
+        /// </summary>
+        public Instant Anchor
+        {
+            get => Time;
+            set => Time = value;
+        }
+
+        /// <summary>
+        /// When the request was made (the same as RequestTime).
+        /// </summary>
+        public Instant Initiated
+        {
+            get => RequestTime;
+            set => RequestTime = value;
+        }
+
+        /// <summary>
+        /// Whether this asks for live video (made by CreateLivePlayParameter).
+        /// </summary>
+        public bool IsLive()
+        {
+            return _isLive;
+        }
+
+        /// <summary>
+        /// Whether the video now playing is live or within a few seconds of it.
+        /// </summary>
+        public bool IsCloseToLive(IClock clock)
+        {
+            return _isLive || clock.GetCurrentInstant() - GetCurrentPlaybackTime(clock) <= CLOSE_TO_LIVE;
+        }
+
+        /// <summary>
         /// Playing live, the given milliseconds behind the wall clock.
         /// </summary>
         public static PlayParameter CreateLivePlayParameter(int delayMilliseconds)
         {
             Instant now = SystemClock.Instance.GetCurrentInstant();
-            return new PlayParameter(1.0, now - Duration.FromMilliseconds(delayMilliseconds), now, DecoderOperation.Play, 1.0);
+            return new PlayParameter(1.0, now - Duration.FromMilliseconds(delayMilliseconds), now, DecoderOperation.Play, 1.0) { _isLive = true };
         }
 
         public PlayParameter MakeCopy()
         {
-            return new PlayParameter(Speed, Time, RequestTime, DecoderOperation, ResumeSpeed);
+            return new PlayParameter(Speed, Time, RequestTime, DecoderOperation, ResumeSpeed) { _isLive = _isLive };
         }
 
         public bool IsPaused()

@@ -16,6 +16,21 @@ namespace Dranetia.Phoenix.DataTypes.Video
         Primary,
         UdpThird,
         UdpSecondary,
-        UdpPrimary
+        UdpPrimary,
+        Auto,
+        SameAsDevice,
+        None = Nothing,
+        Mjpeg = JpegStreaming,
+        Sif = SIF,
+        TertiaryStream = Tertiary,
+        SecondaryStream = Secondary,
+        Low = Tertiary,
+        Medium = Secondary,
+        High = Primary,
+        Source = Primary,
+        Unicast_250 = SIF,
+        Unicast_500 = D1,
+        Unicast_1000 = Secondary,
+        Unicast_5000 = Primary
     }
 }

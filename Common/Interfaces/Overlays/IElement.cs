@@ -6,5 +6,9 @@ namespace Dranetia.Phoenix.Interfaces.Overlays
     public interface IElement
     {
         bool IsHidden { get; set; }
+
+        IVideoable Video { get; }
+
+        IOverlayable Overlay { get; }
     }
 }

@@ -9,6 +9,13 @@ namespace Dranetia.Phoenix.Interfaces.Plugins
         Content,
         Overlay,
         CONTENT = Content,
-        OVERLAY = Overlay
+        OVERLAY = Overlay,
+        Native = Content,
+
+        // Kinds of plug-in the workspace and tabs tell apart: extensions of the client, plug-ins that run on the
+        // server, and whole applications.
+        ExtensionPlugin,
+        Server,
+        Application
     }
 }

@@ -22,5 +22,11 @@ namespace Dranetia.Phoenix.Interfaces.Streaming
         /// The media time reached now: the start time moved on by the wall-clock time since the request, times the speed.
         /// </summary>
         Instant GetCurrentPlaybackTime(IClock clock);
+
+        Instant Anchor { get; }
+
+        bool IsLive();
+
+        bool IsPaused();
     }
 }

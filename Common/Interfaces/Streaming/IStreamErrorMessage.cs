@@ -10,5 +10,10 @@ namespace Dranetia.Phoenix.Interfaces.Streaming
         StreamError StreamError { get; }
 
         string Message { get; }
+
+        /// <summary>
+        /// Whether the cell may try to recover the stream (reconnect) after this error.
+        /// </summary>
+        bool IsRecoverable { get; }
     }
 }

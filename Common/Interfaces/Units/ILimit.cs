@@ -8,5 +8,19 @@ namespace Dranetia.Phoenix.Interfaces.Units
         double Minimum { get; }
 
         double Maximum { get; }
+
+        /// <summary>
+        /// The lowest allowed value as T.
+        /// </summary>
+        T Min<T>();
+
+        T Max<T>();
+
+        /// <summary>
+        /// The lowest allowed value as a whole number.
+        /// </summary>
+        int Min();
+
+        int Max();
     }
 }

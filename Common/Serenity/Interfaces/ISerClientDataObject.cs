@@ -10,7 +10,11 @@ namespace Dranetia.Serenity.Interfaces
 {
     public interface ISerClientDataObject
     {
-        ISerPhxUserPreferences UserPreferences { get; }
+        ISerPhxUserPreferences UserPreferences { get; set; }
+        /// <summary>
+        /// The quick-launch buttons the user shows in the prime window.
+        /// </summary>
+        IList<QuickLaunchGroupType> EnabledQuickLaunchButtons { get; set; }
         IDictionary<string, ISerMapSettings> MapSettings { get; }
         ISerSavedFilter CurrentFilter { get; set; }
         IList<ISerSavedFilter> SavedFilters { get; set; }

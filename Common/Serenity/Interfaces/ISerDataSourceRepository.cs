@@ -10,10 +10,10 @@ namespace Dranetia.Serenity.Interfaces
     {
         IEnumerable<ISerDataSource> Resources { get; }
         Task<ISerDataSource> GetDataSourceAsync(string id, bool forceRefresh = false);
-        Task<ISerDataSource> GetDataSourceAsync(string id, string systemId, bool forceRefresh);
+        Task<ISerDataSource> GetDataSourceAsync(string id, string systemId, bool forceRefresh = false);
         Task<ISerDataSource> GetDataSourceByIpAsync(string ip, bool forceRefresh = false);
-        Task<IList<ISerDataSource>> GetAllDataSourcesAsync();
-        Task<IList<ISerDataSource>> GetDataSourcesByTagAsync(IList<string> tagIds);
+        ObservableResult<ISerDataSource> GetAllDataSourcesAsync();
+        Task<IList<ISerDataSource>> GetDataSourcesByTagAsync(IList<string> tagIds, bool forceRefresh = false);
         ObservableResult<ISerDataSource> Refresh(CancellationToken token = default);
         ISerDataSource FindNextDataSource(int number, int skip);
         ISerDataSource FindPreviousDataSource(int number, int skip);

@@ -13,5 +13,11 @@ namespace Dranetia.Serenity.Interfaces
         Task<IList<ISerMonitor>> GetMonitorsAsync(int number);
         Task<ISerMonitor> GetMonitorByIdAsync(string systemId, string monitorId);
         Task<ISerMonitor> GetMonitorByNumberAsync(string systemId, int number);
+
+        /// <summary>
+        /// Creates the workstation's monitor on the system; the number must be unused there
+        /// (NonUniqueSerPropertyException otherwise).
+        /// </summary>
+        Task<bool> CreateMonitor(ISerSystemInternal system, string workstationId, int monitorNumber, string name, Dranetia.Serenity.Enums.CellLayout layout);
     }
 }

@@ -10,5 +10,7 @@ namespace Dranetia.Serenity.Interfaces
         Task<IList<ISerTag>> GetAll(IList<string> systemIds = null);
         Task<IList<ISerTag>> Refresh(IList<string> systemIds = null);
         Task<IList<ISerTag>> Refresh(CancellationToken token);
+        Task<IList<ISerTag>> GetAsync(IDictionary<string, string> queryParams, IList<string> systemIds = null);
+        Task AddTag(string name, bool isGlobal, IList<ISerDataSource> dataSources, string systemId);
     }
 }

@@ -38,7 +38,7 @@ namespace Dranetia.Serenity.Utils
             return null;
         }
 
-        public async Task<ISerDataSource> GetDataSourceAsync(string id, string systemId, bool forceRefresh)
+        public async Task<ISerDataSource> GetDataSourceAsync(string id, string systemId, bool forceRefresh = false)
         {
             var system = _connectionStore.GetSystem(systemId);
             return system == null ? await GetDataSourceAsync(id, forceRefresh) : await system.GetDataSourceAsync(id);
@@ -50,12 +50,12 @@ namespace Dranetia.Serenity.Utils
             return all.FirstOrDefault(d => string.Equals(d.IP, ip, StringComparison.OrdinalIgnoreCase));
         }
 
-        public Task<IList<ISerDataSource>> GetAllDataSourcesAsync() => Load();
+        public ObservableResult<ISerDataSource> GetAllDataSourcesAsync() => new ObservableResult<ISerDataSource>(Load());
 
         /// <summary>
         /// The data sources linked by any of the given tags.
         /// </summary>
-        public async Task<IList<ISerDataSource>> GetDataSourcesByTagAsync(IList<string> tagIds)
+        public async Task<IList<ISerDataSource>> GetDataSourcesByTagAsync(IList<string> tagIds, bool forceRefresh = false)
         {
             var result = new List<ISerDataSource>();
             foreach (var dataSource in await Load())

@@ -37,6 +37,20 @@ namespace Dranetia.Serenity.Utils
             return (await Load(systemId)).FirstOrDefault(m => m.Number == number);
         }
 
+        public async Task<bool> CreateMonitor(ISerSystemInternal system, string workstationId, int monitorNumber, string name, Dranetia.Serenity.Enums.CellLayout layout)
+        {
+            if (system == null)
+            {
+                return false;
+            }
+            var created = await system.AddMonitorAsync(workstationId, monitorNumber, name, layout);
+            if (created)
+            {
+                await Load();
+            }
+            return created;
+        }
+
         private async Task<IList<ISerMonitor>> Load(string systemId = null)
         {
             var all = new List<ISerMonitor>();

@@ -78,17 +78,18 @@ namespace Dranetia.Serenity.Utils
         public string GetAuthToken(string systemId) => GetSystem(systemId)?.SerAuthToken;
 
         /// <summary>
-        /// The exports of every connected system; the systems keep no trash of deleted exports.
+        /// The exports of every connected system, or those in their trash.
         /// </summary>
         public async Task<IList<ISerExport>> GetExportsAsync(bool trash = false)
         {
             var all = new List<ISerExport>();
-            if (trash)
-            {
-                return all;
-            }
             foreach (var system in ConnectionStore.GetConnectedSystems())
             {
+                if (trash)
+                {
+                    all.AddRange((system as Dranetia.Serenity.ISerSystemInternal)?.GetTrashedExports() ?? new List<ISerExport>());
+                    continue;
+                }
                 var exports = await system.GetExportsAsync();
                 all.AddRange(exports?.Items ?? new List<ISerExport>());
             }

@@ -26,6 +26,42 @@ namespace Dranetia.Serenity.Utils
 
         public void Clear() => _tagsBySystem.Clear();
 
+        /// <summary>
+        /// The tags of the systems whose fields equal the query's values (only "name" is queried, case ignored).
+        /// </summary>
+        public async Task<IList<ISerTag>> GetAsync(IDictionary<string, string> queryParams, IList<string> systemIds = null)
+        {
+            var tags = await Load(systemIds, false);
+            if (queryParams != null && queryParams.TryGetValue("name", out var name))
+            {
+                return tags.Where(t => string.Equals(t.Name, name, System.StringComparison.OrdinalIgnoreCase)).ToList();
+            }
+            return tags;
+        }
+
+        /// <summary>
+        /// Adds a tag to the system, linked to the data sources: a global tag belongs to no user, else to the signed-in one.
+        /// </summary>
+        public async Task AddTag(string name, bool isGlobal, IList<ISerDataSource> dataSources, string systemId)
+        {
+            var system = _connectionStore.GetConnectedSystems().FirstOrDefault(s => s.ID == systemId) as InMemory.InMemorySystem;
+            if (system == null)
+            {
+                return;
+            }
+            var tag = system.NewTag(name, false);
+            if (isGlobal && tag is Resources.SerTag serTag)
+            {
+                serTag.OwnerUPN = null;
+            }
+            var response = await tag.SaveAsync();
+            if (response.IsSuccess && dataSources != null)
+            {
+                await tag.AddLinkedDataSources(dataSources);
+            }
+            _tagsBySystem.TryRemove(systemId, out _);
+        }
+
         private async Task<IList<ISerTag>> Load(IList<string> systemIds, bool refresh)
         {
             var result = new List<ISerTag>();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Input;
 
 namespace Dranetia.Phoenix.Services.Keyboard
@@ -6,7 +7,7 @@ namespace Dranetia.Phoenix.Services.Keyboard
     /// <summary>
     /// A key with its modifier keys, e.g. Ctrl+Right.
     /// </summary>
-    public struct KeyCombination : IEquatable<KeyCombination>
+    public sealed class KeyCombination : IEquatable<KeyCombination>
     {
         public static readonly KeyCombination None = new KeyCombination(Key.None, ModifierKeys.None);
 
@@ -19,6 +20,11 @@ namespace Dranetia.Phoenix.Services.Keyboard
         public Key Key { get; }
 
         public ModifierKeys Modifiers { get; }
+
+        /// <summary>
+        /// The text shown to the user, e.g. "Control+Right".
+        /// </summary>
+        public string DisplayString => ToString();
 
         /// <summary>
         /// Reads "Ctrl+Shift+Right" style text; None when it names no key.
@@ -61,9 +67,49 @@ namespace Dranetia.Phoenix.Services.Keyboard
             return key == Key.None ? None : new KeyCombination(key, modifiers);
         }
 
+        /// <summary>
+        /// Reads the stored form, the key names in order, e.g. ["Control", "Right"]; None when it names no key.
+        /// </summary>
+        public static KeyCombination FromKeyList(IEnumerable<string> keys)
+        {
+            return keys == null ? None : Parse(string.Join("+", keys));
+        }
+
+        /// <summary>
+        /// The stored form: the modifier keys, then the key, e.g. ["Control", "Shift", "Right"];
+        /// empty for None.
+        /// </summary>
+        public List<string> ToKeyList()
+        {
+            var keys = new List<string>();
+            if (Key == Key.None)
+            {
+                return keys;
+            }
+            foreach (ModifierKeys modifier in new[] { ModifierKeys.Control, ModifierKeys.Alt, ModifierKeys.Shift, ModifierKeys.Windows })
+            {
+                if ((Modifiers & modifier) != 0)
+                {
+                    keys.Add(modifier.ToString());
+                }
+            }
+            keys.Add(Key.ToString());
+            return keys;
+        }
+
         public bool Equals(KeyCombination other)
         {
-            return Key == other.Key && Modifiers == other.Modifiers;
+            return !ReferenceEquals(other, null) && Key == other.Key && Modifiers == other.Modifiers;
+        }
+
+        public static bool operator ==(KeyCombination left, KeyCombination right)
+        {
+            return ReferenceEquals(left, null) ? ReferenceEquals(right, null) : left.Equals(right);
+        }
+
+        public static bool operator !=(KeyCombination left, KeyCombination right)
+        {
+            return !(left == right);
         }
 
         public override bool Equals(object obj)

@@ -10,7 +10,9 @@ namespace Dranetia.Phoenix.Services.Keyboard
         public enum KeyPressType
         {
             KeyDown,
-            KeyUp
+            KeyUp,
+            Down = KeyDown,
+            Up = KeyUp
         }
 
         public KeyMessageBase(KeyPressType pressType)

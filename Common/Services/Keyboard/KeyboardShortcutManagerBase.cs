@@ -18,23 +18,7 @@ namespace Dranetia.Phoenix.Services.Keyboard
     {
         private const string SHARED_USER_PREFERENCES_FILE = "SharedUserPreferences.json";
 
-        private static readonly IReadOnlyDictionary<PhoenixAction, KeyCombination> DefaultBindings = new Dictionary<PhoenixAction, KeyCombination>
-        {
-            { PhoenixAction.PlayPause, new KeyCombination(Key.Space, ModifierKeys.None) },
-            { PhoenixAction.NextFrame, new KeyCombination(Key.Right, ModifierKeys.None) },
-            { PhoenixAction.PreviousFrame, new KeyCombination(Key.Left, ModifierKeys.None) },
-            { PhoenixAction.FastForward, new KeyCombination(Key.Up, ModifierKeys.None) },
-            { PhoenixAction.FastReverse, new KeyCombination(Key.Down, ModifierKeys.None) },
-            { PhoenixAction.NextClip, new KeyCombination(Key.Right, ModifierKeys.Control) },
-            { PhoenixAction.PreviousClip, new KeyCombination(Key.Left, ModifierKeys.Control) },
-            { PhoenixAction.Jump30SecondsForward, new KeyCombination(Key.Right, ModifierKeys.Shift) },
-            { PhoenixAction.Jump30Seconds, new KeyCombination(Key.Left, ModifierKeys.Shift) },
-            { PhoenixAction.FullScreen, new KeyCombination(Key.F11, ModifierKeys.None) },
-            { PhoenixAction.Back, new KeyCombination(Key.Escape, ModifierKeys.None) },
-            { PhoenixAction.DigitalPtzMode, new KeyCombination(Key.D, ModifierKeys.Control) },
-            { PhoenixAction.TakeSnapshot, new KeyCombination(Key.S, ModifierKeys.Control) },
-            { PhoenixAction.MultiUpMode, new KeyCombination(Key.M, ModifierKeys.Control) },
-        };
+        private static readonly IReadOnlyDictionary<PhoenixAction, KeyCombination> DefaultBindings = DefaultKeyMappings.GetKeyboardDefaults();
 
         private readonly IMessenger _messenger;
         private volatile Dictionary<KeyCombination, PhoenixAction> _bindings;
@@ -95,10 +79,7 @@ namespace Dranetia.Phoenix.Services.Keyboard
                 }
                 foreach (var shortcut in layer.KeyboardShortcuts)
                 {
-                    if (Enum.TryParse(shortcut.Key, true, out PhoenixAction action))
-                    {
-                        byAction[action] = KeyCombination.Parse(shortcut.Value);
-                    }
+                    byAction[shortcut.Key] = KeyCombination.FromKeyList(shortcut.Value);
                 }
             }
             var byKey = new Dictionary<KeyCombination, PhoenixAction>();

@@ -8,5 +8,10 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Configuration
         ITimestampProvider TimestampProvider { get; }
 
         IExportTo ExportDecoder { get; }
+
+        /// <summary>
+        /// The decoders connected to the workstation's monitors (kept by the decoder factory).
+        /// </summary>
+        System.Collections.Generic.IList<DecoderBase> Decoders { get; }
     }
 }

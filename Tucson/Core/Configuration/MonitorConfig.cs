@@ -32,6 +32,21 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Configuration
             set => Monitor.TopLeft = value;
         }
 
+        /// <summary>
+        /// The size of the screen.
+        /// </summary>
+        [XmlIgnore]
+        public double Width => Monitor.Width;
+
+        [XmlIgnore]
+        public double Height => Monitor.Height;
+
+        /// <summary>
+        /// The monitor number as shown; empty when none is set.
+        /// </summary>
+        [XmlIgnore]
+        public string MonitorNumberAsText => MonitorNumber?.ToString() ?? string.Empty;
+
         public bool AcceptAllIncomingVideo
         {
             get => _acceptAllIncomingVideo;
@@ -59,12 +74,21 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Configuration
                 if (Set(nameof(ConnectionState), ref _connectionState, value))
                 {
                     RaisePropertyChanged(nameof(IsConnected));
+                    ConnectionStateChanged?.Invoke(this, EventArgs.Empty);
                 }
             }
         }
 
         [XmlIgnore]
         public bool IsConnected => ConnectionState == ConnectionState.Connected;
+
+        public event EventHandler ConnectionStateChanged;
+
+        /// <summary>
+        /// The screen's device name, which tells the monitors apart.
+        /// </summary>
+        [XmlIgnore]
+        public string MonitorId => Monitor?.DeviceName;
 
         [XmlIgnore]
         public Exception ConnectionException { get; set; }

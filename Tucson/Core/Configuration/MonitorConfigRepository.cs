@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Xml.Serialization;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Logging;
@@ -25,7 +27,23 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Configuration
 
         public MonitorConfigCollection MonitorConfigCollection { get; }
 
+        public MonitorConfigManager MonitorManager => new MonitorConfigManager(this);
+
         private static string FilePath => Path.Combine(CommonDirectories.CommonAppDataFolder, MonitorConfigFileName);
+
+        /// <summary>
+        /// The first extra port of the VNC server; each network monitor takes the next one, in the order of the
+        /// collection.
+        /// </summary>
+        private const int FIRST_VNC_EXTRA_PORT = 5901;
+
+        public string GetVncExtraPortsConfigurationString()
+        {
+            var networkMonitors = MonitorConfigCollection.Where(c => c.ConnectionOption == ConnectionOption.Network).ToList();
+            return string.Join(",", networkMonitors.Select((c, index) => string.Format(CultureInfo.InvariantCulture,
+                "{0}:{1}x{2}+{3}+{4}", FIRST_VNC_EXTRA_PORT + index, (int)c.Monitor.Width, (int)c.Monitor.Height,
+                (int)c.Monitor.TopLeft.X, (int)c.Monitor.TopLeft.Y)));
+        }
 
         public void Save(bool notify)
         {

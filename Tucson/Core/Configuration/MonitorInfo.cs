@@ -9,6 +9,11 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Configuration
     {
         public string DeviceName { get; set; }
 
+        /// <summary>
+        /// Tells the monitors apart: the device name.
+        /// </summary>
+        public string Id => DeviceName;
+
         public Point TopLeft { get; set; }
 
         public double Width { get; set; }

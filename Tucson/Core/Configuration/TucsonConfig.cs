@@ -11,5 +11,8 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Configuration
         public ITimestampProvider TimestampProvider { get; }
 
         public IExportTo ExportDecoder { get; }
+
+        public System.Collections.Generic.IList<DecoderBase> Decoders { get; } =
+            new System.Collections.Generic.List<DecoderBase>();
     }
 }

@@ -7,6 +7,8 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Immersive
     {
         All,
         Split,
-        DynamicSplit
+        DynamicSplit,
+        AllEqual,
+        Thumbnail
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using System.Windows;
 using Functional.Option;
@@ -39,7 +40,7 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Immersive
             {
                 result = new Point(x * 4 - 2, y * 4 - 2);
             }
-            else if (subCell == SubCell.Cell2)
+            else if (subCell == SubCell.Cell2 || subCell == SubCell.PtzableView)
             {
                 result = new Point(_view.Pan + (x * 4 - 2) / _view.Zoom, _view.Tilt + (y * 4 - 2) / _view.Zoom);
             }
@@ -81,10 +82,70 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Immersive
             return Task.CompletedTask;
         }
 
-        public Task SetCellLayout(CellLayout cellLayout)
+        public event System.EventHandler<CellLayoutChangedEventArgs> CellLayoutChanged;
+
+        public DividerValues CurrentDividerValues => _view.CellLayout == CellLayout.All || _view.CellLayout == CellLayout.AllEqual
+            ? new DividerValues(0)
+            : new DividerValues(_view.DividerPosition, _view.CellLayout == CellLayout.DynamicSplit);
+
+        public Task SetDividerPosition(double percentToCenterOfDivider)
         {
-            _view.CellLayout = cellLayout;
+            _view.DividerPosition = Math.Max(0, Math.Min(1, percentToCenterOfDivider));
+            if (_view.CellLayout == CellLayout.All && _view.DividerPosition > 0 && _view.DividerPosition < 1)
+            {
+                SetCellLayout(CellLayout.Split);
+            }
             return Task.CompletedTask;
+        }
+
+        public SubCell DetermineSubCell(Point cellPosition)
+        {
+            DividerValues divider = CurrentDividerValues;
+            if (divider.PercentHeightOfDivider <= 0)
+            {
+                return SubCell.Cell1;
+            }
+            if (Math.Abs(cellPosition.Y - divider.PercentToCenterOfDivider) <= divider.PercentHeightOfDivider / 2)
+            {
+                return SubCell.Divider;
+            }
+            return cellPosition.Y < divider.PercentToCenterOfDivider ? SubCell.Cell1 : SubCell.PtzableView;
+        }
+
+        public Tuple<double, double, double> GetLastRequestedCoordinates()
+        {
+            return _view.LastRequestedPosition;
+        }
+
+        public Task<Option<(double X, double Y, double Z)>> GetAbsoluteCoordinates(SubCell subCell)
+        {
+            Option<(double X, double Y, double Z)> result = subCell == SubCell.Cell2 || subCell == SubCell.PtzableView
+                ? (_view.Pan, _view.Tilt, _view.Zoom)
+                : Option<(double X, double Y, double Z)>.None;
+            return Task.FromResult(result);
+        }
+
+        public void RestoreState(double x, double y, double z)
+        {
+            _view.SetPosition(x, y, z);
+        }
+
+        public Task SetShowLinkedPtzIndicator(bool isEnabled, System.Windows.Media.Color? color = null)
+        {
+            _view.IsLinkedPtzIndicatorShown = isEnabled;
+            _view.LinkedPtzIndicatorColor = color?.ToString();
+            return Task.CompletedTask;
+        }
+
+        public Task<bool> SetCellLayout(CellLayout cellLayout)
+        {
+            bool changed = _view.CellLayout != cellLayout;
+            _view.CellLayout = cellLayout;
+            if (changed)
+            {
+                CellLayoutChanged?.Invoke(this, new CellLayoutChangedEventArgs(cellLayout));
+            }
+            return Task.FromResult(true);
         }
 
         public Task<Option<CellLayout>> GetCellLayout()

@@ -24,8 +24,21 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Immersive
 
         public bool IsPositionIndicatorShown { get; set; }
 
+        public bool IsLinkedPtzIndicatorShown { get; set; }
+
+        /// <summary>
+        /// The color of the linked PTZ mark as text (#AARRGGBB); null for the default color.
+        /// </summary>
+        public string LinkedPtzIndicatorColor { get; set; }
+
+        /// <summary>
+        /// The position last asked of the view (pan, tilt, zoom); null until one is.
+        /// </summary>
+        public Tuple<double, double, double> LastRequestedPosition { get; private set; }
+
         public void SetPosition(double pan, double tilt, double zoom)
         {
+            LastRequestedPosition = Tuple.Create(pan, tilt, double.IsNaN(zoom) ? Zoom : zoom);
             Pan = Math.Max(-2, Math.Min(2, pan));
             Tilt = Math.Max(-2, Math.Min(2, tilt));
             if (!double.IsNaN(zoom))

@@ -1,15 +1,25 @@
 namespace Dranetia.Phoenix.UI.Tucson.Core.Messages
 {
     /// <summary>
-    /// The engine lowered the quality of a video, e.g. for lack of bandwidth.
+    /// Tells a video's receiver that the stream now carries less than video.
     /// </summary>
     public class VideoDegradedMessage
     {
-        public VideoDegradedMessage(string currentVideoQuality)
+        public VideoDegradedMessage(VideoQuality currentVideoQuality)
         {
             CurrentVideoQuality = currentVideoQuality;
         }
 
-        public string CurrentVideoQuality { get; }
+        public VideoQuality CurrentVideoQuality { get; }
+
+        /// <summary>
+        /// What the stream carries: video, only audio, or no signal.
+        /// </summary>
+        public enum VideoQuality
+        {
+            Video,
+            Audio,
+            NoSignal
+        }
     }
 }

@@ -6,6 +6,14 @@ namespace Dranetia.Serenity.Enums
         Single,
         SingleFullDisplay,
         PTZ,
-        Custom
+        Custom,
+        Grid2x2,
+        Grid3x3,
+        Grid4x4,
+        Grid5x5,
+        Grid6x6,
+        Grid7x7,
+        Grid8x8,
+        Grid9x9
     }
 }

@@ -43,7 +43,7 @@ namespace Dranetia.Serenity.InMemory
         public bool Recording { get => _record.Recording; set => _record.Recording = value; }
         public bool Capturing { get; set; }
         public bool HasAudio => false;
-        public bool HasClips => false;
+        public bool HasClips => _record.Clips.Count > 0;
         public bool HasMetadata => false;
         public bool CanEdit => true;
         public bool SupportsEdgeStorage => false;
@@ -130,9 +130,26 @@ namespace Dranetia.Serenity.InMemory
         public Task<IList<ISerDataStorage>> GetAllDataStoragesAsync(bool forceRefresh) => Task.FromResult<IList<ISerDataStorage>>(new List<ISerDataStorage>());
         public Task<IList<ISerDataStorage>> GetDataStoragesAsync(bool forceRefresh) => Task.FromResult<IList<ISerDataStorage>>(new List<ISerDataStorage>());
 
+        /// <summary>
+        /// The recordings that overlap the span, of the type asked for (All, FULL and Normal: every one), by start time;
+        /// a "sort" of "start_time-desc" gives the latest first.
+        /// </summary>
         public Task<IList<ISerClip>> GetClipsAsync(ClipType type, DateTime? startTimeUtc, DateTime? endTimeUtc, IDictionary<string, string> queryParams = null, bool edge = false)
         {
-            return Task.FromResult<IList<ISerClip>>(new List<ISerClip>());
+            string eventName = type == ClipType.Timed ? string.Empty : type.ToString().ToLowerInvariant();
+            bool anyType = type == ClipType.All || type == ClipType.FULL || type == ClipType.Normal || type == ClipType.None;
+            string sort = null;
+            queryParams?.TryGetValue("sort", out sort);
+            var clips = _record.Clips
+                .Where(c => c.Overlaps(startTimeUtc, endTimeUtc) && (anyType || string.Equals(c.Event ?? string.Empty, eventName, StringComparison.OrdinalIgnoreCase)))
+                .OrderBy(c => c.Start)
+                .Select(c => new InMemoryClip(c, ID))
+                .ToList();
+            if (sort == "start_time-desc")
+            {
+                clips.Reverse();
+            }
+            return Task.FromResult<IList<ISerClip>>(clips.ToList<ISerClip>());
         }
 
         public Task<ISerDataSource> GetAudioDataSourceAsync(IEnumerable<ISerDataSource> dataSources = null) => Task.FromResult<ISerDataSource>(null);

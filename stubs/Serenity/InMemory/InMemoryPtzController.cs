@@ -56,7 +56,7 @@ namespace Dranetia.Serenity.InMemory
         public bool IsClickToCenterAvailable => true;
         public bool IsZoomToBoxAvailable => true;
         public bool IsRefreshPresetsAndPatternsAvailable => false;
-        public Task<bool?> Locked => Task.FromResult<bool?>(_state.Lock.Lock);
+        public bool? Locked => _state.Lock.Lock;
 
         /// <summary>
         /// Offsets move the held position; velocities start or stop a movement. A camera locked by another user refuses with a Forbidden error that names it.

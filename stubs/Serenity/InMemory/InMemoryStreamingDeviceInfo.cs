@@ -13,5 +13,15 @@ namespace Dranetia.Serenity.InMemory
         public bool IsImmersive { get; }
 
         public StreamingDeviceType DeviceType => IsImmersive ? StreamingDeviceType.Immersive : StreamingDeviceType.Video;
+
+        /// <summary>
+        /// An immersive device of no particular make (all in-memory immersive devices are).
+        /// </summary>
+        public bool IsGenericImmersive => IsImmersive;
+
+        /// <summary>
+        /// An immersive (fisheye) video is dewarped; any other is shown flat.
+        /// </summary>
+        public PipelineType PipelineType => IsImmersive ? PipelineType.Fisheye : PipelineType.None;
     }
 }

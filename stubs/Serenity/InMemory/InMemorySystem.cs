@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Dranetia.Serenity.Enums;
+using Dranetia.Serenity.Exceptions;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Resources;
 using Dranetia.Serenity.Resources.Custom;
@@ -15,10 +17,16 @@ namespace Dranetia.Serenity.InMemory
         private readonly SerSystemData _data;
         private readonly SerUser _user;
 
-        public InMemorySystem(SerSystemData data, SerUser user, string address, bool useSsl, string authToken)
+        /// <summary>
+        /// The workstation the session was opened from; the changes it makes are marked with it.
+        /// </summary>
+        private readonly string _workstationId;
+
+        public InMemorySystem(SerSystemData data, SerUser user, string address, bool useSsl, string authToken, string workstationId = null)
         {
             _data = data;
             _user = user;
+            _workstationId = workstationId;
             SerBaseURI = address;
             SerBaseSSL = useSsl;
             SerAuthToken = authToken;
@@ -108,7 +116,7 @@ namespace Dranetia.Serenity.InMemory
         /// <summary>
         /// The workstation and monitor devices, of the given address when one is given.
         /// </summary>
-        public Task<IList<ISerDevice>> GetUIAndMonitorDevicesAsync(string workstationIp = null, bool ignoreSystemID = false)
+        public Task<IList<ISerDevice>> GetUIAndMonitorDevicesAsync(string workstationIp = null, bool forceReload = false)
         {
             return Task.FromResult(Devices(d => (d.DeviceType == DeviceType.Uiclient || d.DeviceType == DeviceType.Monitor) && (workstationIp == null || d.Ip == workstationIp)));
         }
@@ -257,6 +265,30 @@ namespace Dranetia.Serenity.InMemory
 
         public ISerMonitorManager MonitorManager => this;
 
+        /// <summary>
+        /// Adds a monitor of the device; a monitor number is unique in a system.
+        /// </summary>
+        public Task<bool> AddMonitorAsync(string deviceId, int number, string name, CellLayout layout)
+        {
+            lock (_data.Monitors)
+            {
+                if (_data.Monitors.Any(m => m.Number == number))
+                {
+                    throw new NonUniqueSerPropertyException(nameof(ISerMonitor.Number), number);
+                }
+                _data.Monitors.Add(new SerMonitor
+                {
+                    Id = Guid.NewGuid().ToString(),
+                    Number = number,
+                    Name = name,
+                    DeviceId = deviceId,
+                    Layout = layout,
+                    System = _data
+                });
+            }
+            return Task.FromResult(true);
+        }
+
         public async Task<IList<ISerMonitor>> GetMonitorsAsync()
         {
             List<SerMonitor> monitors;
@@ -280,20 +312,121 @@ namespace Dranetia.Serenity.InMemory
 
         public Task<bool> HasAddEstimateExportRequestPermissionAsync() => Task.FromResult(true);
 
-        public Task<ISerExports> GetExportsAsync() => Task.FromResult<ISerExports>(new SerExports());
-
         /// <summary>
-        /// The stand-in records no video, so every export is estimated empty.
+        /// The size (KB) an export takes for each second of recorded video, and the largest export allowed.
         /// </summary>
-        public Task<ISerExportEstimate> GetExportEstimateAsync(ISerEstimateExportRequest estimateExportRequest)
+        public const int EXPORT_KB_PER_SECOND = 256;
+        public const int MAX_EXPORT_KB = 4 * 1024 * 1024;
+
+        public Task<ISerExports> GetExportsAsync()
         {
-            return Task.FromResult<ISerExportEstimate>(new SerExportEstimate(0, false));
+            lock (_data.Exports)
+            {
+                return Task.FromResult<ISerExports>(new SerExports
+                {
+                    ProtectEnabled = _data.ExportProtectEnabled,
+                    ForceProtectEnabled = _data.ExportForceProtectEnabled,
+                    Items = _data.Exports.ToList<ISerExport>()
+                });
+            }
         }
 
         /// <summary>
-        /// The stand-in records no video, so there is nothing to export.
+        /// The exports in the trash.
         /// </summary>
-        public Task<AddExportResultType> AddExport(ISerNewExport serNewExport) => Task.FromResult(AddExportResultType.FailedToCreateExport);
+        public IList<ISerExport> GetTrashedExports()
+        {
+            lock (_data.Exports)
+            {
+                return _data.TrashedExports.ToList<ISerExport>();
+            }
+        }
+
+        /// <summary>
+        /// The size of the recorded video the clips cover, at EXPORT_KB_PER_SECOND; too large past MAX_EXPORT_KB.
+        /// </summary>
+        public Task<ISerExportEstimate> GetExportEstimateAsync(ISerEstimateExportRequest estimateExportRequest)
+        {
+            int size = EstimateSize(estimateExportRequest?.Export_Clips);
+            return Task.FromResult<ISerExportEstimate>(new SerExportEstimate(size, size > MAX_EXPORT_KB));
+        }
+
+        /// <summary>
+        /// Keeps a new export of the clips; it fails without a name, without clips, for a clip that ends before it starts
+        /// or of an unknown data source, when no recording is covered, when too large, or without the password the
+        /// system forces.
+        /// </summary>
+        public Task<AddExportResultType> AddExport(ISerNewExport serNewExport)
+        {
+            var clips = serNewExport?.Export_Clips;
+            if (string.IsNullOrWhiteSpace(serNewExport?.Name) || clips == null || clips.Count == 0
+                || clips.Any(c => c.End_Time <= c.Start_Time || FindRecord(c.Data_Source_ID) == null)
+                || (_data.ExportForceProtectEnabled && string.IsNullOrEmpty(serNewExport.Protect)))
+            {
+                return Task.FromResult(AddExportResultType.FailedToCreateExport);
+            }
+            int size = EstimateSize(clips);
+            if (size == 0 || size > MAX_EXPORT_KB)
+            {
+                return Task.FromResult(AddExportResultType.FailedToCreateExport);
+            }
+            lock (_data.Exports)
+            {
+                var export = new SerExport(_data.Exports, _data.TrashedExports, serNewExport.Protect)
+                {
+                    SystemId = ID,
+                    Name = serNewExport.Name,
+                    Owner = _user.Name,
+                    Initiated = DateTime.UtcNow,
+                    Size = size,
+                    CanDelete = true
+                };
+                foreach (var clip in clips)
+                {
+                    var record = FindRecord(clip.Data_Source_ID);
+                    export.ExportClips.Add(new SerExportClip
+                    {
+                        DataSourceId = record.ID,
+                        VideoDataSourceId = record.ID,
+                        DataSourceName = record.Name,
+                        DataSourceNumber = record.Number,
+                        DataEncodingID = clip.DataEncodingID,
+                        StartTime = clip.Start_Time,
+                        EndTime = clip.End_Time
+                    });
+                }
+                _data.Exports.Add(export);
+            }
+            return Task.FromResult(AddExportResultType.Success);
+        }
+
+        private SerDataSource FindRecord(string dataSourceId)
+        {
+            lock (_data.DataSources)
+            {
+                return _data.DataSources.FirstOrDefault(d => d.ID == dataSourceId);
+            }
+        }
+
+        private int EstimateSize(IEnumerable<ISerNewExportClip> clips)
+        {
+            double seconds = 0;
+            foreach (var clip in clips ?? Enumerable.Empty<ISerNewExportClip>())
+            {
+                var record = FindRecord(clip.Data_Source_ID);
+                if (record == null || clip.End_Time <= clip.Start_Time)
+                {
+                    continue;
+                }
+                foreach (var recorded in record.Clips.Where(r => r.Overlaps(clip.Start_Time, clip.End_Time)))
+                {
+                    var start = recorded.Start > clip.Start_Time ? recorded.Start : clip.Start_Time;
+                    var end = recorded.End < clip.End_Time ? recorded.End : clip.End_Time;
+                    seconds += (end - start).TotalSeconds;
+                }
+            }
+            return (int)Math.Min(int.MaxValue, Math.Round(seconds * EXPORT_KB_PER_SECOND));
+        }
 
         public Task<AddExportResultType> AddExport(ISerNewExportTo serNewExportTo) => Task.FromResult(AddExportResultType.FailedToCreateExport);
 
@@ -353,7 +486,18 @@ namespace Dranetia.Serenity.InMemory
 
         public async Task<ISerMonitor> GetSerMonitorAsync(string id) => (await GetMonitorsAsync()).FirstOrDefault(m => m.Id == id);
 
-        public Task<ISerMonitorWalls> GetMonitorWallsAsync() => Task.FromResult<ISerMonitorWalls>(null);
+        public Task<ISerMonitorWalls> GetMonitorWallsAsync()
+        {
+            lock (_data.MonitorWalls)
+            {
+                return Task.FromResult<ISerMonitorWalls>(new SerMonitorWalls
+                {
+                    SystemId = _data.Id,
+                    SystemName = _data.Name,
+                    MonitorWalls = _data.MonitorWalls.Select(w => (ISerMonitorWall)new InMemoryMonitorWall(w, this, _data, _user, _workstationId)).ToList()
+                });
+            }
+        }
 
         public Task<ISerDataObjects> GetSerDataObjectsAsync() => Task.FromResult<ISerDataObjects>(new InMemoryDataObjects(_data, _user, null));
 

@@ -21,6 +21,7 @@ namespace Dranetia.Serenity.InMemory
         public List<SerBookmark> Bookmarks { get; set; } = new List<SerBookmark>();
         public List<SerEvent> Events { get; set; } = new List<SerEvent>();
         public List<SerMonitor> Monitors { get; set; } = new List<SerMonitor>();
+        public List<SerMonitorWall> MonitorWalls { get; set; } = new List<SerMonitorWall>();
         public List<SerDrawing> Drawings { get; set; } = new List<SerDrawing>();
         public List<SerDevice> Devices { get; set; } = new List<SerDevice>();
         public List<SerAccessPoint> AccessPoints { get; set; } = new List<SerAccessPoint>();
@@ -32,5 +33,21 @@ namespace Dranetia.Serenity.InMemory
         /// </summary>
         [JsonIgnore]
         public List<ISerNewEvent> ClientEvents { get; } = new List<ISerNewEvent>();
+
+        /// <summary>
+        /// The exports users made, and those they put in the trash.
+        /// </summary>
+        [JsonIgnore]
+        public List<SerExport> Exports { get; } = new List<SerExport>();
+
+        [JsonIgnore]
+        public List<SerExport> TrashedExports { get; } = new List<SerExport>();
+
+        /// <summary>
+        /// Whether exports may, or must, be protected with a password.
+        /// </summary>
+        public bool ExportProtectEnabled { get; set; } = true;
+
+        public bool ExportForceProtectEnabled { get; set; }
     }
 }

@@ -7,5 +7,7 @@ namespace Dranetia.Serenity.Interfaces
     public interface ISerAnalyticConfigs
     {
         IList<AnalyticBehaviorType> AvailableAnalyticBehaviorTypes { get; }
+
+        IList<ISerAnalyticConfig> AnalyticConfigs { get; }
     }
 }

@@ -19,6 +19,6 @@ namespace Dranetia.Serenity.Interfaces
         string MediaType { get; }
         IList<ISerDataInterface> DataInterfaces { get; }
         Task<BitmapSource> GetSnapShotAsync(DateTime time, int width);
-        Task<IList<BitmapSource>> GetSnapShotsAsync(DateTime startTime, DateTime endTime, TimeSpan offset, int width);
+        Task<IList<BitmapSource>> GetSnapShotsAsync(DateTime startTime, DateTime endTime, int offsetInSeconds, int width);
     }
 }

@@ -6,6 +6,6 @@ namespace Dranetia.Serenity.Interfaces
 {
     public interface ISerConfig
     {
-        Task<DateTime?> GetConfigTimeAsync();
+        Task<ISerConfigTime> GetConfigTimeAsync();
     }
 }

@@ -4,7 +4,7 @@ namespace Dranetia.Serenity.Interfaces
     public interface ISerConfigThermalEtd
     {
         bool Enabled { get; }
-        double? NormalRangeLowerBound { get; }
-        double? NormalRangeUpperBound { get; }
+        double NormalRangeLowerBound { get; }
+        double NormalRangeUpperBound { get; }
     }
 }

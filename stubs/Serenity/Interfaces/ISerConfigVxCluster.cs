@@ -6,6 +6,6 @@ namespace Dranetia.Serenity.Interfaces
 {
     public interface ISerConfigVxCluster
     {
-        Task<DateTime?> GetConfigTimeAsync();
+        Task<ISerConfigTime> GetConfigTimeAsync();
     }
 }

@@ -52,8 +52,8 @@ namespace Dranetia.Serenity.Interfaces
         Task<ISerMember> GetMember();
         Task<ISerPtzController> GetPtzControllerFromCache();
         Task<ISerPtzController> GetPtzControllerFromServer();
-        Task<IList<ISerDataStorage>> GetAllDataStoragesAsync(bool forceRefresh);
-        Task<IList<ISerDataStorage>> GetDataStoragesAsync(bool forceRefresh);
+        Task<IList<ISerDataStorage>> GetAllDataStoragesAsync(bool forceRefresh = false);
+        Task<IList<ISerDataStorage>> GetDataStoragesAsync(bool forceRefresh = false);
         Task<IList<ISerClip>> GetClipsAsync(ClipType type, DateTime? startTimeUtc, DateTime? endTimeUtc, IDictionary<string, string> queryParams = null, bool edge = false);
         Task<ISerDataSource> GetAudioDataSourceAsync(IEnumerable<ISerDataSource> dataSources = null);
         string GetAudioDataSourceId();

@@ -9,8 +9,12 @@ namespace Dranetia.Serenity.Interfaces
         string ID { get; }
         string Name { get; }
         bool Failover { get; }
+        /// <summary>
+        /// The kind of recorder; null for an ordinary one.
+        /// </summary>
+        DataStorageType? DataStorageType { get; }
         Task<ISerDevice> GetDeviceAsync();
-        Task<int?> GetRetentionAsync(string dataSourceId);
+        Task<ISerRetention> GetRetentionAsync(string dataSourceId);
         Task<bool> AddClipAsync(string dataSourceId, string sourceDataStorageId, DateTime start, DateTime end);
     }
 }

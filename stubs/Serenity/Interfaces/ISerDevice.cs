@@ -15,6 +15,7 @@ namespace Dranetia.Serenity.Interfaces
         string Serial { get; }
         string Version { get; set; }
         string SystemId { get; }
+        bool CanEdit { get; }
         DeviceType DeviceType { get; }
         IList<DeviceStatus> Status { get; }
         Task<SerenityResponse> SaveAsync();
@@ -23,7 +24,7 @@ namespace Dranetia.Serenity.Interfaces
         Task<IList<ISerMonitor>> GetMonitorsAsync(IDictionary<string, string> queryParams = null, bool refresh = false);
         Task<ISerAuxiliaryCommands> GetSerAuxiliaryCommandsAsync();
         Task<ISerRelayOutputs> GetSerRelayOutputsAsync(bool refresh = false);
-        Task<IList<ISerLog>> GetSerLogs();
+        Task<ISerLogs> GetSerLogs();
         Task<ISerConfigThermalEtd> GetSerThermalEtdConfigAsync();
     }
 }

@@ -34,7 +34,7 @@ namespace Dranetia.Serenity.Interfaces
         string GetAccessPointIdFromProperties();
         Task<ISerAlarmInput> GetAlarmInputFromProperties();
         string GetAlarmInputIdFromProperties();
-        Task<string> GetDataSourceIdFromAlarmIndex(int alarmIndex);
+        Task<ISerDataSource> GetDataSourceIdFromAlarmIndex(int alarmIndex);
         Task<ISerDataSource> GetDataSourceFromProperties();
         Task<IList<ISerDataSource>> GetAllAssociatedDataSources();
         Task<IList<ISerDataSource>> GetDataSourcesFromResources();

@@ -13,12 +13,12 @@ namespace Dranetia.Serenity.Interfaces
         string SystemId { get; }
         string Name { get; set; }
         string Owner { get; }
-        string ExportPath { get; }
+        string ExportPath { get; set; }
         ExportStatus Status { get; set; }
         DateTime Initiated { get; set; }
-        DateTime Completed { get; }
+        DateTime Completed { get; set; }
         float PercentComplete { get; set; }
-        int Remaining { get; }
+        int Remaining { get; set; }
         int Size { get; set; }
         bool Protected { get; }
         bool CanDelete { get; }

@@ -7,6 +7,7 @@ namespace Dranetia.Serenity.Interfaces
     public interface ISerLog
     {
         string Id { get; }
+        DateTime Initiated { get; }
         DateTime Completed { get; }
         Task Refresh();
         Task<bool> GetLogData(string fileName, IProgress<double> progress);

@@ -3,5 +3,6 @@ namespace Dranetia.Serenity.Interfaces
 {
     public interface ISerMultiview
     {
+        System.Collections.Generic.IList<ISerUserInfo> UserInfo { get; }
     }
 }

@@ -18,7 +18,7 @@ namespace Dranetia.Serenity.Interfaces
         bool IsClickToCenterAvailable { get; }
         bool IsZoomToBoxAvailable { get; }
         bool IsRefreshPresetsAndPatternsAvailable { get; }
-        Task<bool?> Locked { get; }
+        bool? Locked { get; }
 
         Task PTZ(int? vx, int? vy, int? vz, int? x, int? y, int? z, int? focus = null, int? vfocus = null, int? iris = null, int? viris = null);
         Task ZoomAbsolute(int z);

@@ -6,6 +6,7 @@ namespace Dranetia.Serenity.Interfaces
     public interface ISerSavedFilter
     {
         string Name { get; set; }
+        string FilterText { get; set; }
         string SiteIdFilter { get; set; }
         int StatusFilter { get; set; }
         int StreamingFilter { get; set; }

@@ -36,7 +36,7 @@ namespace Dranetia.Serenity.Interfaces
         Task<IEnumerable<ISerDataSource>> GetDataSourcesByIdsAsync(IEnumerable<string> ids, Func<PageData<ISerDataSource>, bool> pageCallback = null);
         Task<IList<ISerDevice>> GetDevicesAsync(string deviceID = null, DeviceType? typeFilter = null, DeviceEmbedOptions embedOptions = DeviceEmbedOptions.None,
             Func<PageData<ISerDevice>, bool> pageCallback = null, int pageSize = 100, IList<string> tags = null, IList<ISerTag> allTags = null, bool queryBySystemID = false);
-        Task<IList<ISerDevice>> GetUIAndMonitorDevicesAsync(string workstationIp = null, bool ignoreSystemID = false);
+        Task<IList<ISerDevice>> GetUIAndMonitorDevicesAsync(string workstationIp = null, bool forceReload = false);
         Task<ISerDevice> GetSystemDeviceAsync();
         Task<IList<ISerSituation>> GetSituations(Func<PageData<ISerSituation>, bool> pageCallback = null, string situationType = null);
         Task<IList<ISerSituation>> GetSituationsWithDataSourceIdAsync(bool forceReload = false);

@@ -20,7 +20,7 @@ namespace Dranetia.Serenity.Interfaces
         bool CanDelete { get; }
         bool CanLink { get; }
         bool CanUnlink { get; }
-        Task<bool> SaveAsync();
+        Task<SerenityResponse> SaveAsync();
         Task<bool> DeleteAsync();
         Task<bool> AddLinkedDataSources(IList<ISerDataSource> dataSources);
         Task<bool> RemoveLinkedDataSources(IList<ISerDataSource> dataSources);

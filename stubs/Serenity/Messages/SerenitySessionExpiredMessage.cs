@@ -3,5 +3,9 @@ namespace Dranetia.Serenity.Messages
 {
     public class SerenitySessionExpiredMessage
     {
+        /// <summary>
+        /// The address of the system whose session expired.
+        /// </summary>
+        public string Host { get; set; }
     }
 }

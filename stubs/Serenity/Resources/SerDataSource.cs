@@ -1,4 +1,5 @@
 // Stand-in for the video management server's client SDK (Dranetia.Serenity): a data source as an in-memory system holds it.
+using System.Collections.Generic;
 using Dranetia.Serenity.Interfaces;
 
 namespace Dranetia.Serenity.Resources
@@ -18,6 +19,17 @@ namespace Dranetia.Serenity.Resources
         public bool Live { get; set; } = true;
         public bool Recorded { get; set; }
         public bool Recording { get; set; }
+
+        /// <summary>
+        /// The recordings held for the data source.
+        /// </summary>
+        public List<SerClip> Clips
+        {
+            get => _clips ?? (_clips = new List<SerClip>());
+            set => _clips = value;
+        }
+
+        private List<SerClip> _clips;
         public SerPtzLimits PtzLimits { get; set; }
         public SerLimit PresetIndexRange { get; set; }
         public SerPtzPresets Presets { get; set; }

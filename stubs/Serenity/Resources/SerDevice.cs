@@ -23,6 +23,11 @@ namespace Dranetia.Serenity.Resources
         [JsonIgnore]
         internal SerSystemData System { get; set; }
 
+        /// <summary>
+        /// A device held by a system can be edited (sent views, saved).
+        /// </summary>
+        public bool CanEdit => System != null;
+
         public string SystemId => System?.Id;
 
         public Task<SerenityResponse> SaveAsync()
@@ -66,7 +71,7 @@ namespace Dranetia.Serenity.Resources
 
         public Task<ISerRelayOutputs> GetSerRelayOutputsAsync(bool refresh = false) => Task.FromResult<ISerRelayOutputs>(null);
 
-        public Task<IList<ISerLog>> GetSerLogs() => Task.FromResult<IList<ISerLog>>(new List<ISerLog>());
+        public Task<ISerLogs> GetSerLogs() => Task.FromResult<ISerLogs>(new SerLogs());
 
         public Task<ISerConfigThermalEtd> GetSerThermalEtdConfigAsync() => Task.FromResult<ISerConfigThermalEtd>(null);
     }

@@ -88,7 +88,7 @@ namespace Dranetia.Serenity.Resources
 
         public string GetAlarmInputIdFromProperties() => SerEventExtensions.GetString(this, "alarm_input_id");
 
-        public Task<string> GetDataSourceIdFromAlarmIndex(int alarmIndex) => Task.FromResult<string>(null);
+        public Task<ISerDataSource> GetDataSourceIdFromAlarmIndex(int alarmIndex) => Task.FromResult<ISerDataSource>(null);
 
         public Task<ISerDataSource> GetDataSourceFromProperties()
         {

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Dranetia.Serenity.Enums;
 using Dranetia.Serenity.InMemory;
 using Dranetia.Serenity.Interfaces;
 using Newtonsoft.Json;
@@ -15,6 +16,7 @@ namespace Dranetia.Serenity.Resources
         public string Name { get; set; }
         public string DeviceId { get; set; }
         public int? MaximizedCell { get; set; }
+        public CellLayout Layout { get; set; }
         public List<SerMonitorCell> MonitorCells { get; set; } = new List<SerMonitorCell>();
 
         [JsonIgnore]
@@ -42,6 +44,8 @@ namespace Dranetia.Serenity.Resources
             IsDirty &= !held;
             return Task.FromResult(new SerenityResponse(held, held ? null : "Unknown monitor", this));
         }
+
+        public Task<SerenityResponse> SaveAsyncIfNeeded() => SaveAsync();
 
         public Task<bool> DeleteAsync()
         {

@@ -6,5 +6,6 @@ namespace Dranetia.Serenity.Resources
         public int? Number { get; set; }
         public string Name { get; set; }
         public int? MaximizedCell { get; set; }
+        public string Layout { get; set; }
     }
 }

@@ -46,11 +46,11 @@ namespace Dranetia.Serenity.Resources
         public bool CanLink => true;
         public bool CanUnlink => true;
 
-        public Task<bool> SaveAsync()
+        public Task<SerenityResponse> SaveAsync()
         {
             if (System == null || string.IsNullOrWhiteSpace(Name))
             {
-                return Task.FromResult(false);
+                return Task.FromResult(new SerenityResponse(false, "A tag needs a system and a name", this));
             }
             lock (System.Tags)
             {
@@ -63,7 +63,7 @@ namespace Dranetia.Serenity.Resources
                     System.Tags.Add(this);
                 }
             }
-            return Task.FromResult(true);
+            return Task.FromResult(new SerenityResponse(true, null, this));
         }
 
         public Task<bool> DeleteAsync()

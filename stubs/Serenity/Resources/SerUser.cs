@@ -89,7 +89,7 @@ namespace Dranetia.Serenity.Resources
         public async Task AddNewFolderTag(string name, string parentId = null)
         {
             var tag = new SerTag { Name = name, Folder = true, ParentId = parentId, OwnerUPN = UPN, System = System };
-            if (!await tag.SaveAsync())
+            if (!(await tag.SaveAsync()).IsSuccess)
             {
                 throw new InvalidOperationException($"Folder tag \"{name}\" was not added");
             }

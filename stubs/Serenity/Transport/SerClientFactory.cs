@@ -38,7 +38,7 @@ namespace Dranetia.Serenity.Transport
 
             SerCoreSupportedVersion.SerenityVersion = Version.TryParse(data.Version, out var version) ? version : null;
             var token = Guid.NewGuid().ToString("N");
-            return Task.FromResult<ISerenityClient>(new SerenityClient(new InMemorySystem(data, user, address, useSsl, token)));
+            return Task.FromResult<ISerenityClient>(new SerenityClient(new InMemorySystem(data, user, address, useSsl, token, workstationId)));
         }
     }
 }

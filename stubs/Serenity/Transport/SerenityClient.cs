@@ -20,6 +20,8 @@ namespace Dranetia.Serenity.Transport
             return Task.FromResult<ISerSystem>(_system);
         }
 
+        public ISerSystem CachedSystem => _system;
+
         public void Dispose()
         {
         }

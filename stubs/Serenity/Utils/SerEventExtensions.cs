@@ -48,10 +48,9 @@ namespace Dranetia.Serenity.Utils
             return int.TryParse(GetString(serEvent, "alarm_index"), out var index) ? index : -1;
         }
 
-        public static bool TryGetRequestId(this ISerEvent serEvent, out string requestId)
+        public static bool TryGetRequestId(this ISerEvent serEvent, out Guid requestId)
         {
-            requestId = GetString(serEvent, "request_id");
-            return !string.IsNullOrEmpty(requestId);
+            return Guid.TryParse(GetString(serEvent, "request_id"), out requestId);
         }
 
         public static bool TryGetPayloadDataType(this ISerEvent serEvent, out DataType dataType)

@@ -12,6 +12,7 @@ namespace WpfUsbHidLibrary.Devices
 
         public enum GKeys
         {
+            None = 0,
             G1 = 1,
             G2,
             G3,
@@ -20,14 +21,38 @@ namespace WpfUsbHidLibrary.Devices
             G6,
             G7,
             G8,
-            G9
+            G9,
+            G10,
+            G11,
+            G12,
+            G13,
+            G14,
+            G15,
+            G16,
+            G17,
+            G18,
+            G19,
+            G20,
+            G21,
+            G22,
+            G23,
+            G24,
+            G25,
+            G26,
+            G27,
+            G28
         }
 
         public enum MKeys
         {
+            None = 0,
             M1 = 1,
             M2,
-            M3
+            M3,
+            /// <summary>
+            /// No bank (a shortcut without an M key).
+            /// </summary>
+            X
         }
 
         protected GSeriesKeyboard(string product) : base(product)

@@ -16,6 +16,8 @@ using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.DataTypes.Video;
 using Dranetia.Serenity.Enums;
 using Dranetia.Serenity.Interfaces;
+using Dranetia.Phoenix.Common.Analytics;
+using Dranetia.Phoenix.Common.Components.ObjectDetectionDesignerControl.Models;
 
 namespace Dranetia.Phoenix.UI.Cell.Analytics
 {

@@ -8,6 +8,7 @@ using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.DataTypes.Video;
 using Dranetia.Serenity.Enums;
 using Dranetia.Serenity.Interfaces;
+using Dranetia.Phoenix.Common.Analytics;
 
 namespace Dranetia.Phoenix.UI.Cell.Analytics
 {

@@ -5,6 +5,7 @@ using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.UI.Cell.CellContextMenu.Interfaces;
 using Dranetia.Phoenix.UI.Cell.Helpers;
+using Dranetia.Phoenix.DataTypes.Overlays;
 
 namespace Dranetia.Phoenix.UI.Cell.CellContextMenu
 {

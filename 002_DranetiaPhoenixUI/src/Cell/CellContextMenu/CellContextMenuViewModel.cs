@@ -42,6 +42,9 @@ using Unity;
 using IPreset = Dranetia.Phoenix.Interfaces.Ptz.IPreset;
 using PresetComparer = Dranetia.Phoenix.Common.Collections.PresetComparer;
 using static Dranetia.Phoenix.UI.Cell.Analytics.CellAdvancedAnalyticsConstants;
+using Dranetia.Phoenix.DataTypes.Overlays;
+using Dranetia.Phoenix.Common.Paging;
+using Dranetia.Phoenix.UI.Properties;
 
 
 namespace Dranetia.Phoenix.UI.Cell.CellContextMenu
@@ -601,8 +604,8 @@ namespace Dranetia.Phoenix.UI.Cell.CellContextMenu
             menuItems.Add(new MenuItemModel<CenterCameraOnMapMessage>(PhoenixStrings.CenterOnMap, false,
                 MenuItemGroup.Mapping,
                 new RelayCommand<CenterCameraOnMapMessage>(this.CellViewContextMenu_CenterOnMapClicked),
-                new CenterCameraOnMapMessage(this._dataSource.ID, Number: this._dataSource.Number.ToString(),
-                    SystemId: this._dataSource.SystemId),
+                new CenterCameraOnMapMessage(this._dataSource.ID, cameraNumber: this._dataSource.Number.ToString(),
+                    systemId: this._dataSource.SystemId),
                 getIsVisible: GetAndUpdateMapContextMenuItemVisibility));
         }
 

@@ -88,7 +88,7 @@ namespace Dranetia.Phoenix.UI.Cell.CellContextMenu
 
         public Func<bool> GetIsChecked { get; private set; }
 
-        public MenuItemModel(string header, bool isVisible, MenuItemGroup menuItemGroup, ICommand command, bool isCheckable = false, Func<bool> getIsVisible = null, bool staysOpenOnClick = false, Func<bool> getIsChecked = null)
+        public MenuItemModel(string header, bool isVisible, MenuItemGroup menuItemGroup, ICommand command = null, bool isCheckable = false, Func<bool> getIsVisible = null, bool staysOpenOnClick = false, Func<bool> getIsChecked = null)
         {
             _getIsVisible = getIsVisible;
             Header = header;

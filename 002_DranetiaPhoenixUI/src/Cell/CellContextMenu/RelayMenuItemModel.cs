@@ -4,6 +4,7 @@ using System.Windows.Input;
 using System.Windows;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Serenity.Interfaces;
+using Dranetia.Phoenix.DataTypes.Overlays;
 
 namespace Dranetia.Phoenix.UI.Cell.CellContextMenu
 {

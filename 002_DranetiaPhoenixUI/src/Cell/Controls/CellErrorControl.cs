@@ -2,7 +2,6 @@ using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
-using VideoXpert.RemoteClient.Public;
 
 namespace Dranetia.Phoenix.UI.Cell.Controls
 {

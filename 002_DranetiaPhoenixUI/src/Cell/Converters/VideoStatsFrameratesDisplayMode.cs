@@ -7,6 +7,7 @@ namespace Dranetia.Phoenix.UI.Cell.Converters
     public enum VideoStatsFrameratesDisplayMode
     {
         All,
-        RenderedOnly
+        RenderedOnly,
+        ConfiguredAndRendered
     }
 }

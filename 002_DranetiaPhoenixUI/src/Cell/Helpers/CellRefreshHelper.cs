@@ -84,7 +84,7 @@ namespace Dranetia.Phoenix.UI.Cell.Helpers
 
                     // The reload runs through the dispatcher, since this handler resumes after an
                     // await.
-                    _ = await _dispatcher.InvokeAsync(() => _videoCell.ReloadCellContentAsync(cableChangesOnly: true));
+                    _ = await _dispatcher.InvokeAsync(() => _videoCell.ReloadCellContentAsync(unloadAll: false));
                 }
                 else
                 {

@@ -203,7 +203,7 @@ namespace Dranetia.Phoenix.UI.Cell.Maps
         private async Task ExecuteMarkerDoubleClicked((MapMarkerModel markerModel, bool forceMapLoad) param)
         {
             var relatedResource = param.markerModel?.RelatedResourceModel;
-            var resourceType = relatedResource?.ResourceType ?? MapResourceType.NotSpecified;
+            var resourceType = relatedResource?.ResourceType ?? MapResourceType.Unknown;
             switch (resourceType)
             {
                 case MapResourceType.Drawing:

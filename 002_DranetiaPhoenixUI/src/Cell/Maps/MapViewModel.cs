@@ -30,6 +30,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
+using Dranetia.Phoenix.Common.Events;
 
 namespace Dranetia.Phoenix.UI.Cell.Maps
 {
@@ -140,9 +141,9 @@ namespace Dranetia.Phoenix.UI.Cell.Maps
 
             _cellEnvironment?.Dispatcher.Dispatch(() => 
                 _cellEnvironment.WorkspaceManager.OpenNewTabWindow(
-                    dataSourcesToLaunch: dataSourcesToLaunch,
-                    siblingBounds: default,
-                    launchFromSibling: true,
+                    dataSourcesToLaunch,
+                    null,
+                    false,
                     LaunchContentSourceTriggerType.PLUGIN));
         }
 
@@ -318,7 +319,7 @@ namespace Dranetia.Phoenix.UI.Cell.Maps
             }
 
             // Online messages reset the icon to None; only offline messages set a target state.
-            IconTargetState targetState = IconTargetState.None;
+            IconTargetState targetState = IconTargetState.Online;
             switch (message)
             {
                 case DataSourceOfflineMessage offlineMessage:

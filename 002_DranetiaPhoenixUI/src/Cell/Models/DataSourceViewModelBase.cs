@@ -13,6 +13,7 @@ using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.UI.Playback.Bookmarks;
 using Dranetia.Phoenix.UI.Playback.Managers;
 using Dranetia.Phoenix.UI.ViewModel;
+using Dranetia.Phoenix.Common.Paging;
 
 namespace Dranetia.Phoenix.UI.Cell.Models
 {

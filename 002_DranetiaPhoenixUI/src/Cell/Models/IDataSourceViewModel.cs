@@ -7,6 +7,7 @@ using Dranetia.Phoenix.DataTypes.Video;
 using Dranetia.Phoenix.UI.Playback.Bookmarks;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Serenity.Interfaces;
+using Dranetia.Phoenix.Common.Paging;
 
 namespace Dranetia.Phoenix.UI.Cell.Models
 {

@@ -13,7 +13,7 @@ namespace Dranetia.Phoenix.UI.Cell.Notification
         public Rect? CropBounds { get; }
         public double? ZoomLevel { get; }
 
-        public DigitalPtzBoundsChangedMessage(Guid cellId, Rect? cropBounds, double? zoomLevel)
+        public DigitalPtzBoundsChangedMessage(Guid cellId, Rect? cropBounds = null, double? zoomLevel = null)
         {
             this.CellId = cellId;
             this.CropBounds = cropBounds;

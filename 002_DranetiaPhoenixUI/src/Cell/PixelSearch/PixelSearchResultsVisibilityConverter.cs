@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using Dranetia.Phoenix.DataTypes.Enum;
+using Dranetia.Phoenix.Services.PixelSearch;
 
 namespace Dranetia.Phoenix.UI.Cell.PixelSearch
 {

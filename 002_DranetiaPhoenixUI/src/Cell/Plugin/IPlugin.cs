@@ -8,6 +8,7 @@ using Dranetia.Phoenix.UI.Cell.Ptz;
 using Dranetia.Phoenix.UI.Tucson.Controls;
 using Dranetia.Phoenix.UI.Util.Shutdown;
 using GalaSoft.MvvmLight;
+using Dranetia.Phoenix.UI.Tucson.Core;
 
 namespace Dranetia.Phoenix.UI.Cell.Plugin
 {

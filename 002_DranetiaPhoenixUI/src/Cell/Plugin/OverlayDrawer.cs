@@ -9,6 +9,7 @@ using Dranetia.Phoenix.PluginHost.IPC.Services;
 using Dranetia.Phoenix.UI.Tucson.Core;
 using Point = System.Windows.Point;
 using Rectangle = Dranetia.Phoenix.PluginHost.IPC.Services.Rectangle;
+using Dranetia.Phoenix.DataTypes.Overlays;
 
 namespace Dranetia.Phoenix.UI.Cell.Plugin
 {
@@ -104,7 +105,7 @@ namespace Dranetia.Phoenix.UI.Cell.Plugin
         {
             switch (request.Type)
             {
-                case DrawOverlayRequest.Types.OverlayType.Line:
+                case DrawOverlayRequest.Types.OverlayType.LINE:
                     var line = request.Line;
                     return new LineOverlay(request.OverlayId)
                     {
@@ -112,7 +113,7 @@ namespace Dranetia.Phoenix.UI.Cell.Plugin
                         EndPoint = ToPoint(line.End),
                         LineColor = ToColor(line.Color)
                     };
-                case DrawOverlayRequest.Types.OverlayType.Rectangle:
+                case DrawOverlayRequest.Types.OverlayType.RECTANGLE:
                     var rectangle = request.Rectangle;
                     return new RectangleOverlay(request.OverlayId)
                     {
@@ -121,7 +122,7 @@ namespace Dranetia.Phoenix.UI.Cell.Plugin
                         BorderColor = ToColor(rectangle.BorderColor),
                         FillColor = ToColor(rectangle.FillColor)
                     };
-                case DrawOverlayRequest.Types.OverlayType.Ellipse:
+                case DrawOverlayRequest.Types.OverlayType.ELLIPSE:
                     var ellipse = request.Ellipse;
                     return new EllipseOverlay(request.OverlayId)
                     {
@@ -130,7 +131,7 @@ namespace Dranetia.Phoenix.UI.Cell.Plugin
                         BorderColor = ToColor(ellipse.BorderColor),
                         FillColor = ToColor(ellipse.FillColor)
                     };
-                case DrawOverlayRequest.Types.OverlayType.Polygon:
+                case DrawOverlayRequest.Types.OverlayType.POLYGON:
                     var polygon = request.Polygon;
                     // Polygon points are copied inline rather than through ToPoint. Any point
                     // count reaches the overlay as it stands, including zero.

@@ -222,7 +222,7 @@ namespace Dranetia.Phoenix.UI.Cell.Plugin
             {
                 PluginModel?.PlaybackState.OnNext(new DataSourceState()
                 {
-                    DataSource = new PluginHost.IPC.Services.DataSource()
+                    DataSource = new Dranetia.Phoenix.PluginHost.IPC.Services.DataSource()
                     {
                         UniqueIdentifier = _playable?.DataSourceViewModel?.SerDataSource?.ID ?? string.Empty,
                         Number = _playable?.DataSourceViewModel?.SerDataSource?.Number?.ToString() ?? string.Empty
@@ -246,7 +246,7 @@ namespace Dranetia.Phoenix.UI.Cell.Plugin
                 // the plugin that video is gone from the cell.
                 PluginModel?.PlaybackState.OnNext(new DataSourceState()
                 {
-                    DataSource = new PluginHost.IPC.Services.DataSource()
+                    DataSource = new Dranetia.Phoenix.PluginHost.IPC.Services.DataSource()
                     {
                         UniqueIdentifier = string.Empty,
                         Number = string.Empty
@@ -318,7 +318,7 @@ namespace Dranetia.Phoenix.UI.Cell.Plugin
 
         public Task Play(PlayParameter playParam)
         {
-            return _playable?.GetCurrentPlaybackManager().Play(playParam, playLinked: true) ?? Task.CompletedTask;
+            return _playable?.GetCurrentPlaybackManager().Play(playParam) ?? Task.CompletedTask;
         }
 
         public Task Pause()
@@ -445,20 +445,20 @@ namespace Dranetia.Phoenix.UI.Cell.Plugin
             PluginModel?.DataSourcesRemoved.OnNext(ConvertToDataSource(dataSourceRemoved));
         }
 
-        private PluginHost.IPC.Services.DataSource ConvertToDataSource(OnScreenDataSource dataSource)
+        private Dranetia.Phoenix.PluginHost.IPC.Services.DataSource ConvertToDataSource(OnScreenDataSource dataSource)
         {
             // The on-screen entry carries only an ID, so the same ID fills both the identifier and
             // the number fields.
-            return new PluginHost.IPC.Services.DataSource()
+            return new Dranetia.Phoenix.PluginHost.IPC.Services.DataSource()
             {
                 UniqueIdentifier = dataSource.DataSourceID,
                 Number = dataSource.DataSourceID
             };
         }
 
-        private PluginHost.IPC.Services.DataSource ConvertToDataSource(CenterCameraOnMapMessage message)
+        private Dranetia.Phoenix.PluginHost.IPC.Services.DataSource ConvertToDataSource(CenterCameraOnMapMessage message)
         {
-            return new PluginHost.IPC.Services.DataSource()
+            return new Dranetia.Phoenix.PluginHost.IPC.Services.DataSource()
             {
                 UniqueIdentifier = message.DataSourceId,
                 Number = message.CameraNumber

@@ -16,7 +16,6 @@ using Dranetia.Phoenix.UI.Tucson.Core;
 
 namespace Dranetia.Phoenix.UI.Cell.Util
 {
-    using Bookmarks;
 
     /// <summary>
     /// Provides the tools that a video cell should need to do it's job...See VideoCellEnvironment.  But also see Unity.config

@@ -21,7 +21,6 @@ using Dranetia.Phoenix.UI.Util;
 using Dranetia.Phoenix.UI.Util.Connection;
 using Dranetia.Phoenix.UI.Util.Shutdown;
 using Dranetia.Phoenix.UI.Util.WindowManager;
-using Bookmark = Dranetia.Phoenix.Services.Video.Domain.Bookmark;
 
 namespace Dranetia.Phoenix.UI.Cell.Util
 {

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using Microsoft.Xaml.Behaviors;
 using Dranetia.Phoenix.Common.Components;
+using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.UI.Tab;
 using Dranetia.Phoenix.UI.Util;
 
@@ -35,6 +36,33 @@ namespace Dranetia.Phoenix.UI.Core.Behaviors
         {
             get { return (IScheduler)GetValue( SchedulerProperty ); }
             set { SetValue( SchedulerProperty, value ); }
+        }
+
+        public static readonly DependencyProperty ActiveWindowProperty =
+            DependencyProperty.Register( "ActiveWindow", typeof ( Window ), typeof ( TabWindowDraggingBehavior ) );
+
+        public Window ActiveWindow
+        {
+            get { return (Window)GetValue( ActiveWindowProperty ); }
+            set { SetValue( ActiveWindowProperty, value ); }
+        }
+
+        public static readonly DependencyProperty ScreenDisplayModeProperty =
+            DependencyProperty.Register( "ScreenDisplayMode", typeof ( object ), typeof ( TabWindowDraggingBehavior ) );
+
+        public object ScreenDisplayMode
+        {
+            get { return GetValue( ScreenDisplayModeProperty ); }
+            set { SetValue( ScreenDisplayModeProperty, value ); }
+        }
+
+        public static readonly DependencyProperty TargetDisplayModeProperty =
+            DependencyProperty.Register( "TargetDisplayMode", typeof ( object ), typeof ( TabWindowDraggingBehavior ) );
+
+        public object TargetDisplayMode
+        {
+            get { return GetValue( TargetDisplayModeProperty ); }
+            set { SetValue( TargetDisplayModeProperty, value ); }
         }
 
         private TabWindow DraggingWindow => AssociatedObject;

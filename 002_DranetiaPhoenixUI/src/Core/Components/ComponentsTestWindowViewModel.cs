@@ -34,6 +34,7 @@ using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Serenity.Interfaces.Transport;
+using Dranetia.Serenity.Resources;
 using Dranetia.Serenity.Resources.Custom;
 using Dranetia.Serenity.Utils;
 using System.Windows.Input;
@@ -220,7 +221,7 @@ namespace Dranetia.Phoenix.UI.Core.Components
             DataSource.DataInterfaces.Returns(list);
             DataSource.SaveAsync().Returns(Task.FromResult(new SerenityResponse(true, null, null)));
 
-            EditBookmark = new BookmarkModel(DataSource, DateTime.UtcNow)
+            EditBookmark = new BookmarkModel(DataSource, DateTime.UtcNow, true)
             {
                 Description = "My bookmark notes!",
             };
@@ -467,7 +468,7 @@ namespace Dranetia.Phoenix.UI.Core.Components
             dataSource.HasAudio.Returns(true);
             dataSource.AudioDataSource.Returns(audioDataSource);
 
-            Bookmark = new BookmarkModel(dataSource, DateTime.UtcNow)
+            Bookmark = new BookmarkModel(dataSource, DateTime.UtcNow, true)
             {
                 Name = "Bookmark Name",
                 Description = "Bookmark Description",
@@ -477,7 +478,7 @@ namespace Dranetia.Phoenix.UI.Core.Components
             Bookmark.Lock = new BookmarkLockModel(Bookmark.Time);
             Bookmark.Lock.IsLocked = true;
 
-            BookmarkModel audioBookmark = new BookmarkModel(audioDataSource, DateTime.UtcNow);
+            BookmarkModel audioBookmark = new BookmarkModel(audioDataSource, DateTime.UtcNow, true);
             // Links an audio bookmark on the audio source that the main data source reports, to
             // exercise the audio bookmark display.
             Bookmark.AudioBookmark = audioBookmark;
@@ -503,7 +504,7 @@ namespace Dranetia.Phoenix.UI.Core.Components
 
         private void ExecuteMimicKDB5000FrameReverseCommand()
         {
-            _messenger.Send(new PhoenixInput.KBD5000JogInputDeviceMessage(PhoenixInput.KBD5000JogInputDeviceMessage.CommandType.FrameReverse));
+            _messenger.Send(new PhoenixInput.KBD5000JogInputDeviceMessage(PhoenixInput.KBD5000JogInputDeviceMessage.CommandType.MimicTwistDirectionBackward));
         }
 
         private async Task ToggleFakeEventTimer()
@@ -635,7 +636,7 @@ namespace Dranetia.Phoenix.UI.Core.Components
 
                 case "ChangePasswordWindow":
                     var changePasswordWindow = new ChangePasswordWindow();
-                    var changePasswordViewModel = new ChangePasswordWindowViewModel(_schedulerFactory, false, true, true, "Alex", "System 1");
+                    var changePasswordViewModel = new ChangePasswordWindowViewModel(_schedulerFactory, null, "Alex", "System 1");
                     changePasswordWindow.DataContext = changePasswordViewModel;
                     _modalDialogService.ShowModalDialog(changePasswordWindow);
                     break;

@@ -7,6 +7,7 @@ namespace Dranetia.Phoenix.UI.Exports.Messages
     public enum StreamExportStatusValues
     {
         ExportDataUnretrievable,
+        ExportFailedDataUnretrievable = ExportDataUnretrievable,
         ExportTempStorageFull,
         ExportNotFound,
         ExportLoading,

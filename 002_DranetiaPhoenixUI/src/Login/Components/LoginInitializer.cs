@@ -191,7 +191,7 @@ namespace Dranetia.Phoenix.UI.Login.Components
             if (systemConfig != null)
             {
                 systemModel.Address = systemConfig.ServerAddress;
-                systemModel.Name = systemConfig.Title;
+                systemModel.Name = systemConfig.ServerAlias;
                 systemModel.Port = systemConfig.ServerPort;
                 systemModel.UseSsl = systemConfig.ServerUseSSL;
             }

@@ -96,8 +96,8 @@ namespace Dranetia.Phoenix.UI.Login.PostLoginChecks
             // Make sure this device is for our current mode
             // it doesnt match, get rid of the wrong one and well make one
             if (device != null &&
-                ((device.DeviceType == DeviceType.Monitor && _loginManager.ConfigurationModel.WorkstationMode == Phoenix.DataTypes.Enum.WorkstationModeOption.UIClient) ||
-                 (device.DeviceType == DeviceType.Uiclient && _loginManager.ConfigurationModel.WorkstationMode == Phoenix.DataTypes.Enum.WorkstationModeOption.Monitor)))
+                ((device.DeviceType == DeviceType.Monitor && _loginManager.ConfigurationModel.WorkstationMode == Phoenix.DataTypes.Enum.WorkstationModeOption.Standard) ||
+                 (device.DeviceType == DeviceType.Uiclient && _loginManager.ConfigurationModel.WorkstationMode == Phoenix.DataTypes.Enum.WorkstationModeOption.SharedDisplayMode)))
             {
                 // A device of the wrong type for the current workstation mode is deleted, so that
                 // a device of the right type is created below.
@@ -520,7 +520,7 @@ namespace Dranetia.Phoenix.UI.Login.PostLoginChecks
             newService.Name = _loginManager.ConfigurationModel.WorkstationName;
             newService.Id = workstationId;
             newService.DeviceType = (_loginManager.ConfigurationModel.WorkstationMode ==
-                                     Phoenix.DataTypes.Enum.WorkstationModeOption.UIClient) ?
+                                     Phoenix.DataTypes.Enum.WorkstationModeOption.Standard) ?
                 DeviceType.Uiclient : DeviceType.Monitor;
             newService.Model = _opsCenterDeviceType;
             newService.Ip = _deviceIp;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Option;
 using Dranetia.Phoenix.Common.Logging;
 
 namespace Dranetia.Phoenix.UI.Playback.Bookmarks

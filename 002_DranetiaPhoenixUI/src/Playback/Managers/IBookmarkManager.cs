@@ -51,7 +51,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
         /// Returns void, so loading runs in the background. Watch IsLoading and stop it with
         /// CancelLoadingBookmarks or the token.
         /// </summary>
-        void LoadBookmarks(CancellationToken cancelToken);
+        void LoadBookmarks(CancellationToken cancelToken = default);
         void CancelLoadingBookmarks();
     }
 }

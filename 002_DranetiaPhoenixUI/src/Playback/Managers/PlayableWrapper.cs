@@ -60,9 +60,9 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
         }
 
         /// <inheritdoc />
-        public Task Play(PlayParameter param, bool waitForOut=false)
+        public Task Play(PlayParameter param, bool retain = false)
         {
-            return _playbackController.Play(param, waitForOut);
+            return _playbackController.Play(param, retain);
         }
 
         /// <inheritdoc />

@@ -298,7 +298,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
         {
             // A zero Instant marks the not-buffering state, so any anchor with positive ticks
             // blocks playback. CancelRebuffering resets it to Instant(0) to clear the block.
-            get { return _bufferingAnchor.Ticks > 0; }
+            get { return _bufferingAnchor.ToUnixTimeTicks() > 0; }
         }
 
         #endregion
@@ -1140,7 +1140,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
 
             if (IsBlockedForRebuffering)
             {
-                _bufferingAnchor = new Instant(0);
+                _bufferingAnchor = Instant.FromUnixTimeTicks(0);
                 this.RaisePropertyChanged(() => IsBlockedForRebuffering);
                 foreach (ICanDoPlayback item in this.PlaybackGroup)
                 {

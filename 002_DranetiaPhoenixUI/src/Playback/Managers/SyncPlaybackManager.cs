@@ -15,6 +15,7 @@ using Dranetia.Phoenix.UI.Tab.SyncPlayback.Notification;
 using Dranetia.Phoenix.UI.Tucson;
 using Dranetia.Phoenix.UI.Tucson.Properties;
 using Dranetia.Serenity.Interfaces.Custom;
+using NodaTime.Extensions;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -600,7 +601,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
         {
             // The backup is cleared only after a successful restore, so a failed restore can be
             // retried with the same state.
-            bool success = await RestorePlaybackState(SyncPlaybackState, performPlayParameterUpdates: true, forceUpdateAllPlayers: false);
+            bool success = await RestorePlaybackState(SyncPlaybackState, true, false);
             if (success)
             {
                 // Reset state

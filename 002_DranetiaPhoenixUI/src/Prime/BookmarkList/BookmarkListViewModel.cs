@@ -811,7 +811,7 @@ namespace Dranetia.Phoenix.UI.Prime.BookmarkList
 			var dialogViewModel = new ConfirmationDialogViewModel(
 				PhoenixStrings.DeleteBookmarksConfirmationTitle,
 				string.Format(PhoenixStrings.DeleteBookmarksConfirmationMessage, bookmarksAuthorized.Count),
-				new DialogButtonModel(PhoenixStrings.OkButton, isDefault: false),
+				new DialogButtonModel(PhoenixStrings.OkButton, isDefaultButton: false),
 				new DialogButtonDefaultCancel()
 			);
 

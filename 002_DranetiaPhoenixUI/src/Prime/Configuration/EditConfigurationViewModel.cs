@@ -504,7 +504,7 @@ namespace Dranetia.Phoenix.UI.Prime.Configuration
                                 new DialogButtonModel[]
                                 {
                                     new DialogButtonCancel(PhoenixStrings.OkButton, null, null)
-                                }), null);
+                                }), (System.Windows.Window)null);
                         }
 
                         // This copy runs even after an UnauthorizedAccessException from the block
@@ -518,7 +518,7 @@ namespace Dranetia.Phoenix.UI.Prime.Configuration
                     _globalWindowManager?.ShowConfirmationDialog(new ConfirmationDialogViewModel(
                         PhoenixStrings.InvalidDataTitle,
                         PhoenixStrings.InvalidWorkstationConfigurationModel,
-                        new[] {new DialogButtonModel(PhoenixStrings.OkButton, null)}), null);
+                        new[] {new DialogButtonModel(PhoenixStrings.OkButton)}), (System.Windows.Window)null);
                     return saveSuccessful;
                 }
             }
@@ -545,7 +545,7 @@ namespace Dranetia.Phoenix.UI.Prime.Configuration
                     new DialogButtonDefault(PhoenixStrings.GoBackText, null, null),
                     new DialogButtonModel(PhoenixStrings.SaveAsIsButton, new RelayCommand(() => saveData = true))
                 }),
-                null);
+                (System.Windows.Window)null);
 
             return saveData;
         }
@@ -583,7 +583,7 @@ namespace Dranetia.Phoenix.UI.Prime.Configuration
                     new DialogButtonModel[]
                     {
                         new DialogButtonCancel(PhoenixStrings.OkButton, null, null)
-                    }), null);
+                    }), (System.Windows.Window)null);
             }
             return success;
         }
@@ -610,7 +610,7 @@ namespace Dranetia.Phoenix.UI.Prime.Configuration
                             {
                                 _globalWindowManager.CloseOpenedWindows<MonitorConfigurationWindow>(true);
                             }), null)
-                    }), null);
+                    }), (System.Windows.Window)null);
             }
             else
             {

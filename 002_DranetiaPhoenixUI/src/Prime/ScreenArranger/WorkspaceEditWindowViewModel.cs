@@ -136,7 +136,7 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
                 {
                     var overwriteRequest = new OverwritePresetShortcutRequest();
                     overwriteRequest.Shortcut = KeyboardShortcut;
-                    overwriteRequest.Type = SaveAsGlobalWorkspace ? PresetShortcutType.Global : PresetShortcutType.Personal;
+                    overwriteRequest.Type = SaveAsGlobalWorkspace ? PresetShortcutType.GlobalShortcut : PresetShortcutType.PersonalShortcut;
                     overwriteRequest.Owner = WorkspaceDefinition.Owner;
                     await _workspaceManager.OverwriteWorkspaceShortcuts(new List<OverwritePresetShortcutRequest>() { overwriteRequest });
                 }

@@ -33,6 +33,7 @@ using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.Common.ViewModel;
 using Dranetia.Phoenix.Common.Windows;
+using Dranetia.Phoenix.DataTypes.Streaming;
 using Dranetia.Phoenix.Interfaces.Streaming;
 using Dranetia.Phoenix.PluginHost.Extensions;
 using Dranetia.Phoenix.PluginHost.Host;
@@ -798,9 +799,9 @@ namespace Dranetia.Phoenix.UI.Prime.SourceList
             // position.
             if (result == DragDropEffects.None) // dropped outside a valid target
             {
-                _messenger.Send(new NewTabWindowMessage(newWindowCoords: newDropWindowCoords,
-                                                        serDataSources: draggedList,
-                                                        sourceTriggerType: LaunchContentSourceTriggerType.DRAG_AND_DROP));
+                _messenger.Send(new NewTabWindowMessage(placement: newDropWindowCoords,
+                                                        dataSources: draggedList,
+                                                        sourceTrigger: LaunchContentSourceTriggerType.DRAG_AND_DROP));
             }
 
             AutoCloseDataSourceDetailPanel = false;
@@ -1356,7 +1357,7 @@ namespace Dranetia.Phoenix.UI.Prime.SourceList
         {
             if (TheRightClickedDataSource != null && TheRightClickedDataSource.CanEdit)
             {
-                _globalWindowManager.ShowEditDataSourceDialog(new IxmeriaDataSourceModel(TheRightClickedDataSource));
+                _globalWindowManager.ShowEditDataSourceDialog(new IxmeriaDataSourceModel(TheRightClickedDataSource), false);
             }
             else
             {
@@ -1572,7 +1573,7 @@ namespace Dranetia.Phoenix.UI.Prime.SourceList
             {
                 var seDataSource = ((DataSourceTreeNodeModel)treeView.SelectedItem).DataSource;
 
-                _workspaceManager.LoadCellSourceInNextAvailableCell(seDataSource, trigger: LaunchContentSourceTriggerType.MOUSE_DOUBLE_CLICK);
+                _workspaceManager.LoadCellSourceInNextAvailableCell(seDataSource, sourceTrigger: LaunchContentSourceTriggerType.MOUSE_DOUBLE_CLICK);
                 return;
             }
 
@@ -1589,7 +1590,7 @@ namespace Dranetia.Phoenix.UI.Prime.SourceList
                     // On a double-click, the last selected streamable source is launched.
                     var toLaunch = streamables.Last();
 
-                    _workspaceManager.LoadCellSourceInNextAvailableCell(toLaunch, trigger: LaunchContentSourceTriggerType.MOUSE_DOUBLE_CLICK);
+                    _workspaceManager.LoadCellSourceInNextAvailableCell(toLaunch, sourceTrigger: LaunchContentSourceTriggerType.MOUSE_DOUBLE_CLICK);
                 }
             }
         }
@@ -2276,8 +2277,7 @@ namespace Dranetia.Phoenix.UI.Prime.SourceList
                         },
                         DataView.Dispatcher,
                         priority,
-                        true)
-                    .Task;
+                        true);
         }
 
         private async Task RefreshTags()

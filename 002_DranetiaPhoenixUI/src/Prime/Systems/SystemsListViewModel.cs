@@ -382,7 +382,7 @@ namespace Dranetia.Phoenix.UI.Prime.Systems
                 // If the shared list cannot be read, the user is warned. The cached copy is tried
                 // only when cached files exist. If that also fails, the sites already in memory
                 // stay in place.
-                if (loadResult.Result != SharedSystemsConfigurationHelper.SystemsConfigReadResult.Success)
+                if (loadResult.Result != GET_FILES_RESULT.SUCCESS)
                 {
                     var mightUseCache = SharedSystemsConfigurationHelper.HaveCachedSystemFiles(
                         ConfigurationModel.SharedSystemsConfigPath, ConfigurationModel.UseSingleSharedConfigFile);
@@ -390,14 +390,14 @@ namespace Dranetia.Phoenix.UI.Prime.Systems
                     if (mightUseCache)
                     {
                         loadResult = await SharedSystemsConfigurationHelper.LoadCachedSystemsListAsync(ConfigurationModel.SharedSystemsConfigPath, ConfigurationModel.UseSingleSharedConfigFile);
-                        if (loadResult.Result == SharedSystemsConfigurationHelper.SystemsConfigReadResult.Success)
+                        if (loadResult.Result == GET_FILES_RESULT.SUCCESS)
                         {
                             sites = loadResult.Sites;
                         }
                     }
                 }
 
-                if (loadResult.Result == SharedSystemsConfigurationHelper.SystemsConfigReadResult.Success)
+                if (loadResult.Result == GET_FILES_RESULT.SUCCESS)
                 {
                     // Shared entries carry no per-user settings. Credentials, SSO and auto-connect
                     // are copied from the matching local site. New sites take the current site's

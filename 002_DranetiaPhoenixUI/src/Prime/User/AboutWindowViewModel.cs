@@ -88,7 +88,7 @@ namespace Dranetia.Phoenix.UI.Prime.User
                 _systems = LoadSystems();
                 // Fire-and-forget: the dialog opens at once, and type and ID fill in later as each
                 // license query completes.
-                _ = QuerySystems().RunAsync();
+                QuerySystems().RunAsync();
             }
             catch (Exception e)
             {

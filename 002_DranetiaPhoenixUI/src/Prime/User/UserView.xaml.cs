@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using PluginHostInterfaces;
+using Dranetia.Phoenix.PluginHostInterfaces;
 
 namespace Dranetia.Phoenix.UI.Prime.User
 {

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using System.Timers;
 using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Dialogs.ExpirationWarning;
+using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Threading;

@@ -14,12 +14,12 @@ namespace Dranetia.Phoenix.UI.Tab.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // A value that is not a TabScope, including an unset value, clears the icon.
-            if (!(value is Serenity.Interfaces.Custom.TabScope))
+            if (!(value is TabScope))
             {
                 return null;
             }
 
-            Serenity.Interfaces.Custom.TabScope scope = (Serenity.Interfaces.Custom.TabScope)value;
+            TabScope scope = (TabScope)value;
             // The other-user icon shows by default; a boolean false parameter suppresses it.
             bool showOtherUserIcon = true;
             if (parameter is bool)
@@ -29,15 +29,15 @@ namespace Dranetia.Phoenix.UI.Tab.Converters
 
             switch (scope)
             {
-                case Serenity.Interfaces.Custom.TabScope.OtherUser:
+                case TabScope.OtherUser:
                     if (!showOtherUserIcon)
                     {
                         return null;
                     }
                     return OtherUserIcon;
-                case Serenity.Interfaces.Custom.TabScope.Global:
+                case TabScope.Global:
                     return GlobalIcon;
-                case Serenity.Interfaces.Custom.TabScope.Collaborative:
+                case TabScope.Collaborative:
                     return CollaborativeIcon;
                 default:
                     return null;

@@ -45,6 +45,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
+using Dranetia.Phoenix.Common.Threading;
 
 namespace Dranetia.Phoenix.UI.Tab.Investigation
 {
@@ -1220,7 +1221,7 @@ namespace Dranetia.Phoenix.UI.Tab.Investigation
         {
             if (e.IsValidLaunchContent())
             {
-                var payload = e.GetDropPayload();
+                var payload = e.Data.GetDropPayload();
                 // Drops that carry plugins are not accepted on the timeline.
                 if (!payload.Plugins.Any())
                 {
@@ -1340,7 +1341,7 @@ namespace Dranetia.Phoenix.UI.Tab.Investigation
         {
             if (this.IsTimelineDropTarget)
             {
-                var payload = e.GetDropPayload();
+                var payload = e.Data.GetDropPayload();
                 if (e.IsValidLaunchContent() && !payload.Plugins.Any())
                 {
                     var dataSources = payload.DataSources;
@@ -1450,6 +1451,8 @@ namespace Dranetia.Phoenix.UI.Tab.Investigation
                 && this.CurrentClipTrimMode == ClipTrimMode.Normal;
             if (retVal)
             {
+                // retVal holds only when source is the timeline, which the compiler cannot see through the flag.
+                timeline = (TimelineControl)source;
                 Point timelineMousePosition = Mouse.GetPosition(timeline);
                 // avoid dragging things just a little within the cell view right now.
                 var minAcceptableXCoordinate = 16; // as of this writing, there is a 12px wide control column

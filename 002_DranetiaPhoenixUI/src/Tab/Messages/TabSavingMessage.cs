@@ -42,6 +42,14 @@ namespace Dranetia.Phoenix.UI.Tab.Messages
         /// Short form for a save-as that sets only the name and description. The shortcut stays
         /// null and the flags stay false.
         /// </summary>
+        /// <summary>
+        /// Saves the tab under its own name, as it was saved before.
+        /// </summary>
+        public TabSavingMessage(TabViewModel tab)
+            : this(tab, null, null)
+        {
+        }
+
         public TabSavingMessage(TabViewModel tab, string saveAsName, string saveAsDescription)
         {
             this.Tab = tab;

@@ -31,10 +31,12 @@ using Dranetia.Serenity.Utils;
 using GalaSoft.MvvmLight.Messaging;
 using System.Windows;
 using Newtonsoft.Json;
+using Dranetia.Phoenix.Common.Components.MonitorWallDesignerControl;
+using Dranetia.Serenity.Resources;
 
 namespace Dranetia.Phoenix.UI.Tab.MonitorWallTab
 {
-    public class MonitorWallManager : SeManagerBase, IMonitorWallManager
+    public class MonitorWallManager : SeManagerBase, IMonitorWallManager, IMonitorViewerRegistry
     {
         #region MEMBERS
         private readonly ITabLayoutManager _layoutManager;

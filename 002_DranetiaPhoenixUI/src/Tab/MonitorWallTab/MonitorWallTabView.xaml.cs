@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Dranetia.Phoenix.Common.Extensions;
+using Dranetia.Phoenix.Common.Components.MonitorWallDesignerControl;
 
 namespace Dranetia.Phoenix.UI.Tab.MonitorWallTab
 {

@@ -61,13 +61,16 @@ using Dranetia.Serenity.Resources.Custom;
 using Dranetia.Serenity.Utils;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Interfaces.Devices;
+using Dranetia.Phoenix.Common.Components.MonitorWallDesignerControl;
+using Dranetia.Phoenix.Common.Components.ComboBoxes;
+using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
 
 namespace Dranetia.Phoenix.UI.Tab.MonitorWallTab
 {
     /// <summary>
     /// A view model class that can be used to manipulate a Monitor Wall tab.
     /// </summary>
-    public class MonitorWallTabViewModel : TabViewModelBase, IDropTarget, IMonitorWallCellSelector, ICallUpDialogViewModel
+    public class MonitorWallTabViewModel : TabViewModelBase, IDropTarget, IMonitorWallCellSelector, ICallUpDialogViewModel, IMonitorViewerRegistry
     {
         private static readonly DateTime Epoch = DateTime.SpecifyKind(new DateTime(1970, 1, 1), DateTimeKind.Utc);
         private readonly IMonitorWallManager _monitorWallManager;
@@ -703,7 +706,7 @@ namespace Dranetia.Phoenix.UI.Tab.MonitorWallTab
             var monitor = GetSelectedCell()?.MonitorModel;
             if (monitor?.Layout != null)
             {
-                var layoutGridDefinition = _tabLayoutManager.GetIncreasingLayout(monitor.Layout);
+                var layoutGridDefinition = _tabLayoutManager.GetIncreasingLayout(monitor.Layout.ToLayoutType().ToLayoutTypeString());
 
                 ChangeLayout(layoutGridDefinition.ID.ToLayoutType(), false);
             }
@@ -714,7 +717,7 @@ namespace Dranetia.Phoenix.UI.Tab.MonitorWallTab
             var monitor = GetSelectedCell()?.MonitorModel;
             if (monitor?.Layout != null)
             {
-                var layoutGridDefinition = _tabLayoutManager.GetDecreasingLayout(monitor.Layout);
+                var layoutGridDefinition = _tabLayoutManager.GetDecreasingLayout(monitor.Layout.ToLayoutType().ToLayoutTypeString());
                 ChangeLayout(layoutGridDefinition.ID.ToLayoutType(), false);
             }
         }
@@ -1073,7 +1076,7 @@ namespace Dranetia.Phoenix.UI.Tab.MonitorWallTab
                             if (isSelectedMonWallTabAndMon || requestedAndChanged)
                             {
                                 this._navigationManager.SelectTabCell(new MonitorWallTabCell(this, position.Monitor, cell),
-                                    shouldActivateWorkspace: false);
+                                    focusCell: false);
                             }
                         }
 
@@ -1249,6 +1252,19 @@ namespace Dranetia.Phoenix.UI.Tab.MonitorWallTab
         /// within the control or get selected cells.
         /// </summary>
         public IMonitorWallCellNavigator MonitorWallNavigator { get => _monitorWallNavigator; set => _monitorWallNavigator = value; }
+
+        /// <summary>
+        /// The wall view's monitor viewers are kept by the monitor wall manager, which updates them.
+        /// </summary>
+        public void Register(MonitorViewer monitorViewer)
+        {
+            (_monitorWallManager as IMonitorViewerRegistry)?.Register(monitorViewer);
+        }
+
+        public void Unregister(MonitorViewer monitorViewer, string monitorID)
+        {
+            (_monitorWallManager as IMonitorViewerRegistry)?.Unregister(monitorViewer, monitorID);
+        }
 
         /// <summary>
         /// Checks to see if the currently selected cell is in fullscreen mode.

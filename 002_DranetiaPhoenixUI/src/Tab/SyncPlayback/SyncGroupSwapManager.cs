@@ -45,7 +45,7 @@ namespace Dranetia.Phoenix.UI.Tab.SyncPlayback
                     targetCellPlaybackManagerKey = targetCellVideoCell.SyncPlaybackManager.Key;
                     targetCellPlaybackState = targetCellVideoCell.SyncPlaybackManager.GetPlaybackState();
                     targetCellVideoCell.SyncPlaybackManager.LeaveSyncPlaybackGroup(
-                        targetCellVideoCell, leaveByGroup: true);
+                        targetCellVideoCell, clearCellInfoBackup: false);
                 }
             }
             
@@ -63,7 +63,7 @@ namespace Dranetia.Phoenix.UI.Tab.SyncPlayback
                     sourceCellPlaybackManagerKey = sourceCellVideoCell.SyncPlaybackManager.Key;
                     sourceCellPlaybackState = sourceCellVideoCell.SyncPlaybackManager.GetPlaybackState();
                     sourceCellVideoCell.SyncPlaybackManager.LeaveSyncPlaybackGroup(
-                        sourceCellVideoCell, leaveByGroup: true);
+                        sourceCellVideoCell, clearCellInfoBackup: false);
                 }
             }
 

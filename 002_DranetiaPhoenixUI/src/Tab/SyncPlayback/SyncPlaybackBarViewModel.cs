@@ -125,7 +125,7 @@ namespace Dranetia.Phoenix.UI.Tab.SyncPlayback
                 return;
             }
 
-            IEnumerable<ISerDataSource> dataSourcesCollectedWithinMemory;
+            IList<ISerDataSource> dataSourcesCollectedWithinMemory;
 
             // In multi-tab mode, sources come both from live cells in active tabs and from stored
             // cell definitions in other open windows.

@@ -26,7 +26,7 @@ namespace Dranetia.Phoenix.UI.Tab.SyncPlayback
 	{
 
 		public SyncPlaybackBarViewModelBase(IPlaybackManagerFactory playbackManagerFactory, IBookmarkManager bookmarkManager, IClipManager clipManager, IDispatcher dispatcher,
-			Shared.Util.ISecurityManager securityManager, JumpToPopupViewModel jumpToPopupModel)
+			Dranetia.Phoenix.Shared.Util.ISecurityManager securityManager, JumpToPopupViewModel jumpToPopupModel)
 		{
 			_playbackManagerFactory = playbackManagerFactory;
 			_bookmarkManager = bookmarkManager;
@@ -603,7 +603,7 @@ namespace Dranetia.Phoenix.UI.Tab.SyncPlayback
 			JoinSyncPlaybackGroup(msg.VideoCellViewModel, msg.Callback).RunAsync();
 		}
 
-		public async Task JoinSyncPlaybackGroup(ICanDoPlayback cell, Action<bool> callback)
+		public async Task JoinSyncPlaybackGroup(ICanDoPlayback cell, Action<bool> callback = null)
 		{
 			var joinSucceeded = false;
 
@@ -727,7 +727,7 @@ namespace Dranetia.Phoenix.UI.Tab.SyncPlayback
 		protected readonly IBookmarkManager _bookmarkManager;
 		protected readonly IClipManager _clipManager;
 		protected readonly IDispatcher _dispatcher;
-		protected readonly Shared.Util.ISecurityManager _securityManager;
+		protected readonly Dranetia.Phoenix.Shared.Util.ISecurityManager _securityManager;
 		protected List<SyncCellInfo> _cells;
 		protected bool _syncAllAllowed;
 		protected ISyncPlaybackManager _syncPlaybackManager;

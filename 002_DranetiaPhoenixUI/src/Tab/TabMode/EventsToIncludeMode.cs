@@ -6,6 +6,7 @@ namespace Dranetia.Phoenix.UI.Tab.TabMode
     public enum EventsToIncludeMode
     {
         ALERT_BASED,    //Alert entities.
-        SELECTED    //Specific events the user selects.
+        SELECTED,    //Specific events the user selects.
+        ALL = ALERT_BASED    //Every alert on the data source.
     }
 }

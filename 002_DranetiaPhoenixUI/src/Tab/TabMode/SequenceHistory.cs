@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using Dranetia.Phoenix.Common.Collections;
+using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
 
 namespace Dranetia.Phoenix.UI.Tab.TabMode

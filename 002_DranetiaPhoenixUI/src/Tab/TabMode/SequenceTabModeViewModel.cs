@@ -789,7 +789,7 @@ namespace Dranetia.Phoenix.UI.Tab.TabMode
                 viewModel.CellInfo.ResetVideoInfo(dataSourceModel.DataSourceID);
                 return Task.CompletedTask;
 
-            }, useCurrentState: true) == false)
+            }, unloadAll: false) == false)
             {
                 return;
             }

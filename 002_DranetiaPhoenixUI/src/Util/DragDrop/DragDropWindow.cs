@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Interop;
 using Dranetia.Phoenix.Common.Logging;
+using Dranetia.Phoenix.Common.PerMonitorDpi;
 using Dranetia.Phoenix.Common.Windows;
 
 namespace Dranetia.Phoenix.UI.Util.DragDrop

@@ -1,3 +1,4 @@
+using Dranetia.Phoenix.Common;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

@@ -5,7 +5,7 @@ namespace Dranetia.Phoenix.UI.Util.Shutdown
         /// <summary>
         /// Returns false for null or for objects that are not ICanShutdown.
         /// </summary>
-        public static bool HasPlugin(object obj)
+        public static bool HasPlugin(this object obj)
         {
             return (obj as ICanShutdown)?.HasPlugin ?? false;
         }

@@ -46,7 +46,7 @@ namespace Dranetia.Phoenix.UI.Util.Shutdown
         /// </summary>
         private ICanShutdown ExtractPlugins(ICanShutdown cell)
         {
-            if (HasPlugin(cell) && cell.ShutdownStatus == PhxShutdownStatus.Ready)
+            if (HasPlugin(cell) && cell.ShutdownStatus == PhxShutdownStatus.None)
             {
                 cell.ShutdownStatus = PhxShutdownStatus.ShuttingDown;
 

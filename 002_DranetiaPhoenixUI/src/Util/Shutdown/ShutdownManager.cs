@@ -165,7 +165,7 @@ namespace Dranetia.Phoenix.UI.Util.Shutdown
 							dataSource.PlayParameter.Anchor.ToDateTimeUtc();
 
 						var loadVideoParameter =
-							new LoadVideoParameter(serDataSource, shutdownObject, time: playParameterTime);
+							new LoadVideoParameter(serDataSource, shutdownObject, timestamp: playParameterTime);
 						await shutdownObject.ParentTabViewModel.LoadVideo(loadVideoParameter);
 					}
 					else if (swapObject is BookmarkModel bookmark)
@@ -174,7 +174,7 @@ namespace Dranetia.Phoenix.UI.Util.Shutdown
 						var loadVideoParameter = new LoadVideoParameter(
 							await bookmark.SerBookmark.GetDataSourceAsync(),
 							shutdownObject,
-							time: bookmark.Time);
+							timestamp: bookmark.Time);
 						await shutdownObject.ParentTabViewModel.LoadVideo(loadVideoParameter);
 					}
 					else if (swapObject is Serenity.Interfaces.ISerDataSource serDataSource)
@@ -207,7 +207,7 @@ namespace Dranetia.Phoenix.UI.Util.Shutdown
 				}
 
 				var serDataSource = await _securityManager.Repository.DataSources.GetDataSourceAsync(dataSourceId);
-				var loadVideoParameter = new LoadVideoParameter(serDataSource, shutdownObject, time: time);
+				var loadVideoParameter = new LoadVideoParameter(serDataSource, shutdownObject, timestamp: time);
 				await shutdownObject.ParentTabViewModel.LoadVideo(loadVideoParameter);
 			}, true);
 		}
@@ -324,7 +324,7 @@ namespace Dranetia.Phoenix.UI.Util.Shutdown
 					{
 						// This fires when at least one plugin is still at ShutdownStatus.None
 						// while others have already moved on.
-						if (plugins.Count(x => x.ShutdownStatus != ShutdownStatus.None) != plugins.Count)
+						if (plugins.Count(x => x.ShutdownStatus != PhxShutdownStatus.None) != plugins.Count)
 						{
 							Log.Warn("A subset of plugins have been shutdown or are already shutting down.");
 						}

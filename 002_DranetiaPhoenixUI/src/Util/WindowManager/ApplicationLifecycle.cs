@@ -9,6 +9,7 @@ using Dranetia.Phoenix.UI.Exports;
 using Dranetia.Phoenix.UI.Login;
 using Dranetia.Phoenix.UI.Util.Shutdown;
 using System;
+using Dranetia.Phoenix.UI.Startup;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
@@ -109,10 +110,26 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
             Application.Current?.Shutdown();
         }
 
-        public virtual Task Startup()
+        /// <summary>
+        /// The splash screen shows the stages while the video engine and the input devices start.
+        /// </summary>
+        public virtual async Task Startup()
         {
             _stateInfo.AppExiting = false;
-            return Task.CompletedTask;
+            var splashScreenViewModel = _container.Resolve<SplashScreenViewModel>();
+            var splashScreen = new Dranetia.Phoenix.UI.Startup.SplashScreen(splashScreenViewModel);
+            splashScreen.Show();
+            try
+            {
+                splashScreenViewModel.ChangeStage(StartupStages.LoadingApplication);
+                await _tucsonManager.Start(splashScreenViewModel);
+                // The input devices (DeviceModule's) connect and start in navigation mode.
+                _container.Resolve<Dranetia.Phoenix.UI.InputDevices.InputDeviceManager>().Initialize();
+            }
+            finally
+            {
+                splashScreen.Close();
+            }
         }
     }
 }

@@ -40,6 +40,7 @@ using Dranetia.Phoenix.UI.Tucson.Controls;
 using Dranetia.Phoenix.UI.Tucson.Core;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Serenity.Interfaces;
+using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Serenity.Messages;
 using Unity;
@@ -879,7 +880,7 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
                     new DialogButtonDefaultCancel(PhoenixStrings.OkButton)
                 });
 
-            _confirmationDialogComponent.ShowConfirmationDialog(viewModel, null);
+            _confirmationDialogComponent.ShowConfirmationDialog(viewModel);
         }
 
         public void ShowServerErrorDialog()
@@ -895,7 +896,7 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
                     new DialogButtonModel(PhoenixStrings.ServerErrorButtonText, null, null, false, false)
                 });
 
-            _confirmationDialogComponent.ShowConfirmationDialog(viewModel, null);
+            _confirmationDialogComponent.ShowConfirmationDialog(viewModel);
         }
 
         public void ShowUserSessionErrorDialog(SerenitySessionExpiredMessage message = null)
@@ -925,7 +926,7 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
                     new DialogButtonDefaultCancel(PhoenixStrings.OkButton)
                 });
 
-            _confirmationDialogComponent.ShowConfirmationDialog(viewModel, null);
+            _confirmationDialogComponent.ShowConfirmationDialog(viewModel);
         }
 
         public void ShowSharedDisplaySettingsDialog()

@@ -10,6 +10,7 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
         /// Each member picks a different icon and message set for the expiration warning dialog.
         /// </summary>
         Sup,
+        SupMsa,
         Feature,
         EvalFeature
     }

@@ -209,7 +209,7 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
             if (windowVM != null)
             {
                 // If user initiated the close, ask if they are ready to exit
-                if ((tabWindow.CloseReason == TabWindowCloseReason.USER) && windowVM.IsPrimeDockedHere && !_stateInfo.UserLoginLogoutOperation)
+                if ((tabWindow.CloseReason == TabWindowCloseReason.WINDOW_CLOSE_BUTTON) && windowVM.IsPrimeDockedHere && !_stateInfo.UserLoginLogoutOperation)
                 {
                     e.Cancel = true;
                     tabWindow.Dispatcher.InvokeAsync(() =>

@@ -1,3 +1,4 @@
+using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.Messages;
 using Functional.Option;
 using GalaSoft.MvvmLight.Command;
@@ -214,7 +215,7 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
 		{
 			try
 			{
-				if (_loginManager.ConfigurationModel.WorkstationMode == WorkstationModeOption.SharedDisplayWorkstationMode)
+				if (_loginManager.ConfigurationModel.WorkstationMode == WorkstationModeOption.SharedDisplayMode)
 				{
 					// The flag drops repeated expiry messages while one log-off is still running.
 					if (!_stateInfo.SerenitySessionExpiredOperationInProgress)
@@ -363,7 +364,7 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
 			{
 				await LogOff();
 			}), null));
-			_confirmationDialogComponent.ShowConfirmationDialog(viewModel, null);
+			_confirmationDialogComponent.ShowConfirmationDialog(viewModel);
 		}
 
 		public async Task LogOff()
@@ -381,7 +382,7 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
 			{
 				requestSaveWorkspace = true;
 			}
-			_messenger.Send(new RequestUserLogoffMessage(doConfirmationIfNecessary: false)
+			_messenger.Send(new RequestUserLogoffMessage(forceLogoff: true)
 			{
 				RequestSaveWorkspace = requestSaveWorkspace
 			});

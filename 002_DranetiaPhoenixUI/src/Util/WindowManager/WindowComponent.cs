@@ -120,7 +120,7 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
 				{
 					task.TrySetResult(result: false);
 				}
-			}, forceShut: false);
+			}, cancelClose: false);
 			await task.Task;
 		}
 

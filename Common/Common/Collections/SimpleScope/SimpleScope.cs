@@ -32,11 +32,17 @@ namespace Dranetia.Phoenix.Common.Collections.SimpleScope
         public class Context : IDisposable
         {
             private SimpleScope _scope;
+            private readonly System.Diagnostics.Stopwatch _stopwatch = System.Diagnostics.Stopwatch.StartNew();
 
             internal Context(SimpleScope scope)
             {
                 _scope = scope;
             }
+
+            /// <summary>
+            /// The milliseconds since the context began.
+            /// </summary>
+            public long ElapsedMilliseconds => _stopwatch.ElapsedMilliseconds;
 
             public void Dispose()
             {

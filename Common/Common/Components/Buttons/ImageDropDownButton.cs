@@ -1,11 +1,11 @@
-using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 
 namespace Dranetia.Phoenix.Common.Components.Buttons
 {
     /// <summary>
-    /// An image button that opens its context menu as a drop-down.
+    /// An image toggle button that opens its context menu as a drop-down while checked.
     /// </summary>
-    public class ImageDropDownButton : Button
+    public class ImageDropDownButton : ToggleButton
     {
         protected override void OnClick()
         {
@@ -13,7 +13,7 @@ namespace Dranetia.Phoenix.Common.Components.Buttons
             if (ContextMenu != null)
             {
                 ContextMenu.PlacementTarget = this;
-                ContextMenu.IsOpen = true;
+                ContextMenu.IsOpen = IsChecked == true;
             }
         }
     }

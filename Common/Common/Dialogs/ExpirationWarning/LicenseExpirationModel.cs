@@ -30,5 +30,10 @@ namespace Dranetia.Phoenix.Common.Dialogs.ExpirationWarning
         public string FeatureId { get; }
 
         public bool IsDismissible { get; set; }
+
+        /// <summary>
+        /// The user chose not to be warned about this licence again.
+        /// </summary>
+        public bool Dismissed { get; set; }
     }
 }

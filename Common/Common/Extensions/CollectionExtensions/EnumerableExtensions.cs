@@ -20,6 +20,52 @@ namespace Dranetia.Phoenix.Common.Extensions.CollectionExtensions
         }
 
         /// <summary>
+        /// Runs the asynchronous action on the two items of each pair in turn, each after the last finished.
+        /// </summary>
+        public static System.Threading.Tasks.Task ForEachAsync<T1, T2>(this IEnumerable<Tuple<T1, T2>> source, Func<T1, T2, System.Threading.Tasks.Task> action)
+        {
+            return source.ForEachAsync(pair => action(pair.Item1, pair.Item2));
+        }
+
+        /// <summary>
+        /// The first element of an untyped sequence that is a T and matches the predicate, or the default.
+        /// </summary>
+        public static T FirstOrDefault<T>(this System.Collections.IEnumerable source, Func<T, bool> predicate)
+        {
+            foreach (object item in source)
+            {
+                if (item is T typed && predicate(typed))
+                {
+                    return typed;
+                }
+            }
+            return default(T);
+        }
+
+        /// <summary>
+        /// True when any element of an untyped sequence matches the predicate.
+        /// </summary>
+        public static bool Any(this System.Collections.IEnumerable source, Func<object, bool> predicate)
+        {
+            foreach (object item in source)
+            {
+                if (predicate(item))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The distinct elements in a set.
+        /// </summary>
+        public static HashSet<T> ToSet<T>(this IEnumerable<T> source)
+        {
+            return new HashSet<T>(source);
+        }
+
+        /// <summary>
         /// The elements in a set kept in the comparer's order.
         /// </summary>
         public static SortedSet<T> ToSortedSet<T>(this IEnumerable<T> source, IComparer<T> comparer)
@@ -43,7 +89,7 @@ namespace Dranetia.Phoenix.Common.Extensions.CollectionExtensions
         /// token stops elements not yet started.
         /// </summary>
         public static async System.Threading.Tasks.Task ParallelForEachAsync<T>(this IEnumerable<T> source, Func<T, System.Threading.Tasks.Task> func,
-            int maxDegreeOfParallelism, System.Threading.CancellationToken cancellationToken)
+            int maxDegreeOfParallelism = 8, System.Threading.CancellationToken cancellationToken = default)
         {
             using (var throttle = new System.Threading.SemaphoreSlim(maxDegreeOfParallelism))
             {
@@ -82,6 +128,27 @@ namespace Dranetia.Phoenix.Common.Extensions.CollectionExtensions
                 tasks.Add(func(item));
             }
             return System.Threading.Tasks.Task.WhenAll(tasks);
+        }
+
+        public static System.Collections.ObjectModel.ObservableCollection<T> ToObservableCollection<T>(this IEnumerable<T> source)
+        {
+            return new System.Collections.ObjectModel.ObservableCollection<T>(source);
+        }
+
+        public static IEnumerable<T> WhereNotNull<T>(this IEnumerable<T> source) where T : class
+        {
+            foreach (var item in source)
+            {
+                if (item != null)
+                {
+                    yield return item;
+                }
+            }
+        }
+
+        public static bool IsValidIndex<T>(this ICollection<T> collection, int index)
+        {
+            return collection != null && index >= 0 && index < collection.Count;
         }
     }
 }

@@ -17,5 +17,21 @@ namespace Dranetia.Phoenix.Common.Extensions.CollectionExtensions
                 list.Add(item);
             }
         }
+
+        /// <summary>
+        /// The item at the index, or the default when the index is outside the list.
+        /// </summary>
+        public static T Get<T>(this IList<T> list, int index)
+        {
+            return list != null && index >= 0 && index < list.Count ? list[index] : default(T);
+        }
+
+        /// <summary>
+        /// Puts the item first.
+        /// </summary>
+        public static void AddHead<T>(this IList<T> list, T item)
+        {
+            list.Insert(0, item);
+        }
     }
 }

@@ -10,6 +10,11 @@ namespace Dranetia.Phoenix.Common.Instrumentation.Dispatcher
     /// </summary>
     public static class DispatcherWrapper
     {
+        /// <summary>
+        /// Whether dispatched work is timed for the logs (the client's EnabledDispatcherTiming setting).
+        /// </summary>
+        public static bool TimingEnabled { get; set; }
+
         public static void Invoke(Action action, System.Windows.Threading.Dispatcher dispatcher,
             DispatcherPriority priority = DispatcherPriority.Normal, bool forceDispatch = false)
         {

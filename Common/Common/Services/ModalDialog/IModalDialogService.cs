@@ -10,8 +10,14 @@ namespace Dranetia.Phoenix.Common.Services.ModalDialog
         bool? ShowModalDialog(Window window);
 
         /// <summary>
-        /// Creates a window of type T with the view model as its data context and shows it modally.
+        /// Shows a Windows Forms dialog (file pickers) modally.
         /// </summary>
-        bool? ShowModalDialog<T>(object viewModel, Window owner = null) where T : Window, new();
+        System.Windows.Forms.DialogResult ShowModalDialog(System.Windows.Forms.CommonDialog dialog);
+
+        /// <summary>
+        /// Creates a window of type T with the view model as its data context and shows it modally, where the startup
+        /// location says when one is given.
+        /// </summary>
+        bool? ShowModalDialog<T>(object viewModel, Window owner = null, WindowStartupLocation? startupLocation = null) where T : Window;
     }
 }

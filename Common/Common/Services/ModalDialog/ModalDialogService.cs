@@ -11,9 +11,18 @@ namespace Dranetia.Phoenix.Common.Services.ModalDialog
             return window.ShowDialog();
         }
 
-        public bool? ShowModalDialog<T>(object viewModel, Window owner = null) where T : Window, new()
+        public System.Windows.Forms.DialogResult ShowModalDialog(System.Windows.Forms.CommonDialog dialog)
         {
-            var window = new T();
+            return dialog.ShowDialog();
+        }
+
+        public bool? ShowModalDialog<T>(object viewModel, Window owner = null, WindowStartupLocation? startupLocation = null) where T : Window
+        {
+            var window = Activator.CreateInstance<T>();
+            if (startupLocation.HasValue)
+            {
+                window.WindowStartupLocation = startupLocation.Value;
+            }
             if (viewModel != null)
             {
                 window.DataContext = viewModel;

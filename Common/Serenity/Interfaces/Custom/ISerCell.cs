@@ -21,6 +21,10 @@ namespace Dranetia.Serenity.Interfaces.Custom
         bool IsInLinkedPtzMode { get; set; }
         TimeSpan LoopTime { get; set; }
         ISerPtzState PreviousPtzState { get; set; }
+        /// <summary>
+        /// The cell's PTZ status (CameraPtzStatus) when it was stored.
+        /// </summary>
+        int PreviousPtzStatus { get; set; }
         ISerPlaybackState SinglePlaybackState { get; set; }
         ISerPlaybackState SyncPlaybackState { get; set; }
         ISerPlaybackState CollaborativePlaybackState { get; set; }

@@ -15,6 +15,9 @@ namespace Dranetia.Serenity.Interfaces.Custom
         string Description { get; set; }
         string Owner { get; set; }
         string OwnerFriendlyName { get; }
+        ISerUser User { get; }
+        Dranetia.Phoenix.DataTypes.Video.VideoQuality VideoQuality { get; set; }
+        Dranetia.Phoenix.DataTypes.Video.VideoAspectRatioMode? VideoAspectRatio { get; set; }
         string KeyboardShortcut { get; set; }
         TabType TabType { get; set; }
         DateTime ModifiedDate { get; set; }

@@ -17,5 +17,7 @@ namespace Dranetia.Serenity.Interfaces.Custom
         int ZIndex { get; set; }
         bool IsFullScreenTabMode { get; set; }
         WindowState WindowState { get; set; }
+        WindowType WindowType { get; set; }
+        Dranetia.Phoenix.Common.Constants.PrimeDockPosition DockPosition { get; set; }
     }
 }

@@ -12,6 +12,7 @@ namespace Dranetia.Serenity.Interfaces.Custom
         string Name { get; set; }
         string Owner { get; set; }
         string OwnerFriendlyName { get; }
+        ISerUser User { get; }
         string KeyboardShortcut { get; set; }
         int WorkspacePresetIndex { get; set; }
         DateTime ModifiedDate { get; set; }
@@ -20,7 +21,7 @@ namespace Dranetia.Serenity.Interfaces.Custom
         bool LastLoaded { get; set; }
         Guid ActiveWindowId { get; set; }
         ISerWindow PrimeWindow { get; set; }
-        List<ISerWindow> Windows { get; }
+        List<ISerWindow> Windows { get; set; }
         SerDataObject SerDataObject { get; set; }
         void StoreWorkspaceTabSettings();
         void StoreWorkspaceTabSettings(string userName);

@@ -25,6 +25,7 @@ namespace Dranetia.Serenity.Resources.Custom
         public TimeSpan LoopTime { get; set; }
         [JsonConverter(typeof(ConcreteConverter<SerPtzState>))]
         public ISerPtzState PreviousPtzState { get; set; }
+        public int PreviousPtzStatus { get; set; }
         [JsonConverter(typeof(ConcreteConverter<SerPlaybackState>))]
         public ISerPlaybackState SinglePlaybackState { get; set; }
         [JsonConverter(typeof(ConcreteConverter<SerPlaybackState>))]

@@ -46,6 +46,7 @@ namespace Dranetia.Serenity.Resources.Custom
         public bool IsFolderViewSelected { get; set; }
         public IDictionary<string, FolderTagState> SourceTreeState { get; set; } = new Dictionary<string, FolderTagState>();
         public IDictionary<string, string> SavedPluginPasswords { get; set; } = new Dictionary<string, string>();
+        public IList<Dranetia.Phoenix.DataTypes.Enum.QuickLaunchGroupType> EnabledQuickLaunchButtons { get; set; } = new List<Dranetia.Phoenix.DataTypes.Enum.QuickLaunchGroupType>();
 
         /// <summary>
         /// The client data object stored in a data object, tied to it for saving.

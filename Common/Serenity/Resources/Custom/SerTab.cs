@@ -26,6 +26,15 @@ namespace Dranetia.Serenity.Resources.Custom
         public string Description { get; set; }
         public string Owner { get; set; }
         public string OwnerFriendlyName { get; set; }
+
+        /// <summary>
+        /// The owner, when the system told who it is.
+        /// </summary>
+        [JsonIgnore]
+        public ISerUser User { get; set; }
+
+        public Dranetia.Phoenix.DataTypes.Video.VideoQuality VideoQuality { get; set; }
+        public Dranetia.Phoenix.DataTypes.Video.VideoAspectRatioMode? VideoAspectRatio { get; set; }
         public string KeyboardShortcut { get; set; }
         public TabType TabType { get; set; }
         public DateTime ModifiedDate { get; set; }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Serenity.Utils;
 using Newtonsoft.Json;
@@ -17,6 +18,12 @@ namespace Dranetia.Serenity.Resources.Custom
         public string Name { get; set; }
         public string Owner { get; set; }
         public string OwnerFriendlyName { get; set; }
+
+        /// <summary>
+        /// The owner, when the system told who it is.
+        /// </summary>
+        [JsonIgnore]
+        public ISerUser User { get; set; }
         public string KeyboardShortcut { get; set; }
         public int WorkspacePresetIndex { get; set; }
         public DateTime ModifiedDate { get; set; }

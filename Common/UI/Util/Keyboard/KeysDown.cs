@@ -13,6 +13,14 @@ namespace Dranetia.Phoenix.UI.Util.Keyboard
         private const int VK_CONTROL = 0x11;
         private const int VK_MENU = 0x12;
 
+        /// <summary>
+        /// Whether the key is one of the number pad's (digits and operators).
+        /// </summary>
+        public static bool IsKeyPadKey(System.Windows.Input.Key key)
+        {
+            return (key >= System.Windows.Input.Key.NumPad0 && key <= System.Windows.Input.Key.Divide);
+        }
+
         public static bool IsShiftKeyHeldDown() => IsKeyHeldDown(VK_SHIFT);
 
         public static bool IsAltKeyHeldDown() => IsKeyHeldDown(VK_MENU);

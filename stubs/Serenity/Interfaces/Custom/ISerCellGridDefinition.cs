@@ -8,6 +8,6 @@ namespace Dranetia.Serenity.Interfaces.Custom
         string ID { get; }
         string Name { get; }
         bool IsAccessable { get; set; }
-        IList<ISerCellDefinition> Cells { get; }
+        IList<ISerCellDefinition> Cells { get; set; }
     }
 }

@@ -12,5 +12,8 @@ namespace Dranetia.Serenity.Interfaces.Custom
         int MarkerSize { get; set; }
         int MapZoomLevel { get; set; }
         bool ShowHoverInfo { get; set; }
+        bool CenterOnAlarm { get; set; }
+        bool SwitchMapOnAlarm { get; set; }
+        bool SwitchAutomatically { get; set; }
     }
 }

@@ -8,8 +8,14 @@ namespace Dranetia.Serenity.Interfaces.Custom
 {
     public interface ISerPhxUserPreferences : INotifyPropertyChanged
     {
-        IDictionary<string, string> KeyboardShortcuts { get; set; }
+        /// <summary>
+        /// The keys bound to each action, by key name ("Ctrl", "Right"); null when the user keeps the defaults.
+        /// </summary>
+        ConcurrentDictionary<Dranetia.Phoenix.DataTypes.Enum.PhoenixAction, List<string>> KeyboardShortcuts { get; set; }
+        Dranetia.Phoenix.Common.Constants.PrimeDockPosition PrimeDockPosition { get; set; }
         ActiveTabIsFullOptions ActiveTabIsFullOption { get; set; }
+        CameraInfoDisplayOptions CameraInfoDisplayOption { get; set; }
+        string InitialImmersiveCellLayout { get; set; }
         AlertSortType AlertSortType { get; set; }
         AutoPlayAudioOptions AutoPlayAudioOption { get; set; }
         PlacingMultipleCamerasOptions PlacingMultipleCamerasOption { get; set; }
@@ -20,6 +26,7 @@ namespace Dranetia.Serenity.Interfaces.Custom
         bool AutoSaveSnapshots { get; set; }
         bool AutoStartAudio { get; set; }
         bool CollapseSpaceBetweenCells { get; set; }
+        Dranetia.Phoenix.DataTypes.Video.VideoAspectRatioMode VideoAspectRatioOption { get; set; }
         bool IsAutomaticPTZModeEnabled { get; set; }
         bool IsFeedbackOverlayEnabled { get; set; }
         bool IsHighlightSelectedCameraEnabled { get; set; }

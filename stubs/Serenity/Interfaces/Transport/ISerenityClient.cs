@@ -7,5 +7,10 @@ namespace Dranetia.Serenity.Interfaces.Transport
     public interface ISerenityClient : IDisposable
     {
         Task<ISerSystem> GetSystemAsync(bool refresh = false);
+
+        /// <summary>
+        /// The system the client is signed in to, as last fetched.
+        /// </summary>
+        ISerSystem CachedSystem { get; }
     }
 }

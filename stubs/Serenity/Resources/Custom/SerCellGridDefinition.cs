@@ -9,6 +9,7 @@ namespace Dranetia.Serenity.Resources.Custom
         public string ID { get; set; }
         public string Name { get; set; }
         public bool IsAccessable { get; set; }
+        [Newtonsoft.Json.JsonProperty(ItemConverterType = typeof(Dranetia.Serenity.Utils.ConcreteConverter<SerCellDefinition>))]
         public IList<ISerCellDefinition> Cells { get; set; } = new List<ISerCellDefinition>();
     }
 }

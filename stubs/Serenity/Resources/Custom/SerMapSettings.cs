@@ -13,6 +13,9 @@ namespace Dranetia.Serenity.Resources.Custom
         private int _markerSize;
         private int _mapZoomLevel;
         private bool _showHoverInfo;
+        private bool _centerOnAlarm;
+        private bool _switchMapOnAlarm;
+        private bool _switchAutomatically;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -23,6 +26,9 @@ namespace Dranetia.Serenity.Resources.Custom
         public int MarkerSize { get => _markerSize; set => Set(ref _markerSize, value); }
         public int MapZoomLevel { get => _mapZoomLevel; set => Set(ref _mapZoomLevel, value); }
         public bool ShowHoverInfo { get => _showHoverInfo; set => Set(ref _showHoverInfo, value); }
+        public bool CenterOnAlarm { get => _centerOnAlarm; set => Set(ref _centerOnAlarm, value); }
+        public bool SwitchMapOnAlarm { get => _switchMapOnAlarm; set => Set(ref _switchMapOnAlarm, value); }
+        public bool SwitchAutomatically { get => _switchAutomatically; set => Set(ref _switchAutomatically, value); }
 
         /// <summary>
         /// A changed value marks the settings dirty and is announced.

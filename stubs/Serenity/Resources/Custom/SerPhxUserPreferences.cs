@@ -9,11 +9,14 @@ namespace Dranetia.Serenity.Resources.Custom
 {
     public class SerPhxUserPreferences : ISerPhxUserPreferences
     {
-        public IDictionary<string, string> KeyboardShortcuts { get; set; } = new Dictionary<string, string>();
+        public ConcurrentDictionary<Dranetia.Phoenix.DataTypes.Enum.PhoenixAction, List<string>> KeyboardShortcuts { get; set; }
+        public Dranetia.Phoenix.Common.Constants.PrimeDockPosition PrimeDockPosition { get; set; }
 
         public event PropertyChangedEventHandler PropertyChanged;
 
         public ActiveTabIsFullOptions ActiveTabIsFullOption { get; set; }
+        public CameraInfoDisplayOptions CameraInfoDisplayOption { get; set; } = CameraInfoDisplayOptions.NumberAndName;
+        public string InitialImmersiveCellLayout { get; set; } = "Split";
         public AlertSortType AlertSortType { get; set; }
         public AutoPlayAudioOptions AutoPlayAudioOption { get; set; }
         public PlacingMultipleCamerasOptions PlacingMultipleCamerasOption { get; set; }
@@ -24,6 +27,7 @@ namespace Dranetia.Serenity.Resources.Custom
         public bool AutoSaveSnapshots { get; set; }
         public bool AutoStartAudio { get; set; } = true;
         public bool CollapseSpaceBetweenCells { get; set; }
+        public Dranetia.Phoenix.DataTypes.Video.VideoAspectRatioMode VideoAspectRatioOption { get; set; }
         public bool IsAutomaticPTZModeEnabled { get; set; }
         public bool IsFeedbackOverlayEnabled { get; set; }
         public bool IsHighlightSelectedCameraEnabled { get; set; }

@@ -62,7 +62,7 @@ namespace Dranetia.Phoenix.UI.Cell.Maps.DragDrop
         selectedMarkers?.ForEach(marker =>
         {
           string cellInfoId = marker.RelatedResourceModel?.Id;
-          if (!cellInfoId.IsNullOrEmpty() && marker.RelatedResourceModel.ResourceType == MapResourceType.Camera)
+          if (!cellInfoId.IsNullOrEmpty() && marker.RelatedResourceModel.ResourceType == MapResourceType.DataSource)
           {
             dataSourcesToLaunch.Add(new DataTypes.Streaming.DataSourceStartInfo(cellInfoId));
           }

@@ -1,6 +1,7 @@
 using System.Windows;
 using Dranetia.Phoenix.Common.Ptz;
 using Dranetia.Phoenix.UI.Tucson.Controls;
+using Dranetia.Phoenix.Interfaces.Overlays;
 
 namespace Dranetia.Phoenix.UI.Cell.Ptz.Digital {
 

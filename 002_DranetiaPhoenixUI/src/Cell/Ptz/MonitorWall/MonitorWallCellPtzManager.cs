@@ -5,6 +5,7 @@ using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Ptz;
 using Dranetia.Phoenix.UI.Tab.MonitorWallTab;
+using SourceList = Dranetia.Phoenix.UI.Prime.SourceList;
 
 namespace Dranetia.Phoenix.UI.Cell.Ptz.MonitorWall
 {

@@ -7,6 +7,7 @@ using Dranetia.Phoenix.UI.Cell.Ptz.Components;
 using Dranetia.Phoenix.UI.Cell.Ptz.Digital;
 using Dranetia.Phoenix.UI.Monitors;
 using Dranetia.Phoenix.UI.Tab.MonitorWallTab;
+using Dranetia.Phoenix.Interfaces.Monitor;
 
 namespace Dranetia.Phoenix.UI.Cell.Ptz.MonitorWall
 {

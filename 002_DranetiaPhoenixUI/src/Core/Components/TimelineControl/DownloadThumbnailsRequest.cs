@@ -22,7 +22,7 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
 
         public bool DownloadStarted { get; set; }
 
-        public DownloadThumbnailsRequest(ClipModelBase clip, DateTime startTime, DateTime endTime, int offsetInSeconds, object token)
+        public DownloadThumbnailsRequest(ClipModelBase clip, DateTime startTime, DateTime endTime, int offsetInSeconds, object token = null)
         {
             if (clip == null || clip.SerClip == null) { throw new ArgumentNullException("Clip.SerClip cannot be null."); }
 

@@ -158,6 +158,8 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
 		}
 
 		public bool IsScrubberContextMenuOpen { get; set; }
+
+		public DateTime SeekToPosition { get; set; }
 		/// <summary>
 		/// Already completed task, so awaiting callers continue at once with no jump.
 		/// </summary>

@@ -148,7 +148,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers.MonitorCellStates
                 // A null cell speed makes the product null, and AddSeconds then fails on the
                 // conversion; a negative speed moves the estimate backwards.
                 var mediaTimeAdjustment = (DateTime.UtcNow - anchorTime).TotalSeconds * cellSpeed;
-                adjustedTime = mediaTime.Value.AddSeconds(mediaTimeAdjustment);
+                adjustedTime = mediaTime.Value.AddSeconds(mediaTimeAdjustment.Value);
             }
 
             return adjustedTime;

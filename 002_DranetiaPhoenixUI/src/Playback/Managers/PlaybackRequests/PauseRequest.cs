@@ -14,8 +14,11 @@ namespace Dranetia.Phoenix.UI.Playback.Managers.PlaybackRequests
         /// <summary>
         /// Passing false keeps the current mode and speed, so only the pause command is sent.
         /// </summary>
-        public PauseRequest(IPlaybackRequestAbilities playbackAbilities, bool updateModeAndSpeed = true) : base(playbackAbilities)
+        private readonly bool _syncAfterPause;
+
+        public PauseRequest(IPlaybackRequestAbilities playbackAbilities, bool updateModeAndSpeed = true, bool syncAfterPause = true) : base(playbackAbilities)
         {
+            _syncAfterPause = syncAfterPause;
             if (updateModeAndSpeed)
             {
                 playbackAbilities.CurrentVcrMode = VcrMode.Paused;
@@ -33,7 +36,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers.PlaybackRequests
 
             PlaybackAbilities.OnPlaybackCommandExecuting();
 
-            await PauseInternal(isLive, true, token);
+            await PauseInternal(isLive, _syncAfterPause, token);
         }
     }
 }

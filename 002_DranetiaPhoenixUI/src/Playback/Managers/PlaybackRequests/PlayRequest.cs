@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Dranetia.Phoenix.Common.Threading.Tasks;
 using Dranetia.Phoenix.Common.Constants;
 
 namespace Dranetia.Phoenix.UI.Playback.Managers.PlaybackRequests
@@ -44,7 +45,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers.PlaybackRequests
         protected override async Task RunInternal(CancellationToken token)
         {
             var members = PlaybackAbilities.GetCurrentMembers();
-            var memberIds = string.Join(",", members.Select(m => m.TucsonController?.Id ?? -1));
+            var memberIds = string.Join(",", members.Select(m => (long?)m.TucsonController?.Id ?? -1));
 
             if (token.IsCancellationRequested)
             {

@@ -15,6 +15,7 @@ using System.Reactive;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
+using Dranetia.Phoenix.Common.Threading.Tasks;
 using Dranetia.Phoenix.Common.Constants;
 
 namespace Dranetia.Phoenix.UI.Playback.Managers.PlaybackRequests
@@ -243,7 +244,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers.PlaybackRequests
                     () => Log.Warn("No time could be retrieved for video."),
                     time =>
                     {
-                        if (time.Ticks == 0)
+                        if (time.ToUnixTimeTicks() == 0)
                         {
                             // When going Live the cells may return a currentTime of 0 (12/30/1899 7:00 PM)
                             // This causes the greyed timeline to go to machine 0 and breaks the sync

@@ -6,6 +6,7 @@ using Dranetia.Phoenix.Interfaces.Streaming;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using Dranetia.Phoenix.Common.Threading.Tasks;
 using Dranetia.Phoenix.Common.Constants;
 
 namespace Dranetia.Phoenix.UI.Playback.Managers.PlaybackRequests

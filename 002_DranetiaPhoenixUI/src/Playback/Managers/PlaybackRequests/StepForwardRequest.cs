@@ -10,6 +10,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Dranetia.Phoenix.Common.Threading.Tasks;
 using Dranetia.Phoenix.Common.Constants;
 
 namespace Dranetia.Phoenix.UI.Playback.Managers.PlaybackRequests

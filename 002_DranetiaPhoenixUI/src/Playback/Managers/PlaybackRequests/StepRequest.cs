@@ -2,12 +2,14 @@ using NodaTime;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
+using Dranetia.Phoenix.DataTypes.Streaming;
 using Dranetia.Phoenix.Interfaces.Streaming;
 using Dranetia.Phoenix.UI.Tucson.Core;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading;
 using System.Threading.Tasks;
+using Dranetia.Phoenix.Common.Threading.Tasks;
 using Dranetia.Phoenix.Common.Constants;
 
 namespace Dranetia.Phoenix.UI.Playback.Managers.PlaybackRequests

@@ -30,7 +30,7 @@ namespace Dranetia.Phoenix.UI.Prime.Salvo.SavedViewLauncher
         private void AddDestList_DropDownClosed(object sender, EventArgs e)
         {
             // if the user clicks directly on the launch button, run the launch command so the click is not lost
-            if (System.Windows.Input.Mouse.DirectlyOver.FindVisualParent<Button>() == launchButton)
+            if ((System.Windows.Input.Mouse.DirectlyOver as System.Windows.DependencyObject).FindVisualParent<Button>() == launchButton)
             {
                 // ExecuteIfCan respects CanExecute, so a click on a disabled launch button still
                 // does nothing here.

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using GalaSoft.MvvmLight.Command;
+using Dranetia.Phoenix.Common.Components.ComboBoxes;
 using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;

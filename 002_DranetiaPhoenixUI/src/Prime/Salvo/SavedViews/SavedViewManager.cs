@@ -29,6 +29,7 @@ using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Serenity.Resources.Custom;
 using Dranetia.Serenity.Utils;
+using WindowState = System.Windows.WindowState;
 
 namespace Dranetia.Phoenix.UI.Prime.Salvo.SavedViews
 {
@@ -592,7 +593,7 @@ namespace Dranetia.Phoenix.UI.Prime.Salvo.SavedViews
                     // Accept first saves the current workspace under the temporary name so it is
                     // kept, and then loads the incoming one. Replace loads it without saving the
                     // current workspace.
-                    Messenger.Send(new NewWorkspaceSavingMessage(tempWSname, currentUserName));
+                    Messenger.Send(new NewWorkspaceSavingMessage(tempWSname, currentUserName, null, false));
                     await WorkspaceManager.LoadWorkspace(workspace, false, true);
                 }
                 catch (Exception e)

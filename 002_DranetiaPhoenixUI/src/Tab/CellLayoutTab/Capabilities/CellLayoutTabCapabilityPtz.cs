@@ -6,6 +6,7 @@ using Dranetia.Phoenix.UI.Cell.Ptz;
 using Dranetia.Phoenix.UI.Cell.Ptz.Maps;
 using Dranetia.Phoenix.UI.Tab.Capabilities;
 using Dranetia.Serenity.Interfaces;
+using Dranetia.Serenity.Resources;
 
 namespace Dranetia.Phoenix.UI.Tab.CellLayoutTab.Capabilities
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Controls;
 
 namespace Dranetia.Phoenix.Common.Playback.Scrubber.View
 {
@@ -10,5 +11,10 @@ namespace Dranetia.Phoenix.Common.Playback.Scrubber.View
         DateTime PixelToDateTime(double pixel);
 
         double DateTimeToPixel(DateTime time);
+
+        /// <summary>
+        /// The canvas the ruler's ticks are drawn on.
+        /// </summary>
+        Canvas RulerCanvas { get; }
     }
 }

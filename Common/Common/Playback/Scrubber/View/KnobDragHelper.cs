@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 
 namespace Dranetia.Phoenix.Common.Playback.Scrubber.View
@@ -8,7 +9,7 @@ namespace Dranetia.Phoenix.Common.Playback.Scrubber.View
     /// </summary>
     public class KnobDragHelper
     {
-        private readonly PlaybackScrubberBase _scrubber;
+        protected readonly PlaybackScrubberBase _scrubber;
         private readonly FrameworkElement _knob;
 
         public KnobDragHelper(PlaybackScrubberBase scrubber, FrameworkElement knob)
@@ -20,7 +21,28 @@ namespace Dranetia.Phoenix.Common.Playback.Scrubber.View
             _knob.MouseLeftButtonUp += Knob_MouseLeftButtonUp;
         }
 
-        public bool IsDragging { get; private set; }
+        public bool IsDragging { get; protected set; }
+
+        /// <summary>
+        /// Puts the knob at the left given (in view pixels, minus the radius) and asks playback to move there.
+        /// </summary>
+        public virtual void UpdateKnobLeft(double left, double top = double.NaN)
+        {
+            Canvas.SetLeft(_knob, left);
+            if (!double.IsNaN(top))
+            {
+                Canvas.SetTop(_knob, top);
+            }
+            _scrubber.PushSeekPosition();
+        }
+
+        /// <summary>
+        /// Scrolls the scrubber's track to the offset given.
+        /// </summary>
+        public virtual void Scroll(double offset)
+        {
+            _scrubber.Scroller.ScrollToHorizontalOffset(offset);
+        }
 
         private void Knob_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {

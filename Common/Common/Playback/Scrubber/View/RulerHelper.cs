@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Shapes;
+using Dranetia.Phoenix.UI.Timeline;
 
 namespace Dranetia.Phoenix.Common.Playback.Scrubber.View
 {
@@ -58,6 +62,61 @@ namespace Dranetia.Phoenix.Common.Playback.Scrubber.View
                 ticks.Add(tick);
             }
             return ticks;
+        }
+
+        /// <summary>
+        /// Draws the ticks between start and end on the view's ruler canvas, one per interval of the zoom level;
+        /// their labels only when drawLabels is set.
+        /// </summary>
+        public void DrawRange(DateTime start, DateTime end, bool limitedSpace, RulerZoomLevel zoomLevel, bool drawLabels)
+        {
+            Canvas canvas = _rulerView.RulerCanvas;
+            if (canvas == null)
+            {
+                return;
+            }
+            canvas.Children.Clear();
+            if (end <= start)
+            {
+                return;
+            }
+            TimeSpan interval = GetInterval(zoomLevel);
+            DateTime first = start - TickListStartBuffer;
+            DateTime tickTime = new DateTime(first.Ticks - first.Ticks % interval.Ticks, DateTimeKind.Utc);
+            for (; tickTime <= end; tickTime += interval)
+            {
+                var tick = new RulerTickModel(tickTime, _rulerView.DateTimeToPixel(tickTime));
+                var line = new Line { X1 = tick.Pixel, X2 = tick.Pixel, Y1 = 0, Y2 = 4, Stroke = Brushes.Gray, StrokeThickness = 1 };
+                canvas.Children.Add(line);
+                if (drawLabels)
+                {
+                    tick.Text = GetTickText(tick, limitedSpace);
+                    var label = new TextBlock { Text = tick.Text, FontSize = 10, Foreground = Brushes.Gray };
+                    Canvas.SetLeft(label, tick.Pixel);
+                    Canvas.SetTop(label, 4);
+                    canvas.Children.Add(label);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The time between two ticks at a zoom level.
+        /// </summary>
+        private static TimeSpan GetInterval(RulerZoomLevel zoomLevel)
+        {
+            switch (zoomLevel)
+            {
+                case RulerZoomLevel.ZeroPointFiveSec: return TimeSpan.FromMilliseconds(500);
+                case RulerZoomLevel.Fivesec: return TimeSpan.FromSeconds(5);
+                case RulerZoomLevel.OneMin: return TimeSpan.FromMinutes(1);
+                case RulerZoomLevel.FiveMin: return TimeSpan.FromMinutes(5);
+                case RulerZoomLevel.TenMin: return TimeSpan.FromMinutes(10);
+                case RulerZoomLevel.OneHour: return TimeSpan.FromHours(1);
+                case RulerZoomLevel.SixHour: return TimeSpan.FromHours(6);
+                case RulerZoomLevel.OneDay: return TimeSpan.FromDays(1);
+                case RulerZoomLevel.OneWeek: return TimeSpan.FromDays(7);
+                default: return TimeSpan.FromDays(30);
+            }
         }
 
         protected virtual string GetTickText(RulerTickModel tick, bool limitedSpace)

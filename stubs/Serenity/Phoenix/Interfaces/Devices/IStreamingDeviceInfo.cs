@@ -5,5 +5,7 @@ namespace Dranetia.Phoenix.Interfaces.Devices
     {
         bool IsImmersive { get; }
         StreamingDeviceType DeviceType { get; }
+        bool IsGenericImmersive { get; }
+        PipelineType PipelineType { get; }
     }
 }

@@ -34,6 +34,7 @@ namespace Dranetia.Phoenix.Interfaces.Devices
         DVR,
         RMS,
         VX,
-        DranetiaPlayer
+        DranetiaPlayer,
+        Rotate180
     }
 }

@@ -3,6 +3,7 @@ using System.Reactive;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
+using Dranetia.Phoenix.UI.Properties;
 
 namespace Dranetia.Phoenix.UI.Cell.Ptz.Mouse.Capabilities
 {

@@ -1,0 +1,329 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Data;
+using System.Windows.Input;
+using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Messaging;
+using Dranetia.Phoenix.Common;
+using Dranetia.Phoenix.Common.Commands;
+using Dranetia.Phoenix.Common.Extensions;
+using Dranetia.Phoenix.Common.Logging;
+using Dranetia.Phoenix.Common.Resources;
+using Dranetia.Phoenix.Shared.Messages;
+using Dranetia.Phoenix.Shared.Util;
+using Dranetia.Phoenix.UI.Login;
+using Dranetia.Phoenix.UI.Tab;
+using Dranetia.Phoenix.UI.Tab.Messages;
+using Dranetia.Phoenix.UI.Util;
+using Dranetia.Phoenix.UI.Util.Messages;
+using Dranetia.Phoenix.UI.ViewModel;
+
+namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
+{
+    /// <summary>
+    /// View model for the saved-workspace list: a sorted, filtered view over the workspace
+    /// manager's workspace definitions (by name and by owner category, like the tab list), from
+    /// which a workspace is launched or edited. Filter changes are written back to the workspace
+    /// manager so they survive a reload.
+    /// </summary>
+    public class WorkspaceListViewModel : SeViewModelBase, IMissionControlRefresh
+    {
+        private readonly TabWorkspaceHelper _tabWorkspaceHelper = new TabWorkspaceHelper();
+        private readonly IWorkspaceManager _workspaceManager;
+        private readonly IGlobalWindowManager _globalWindowManager;
+        private readonly ISecurityManager _securityManager;
+        private readonly ILoginManager _loginManager;
+        private readonly IMessenger _messenger;
+
+        private ListCollectionView _savedWorkspacesView;
+        private WorkspaceDefinitionModel _selectedWorkspace;
+        private bool _deferRefresh;
+        private bool _isFiltering;
+        private string _filterText;
+        private int _selectedCategoryIndex;
+        private string _loadingText;
+        private List<string> _categories;
+
+        /// <summary>
+        /// Toggle preservation of filter data.
+        /// Defaults to true.
+        /// </summary>
+        protected bool PersistFilterData { get; set; } = true;
+
+        public WorkspaceListViewModel(
+            IWorkspaceManager workspaceManager,
+            IGlobalWindowManager globalWindowManager,
+            ISecurityManager securityManager,
+            ILoginManager loginManager,
+            IMessenger messenger)
+        {
+            _workspaceManager = workspaceManager;
+            _globalWindowManager = globalWindowManager;
+            _securityManager = securityManager;
+            _loginManager = loginManager;
+            _messenger = messenger;
+
+            _messenger.Register<WorkspaceManagerReLoadedMessage>(this, ReceiveWorkspaceManagerReloadedMessage);
+            _messenger.Register<NewWorkspaceSavedMessage>(this, NewWorkspaceSavedMessageReceived);
+            _messenger.Register<UserLogoffMessage>(this, UserLogoffMessageReceived);
+
+            ClearFilterCommand = new RelayCommand(ClearAllFilters, CanExecuteClearFilterCommand);
+            LaunchWorkspaceCommand = new RelayCommand<WorkspaceDefinitionModel>(ExecuteLaunchWorkspaceCommand);
+            EditCommand = new RelayCommand(ExecuteEditCommand, CanExecuteEditCommand);
+            RefreshCommand = new AsyncDelegateCommand(ExecuteRefreshCommand, CanExecuteRefreshCommand);
+
+            Categories = _tabWorkspaceHelper.GetCategories(MultiSite);
+            _selectedCategoryIndex = DefaultCategoryIndex;
+            UpdateIsFiltering();
+        }
+
+        public RelayCommand ClearFilterCommand { get; }
+
+        public RelayCommand<WorkspaceDefinitionModel> LaunchWorkspaceCommand { get; }
+
+        public ICommand EditCommand { get; }
+
+        public ICommand RefreshCommand { get; }
+
+        public string FilterText
+        {
+            get { return _filterText; }
+            set
+            {
+                if (Set(ref _filterText, value))
+                {
+                    if (PersistFilterData && _workspaceManager.WorkspaceListFilter != null)
+                    {
+                        _workspaceManager.WorkspaceListFilter.FilterText = _filterText;
+                    }
+                    UpdateIsFiltering();
+                    RefreshWorkspacesView();
+                }
+            }
+        }
+
+        public List<string> Categories
+        {
+            get { return _categories; }
+            private set { Set(ref _categories, value); }
+        }
+
+        public int SelectedCategoryIndex
+        {
+            get { return _selectedCategoryIndex; }
+            set
+            {
+                if (Set(ref _selectedCategoryIndex, value))
+                {
+                    if (PersistFilterData && _workspaceManager.WorkspaceListFilter != null)
+                    {
+                        _workspaceManager.WorkspaceListFilter.CategoryType = _selectedCategoryIndex;
+                    }
+                    UpdateIsFiltering();
+                    RefreshWorkspacesView();
+                }
+            }
+        }
+
+        public ListCollectionView SavedWorkspacesView
+        {
+            get { return _savedWorkspacesView; }
+            private set { Set(ref _savedWorkspacesView, value); }
+        }
+
+        public WorkspaceDefinitionModel SelectedWorkspace
+        {
+            get { return _selectedWorkspace; }
+            set { Set(ref _selectedWorkspace, value); }
+        }
+
+        public bool IsFiltering
+        {
+            get { return _isFiltering; }
+            private set
+            {
+                if (Set(ref _isFiltering, value))
+                {
+                    ClearFilterCommand.RaiseCanExecuteChanged();
+                }
+            }
+        }
+
+        public string LoadingText
+        {
+            get { return _loadingText; }
+            set { Set(ref _loadingText, value); }
+        }
+
+        private int DefaultCategoryIndex => _tabWorkspaceHelper.GetDefaultCategoryIndex(MultiSite);
+
+        private bool MultiSite => _loginManager.ConfigurationModel?.UseMultipleSites ?? false;
+
+        private string UserUpn => _securityManager.SerUser?.UPN;
+
+        private void ReceiveWorkspaceManagerReloadedMessage(WorkspaceManagerReLoadedMessage obj)
+        {
+            _deferRefresh = true;
+            try
+            {
+                Categories = _tabWorkspaceHelper.GetCategories(MultiSite);
+                if (PersistFilterData && _workspaceManager.WorkspaceListFilter != null)
+                {
+                    FilterText = _workspaceManager.WorkspaceListFilter.FilterText;
+                    SelectedCategoryIndex = _workspaceManager.WorkspaceListFilter.CategoryType;
+                }
+                PopulateSavedWorkspaces();
+            }
+            finally
+            {
+                _deferRefresh = false;
+                RefreshWorkspacesView();
+            }
+        }
+
+        /// <summary>
+        /// A newly saved workspace is selected and scrolled into view.
+        /// </summary>
+        private void NewWorkspaceSavedMessageReceived(NewWorkspaceSavedMessage msg)
+        {
+            PopulateSavedWorkspaces();
+            var saved = SavedWorkspacesView?.Cast<WorkspaceDefinitionModel>()
+                .FirstOrDefault(w => w.SerWorkspace != null && msg.Workspace != null && w.Id == msg.Workspace.Id);
+            if (saved != null)
+            {
+                SelectedWorkspace = saved;
+                _messenger.Send(new ScrollIntoViewMessage(saved), this);
+            }
+        }
+
+        private void UserLogoffMessageReceived(UserLogoffMessage obj)
+        {
+            Cleanup();
+        }
+
+        private void PopulateSavedWorkspaces()
+        {
+            var preSelected = SelectedWorkspace;
+            var view = new ListCollectionView(new List<WorkspaceDefinitionModel>(_workspaceManager.WorkspaceDefinitions));
+            view.SortDescriptions.Add(new SortDescription(nameof(WorkspaceDefinitionModel.Name), ListSortDirection.Ascending));
+            view.Filter = FilterPredicate;
+            SavedWorkspacesView = view;
+
+            if (preSelected != null)
+            {
+                SelectedWorkspace = view.Cast<WorkspaceDefinitionModel>().FirstOrDefault(w => w.Id == preSelected.Id);
+            }
+            UpdateIsFiltering();
+        }
+
+        private bool FilterPredicate(object item)
+        {
+            if (!(item is WorkspaceDefinitionModel workspace))
+            {
+                return false;
+            }
+
+            // With no signed-in user every workspace is hidden, since category filtering compares
+            // owners with the user's UPN.
+            if (_securityManager.SerUser == null)
+            {
+                return false;
+            }
+
+            if (!_tabWorkspaceHelper.SelectedCategoryFilterPredicate(SelectedCategoryIndex, workspace.Owner, UserUpn, MultiSite))
+            {
+                return false;
+            }
+
+            return FilterText.IsNullOrEmpty() ||
+                   (workspace.Name ?? string.Empty).IndexOf(FilterText, StringComparison.CurrentCultureIgnoreCase) >= 0;
+        }
+
+        private void RefreshWorkspacesView()
+        {
+            if (SavedWorkspacesView == null || _deferRefresh)
+            {
+                return;
+            }
+            var preSelected = SelectedWorkspace;
+            SavedWorkspacesView.Refresh();
+            if (preSelected != null && SavedWorkspacesView.Contains(preSelected))
+            {
+                SelectedWorkspace = preSelected;
+            }
+        }
+
+        private void UpdateIsFiltering()
+        {
+            IsFiltering = FilterText.HasValue() ||
+                          (Categories != null && Categories.Count > 0 && SelectedCategoryIndex != DefaultCategoryIndex);
+        }
+
+        private bool CanExecuteClearFilterCommand()
+        {
+            return IsFiltering;
+        }
+
+        private void ClearAllFilters()
+        {
+            _deferRefresh = true;
+            try
+            {
+                FilterText = null;
+                SelectedCategoryIndex = DefaultCategoryIndex;
+            }
+            finally
+            {
+                _deferRefresh = false;
+                RefreshWorkspacesView();
+            }
+        }
+
+        private void ExecuteLaunchWorkspaceCommand(WorkspaceDefinitionModel workspace)
+        {
+            workspace = workspace ?? SelectedWorkspace;
+            if (workspace?.SerWorkspace == null)
+            {
+                return;
+            }
+
+            _workspaceManager.LoadWorkspace(workspace.SerWorkspace).RunAsync();
+            _messenger.Send(new ItemLaunchedMessage(workspace, this));
+        }
+
+        private bool CanExecuteEditCommand()
+        {
+            return SelectedWorkspace?.HasSaveWorkspacePermission ?? false;
+        }
+
+        private void ExecuteEditCommand()
+        {
+            _globalWindowManager.ShowWorkspaceEditWindow(SelectedWorkspace);
+        }
+
+        private bool CanExecuteRefreshCommand()
+        {
+            return LoadingText.IsNullOrEmpty();
+        }
+
+        private async Task ExecuteRefreshCommand()
+        {
+            LoadingText = PhoenixStrings.LoadingText;
+            try
+            {
+                await _workspaceManager.ReloadWorkspacesAsync();
+            }
+            catch (Exception ex)
+            {
+                Log.DebugException(ex);
+            }
+            finally
+            {
+                LoadingText = null;
+            }
+        }
+    }
+}

@@ -1,0 +1,107 @@
+// Stand-in for the video management server's client SDK (Dranetia.Serenity): an export kept by the in-memory system.
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Threading.Tasks;
+using Dranetia.Serenity.Interfaces;
+
+namespace Dranetia.Serenity.Resources
+{
+    public class SerExport : ISerExport
+    {
+        private readonly ICollection<SerExport> _store;
+        private readonly ICollection<SerExport> _trash;
+        private readonly string _password;
+
+        /// <summary>
+        /// An export held in store; trashing moves it to trash, restoring moves it back, deleting drops it.
+        /// </summary>
+        public SerExport(ICollection<SerExport> store, ICollection<SerExport> trash, string password)
+        {
+            _store = store;
+            _trash = trash;
+            _password = password;
+        }
+
+        public string Id { get; set; } = Guid.NewGuid().ToString();
+        public string SystemId { get; set; }
+        public string Name { get; set; }
+        public string Owner { get; set; }
+        public string ExportPath { get; set; }
+        public ExportStatus Status { get; set; } = ExportStatus.Pending;
+        public DateTime Initiated { get; set; }
+        public DateTime Completed { get; set; }
+        public float PercentComplete { get; set; }
+        public int Remaining { get; set; }
+        public int Size { get; set; }
+        public bool Protected => !string.IsNullOrEmpty(_password);
+        public bool CanDelete { get; set; } = true;
+        public bool HasDownloadExportPermission { get; set; } = true;
+        public bool HasStreamExportPermission { get; set; } = true;
+        public IList<ISerExportClip> ExportClips { get; set; } = new List<ISerExportClip>();
+        public ISerExportEmbeddedResources EmbeddedResources => null;
+
+        public Task<SerenityResponse> SaveAsync()
+        {
+            bool held;
+            lock (_store)
+            {
+                held = _store.Contains(this);
+            }
+            return Task.FromResult(new SerenityResponse(held, held ? null : "Export not found", this));
+        }
+
+        public Task<bool> DeleteAsync()
+        {
+            bool removed;
+            lock (_store)
+            {
+                removed = _store.Remove(this) | _trash.Remove(this);
+            }
+            return Task.FromResult(removed);
+        }
+
+        public Task<HttpStatusCode> TrashExportAsync()
+        {
+            lock (_store)
+            {
+                if (!CanDelete || !_store.Remove(this))
+                {
+                    return Task.FromResult(CanDelete ? HttpStatusCode.NotFound : HttpStatusCode.Forbidden);
+                }
+                _trash.Add(this);
+            }
+            return Task.FromResult(HttpStatusCode.NoContent);
+        }
+
+        public Task<bool> RestoreExportAsync()
+        {
+            lock (_store)
+            {
+                if (!_trash.Remove(this))
+                {
+                    return Task.FromResult(false);
+                }
+                _store.Add(this);
+            }
+            return Task.FromResult(true);
+        }
+
+        /// <summary>
+        /// The password the export was protected with; null for an unprotected one.
+        /// </summary>
+        public Task<string> GetPassword() => Task.FromResult(Protected ? _password : null);
+
+        public Task<SerExportStream> GetExportStream()
+        {
+            return Task.FromResult(new SerExportStream { ExportStreamClips = new List<ISerExportClip>(ExportClips) });
+        }
+
+        /// <summary>
+        /// The stand-in packs no video, so there is nothing to download.
+        /// </summary>
+        public void DownloadExportAsync(string filePath, ISerDownloadCallbacks callbacks)
+        {
+        }
+    }
+}

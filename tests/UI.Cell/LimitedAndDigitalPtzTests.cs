@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using GalaSoft.MvvmLight.Messaging;
+using Dranetia.Phoenix.Common.Resources;
+using Dranetia.Phoenix.Interfaces.Ptz;
+using Dranetia.Phoenix.Shared.Util;
+using Dranetia.Phoenix.UI.Cell.Notification;
+using Dranetia.Phoenix.UI.Cell.Ptz.Digital;
+using Dranetia.Phoenix.UI.Cell.Ptz.Limited;
+using Dranetia.Serenity.Interfaces;
+using Xunit;
+
+namespace Dranetia.Phoenix.Tests.UI.Cell
+{
+    /// <summary>
+    /// Limited and digital PTZ from a cell: a cell that shows a camera's MJPEG stream only tells the user that PTZ is
+    /// unavailable, and digital PTZ failures are shown and taken back as cell notices.
+    /// </summary>
+    public class LimitedAndDigitalPtzTests : IDisposable
+    {
+        private readonly Guid _cellId = Guid.NewGuid();
+        private readonly List<object> _messages = new List<object>();
+
+        public LimitedAndDigitalPtzTests()
+        {
+            // Other tests share the messenger, so only this cell's notices are kept.
+            Messenger.Default.Register<DisplayCellNotificationMessage>(this, m => { if (m.CellId == _cellId) _messages.Add(m); });
+            Messenger.Default.Register<RemoveCellNotificationMessage>(this, m => { if (m.CellId == _cellId) _messages.Add(m); });
+        }
+
+        public void Dispose()
+        {
+            Messenger.Default.Unregister(this);
+        }
+
+        /// <summary>
+        /// The adapter provider of a cell whose camera must not be steered.
+        /// </summary>
+        private sealed class UnreachableCamera : IPtzAdapterProvider
+        {
+            public int Requests { get; private set; }
+
+            public Task<IPtzAdapter> GetPtzAdapterFromCache() => Request();
+
+            public Task<IPtzAdapter> GetPtzAdapter() => Request();
+
+            public Task<IPtzAdapter> GetPtzAdapterDirect() => Request();
+
+            private Task<IPtzAdapter> Request()
+            {
+                Requests++;
+                return Task.FromResult<IPtzAdapter>(null);
+            }
+        }
+
+        private sealed class SignedInSession : ISecurityManager
+        {
+            public ISerSystem SerSystem { get; set; }
+
+            public ISerUser SerUser { get; set; }
+
+            public System.Security.Cryptography.X509Certificates.X509Certificate ServerCertificate { get; set; }
+
+            public ISerRepository Repository => null;
+        }
+
+        [Fact]
+        public async Task JoystickOnAnMjpegCellOnlyTellsThatPtzIsUnavailable()
+        {
+            var camera = new UnreachableCamera();
+            var joystick = new LimitedJoystickComponent(camera, _cellId);
+
+            await joystick.HandleJoystickData(500, -200, 0, 0);
+
+            var notice = Assert.IsType<DisplayCellNotificationMessage>(Assert.Single(_messages));
+            Assert.Equal(_cellId, notice.CellId);
+            Assert.Equal(PhoenixStrings.MJPEGSource_PtzUnavailableMessage, notice.NotificationText);
+            Assert.Equal(0, camera.Requests);
+        }
+
+        [Fact]
+        public void ADigitalPtzFailureIsShownOnceAndTakenBackOnce()
+        {
+            var notices = new DigitalZoomNotificationManager(new SignedInSession());
+            string failure = PhoenixStrings.DigitalPtzCommandFailed;
+
+            // Taking back a notice that was never shown sends nothing.
+            notices.DismissNotification(failure, _cellId);
+            Assert.Empty(_messages);
+
+            notices.SendNotification(failure, _cellId);
+            notices.DismissNotification(failure, _cellId);
+            notices.DismissNotification(failure, _cellId);
+
+            Assert.Collection(_messages,
+                shown => Assert.Equal(_cellId, Assert.IsType<DisplayCellNotificationMessage>(shown).CellId),
+                removed => Assert.Equal(_cellId, Assert.IsType<RemoveCellNotificationMessage>(removed).CellId));
+        }
+    }
+}

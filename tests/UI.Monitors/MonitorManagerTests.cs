@@ -1,0 +1,63 @@
+using System.Linq;
+using System.Threading.Tasks;
+using GalaSoft.MvvmLight.Messaging;
+using Dranetia.Phoenix.Common.Model;
+using Dranetia.Phoenix.Common.Threading;
+using Dranetia.Phoenix.Shared.Util;
+using Dranetia.Phoenix.UI.Monitors;
+using Dranetia.Serenity.Interfaces;
+using Dranetia.Serenity.Transport;
+using Dranetia.Serenity.Utils;
+using Xunit;
+
+namespace Dranetia.Phoenix.Tests.UI.Monitors
+{
+    /// <summary>
+    /// The monitor manager's list of the systems' monitors (which monitor shows what), kept in step
+    /// with the system's monitor added and removed notices; monitor 1 of the in-memory system shows
+    /// ds-1 and ds-2.
+    /// </summary>
+    public class MonitorManagerTests
+    {
+        private static async Task<(MonitorManager Manager, ISerSystem System)> ConnectedManager()
+        {
+            var repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
+            var system = await repository.ConnectionStore.AddConnection(
+                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, false);
+            var securityManager = new SecurityManager(repository) { SerSystem = system };
+            var manager = new MonitorManager(securityManager, new RemoteMonitorService(securityManager), null,
+                new SchedulerFactory(), null, new Messenger(), null);
+            return (manager, system);
+        }
+
+        [Fact]
+        public async Task HandleAddMonitorAsync_ListsTheMonitorWithWhatItsCellsShow_AndRemoveTakesItOut()
+        {
+            var (manager, system) = await ConnectedManager();
+
+            await manager.HandleAddMonitorAsync(system.ID, "mon-1", "Control room left");
+            await manager.HandleAddMonitorAsync(system.ID, "mon-1", "Control room left");
+
+            var monitor = manager.Monitors.Single();
+            Assert.Same(monitor, manager.FindMonitorModelById("mon-1"));
+            Assert.Equal(1, monitor.Number);
+            Assert.Equal(new[] { "ds-1", "ds-2" }, monitor.Cells.Select(c => c.DataSourceId));
+
+            manager.HandleRemoveMonitorAsync(system.ID, "mon-1");
+            Assert.Empty(manager.Monitors);
+            Assert.Null(manager.FindMonitorModelById("mon-1"));
+        }
+
+        [Fact]
+        public async Task MonitorNotices_ForAMonitorTheSystemDoesNotHave_LeaveTheListAsItIs()
+        {
+            var (manager, system) = await ConnectedManager();
+            await manager.HandleAddMonitorAsync(system.ID, "mon-1", "Control room left");
+
+            await manager.HandleAddMonitorAsync(system.ID, "mon-unknown", "Nowhere");
+            manager.HandleRemoveMonitorAsync(system.ID, "mon-unknown");
+
+            Assert.Equal("mon-1", manager.Monitors.Single().Id);
+        }
+    }
+}
