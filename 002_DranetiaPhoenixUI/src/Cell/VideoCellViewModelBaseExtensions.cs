@@ -108,9 +108,9 @@ namespace Dranetia.Phoenix.UI.Cell
             if (serCellGridDefinition.IsSuperHighDensityLayout())
                 return true;
 
-            // Enum.Parse throws if the ID names no LayoutType, so a non-empty ID must be a valid
-            // layout name (case is ignored).
-            var currentLayoutType = (LayoutType)System.Enum.Parse(typeof(LayoutType), serCellGridDefinition.ID, true);
+            // The ID is a grid layout id ("Tab7x7") or a layout type name; any other ID is a custom
+            // layout, which is not high density.
+            var currentLayoutType = serCellGridDefinition.ID.ToLayoutType();
             if (currentLayoutType == LayoutType.Layout_7x7x01)
                 return true;
 
@@ -122,7 +122,7 @@ namespace Dranetia.Phoenix.UI.Cell
             if (serCellGridDefinition.ID.IsNullOrEmpty())
                 return false;
 
-            var currentLayoutType = (LayoutType)System.Enum.Parse(typeof(LayoutType), serCellGridDefinition.ID, true);
+            var currentLayoutType = serCellGridDefinition.ID.ToLayoutType();
             if (currentLayoutType == LayoutType.Layout_10x10x01 || currentLayoutType == LayoutType.Layout_13x13x00)
                 return true;
 

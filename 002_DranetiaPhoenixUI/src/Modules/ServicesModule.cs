@@ -100,6 +100,7 @@ namespace Dranetia.Phoenix.UI.Modules
             container.RegisterType<INtpClient, NtpHelper>();
             container.RegisterType<ICellDataSourceHelper, CellDataSourceHelper>();
             container.RegisterType<LogToSupportHelper, LogToSupportHelper>();
+            container.RegisterType<IDecoderLogsForSupport, DecoderLogsForSupport>();
             // The constructor is pinned to the overload taking these two types. The maintenance
             // client factory is registered at line 152, after this line. That is fine because
             // nothing is resolved until WindowsPerformanceSettingsManager is requested.

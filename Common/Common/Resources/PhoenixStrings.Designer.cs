@@ -1323,6 +1323,22 @@ namespace Dranetia.Phoenix.Common.Resources
 
         public static string UserContextSavedViews => ResourceManager.GetString("UserContextSavedViews", Culture);
 
+        public static string UserMenuPreferences => ResourceManager.GetString("UserMenuPreferences", Culture);
+
+        public static string UserMenuConfigureWorkstation => ResourceManager.GetString("UserMenuConfigureWorkstation", Culture);
+
+        public static string UserMenuSavedViewLauncher => ResourceManager.GetString("UserMenuSavedViewLauncher", Culture);
+
+        public static string UserMenuExportArchive => ResourceManager.GetString("UserMenuExportArchive", Culture);
+
+        public static string UserMenuEventViewer => ResourceManager.GetString("UserMenuEventViewer", Culture);
+
+        public static string UserMenuKeyboardShortcuts => ResourceManager.GetString("UserMenuKeyboardShortcuts", Culture);
+
+        public static string UserMenuHelp => ResourceManager.GetString("UserMenuHelp", Culture);
+
+        public static string UserMenuAbout => ResourceManager.GetString("UserMenuAbout", Culture);
+
         public static string UserContextSavedViewsUserTitle => ResourceManager.GetString("UserContextSavedViewsUserTitle", Culture);
 
         public static string UserCredentialsTitle => ResourceManager.GetString("UserCredentialsTitle", Culture);

@@ -6,9 +6,6 @@ namespace Dranetia.Phoenix.Common.Threading.Tasks
     public static class TaskTimeoutExtensions
     {
         /// <summary>
-        /// Completes as the task does, or throws TimeoutException when it has not completed within the timeout.
-        /// </summary>
-        /// <summary>
         /// The task's result, or TimeoutException when it has not finished within the timeout.
         /// </summary>
         public static async Task<T> TimeoutAfter<T>(this Task<T> task, TimeSpan timeout)
@@ -17,6 +14,9 @@ namespace Dranetia.Phoenix.Common.Threading.Tasks
             return await task;
         }
 
+        /// <summary>
+        /// Completes as the task does, or throws TimeoutException when it has not completed within the timeout.
+        /// </summary>
         public static async Task TimeoutAfter(this Task task, TimeSpan timeout)
         {
             if (task == await Task.WhenAny(task, Task.Delay(timeout)).ConfigureAwait(false))
