@@ -274,7 +274,7 @@ namespace Dranetia.Phoenix.UI.Util
             message.Append(Environment.NewLine).Append(current.StackTrace);
          }
 
-         new TextBoxDialog("Unhandled Exception", 800, 600, new TextBoxDialogViewModel(message.ToString()));
+         _modalDialogService.ShowModalDialog(new TextBoxDialog("Unhandled Exception", 800, 600, new TextBoxDialogViewModel(message.ToString())));
       }
 
       /// <summary>
