@@ -7,13 +7,11 @@ using Dranetia.Phoenix.UI.Tucson.Core.Configuration;
 namespace Dranetia.Phoenix.UI.Tucson
 {
     /// <summary>
-    /// Registers the video engine's shared parts. Outside the main client (inPhoenixMode false) the engine serves one
-    /// program alone.
+    /// Registers the video engine's shared parts; the stand-in engine registers the same inside the main client and
+    /// outside it (inPhoenixMode false).
     /// </summary>
     public class TucsonModule : IModule
     {
-        private readonly bool _inPhoenixMode;
-
         /// <summary>
         /// The main client's registration (Bootstrapper.RegisterModule).
         /// </summary>
@@ -23,7 +21,6 @@ namespace Dranetia.Phoenix.UI.Tucson
 
         public TucsonModule(bool inPhoenixMode)
         {
-            _inPhoenixMode = inPhoenixMode;
         }
 
         public void RegisterTypes(IUnityContainer container)

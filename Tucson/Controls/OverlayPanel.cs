@@ -56,11 +56,6 @@ namespace Dranetia.Phoenix.UI.Tucson.Controls
 
         public bool IsReady => IsLoaded;
 
-        /// <summary>
-        /// Whether the still of the last frame covers the video (while a sequence reloads it).
-        /// </summary>
-        public bool IsSwapImageShown { get; private set; }
-
         public void OnUpdateRequested(object requester)
         {
             InvalidateVisual();
@@ -73,12 +68,10 @@ namespace Dranetia.Phoenix.UI.Tucson.Controls
 
         public void ShowSwapImage()
         {
-            IsSwapImageShown = true;
         }
 
         public void HideSwapImage()
         {
-            IsSwapImageShown = false;
         }
 
         /// <summary>

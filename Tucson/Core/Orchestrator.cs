@@ -14,7 +14,6 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
     public class Orchestrator : IOrchestrator
     {
         private readonly IDecoderFactory _decoderFactory;
-        private readonly List<ILayer> _layers = new List<ILayer>();
 
         public Orchestrator(IDecoderFactory decoderFactory)
         {
@@ -32,15 +31,11 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
         {
         }
 
+        /// <summary>
+        /// The stand-in engine draws on no layer, so it keeps none.
+        /// </summary>
         public void Register(ILayer layer)
         {
-            lock (_layers)
-            {
-                if (layer != null && !_layers.Contains(layer))
-                {
-                    _layers.Add(layer);
-                }
-            }
         }
 
         /// <summary>

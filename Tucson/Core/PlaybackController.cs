@@ -29,10 +29,6 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
 
         public PlayParameter LastRequestedPlayParameter { get; private set; }
 
-        public bool IsLowLatency { get; private set; }
-
-        public bool IsInGap { get; private set; }
-
         public Instant GetCurrentPlaybackTime()
         {
             return LastRequestedPlayParameter.GetCurrentPlaybackTime(_clock);
@@ -53,19 +49,16 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
 
         public Task EnterGap()
         {
-            IsInGap = true;
             return Task.CompletedTask;
         }
 
         public Task ExitGap()
         {
-            IsInGap = false;
             return Task.CompletedTask;
         }
 
         public Task SetLowLatencyMode(bool isLowLatency)
         {
-            IsLowLatency = isLowLatency;
             return Task.CompletedTask;
         }
 

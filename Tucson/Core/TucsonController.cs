@@ -16,7 +16,7 @@ using Dranetia.Phoenix.UI.Tucson.Core.Immersive;
 namespace Dranetia.Phoenix.UI.Tucson.Core
 {
     /// <summary>
-    /// Stand-in for a video of the video engine: it keeps the playback requests, overlay settings and the
+    /// Stand-in for a video of the video engine: it keeps the playback requests, the overlays drawn and the
     /// immersive view state and reports the media time reached; no video is decoded or drawn.
     /// </summary>
     public class TucsonController : ITucsonController
@@ -74,14 +74,6 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
         /// </summary>
         public ImmersiveView ImmersiveView { get; }
 
-        public VideoRotation Rotation { get; private set; }
-
-        public bool IsOverlayVisible { get; private set; }
-
-        public bool IsAnalyticsDrawingDataOverlayShown { get; private set; }
-
-        public bool IsSimpleMotionOverlayShown { get; private set; }
-
         public bool IsDisposed { get; private set; }
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -94,25 +86,6 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
         public ElementCreationMonitor ElementCreationMonitor { get; private set; }
 
         public bool IsStopped { get; private set; }
-
-        public bool IsSpinnerShown { get; private set; }
-
-        public bool IsLiveTimestampEnabled { get; private set; }
-
-        public bool IsLatencyMeasurementToolShown { get; private set; }
-
-        /// <summary>
-        /// The ONVIF analytics overlays drawn: active overlays, bounding boxes, detection zones,
-        /// counting lines and counts.
-        /// </summary>
-        public (bool Active, bool BoundingBoxes, bool DetectionZones, bool CountingLines, bool CountingLineCounts) OnvifAnalyticsOverlays { get; private set; }
-
-        /// <summary>
-        /// When the PTZ of the camera last started (true) or stopped moving.
-        /// </summary>
-        public (bool Started, Instant Time)? LastPtzMovement { get; private set; }
-
-        public IReadOnlyDictionary<string, OverlayDrawing> Overlays => _overlays;
 
         /// <summary>
         /// The stand-in shows its video on the client's own screen, never on an enhanced decoder.
@@ -175,32 +148,24 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
 
         public Task ShowHideSpinner(bool show)
         {
-            IsSpinnerShown = show;
             return Task.CompletedTask;
         }
 
         public void EnableDisableLiveTimestamp(bool enable)
         {
-            IsLiveTimestampEnabled = enable;
         }
 
         public void ShowLatencyMeasurementTool(bool show)
         {
-            IsLatencyMeasurementToolShown = show;
         }
 
         public void ConfigureOnvifAnalyticsOverlays(bool? showActiveOverlays, bool? showBoundingBoxes, bool? showDetectionZones,
             bool? showCountingLines, bool? showCountingLineCounts)
         {
-            var current = OnvifAnalyticsOverlays;
-            OnvifAnalyticsOverlays = (showActiveOverlays ?? current.Active, showBoundingBoxes ?? current.BoundingBoxes,
-                showDetectionZones ?? current.DetectionZones, showCountingLines ?? current.CountingLines,
-                showCountingLineCounts ?? current.CountingLineCounts);
         }
 
         public void NotifyPtzStartedOrStopped(bool started, Instant time)
         {
-            LastPtzMovement = (started, time);
         }
 
         public void JoinSyncPlaybackGroup()
@@ -320,22 +285,18 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
 
         public void Rotate(VideoRotation rotation)
         {
-            Rotation = rotation;
         }
 
         public void SetOverlayVisibility(bool visible, bool animate)
         {
-            IsOverlayVisible = visible;
         }
 
         public void ShowAnalyticsDrawingDataOverlay(bool show)
         {
-            IsAnalyticsDrawingDataOverlayShown = show;
         }
 
         public void ShowSimpleMotionOverlay(bool show)
         {
-            IsSimpleMotionOverlayShown = show;
         }
 
         /// <summary>

@@ -15,11 +15,6 @@ namespace Microsoft.Xaml.Behaviors
 
         protected abstract void Invoke(object parameter);
 
-        internal void CallInvoke(object parameter)
-        {
-            Invoke(parameter);
-        }
-
         public void Attach(DependencyObject dependencyObject)
         {
             _associatedObject = dependencyObject;

@@ -9,11 +9,8 @@ namespace WindowsInput
     {
         private const uint KEYEVENTF_KEYUP = 0x0002;
 
-        private readonly IInputSimulator _inputSimulator;
-
         public KeyboardSimulator(IInputSimulator inputSimulator)
         {
-            _inputSimulator = inputSimulator;
         }
 
         [DllImport("user32.dll")]

@@ -1,57 +1,14 @@
-using System.Collections;
-using System.Collections.Generic;
-using System.Linq;
+using Dranetia.Phoenix.Common.Collections;
 
 namespace Dranetia.Phoenix.UI.InputDevices
 {
     /// <summary>
-    /// A stack that keeps at most its size of entries: pushing onto a full stack drops the oldest.
-    /// Enumerates newest first; pushes may come from any thread.
+    /// The input device test window's list of the last calls: the common fixed-size stack under this window's name.
     /// </summary>
-    public class LimitedSizeStack<T> : IEnumerable<T>
+    public class LimitedSizeStack<T> : ConcurrentFixSizedStack<T>
     {
-        private readonly LinkedList<T> _items = new LinkedList<T>();
-        private readonly int _maxSize;
-
-        public LimitedSizeStack(int maxSize)
+        public LimitedSizeStack(int maxSize) : base(maxSize)
         {
-            _maxSize = maxSize;
-        }
-
-        public int Count
-        {
-            get
-            {
-                lock (_items)
-                {
-                    return _items.Count;
-                }
-            }
-        }
-
-        public void Push(T item)
-        {
-            lock (_items)
-            {
-                _items.AddFirst(item);
-                while (_items.Count > _maxSize)
-                {
-                    _items.RemoveLast();
-                }
-            }
-        }
-
-        public IEnumerator<T> GetEnumerator()
-        {
-            lock (_items)
-            {
-                return _items.ToList().GetEnumerator();
-            }
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
     }
 }

@@ -31,7 +31,6 @@ namespace Dranetia.Phoenix.UI.Login
             catch (Exception ex)
             {
                 Log.DebugException(ex);
-                result.Exception = ex;
             }
             return result;
         }

@@ -1,14 +1,10 @@
-using System;
-
 namespace Dranetia.Phoenix.UI.Login
 {
     /// <summary>
-    /// Outcome of a test login: whether the system accepted it, and the error when it did not.
+    /// Outcome of a test login: whether the system accepted it.
     /// </summary>
     public class LoginTesterResult
     {
         public bool Success { get; internal set; }
-
-        public Exception Exception { get; internal set; }
     }
 }

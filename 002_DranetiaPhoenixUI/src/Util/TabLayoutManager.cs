@@ -33,12 +33,10 @@ namespace Dranetia.Phoenix.UI.Util
         };
 
         private readonly Lazy<IWorkspaceManager> _workspaceManagerProvider;
-        private readonly Lazy<ViewModel.IViewModelFactory> _viewModelFactoryProvider;
 
         public TabLayoutManager(Lazy<IWorkspaceManager> workspaceManagerProvider, Lazy<ViewModel.IViewModelFactory> viewModelFactoryProvider)
         {
             _workspaceManagerProvider = workspaceManagerProvider;
-            _viewModelFactoryProvider = viewModelFactoryProvider;
 
             List<ISerCellGridDefinition> predefined = GetPreDefinedLayouts();
             PredefinedLayouts = new ObservableCollection<ISerCellGridDefinition>(predefined);

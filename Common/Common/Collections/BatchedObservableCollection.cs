@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
@@ -11,7 +10,7 @@ namespace Dranetia.Phoenix.Common.Collections
     /// An observable collection whose change notifications can be held back while a batch of changes is made: when the
     /// last DeferNotification scope ends, one Reset is raised if anything changed.
     /// </summary>
-    public class BatchedObservableCollection<T> : ObservableCollection<T>
+    public class BatchedObservableCollection<T> : SynchronizedObservableCollection<T>
     {
         private int _deferCount;
         private bool _changedWhileDeferred;
@@ -19,15 +18,10 @@ namespace Dranetia.Phoenix.Common.Collections
         /// <summary>
         /// A collection to be filled and read on the dispatcher's thread.
         /// </summary>
-        public static BatchedObservableCollection<T> Create(Dranetia.Phoenix.Common.Threading.IDispatcher dispatcher)
+        public static new BatchedObservableCollection<T> Create(Dranetia.Phoenix.Common.Threading.IDispatcher dispatcher)
         {
             return new BatchedObservableCollection<T>();
         }
-
-        /// <summary>
-        /// The object to lock while the collection is changed from several threads.
-        /// </summary>
-        public object SynchronizeRoot { get; } = new object();
 
         public IDisposable DeferNotification()
         {

@@ -1,11 +1,14 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Dranetia.Phoenix.Common.Collections
 {
     /// <summary>
     /// A thread-safe stack holding at most a fixed number of items: pushing onto a full stack drops the oldest item.
+    /// Enumerates a snapshot, newest first.
     /// </summary>
-    public class ConcurrentFixSizedStack<T>
+    public class ConcurrentFixSizedStack<T> : IEnumerable<T>
     {
         private readonly LinkedList<T> _items = new LinkedList<T>();
         private readonly int _maxSize;
@@ -51,6 +54,19 @@ namespace Dranetia.Phoenix.Common.Collections
                 _items.RemoveFirst();
                 return true;
             }
+        }
+
+        public IEnumerator<T> GetEnumerator()
+        {
+            lock (_items)
+            {
+                return _items.ToList().GetEnumerator();
+            }
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
     }
 }

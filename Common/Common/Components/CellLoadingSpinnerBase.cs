@@ -1,23 +1,11 @@
-using System.Windows;
 using System.Windows.Controls;
 
 namespace Dranetia.Phoenix.Common.Components
 {
     /// <summary>
-    /// The spinner a cell shows while its content loads; IsSpinning starts and stops it.
+    /// The spinner a cell shows while its content loads.
     /// </summary>
     public class CellLoadingSpinnerBase : Control
     {
-        public static readonly DependencyProperty IsSpinningProperty = DependencyProperty.Register(
-            nameof(IsSpinning),
-            typeof(bool),
-            typeof(CellLoadingSpinnerBase),
-            new FrameworkPropertyMetadata(false));
-
-        public bool IsSpinning
-        {
-            get => (bool)GetValue(IsSpinningProperty);
-            set => SetValue(IsSpinningProperty, value);
-        }
     }
 }

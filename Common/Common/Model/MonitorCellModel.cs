@@ -145,11 +145,6 @@ namespace Dranetia.Phoenix.Common.Model
 
         public IMonitorWallCellPtzManager MonitorWallCellPtzManager { get; set; }
 
-        /// <summary>
-        /// The other users' selections of this cell, most recent first.
-        /// </summary>
-        public IReadOnlyCollection<MonitorCellSelectionModel> RemoteControlSelections => _remoteControlSelections.AsReadOnly();
-
         public bool IsRemoteControlled => _remoteControlSelections.Count > 0;
 
         public void AddRemoteControlSelection(MonitorCellSelectionModel selection)
@@ -173,7 +168,6 @@ namespace Dranetia.Phoenix.Common.Model
 
         private void NotifyRemoteControlSelectionsChanged()
         {
-            NotifyPropertyChanged(nameof(RemoteControlSelections));
             NotifyPropertyChanged(nameof(IsRemoteControlled));
         }
     }

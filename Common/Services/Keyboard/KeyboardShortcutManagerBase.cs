@@ -45,12 +45,13 @@ namespace Dranetia.Phoenix.Services.Keyboard
         }
 
         /// <summary>
-        /// Reads the preferences again and rebuilds the bindings from them.
+        /// Reads the preferences again, shares the user's with the programs the client starts and rebuilds the bindings.
         /// </summary>
         public async Task UpdateCurrentBindings()
         {
             ISerPhxUserPreferences global = await GetGlobalPreferences().ConfigureAwait(false);
             ISerPhxUserPreferences user = await GetUserPreferences().ConfigureAwait(false);
+            WriteUserPreferencesToFile(user);
             _bindings = Merge(global, user);
         }
 

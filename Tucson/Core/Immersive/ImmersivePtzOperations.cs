@@ -78,7 +78,6 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Immersive
 
         public Task SetImmersivePositionIndicator(bool shown)
         {
-            _view.IsPositionIndicatorShown = shown;
             return Task.CompletedTask;
         }
 
@@ -132,8 +131,6 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Immersive
 
         public Task SetShowLinkedPtzIndicator(bool isEnabled, System.Windows.Media.Color? color = null)
         {
-            _view.IsLinkedPtzIndicatorShown = isEnabled;
-            _view.LinkedPtzIndicatorColor = color?.ToString();
             return Task.CompletedTask;
         }
 

@@ -22,15 +22,6 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Immersive
 
         public double DividerPosition { get; set; } = 0.5;
 
-        public bool IsPositionIndicatorShown { get; set; }
-
-        public bool IsLinkedPtzIndicatorShown { get; set; }
-
-        /// <summary>
-        /// The color of the linked PTZ mark as text (#AARRGGBB); null for the default color.
-        /// </summary>
-        public string LinkedPtzIndicatorColor { get; set; }
-
         /// <summary>
         /// The position last asked of the view (pan, tilt, zoom); null until one is.
         /// </summary>

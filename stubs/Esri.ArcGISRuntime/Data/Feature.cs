@@ -17,8 +17,6 @@ namespace Esri.ArcGISRuntime.Data
 
         public Geometry.Geometry Geometry { get; set; }
 
-        public IReadOnlyDictionary<string, object> Attributes => _attributes;
-
         /// <summary>
         /// Only the table's fields can be set, as in the real engine.
         /// </summary>

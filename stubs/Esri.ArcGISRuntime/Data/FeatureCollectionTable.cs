@@ -25,7 +25,6 @@ namespace Esri.ArcGISRuntime.Data
         public SpatialReference SpatialReference { get; }
         public string Title { get; set; }
         public Renderer Renderer { get; set; }
-        public long NumberOfFeatures => _features.Count;
 
         internal bool HasField(string name) => Fields.Any(f => f.Name == name);
 

@@ -21,7 +21,5 @@ namespace Esri.ArcGISRuntime.Mapping
 
             return new LabelDefinition(json);
         }
-
-        public string ToJson() => Json;
     }
 }

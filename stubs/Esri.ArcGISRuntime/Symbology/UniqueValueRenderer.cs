@@ -1,7 +1,5 @@
-// Stand-in for Esri.ArcGISRuntime.Symbology.UniqueValueRenderer: picks a symbol by a field's value.
+// Stand-in for Esri.ArcGISRuntime.Symbology.UniqueValueRenderer: the symbols for a field's values; the stand-in engine draws none.
 using System.Collections.Generic;
-using System.Linq;
-using Esri.ArcGISRuntime.Data;
 
 namespace Esri.ArcGISRuntime.Symbology
 {
@@ -10,12 +8,5 @@ namespace Esri.ArcGISRuntime.Symbology
         public IList<string> FieldNames { get; } = new List<string>();
         public IList<UniqueValue> UniqueValues { get; } = new List<UniqueValue>();
         public Symbol DefaultSymbol { get; set; }
-
-        public Symbol GetSymbol(Feature feature)
-        {
-            var values = FieldNames.Select(feature.GetAttributeValue).ToList();
-            var match = UniqueValues.FirstOrDefault(u => u.Values.SequenceEqual(values));
-            return match?.Symbol ?? DefaultSymbol;
-        }
     }
 }

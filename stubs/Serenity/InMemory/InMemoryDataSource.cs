@@ -104,7 +104,25 @@ namespace Dranetia.Serenity.InMemory
             }
         }
 
-        public Task<ISerDevice> GetDevice() => Task.FromResult<ISerDevice>(null);
+        /// <summary>
+        /// The device of this system that the data source belongs to.
+        /// </summary>
+        public Task<ISerDevice> GetDevice()
+        {
+            if (System == null || DeviceId == null)
+            {
+                return Task.FromResult<ISerDevice>(null);
+            }
+            lock (System.Devices)
+            {
+                var device = System.Devices.FirstOrDefault(d => d.Id == DeviceId);
+                if (device != null)
+                {
+                    device.System = System;
+                }
+                return Task.FromResult<ISerDevice>(device);
+            }
+        }
         public Task<ISerMember> GetMember() => Task.FromResult<ISerMember>(null);
         public Task<ISerPtzController> GetPtzControllerFromCache() => Task.FromResult(GetPtzController());
         public Task<ISerPtzController> GetPtzControllerFromServer() => Task.FromResult(GetPtzController());

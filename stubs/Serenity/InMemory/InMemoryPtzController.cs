@@ -47,7 +47,6 @@ namespace Dranetia.Serenity.InMemory
         public int? Focus { get => _state.Focus; private set => _state.Focus = value; }
         public int? Iris { get => _state.Iris; private set => _state.Iris = value; }
         public bool IsMoving { get; private set; }
-        public SerOpteraPtzPoint LastLinkedPtzPoint { get; private set; }
 
         public ILimits Limits => _record.PtzLimits;
         public ISerLimit PresetIndexRange => _record.PresetIndexRange;
@@ -145,9 +144,11 @@ namespace Dranetia.Serenity.InMemory
 
         public Task<ISerUser> GetPtzUser() => Task.FromResult<ISerUser>(User);
 
+        /// <summary>
+        /// The stand-in steers no linked camera.
+        /// </summary>
         public void SendLinkedPtzPoint(SerOpteraPtzPoint point)
         {
-            LastLinkedPtzPoint = point;
         }
 
         private void CheckNotLockedByOther()

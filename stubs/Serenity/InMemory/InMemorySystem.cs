@@ -104,7 +104,12 @@ namespace Dranetia.Serenity.InMemory
 
         public Task<IEnumerable<ISerDataSource>> GetDataSourcesByIdsAsync(IEnumerable<string> ids, Func<PageData<ISerDataSource>, bool> pageCallback = null)
         {
-            return Task.FromResult(Enumerable.Empty<ISerDataSource>());
+            var wanted = new HashSet<string>(ids ?? Enumerable.Empty<string>());
+            lock (_data.DataSources)
+            {
+                return Task.FromResult<IEnumerable<ISerDataSource>>(_data.DataSources.Where(d => wanted.Contains(d.ID))
+                    .Select(d => (ISerDataSource)new InMemoryDataSource(d, _data) { User = _user }).ToList());
+            }
         }
 
         public Task<IList<ISerDevice>> GetDevicesAsync(string deviceID = null, DeviceType? typeFilter = null, DeviceEmbedOptions embedOptions = DeviceEmbedOptions.None,
@@ -356,7 +361,9 @@ namespace Dranetia.Serenity.InMemory
         /// or of an unknown data source, when no recording is covered, when too large, or without the password the
         /// system forces.
         /// </summary>
-        public Task<AddExportResultType> AddExport(ISerNewExport serNewExport)
+        public Task<AddExportResultType> AddExport(ISerNewExport serNewExport) => AddExport(serNewExport, null);
+
+        private Task<AddExportResultType> AddExport(ISerNewExport serNewExport, string exportPath)
         {
             var clips = serNewExport?.Export_Clips;
             if (string.IsNullOrWhiteSpace(serNewExport?.Name) || clips == null || clips.Count == 0
@@ -376,6 +383,7 @@ namespace Dranetia.Serenity.InMemory
                 {
                     SystemId = ID,
                     Name = serNewExport.Name,
+                    ExportPath = exportPath,
                     Owner = _user.Name,
                     Initiated = DateTime.UtcNow,
                     Size = size,
@@ -428,7 +436,21 @@ namespace Dranetia.Serenity.InMemory
             return (int)Math.Min(int.MaxValue, Math.Round(seconds * EXPORT_KB_PER_SECOND));
         }
 
-        public Task<AddExportResultType> AddExport(ISerNewExportTo serNewExportTo) => Task.FromResult(AddExportResultType.FailedToCreateExport);
+        /// <summary>
+        /// Keeps a new export as above, written to the other location.
+        /// </summary>
+        public Task<AddExportResultType> AddExport(ISerNewExportTo serNewExportTo)
+        {
+            var serNewExport = new SerNewExport
+            {
+                SystemId = ID,
+                Name = serNewExportTo?.Name,
+                Format = serNewExportTo?.Format,
+                Protect = serNewExportTo?.Protect,
+                Export_Clips = serNewExportTo?.ExportClips
+            };
+            return AddExport(serNewExport, serNewExportTo?.AlternateLocation?.Path);
+        }
 
         /// <summary>
         /// Adds a device; only an administrator may, and its id must be new.

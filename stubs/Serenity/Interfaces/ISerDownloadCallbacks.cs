@@ -3,5 +3,8 @@ namespace Dranetia.Serenity.Interfaces
 {
     public interface ISerDownloadCallbacks
     {
+        System.Action<long> ProgressChanged { get; }
+        System.Action<bool, string> Completed { get; }
+        System.Threading.CancellationTokenSource Cancellation { get; }
     }
 }

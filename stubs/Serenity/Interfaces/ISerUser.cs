@@ -7,10 +7,7 @@ namespace Dranetia.Serenity.Interfaces
 {
     public interface ISerUser : Dranetia.Phoenix.Interfaces.User.IEmployeeInfo
     {
-        string Name { get; }
         string UPN { get; }
-        string FirstName { get; }
-        string LastName { get; }
         string FriendlyName { get; }
         string Domain { get; }
         bool IsDomainLocal { get; }

@@ -3,9 +3,6 @@ namespace Dranetia.Serenity.Interfaces
 {
     public interface ISerUserInfo : Dranetia.Phoenix.Interfaces.User.IEmployeeInfo
     {
-        string Name { get; }
-        string FirstName { get; }
-        string LastName { get; }
         string SystemId { get; }
     }
 }

@@ -15,8 +15,6 @@ namespace Dranetia.Serenity.Resources
         public static class EventKeys
         {
             public const string ACCESS_POINT_ID = "access_point_id";
-            public const string ALARM_INPUT_ID = "alarm_input_id";
-            public const string DATA_SOURCE_ID = "data_source_id";
         }
     }
 }

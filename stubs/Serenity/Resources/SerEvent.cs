@@ -72,7 +72,15 @@ namespace Dranetia.Serenity.Resources
             return Task.FromResult<ISerSituation>(System?.Situations.FirstOrDefault(s => s.SituationType == Situation_Type));
         }
 
-        public Task<ISerDevice> GetSourceDeviceAsync() => Task.FromResult<ISerDevice>(null);
+        public Task<ISerDevice> GetSourceDeviceAsync()
+        {
+            var device = System?.Devices.FirstOrDefault(d => d.Id == Source_Device_ID);
+            if (device != null)
+            {
+                device.System = System;
+            }
+            return Task.FromResult<ISerDevice>(device);
+        }
 
         public Task<string> GetFriendlySourceNameAsync()
         {
@@ -80,11 +88,19 @@ namespace Dranetia.Serenity.Resources
             return Task.FromResult(dataSource?.Name ?? Source_User_Name ?? Source_Device_ID);
         }
 
-        public Task<ISerAccessPoint> GetAccessPointFromProperties() => Task.FromResult<ISerAccessPoint>(null);
+        public Task<ISerAccessPoint> GetAccessPointFromProperties()
+        {
+            var id = GetAccessPointIdFromProperties();
+            return Task.FromResult<ISerAccessPoint>(System?.AccessPoints.FirstOrDefault(a => a.ID == id));
+        }
 
         public string GetAccessPointIdFromProperties() => SerEventExtensions.GetString(this, "access_point_id");
 
-        public Task<ISerAlarmInput> GetAlarmInputFromProperties() => Task.FromResult<ISerAlarmInput>(null);
+        public Task<ISerAlarmInput> GetAlarmInputFromProperties()
+        {
+            var id = GetAlarmInputIdFromProperties();
+            return Task.FromResult<ISerAlarmInput>(System?.AlarmInputs.FirstOrDefault(a => a.ID == id));
+        }
 
         public string GetAlarmInputIdFromProperties() => SerEventExtensions.GetString(this, "alarm_input_id");
 

@@ -1,9 +1,12 @@
 // Stand-in for the video management server's client SDK (Dranetia.Serenity): an export kept by the in-memory system.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
+using System.Text;
 using System.Threading.Tasks;
 using Dranetia.Serenity.Interfaces;
+using Newtonsoft.Json;
 
 namespace Dranetia.Serenity.Resources
 {
@@ -98,10 +101,31 @@ namespace Dranetia.Serenity.Resources
         }
 
         /// <summary>
-        /// The stand-in packs no video, so there is nothing to download.
+        /// The stand-in packs no video: the file downloaded holds the export's clips (JSON); the bytes written are
+        /// reported, then the end (cancelled, or the error's message).
         /// </summary>
         public void DownloadExportAsync(string filePath, ISerDownloadCallbacks callbacks)
         {
+            Task.Run(() =>
+            {
+                if (callbacks?.Cancellation?.IsCancellationRequested == true)
+                {
+                    callbacks.Completed?.Invoke(true, null);
+                    return;
+                }
+                var bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(ExportClips));
+                try
+                {
+                    File.WriteAllBytes(filePath, bytes);
+                }
+                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is ArgumentException)
+                {
+                    callbacks?.Completed?.Invoke(false, e.Message);
+                    return;
+                }
+                callbacks?.ProgressChanged?.Invoke(bytes.Length);
+                callbacks?.Completed?.Invoke(false, null);
+            });
         }
     }
 }

@@ -4,14 +4,10 @@ namespace Dranetia.Serenity.Utils
     public static class SerenityApplicationSettings
     {
         public static bool IsInitialized { get; private set; }
-        public static bool RetryFailedRequests { get; private set; }
-        public static bool ReportConnectionErrors { get; private set; }
         public static bool UseDeprecatedPtzClient { get; private set; }
 
         public static void Initialize(bool retryFailedRequests, bool reportConnectionErrors, bool useDeprecatedPtzClient)
         {
-            RetryFailedRequests = retryFailedRequests;
-            ReportConnectionErrors = reportConnectionErrors;
             UseDeprecatedPtzClient = useDeprecatedPtzClient;
             IsInitialized = true;
         }

@@ -5,22 +5,17 @@ namespace Teigha.Core
     {
         private static readonly OdRxDynamicLinker Linker = new OdRxDynamicLinker();
 
-        internal static string ActivationUserInfo { get; private set; }
-        internal static bool IsGsInitialized { get; private set; }
-
         public static OdRxDynamicLinker odrxDynamicLinker() => Linker;
 
         /// <summary>
-        /// Records the activation; odInitialize checks it.
+        /// The stand-in takes no activation: odInitialize refuses whatever is given here.
         /// </summary>
         public static void odActivate(string userInfo, string userSignature)
         {
-            ActivationUserInfo = userInfo;
         }
 
         public static void odgsInitialize()
         {
-            IsGsInitialized = true;
         }
     }
 }

@@ -37,15 +37,6 @@ namespace Teigha.Core
             _max = new OdGePoint3d(Math.Max(_max.x, p.x), Math.Max(_max.y, p.y), Math.Max(_max.z, p.z));
         }
 
-        public void addExt(OdGeExtents3d other)
-        {
-            if (other.isValidExtents())
-            {
-                addPoint(other._min);
-                addPoint(other._max);
-            }
-        }
-
         public OdGePoint3d minPoint() => _min == null ? new OdGePoint3d() : new OdGePoint3d(_min.x, _min.y, _min.z);
 
         public OdGePoint3d maxPoint() => _max == null ? new OdGePoint3d() : new OdGePoint3d(_max.x, _max.y, _max.z);

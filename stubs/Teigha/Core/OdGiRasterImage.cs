@@ -11,9 +11,5 @@ namespace Teigha.Core
 
         internal int Width { get; }
         internal int Height { get; }
-
-        public uint pixelWidth() => (uint)Width;
-
-        public uint pixelHeight() => (uint)Height;
     }
 }

@@ -11,18 +11,18 @@ namespace Teigha.Core
         private int _height = 300;
 
         public uint BackgroundColor { get; private set; }
-        public uint[] LogicalPalette { get; private set; }
-        public object UserGiContext { get; private set; }
-        public bool IsInvalid { get; private set; } = true;
-        public int UpdateCount { get; private set; }
 
         public OdRxDictionary properties() => _properties;
 
         public void setBackgroundColor(uint color) => BackgroundColor = color;
 
-        public void setLogicalPalette(uint[] palette, int numColors) => LogicalPalette = palette;
+        public void setLogicalPalette(uint[] palette, int numColors)
+        {
+        }
 
-        public void setUserGiContext(object context) => UserGiContext = context;
+        public void setUserGiContext(object context)
+        {
+        }
 
         public int numViews() => _views.Count;
 
@@ -35,7 +35,9 @@ namespace Teigha.Core
             return view;
         }
 
-        public void invalidate() => IsInvalid = true;
+        public void invalidate()
+        {
+        }
 
         public bool isValid() => true;
 
@@ -51,12 +53,10 @@ namespace Teigha.Core
         }
 
         /// <summary>
-        /// Nothing is drawn; the update only clears the invalid flag.
+        /// Nothing is drawn.
         /// </summary>
         public void update(OdGsDCRect rect)
         {
-            UpdateCount++;
-            IsInvalid = false;
         }
     }
 }

@@ -39,10 +39,6 @@ namespace Teigha.Core
             _fieldHeight /= zoomFactor;
         }
 
-        public double fieldWidth() => _fieldWidth;
-
-        public double fieldHeight() => _fieldHeight;
-
         /// <summary>
         /// Shows the world box, keeping the device's aspect ratio.
         /// </summary>

@@ -8,7 +8,6 @@ namespace Teigha.TD
         private string _tag;
 
         public string Prompt { get; private set; }
-        public bool Invisible { get; private set; }
 
         public static OdDbAttributeDefinition createObject() => new OdDbAttributeDefinition();
 
@@ -18,6 +17,8 @@ namespace Teigha.TD
 
         public void setPrompt(string prompt) => Prompt = prompt;
 
-        public void setInvisible(bool invisible) => Invisible = invisible;
+        public void setInvisible(bool invisible)
+        {
+        }
     }
 }

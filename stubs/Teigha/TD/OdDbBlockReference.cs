@@ -22,8 +22,6 @@ namespace Teigha.TD
 
         public void setScaleFactors(OdGeScale3d scale) => _scale = new OdGeScale3d(scale.sx, scale.sy, scale.sz);
 
-        public OdGeScale3d scaleFactors() => new OdGeScale3d(_scale.sx, _scale.sy, _scale.sz);
-
         public void setRotation(double radians) => _rotation = radians;
 
         public double rotation() => _rotation;

@@ -10,7 +10,6 @@ namespace Teigha.TD
     public class OdDbDatabase : OdRxObject
     {
         private const string MODEL_SPACE = "*Model_Space";
-        private string _currentLayout = "Model";
 
         internal OdDbDatabase()
         {
@@ -61,7 +60,6 @@ namespace Teigha.TD
                 throw new OdError($"eKeyNotFound: layout {layoutName}");
             }
 
-            _currentLayout = layoutName;
             return getModelSpaceId();
         }
 

@@ -4,7 +4,6 @@ namespace Teigha.TD
     public class OdDbLayerTableRecord : OdDbSymbolTableRecord
     {
         public OdCmColor Color { get; private set; } = new OdCmColor();
-        public bool IsOff { get; private set; }
         public bool IsFrozen { get; private set; }
 
         public static OdDbLayerTableRecord createObject() => new OdDbLayerTableRecord();
@@ -15,7 +14,9 @@ namespace Teigha.TD
             Color.setRGB(color.Red, color.Green, color.Blue);
         }
 
-        public void setIsOff(bool isOff) => IsOff = isOff;
+        public void setIsOff(bool isOff)
+        {
+        }
 
         public void setIsFrozen(bool isFrozen) => IsFrozen = isFrozen;
     }

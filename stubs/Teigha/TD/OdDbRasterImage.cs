@@ -16,7 +16,6 @@ namespace Teigha.TD
         private OdGePoint3d _origin = new OdGePoint3d();
         private OdGeVector3d _u = new OdGeVector3d(1, 0, 0);
         private OdGeVector3d _v = new OdGeVector3d(0, 1, 0);
-        private ImageDisplayOpt _options;
 
         public OdDbObjectId ImageDefId { get; private set; }
 
@@ -34,10 +33,7 @@ namespace Teigha.TD
 
         public void setDisplayOpt(ImageDisplayOpt option, bool value)
         {
-            _options = value ? _options | option : _options & ~option;
         }
-
-        public bool isSetDisplayOpt(ImageDisplayOpt option) => (_options & option) == option;
 
         public override void geomExtentsBestFit(OdGeExtents3d extents)
         {

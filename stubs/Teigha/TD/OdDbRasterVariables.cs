@@ -13,12 +13,11 @@ namespace Teigha.TD
             kImageFrameBelow = 2
         }
 
-        private FrameSettings _imageFrame = FrameSettings.kImageFrameAbove;
-
         public static OdDbRasterVariables openRasterVariables(OdDbDatabase db, OpenMode openMode) => db.RasterVariables;
 
-        public void setImageFrame(FrameSettings value) => _imageFrame = value;
+        public void setImageFrame(FrameSettings value)
+        {
+        }
 
-        public FrameSettings imageFrame() => _imageFrame;
     }
 }

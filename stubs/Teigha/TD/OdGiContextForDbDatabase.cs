@@ -5,12 +5,13 @@ namespace Teigha.TD
 {
     public class OdGiContextForDbDatabase : OdRxObject
     {
-        public bool IsGsModelEnabled { get; private set; }
         public OdDbDatabase Database { get; private set; }
 
         public static OdGiContextForDbDatabase createObject() => new OdGiContextForDbDatabase();
 
-        public void enableGsModel(bool enable) => IsGsModelEnabled = enable;
+        public void enableGsModel(bool enable)
+        {
+        }
 
         public void setDatabase(OdDbDatabase db) => Database = db;
 

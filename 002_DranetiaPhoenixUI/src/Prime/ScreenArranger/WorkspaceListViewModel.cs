@@ -25,15 +25,13 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
 {
     /// <summary>
     /// View model for the saved-workspace list: a sorted, filtered view over the workspace
-    /// manager's workspace definitions (by name and by owner category, like the tab list), from
-    /// which a workspace is launched or edited. Filter changes are written back to the workspace
-    /// manager so they survive a reload.
+    /// manager's workspace definitions (by name and by owner category, like the tab list). Filter
+    /// changes are written back to the workspace manager so they survive a reload.
     /// </summary>
     public class WorkspaceListViewModel : SeViewModelBase, IMissionControlRefresh
     {
         private readonly TabWorkspaceHelper _tabWorkspaceHelper = new TabWorkspaceHelper();
         private readonly IWorkspaceManager _workspaceManager;
-        private readonly IGlobalWindowManager _globalWindowManager;
         private readonly ISecurityManager _securityManager;
         private readonly ILoginManager _loginManager;
         private readonly IMessenger _messenger;
@@ -41,11 +39,9 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
         private ListCollectionView _savedWorkspacesView;
         private WorkspaceDefinitionModel _selectedWorkspace;
         private bool _deferRefresh;
-        private bool _isFiltering;
         private string _filterText;
         private int _selectedCategoryIndex;
         private string _loadingText;
-        private List<string> _categories;
 
         /// <summary>
         /// Toggle preservation of filter data.
@@ -61,7 +57,6 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
             IMessenger messenger)
         {
             _workspaceManager = workspaceManager;
-            _globalWindowManager = globalWindowManager;
             _securityManager = securityManager;
             _loginManager = loginManager;
             _messenger = messenger;
@@ -70,21 +65,10 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
             _messenger.Register<NewWorkspaceSavedMessage>(this, NewWorkspaceSavedMessageReceived);
             _messenger.Register<UserLogoffMessage>(this, UserLogoffMessageReceived);
 
-            ClearFilterCommand = new RelayCommand(ClearAllFilters, CanExecuteClearFilterCommand);
-            LaunchWorkspaceCommand = new RelayCommand<WorkspaceDefinitionModel>(ExecuteLaunchWorkspaceCommand);
-            EditCommand = new RelayCommand(ExecuteEditCommand, CanExecuteEditCommand);
             RefreshCommand = new AsyncDelegateCommand(ExecuteRefreshCommand, CanExecuteRefreshCommand);
 
-            Categories = _tabWorkspaceHelper.GetCategories(MultiSite);
             _selectedCategoryIndex = DefaultCategoryIndex;
-            UpdateIsFiltering();
         }
-
-        public RelayCommand ClearFilterCommand { get; }
-
-        public RelayCommand<WorkspaceDefinitionModel> LaunchWorkspaceCommand { get; }
-
-        public ICommand EditCommand { get; }
 
         public ICommand RefreshCommand { get; }
 
@@ -99,16 +83,9 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
                     {
                         _workspaceManager.WorkspaceListFilter.FilterText = _filterText;
                     }
-                    UpdateIsFiltering();
                     RefreshWorkspacesView();
                 }
             }
-        }
-
-        public List<string> Categories
-        {
-            get { return _categories; }
-            private set { Set(ref _categories, value); }
         }
 
         public int SelectedCategoryIndex
@@ -122,7 +99,6 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
                     {
                         _workspaceManager.WorkspaceListFilter.CategoryType = _selectedCategoryIndex;
                     }
-                    UpdateIsFiltering();
                     RefreshWorkspacesView();
                 }
             }
@@ -138,18 +114,6 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
         {
             get { return _selectedWorkspace; }
             set { Set(ref _selectedWorkspace, value); }
-        }
-
-        public bool IsFiltering
-        {
-            get { return _isFiltering; }
-            private set
-            {
-                if (Set(ref _isFiltering, value))
-                {
-                    ClearFilterCommand.RaiseCanExecuteChanged();
-                }
-            }
         }
 
         public string LoadingText
@@ -169,7 +133,6 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
             _deferRefresh = true;
             try
             {
-                Categories = _tabWorkspaceHelper.GetCategories(MultiSite);
                 if (PersistFilterData && _workspaceManager.WorkspaceListFilter != null)
                 {
                     FilterText = _workspaceManager.WorkspaceListFilter.FilterText;
@@ -216,7 +179,6 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
             {
                 SelectedWorkspace = view.Cast<WorkspaceDefinitionModel>().FirstOrDefault(w => w.Id == preSelected.Id);
             }
-            UpdateIsFiltering();
         }
 
         private bool FilterPredicate(object item)
@@ -254,54 +216,6 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
             {
                 SelectedWorkspace = preSelected;
             }
-        }
-
-        private void UpdateIsFiltering()
-        {
-            IsFiltering = FilterText.HasValue() ||
-                          (Categories != null && Categories.Count > 0 && SelectedCategoryIndex != DefaultCategoryIndex);
-        }
-
-        private bool CanExecuteClearFilterCommand()
-        {
-            return IsFiltering;
-        }
-
-        private void ClearAllFilters()
-        {
-            _deferRefresh = true;
-            try
-            {
-                FilterText = null;
-                SelectedCategoryIndex = DefaultCategoryIndex;
-            }
-            finally
-            {
-                _deferRefresh = false;
-                RefreshWorkspacesView();
-            }
-        }
-
-        private void ExecuteLaunchWorkspaceCommand(WorkspaceDefinitionModel workspace)
-        {
-            workspace = workspace ?? SelectedWorkspace;
-            if (workspace?.SerWorkspace == null)
-            {
-                return;
-            }
-
-            _workspaceManager.LoadWorkspace(workspace.SerWorkspace).RunAsync();
-            _messenger.Send(new ItemLaunchedMessage(workspace, this));
-        }
-
-        private bool CanExecuteEditCommand()
-        {
-            return SelectedWorkspace?.HasSaveWorkspacePermission ?? false;
-        }
-
-        private void ExecuteEditCommand()
-        {
-            _globalWindowManager.ShowWorkspaceEditWindow(SelectedWorkspace);
         }
 
         private bool CanExecuteRefreshCommand()

@@ -23,19 +23,13 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
     /// </summary>
     public abstract class ApplicationLifecycle : IApplicationLifecycle
     {
-        protected readonly ILoginManager _loginManager;
         protected readonly ITucsonManager _tucsonManager;
         protected readonly IShutdownManager _shutdownManager;
         protected readonly ExportManager _exportManager;
         protected readonly WindowManagerStateInfo _stateInfo;
-        protected readonly IWindowComponent _windowComponent;
         protected readonly IConfirmationDialogComponent _shutdownConfirmationDialogComponent;
         protected readonly Lazy<IWorkspaceManager> _workspaceManager;
         protected readonly IUnityContainer _container;
-        protected readonly IServiceClientFactory<IMaintenanceService> _maintenanceService;
-        protected readonly Lazy<IGlobalWindowManager> _globalWindowManagerProvider;
-        protected readonly IMessenger _messenger;
-        protected readonly IModalDialogService _modalDialogService;
 
         protected ApplicationLifecycle(ILoginManager loginManager,
             ITucsonManager tucsonManager,
@@ -51,19 +45,13 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
             IMessenger messenger,
             IModalDialogService modalDialogService)
         {
-            _loginManager = loginManager;
             _tucsonManager = tucsonManager;
             _shutdownManager = shutdownManager;
             _exportManager = exportManager;
             _stateInfo = stateInfo;
-            _windowComponent = windowComponent;
             _shutdownConfirmationDialogComponent = shutdownConfirmationDialogComponent;
             _workspaceManager = workspaceManager;
             _container = container;
-            _maintenanceService = maintenanceService;
-            _globalWindowManagerProvider = globalWindowManagerProvider;
-            _messenger = messenger;
-            _modalDialogService = modalDialogService;
         }
 
         public void CancelAllDownloadingExports()

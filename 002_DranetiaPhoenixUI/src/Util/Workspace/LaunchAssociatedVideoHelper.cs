@@ -16,16 +16,10 @@ namespace Dranetia.Phoenix.UI.Util.Workspace
     public class LaunchAssociatedVideoHelper
     {
         private readonly IWorkspaceManager _workspaceManager;
-        private readonly IWindowComponent _windowComponent;
-        private readonly ITabLayoutManager _tabLayoutManager;
-        private readonly INavigationManager _navigationManager;
 
         public LaunchAssociatedVideoHelper(IWorkspaceManager workspaceManager, IWindowComponent windowComponent, ITabLayoutManager tabLayoutManager, INavigationManager navigationManager)
         {
             _workspaceManager = workspaceManager;
-            _windowComponent = windowComponent;
-            _tabLayoutManager = tabLayoutManager;
-            _navigationManager = navigationManager;
         }
 
         public IDictionary<string, ITabWindow> TabWindows { get; } = new Dictionary<string, ITabWindow>();

@@ -29,8 +29,6 @@ namespace Esri.ArcGISRuntime.UI.Controls
         /// </summary>
         public double UnitsPerPixel { get; private set; }
 
-        public double MapScale => UnitsPerPixel / DEGREES_PER_PIXEL_AT_SCALE_1;
-
         public Task<bool> SetViewpointCenterAsync(MapPoint center, double scale)
         {
             ViewpointCenter = center;

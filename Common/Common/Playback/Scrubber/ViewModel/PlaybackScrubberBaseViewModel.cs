@@ -49,7 +49,6 @@ namespace Dranetia.Phoenix.Common.Playback.Scrubber.ViewModel
         /// </summary>
         public PlaybackScrubberBaseViewModel(IDispatcher dispatcher, IUserPreferencesProvider userPreferencesProvider, bool isLiveTimerEnabled)
         {
-            UiDispatcher = dispatcher;
             Dispatcher = Dispatcher.CurrentDispatcher;
             _feedbackHelper = new FeedbackHelper(this, userPreferencesProvider);
             if (isLiveTimerEnabled)
@@ -57,13 +56,6 @@ namespace Dranetia.Phoenix.Common.Playback.Scrubber.ViewModel
                 _liveTimer = new DispatcherTimer(TimeSpan.FromSeconds(1), DispatcherPriority.Background, (s, e) => LiveTime = DateTime.UtcNow, Dispatcher);
             }
         }
-
-        protected IDispatcher UiDispatcher { get; }
-
-        /// <summary>
-        /// The view the scrubber is shown in, from Setup.
-        /// </summary>
-        protected DependencyObject AssociatedView { get; private set; }
 
         public bool IsLive
         {
@@ -363,7 +355,6 @@ namespace Dranetia.Phoenix.Common.Playback.Scrubber.ViewModel
         /// </summary>
         public virtual void Setup(DependencyObject associatedView)
         {
-            AssociatedView = associatedView;
             IsViewModelActive = true;
             _liveTimer?.Start();
         }
