@@ -1,3 +1,4 @@
+// Stand-in for the video engine's decoder factory: keeps the decoders the monitors are connected to and reaches no decoder device.
 using System;
 using System.Collections.Generic;
 using System.Linq;

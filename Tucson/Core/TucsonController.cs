@@ -131,12 +131,20 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
         }
 
         /// <summary>
-        /// Moves the video to the monitor's element; the video counts as added once that element exists.
+        /// Moves the video to the monitor's element; the video counts as added, and is out, once that element
+        /// exists.
         /// </summary>
         public void SwitchElement(ElementCreationMonitor elementCreationMonitor)
         {
             ElementCreationMonitor = elementCreationMonitor;
-            elementCreationMonitor?.ElementCreated.ContinueWith(t => _videoAdded.TrySetResult(true), TaskContinuationOptions.OnlyOnRanToCompletion);
+            elementCreationMonitor?.ElementCreated.ContinueWith(t =>
+            {
+                _videoAdded.TrySetResult(true);
+                if (!IsDisposed)
+                {
+                    Receiver?.OnOut();
+                }
+            }, TaskContinuationOptions.OnlyOnRanToCompletion);
         }
 
         public Task Stop()

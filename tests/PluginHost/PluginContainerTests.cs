@@ -24,26 +24,22 @@ namespace Dranetia.Phoenix.Tests.PluginHost
 {
     /// <summary>
     /// The host and a real plugin container process talking gRPC on the loopback address, with the
-    /// event viewer plugin in the container's Plugins folder.
+    /// plugins in the Plugins folder where the client's build lays them beside the container.
     /// </summary>
     public class PluginContainerTests
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(60);
         private readonly ConsoleLogger _logger = new ConsoleLogger();
 
-        public PluginContainerTests()
-        {
-            // The container discovers what lies in the Plugins folder beside its program.
-            string baseDir = Path.GetDirectoryName(typeof(CorePlugin).Assembly.Location);
-            string plugins = Path.Combine(baseDir, "Plugins");
-            Directory.CreateDirectory(plugins);
-            string eventViewer = typeof(EventViewerPlugin).Assembly.Location;
-            File.Copy(eventViewer, Path.Combine(plugins, Path.GetFileName(eventViewer)), true);
-        }
-
         [Fact]
         public async Task DiscoveryStartsAContainerThatReportsThePluginsItCanCreate()
         {
+            // The client's build puts the plugins and their files into the Plugins folder beside the container.
+            string plugins = Path.Combine(Path.GetDirectoryName(typeof(CorePlugin).Assembly.Location), "Plugins");
+            Assert.True(File.Exists(Path.Combine(plugins, Path.GetFileName(typeof(EventViewerPlugin).Assembly.Location))));
+            Assert.True(File.Exists(Path.Combine(plugins, Path.GetFileName(typeof(MugshotPlugin.Plugin).Assembly.Location))));
+            Assert.True(File.Exists(Path.Combine(plugins, "ImageNotAvailable.jpg")));
+
             // Discovery reads each plugin's name from an instance; a runtime without WPF (Mono)
             // cannot create one, and the container then reports none.
             bool canCreate;
@@ -63,6 +59,7 @@ namespace Dranetia.Phoenix.Tests.PluginHost
 
                 var eventViewer = discovered.Where(p => p.StartupInfo.MainClass == typeof(EventViewerPlugin).FullName).ToList();
                 Assert.Equal(canCreate ? 1 : 0, eventViewer.Count);
+                Assert.Equal(canCreate, discovered.Any(p => p.StartupInfo.MainClass == typeof(MugshotPlugin.Plugin).FullName));
                 if (canCreate)
                 {
                     Assert.Equal("Event Viewer", eventViewer[0].Name);

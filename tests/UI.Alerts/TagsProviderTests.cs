@@ -3,9 +3,9 @@ using System.Threading.Tasks;
 using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Tags;
-using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Transport;
 using Dranetia.Serenity.Utils;
+using NSubstitute;
 using Xunit;
 
 namespace Dranetia.Phoenix.Tests.UI.Alerts
@@ -16,25 +16,20 @@ namespace Dranetia.Phoenix.Tests.UI.Alerts
     /// </summary>
     public class TagsProviderTests
     {
-        private sealed class SignedInSession : ISecurityManager
-        {
-            public ISerSystem SerSystem { get; set; }
-            public ISerRepository Repository { get; set; }
-            public ISerUser SerUser { get; set; }
-            public System.Security.Cryptography.X509Certificates.X509Certificate ServerCertificate { get; set; }
-        }
-
         private static async Task<ISecurityManager> SignIn(string user, string password)
         {
-            var session = new SignedInSession { Repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory())) };
-            session.SerSystem = await session.Repository.ConnectionStore.AddConnection(
+            var repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
+            var system = await repository.ConnectionStore.AddConnection(
                 new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = user, Password = password }, false);
-            Assert.NotNull(session.SerSystem);
+            Assert.NotNull(system);
+            var session = Substitute.For<ISecurityManager>();
+            session.Repository.Returns(repository);
+            session.SerSystem.Returns(system);
             return session;
         }
 
         [Fact]
-        public async Task GetTags_GivesTheOwnerTheirPrivateTagsByName()
+        public async Task GetTags_GivesTheOwnerTheirPrivateTags_AndHidesThemFromAnotherUser()
         {
             var tags = (await new TagsProvider().GetTags(await SignIn("admin", "admin123"))).ToList();
 
@@ -45,14 +40,8 @@ namespace Dranetia.Phoenix.Tests.UI.Alerts
             Assert.False(entrances.IsOwnedByAnotherUser);
             Assert.False(entrances.IsFolderTag);
             Assert.True(tags[0].IsFolderTag);
-        }
 
-        [Fact]
-        public async Task GetTags_HidesAnotherUsersPrivateTags()
-        {
-            var tags = await new TagsProvider().GetTags(await SignIn("operator", "operator123"));
-
-            Assert.Empty(tags);
+            Assert.Empty(await new TagsProvider().GetTags(await SignIn("operator", "operator123")));
         }
 
         [Fact]

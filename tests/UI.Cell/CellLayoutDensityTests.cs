@@ -3,7 +3,6 @@ using System.Linq;
 using Dranetia.Phoenix.UI.Cell;
 using Dranetia.Phoenix.UI.Util;
 using Dranetia.Phoenix.UI.ViewModel;
-using Dranetia.Serenity.Resources.Custom;
 using Xunit;
 
 namespace Dranetia.Phoenix.Tests.UI.Cell
@@ -22,14 +21,11 @@ namespace Dranetia.Phoenix.Tests.UI.Cell
             Assert.NotEmpty(layouts.AllLayouts);
             Assert.All(layouts.AllLayouts, layout =>
             {
-                Assert.False(layout.IsHighDensityLayout(), layout.ID);
-                Assert.False(layout.IsSuperHighDensityLayout(), layout.ID);
+                bool densest = layout.ID.Contains("10x10") || layout.ID.Contains("13x13");
+                Assert.Equal(densest, layout.IsSuperHighDensityLayout());
+                Assert.Equal(densest, layout.IsHighDensityLayout());
             });
-
-            var tenByTen = new SerCellGridDefinition { ID = "Layout_10x10x01" };
-            Assert.True(tenByTen.IsSuperHighDensityLayout());
-            Assert.True(tenByTen.IsHighDensityLayout());
-            Assert.False(new SerCellGridDefinition { ID = "Layout_7x7x00" }.IsHighDensityLayout());
+            Assert.Contains(layouts.AllLayouts, layout => layout.IsSuperHighDensityLayout());
         }
     }
 }

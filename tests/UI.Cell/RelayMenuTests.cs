@@ -1,68 +1,61 @@
 using System.Linq;
 using System.Threading.Tasks;
-using Dranetia.Phoenix.Common.Collections;
+using Dranetia.Phoenix.Common.Model;
+using Dranetia.Phoenix.Common.Resources;
+using Dranetia.Phoenix.Common.Threading;
+using Dranetia.Phoenix.Shared.Util;
+using Dranetia.Phoenix.Tests.Maps;
+using Dranetia.Phoenix.UI.Cell;
+using Dranetia.Phoenix.UI.Cell.Analytics;
 using Dranetia.Phoenix.UI.Cell.CellContextMenu;
 using Dranetia.Phoenix.UI.Cell.CellContextMenu.Interfaces;
-using Dranetia.Serenity.Interfaces;
+using Dranetia.Phoenix.UI.Cell.Helpers;
+using Dranetia.Phoenix.UI.Cell.Ptz;
+using Dranetia.Phoenix.UI.Util;
+using Dranetia.Serenity.Resources;
+using Dranetia.Serenity.Transport;
+using Dranetia.Serenity.Utils;
+using NSubstitute;
 using Xunit;
 
 namespace Dranetia.Phoenix.Tests.UI.Cell
 {
     /// <summary>
-    /// Relays from a cell's context menu: the entries of a camera's relays are ordered the way the cell's menu orders
-    /// them, by relay name in natural order (then by relay id), each relay's activate and deactivate entries together.
+    /// Relays from a cell's context menu: the relays of the in-memory system's camera "Main Entrance" (ds-2, device
+    /// dev-2: "Gate", "Door 10", "Door 2"), fetched as the cell fetches them, are listed the way the cell's menu orders
+    /// them, by relay name in natural order, each relay's activate and deactivate entries together, and an entry
+    /// switches its relay. The menu's view model holds WPF commands and a data source hands out WPF images, which Mono
+    /// cannot load, so this runs where WPF is installed.
     /// </summary>
     public class RelayMenuTests
     {
-        private sealed class Relay : ISerRelayOutput
+        [WpfFact]
+        public async Task RelayEntriesAreOrderedByNameInNaturalOrderAndSwitchTheirRelay()
         {
-            public Relay(string id, string name)
-            {
-                Id = id;
-                Name = name;
-            }
+            var repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
+            var system = await repository.ConnectionStore.AddConnection(
+                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, false);
+            var camera = await repository.DataSources.GetDataSourceAsync("ds-2", false);
+            var cell = Substitute.For<IHaveAuxAndRelays>();
+            cell.Get().Returns(_ => new AuxAndRelayCommandRequest().Send(camera));
+            var menu = new CellContextMenuViewModel(Substitute.For<ISendToHelper>(), new SecurityManager(repository) { SerSystem = system },
+                Substitute.For<IDispatcher>(), Substitute.For<ICanPtz>(), Substitute.For<IGlobalWindowManager>(), Substitute.For<IWorkspaceManager>(),
+                Substitute.For<ICellPlaybackHelper>(), Substitute.For<IDranetiaToolsManager>(), cell, Substitute.For<ICellAdvancedAnalyticsSupport>());
+            menu.Initialize(camera, Substitute.For<ICellContextMenuHelper>());
 
-            public string Id { get; }
+            await menu.BuildContextMenu();
 
-            public string Name { get; }
+            var relayMenu = menu.MenuItems.Single(m => m.MenuItemGroup == MenuItemGroup.Relay && m.HasChildren);
+            var entries = relayMenu.GetSubMenuItem().OfType<RelayMenuItemModel>().ToList();
+            Assert.Equal(new[] { "Door 2", "Door 2", "Door 10", "Door 10", "Gate", "Gate" }, entries.Select(e => e.SortCriteria.Name));
+            Assert.Equal(Enumerable.Repeat(new[] { PhoenixStrings.ActivateRelayText, PhoenixStrings.DeactivateRelayText }, 3).SelectMany(a => a),
+                entries.Select(e => e.SortCriteria.Action));
 
-            public Task<bool> ActivateRelayAsync() => Task.FromResult(true);
-
-            public Task<bool> DeactivateRelayAsync() => Task.FromResult(true);
-        }
-
-        private static RelayMenuItemModel Entry(ISerRelayOutput relay, string action)
-        {
-            return new RelayMenuItemModel($"{action} \"{relay.Name}\"", MenuItemGroup.Relay, null, relay, relay.Name, action);
-        }
-
-        [Fact]
-        public void RelayEntriesAreOrderedByNameInNaturalOrderWithTheirActionsTogether()
-        {
-            var relay10 = new Relay("r-10", "Relay 10");
-            var relay2 = new Relay("r-2", "Relay 2");
-            var gateB = new Relay("b", "Gate");
-            var gateA = new Relay("a", "Gate");
-            var entries = new[]
-            {
-                Entry(relay10, "Deactivate"), Entry(relay10, "Activate"),
-                Entry(gateB, "Activate"), Entry(relay2, "Deactivate"),
-                Entry(gateA, "Activate"), Entry(relay2, "Activate")
-            };
-
-            // As the cell's context menu orders its relay entries.
-            var ordered = entries.OrderBy(r => r, new SortableRelayMenuItemComparer())
-                .ThenBy(r => r.SortCriteria.Action, new StringNaturalComparer())
-                .Select(r => r.Header)
-                .ToList();
-
-            Assert.Equal(new[]
-            {
-                "Activate \"Gate\"", "Activate \"Gate\"",
-                "Activate \"Relay 2\"", "Deactivate \"Relay 2\"",
-                "Activate \"Relay 10\"", "Deactivate \"Relay 10\""
-            }, ordered);
-            Assert.Equal("a", entries.OrderBy(r => r, new SortableRelayMenuItemComparer()).First().CommandParameter.Id);
+            var gate = (SerRelayOutput)entries[4].CommandParameter;
+            entries[4].MenuItemCommand.Execute(gate);
+            Assert.True(gate.Active);
+            entries[5].MenuItemCommand.Execute(gate);
+            Assert.False(gate.Active);
         }
     }
 }

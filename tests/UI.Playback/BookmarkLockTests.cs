@@ -1,7 +1,16 @@
 using System;
+using System.Threading.Tasks;
+using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Extensions;
+using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Resources;
+using Dranetia.Phoenix.Shared.Util;
+using Dranetia.Phoenix.Tests.Maps;
 using Dranetia.Phoenix.UI.Playback.Bookmarks;
+using Dranetia.Phoenix.UI.Playback.Managers;
+using Dranetia.Serenity.Interfaces;
+using Dranetia.Serenity.Transport;
+using Dranetia.Serenity.Utils;
 using Xunit;
 
 namespace Dranetia.Phoenix.Tests.UI.Playback
@@ -52,6 +61,30 @@ namespace Dranetia.Phoenix.Tests.UI.Playback
             Assert.Equal(PhoenixStrings.AddBookmarkInvalidLockStartTimeMessage, BookmarkValidation.ValidateLock(late).ErrorMessage);
             Assert.Equal(PhoenixStrings.AddBookmarkInvalidLockEndTimeMessage, BookmarkValidation.ValidateLock(early).ErrorMessage);
             Assert.Null(BookmarkValidation.ValidateLock(unlocked));
+        }
+
+        /// <summary>
+        /// The in-memory system's unlocked public bookmark "Delivery" (bm-1) is locked through the bookmark manager. A
+        /// bookmark's model holds a WPF image, which Mono cannot load, so this runs where WPF is installed.
+        /// </summary>
+        [WpfFact]
+        public async Task AnUnlockedBookmarkOfTheSystem_IsLockedThroughTheBookmarkManager()
+        {
+            var repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
+            var system = await repository.ConnectionStore.AddConnection(
+                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, false);
+            var bookmark = await system.BookmarkManager.GetBookmarkAsync("bm-1");
+            var model = new BookmarkModel(bookmark, null);
+            model.Lock.IsLocked = true;
+            try
+            {
+                Assert.Equal(SaveBookmarkResultType.Saved, await new BookmarkManager(new SecurityManager(repository) { SerSystem = system }, null, new Messenger()).EditBookmarkAsync(model));
+                Assert.True(bookmark.Lock.Enabled);
+            }
+            finally
+            {
+                bookmark.Lock.Enabled = false;
+            }
         }
     }
 }

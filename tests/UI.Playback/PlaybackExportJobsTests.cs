@@ -178,6 +178,38 @@ namespace Dranetia.Phoenix.Tests.UI.Playback
         }
 
         [Fact]
+        public async Task Export_IsWrittenToItsEnd_AndItsStreamIsThenReady()
+        {
+            var session = await SignIn();
+            var exports = new ExportSerenityManager(session, null, null, new InlineDispatcher());
+            // Four seconds of video (1 MB) take the system a tenth of a second to write.
+            Assert.Equal(AddExportResultType.Success, await exports.SendAddExportRequest(NewExport(session, "Lobby glimpse", RecordedTime, RecordedTime.AddSeconds(4)), false));
+            try
+            {
+                var listed = (await exports.GetExportsAsync()).Single(e => e.Name == "Lobby glimpse");
+                var stream = await listed.Export.GetExportStream();
+                Assert.Equal(ExportStreamStatus.NOT_PREPARED, stream.Status);
+                Assert.True(await stream.PrepareExportStreamAsync());
+
+                for (int poll = 0; poll < 40 && listed.Status != ExportStatus.Successful; poll++)
+                {
+                    await Task.Delay(50);
+                    listed = (await exports.GetExportsAsync()).Single(e => e.Name == "Lobby glimpse");
+                }
+
+                Assert.Equal(ExportStatus.Successful, listed.Status);
+                Assert.Equal(100, listed.PercentComplete);
+                Assert.Equal(TimeSpan.Zero, listed.Remaining);
+                Assert.Equal(listed.Initiated.AddSeconds(0.1), listed.Completed);
+                Assert.Equal(ExportStreamStatus.READY, (await listed.Export.GetExportStream()).Status);
+            }
+            finally
+            {
+                await exports.DeleteExportAsync((await exports.GetExportsAsync()).Single(e => e.Name == "Lobby glimpse").Export);
+            }
+        }
+
+        [Fact]
         public async Task Export_EndingBeforeItStartsOrWithoutClips_IsNotCreated()
         {
             var session = await SignIn();

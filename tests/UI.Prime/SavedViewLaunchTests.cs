@@ -37,8 +37,14 @@ namespace Dranetia.Phoenix.Tests.UI.Prime
             // The wait runs its full timeout; the reply arrives while it runs.
             Task waiting = waiter.WaitForReplies(requestId, recorder);
 
-            waiter.ReceivedReply(requestId, SerLaunchReply.ParseData(
-                "{ 'RequestId': '" + requestId + "', 'Status': 'Accepted', 'Destination': { 'DestinationUuid': 'ws-7', 'MonitorId': 'mon-2' } }"));
+            // The acknowledgement the accepting workstation posts, as SavedViewManager sends it.
+            var sent = new SerNewClientPushAckEvent(new SerLaunchReply
+            {
+                RequestId = requestId.ToString(),
+                Status = LaunchReplyStatus.ACCEPTED,
+                Destination = new SerDestination { DestinationUuid = "ws-7", MonitorId = "mon-2" }
+            }, "ws-7", "admin", requestId, DateTime.Now, "client-1");
+            waiter.ReceivedReply(requestId, SerLaunchReply.ParseData(sent.Properties["data"]?.ToString()));
 
             var reply = Assert.Single(recorder.Replies);
             Assert.Equal((requestId, LaunchReplyStatus.Accepted, "ws-7", "mon-2"), reply);

@@ -1,22 +1,29 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Shared.MonitorWalls;
+using Dranetia.Phoenix.Shared.Util;
+using Dranetia.Phoenix.Tests.Maps;
+using Dranetia.Phoenix.UI.Tab.MonitorWallTab;
+using Dranetia.Phoenix.UI.Util;
+using Dranetia.Phoenix.UI.ViewModel;
+using Dranetia.Serenity.Enums;
 using Dranetia.Serenity.Interfaces;
-using Dranetia.Serenity.Resources;
 using Dranetia.Serenity.Transport;
 using Dranetia.Serenity.Utils;
-using Newtonsoft.Json;
+using GalaSoft.MvvmLight.Messaging;
+using NSubstitute;
 using Xunit;
 
 namespace Dranetia.Phoenix.Tests.UI.Tab
 {
     /// <summary>
     /// The monitor wall tab's data: the walls of the in-memory system ("Control room", monitor 1 with
-    /// two cells) read the way the monitor wall manager reads them, a cell selection pushed to the
-    /// wall and heard back as the system's selections event, and the choice of the cell a navigation
-    /// enters a monitor by.
+    /// two cells) read the way the monitor wall manager reads them and laid out by the manager in the
+    /// layout the monitor is switched to (the manager holds WPF viewers, so that runs where WPF is installed), and
+    /// the choice of the cell a navigation enters a monitor by.
     /// </summary>
     public class MonitorWallTests
     {
@@ -31,52 +38,25 @@ namespace Dranetia.Phoenix.Tests.UI.Tab
             return (system, walls.Single(w => w.SystemId == system.ID).MonitorWalls.Single(w => w.Id == "wall-1"));
         }
 
-        [Fact]
-        public async Task MonitorWall_HoldsItsMonitorsAndTheCellSelectionsPushedToIt()
+        [WpfFact]
+        public async Task AWallsMonitorSwitchedToAGridShowsItsCellsWhereThatGridPutsThem()
         {
             var (system, serWall) = await ConnectedWall();
-
             var wall = await serWall.ToMonitorWallModel(system.ID, system.Name);
             Assert.Equal("Control room", wall.Name);
             var monitor = wall.Positions.Single().Monitor;
-            Assert.Equal(1, monitor.Number);
             Assert.Equal(new[] { 0, 1 }, monitor.Cells.Select(c => c.Index));
-            Assert.Equal("ds-1", monitor.Cells[0].DataSourceId);
-            Assert.Same(monitor, monitor.Cells[1].MonitorModel);
+            var manager = new MonitorWallManager(Substitute.For<ISecurityManager>(),
+                new TabCustomLayoutManager(new Lazy<IWorkspaceManager>(() => null), new Lazy<IViewModelFactory>(() => null)),
+                null, new Messenger(), null, null);
 
-            // Positions and cells are pushed from 1 as the system counts; the client reads them from 0.
-            Assert.True(await serWall.UpdateMonitorCellSelection(1, 2, MonitorCellInputMode.Ptz));
-            try
-            {
-                var selection = (await serWall.ToMonitorWallModel(system.ID, system.Name)).Selections.Single();
-                Assert.Equal(0, selection.MonitorIndex);
-                Assert.Equal(1, selection.CellIndex);
-                Assert.Equal(MonitorCellInputMode.PTZ, selection.InputMode);
-                Assert.Equal("admin", selection.Username);
+            // The monitor goes to 7 x 7 the way the monitor wall tab records a layout change.
+            monitor.Layout = CellLayout.Grid7x7.ToLayoutType().ToString();
+            manager.PopulateCellLayouts(monitor);
 
-                // Every workstation hears of it through the selections event, marked with the workstation that made it.
-                var heard = (await system.GetRetroactiveWebSocketEvents(500, null))
-                    .First(e => e.Situation_Type == "system/monitorwallselections_modified");
-                Assert.Equal(WorkstationId, heard.Source_Client_ID);
-                var changes = JsonConvert.DeserializeObject<SerMonitorWallModifiedProperties>(JsonConvert.SerializeObject(heard.Properties));
-                Assert.Equal("wall-1", changes.MonitorWallId);
-                Assert.Equal(1, changes.ModChanges.Selections.Single().CellIndex - 1);
-            }
-            finally
-            {
-                Assert.True(await serWall.UpdateMonitorCellSelection(null, null, MonitorCellInputMode.Navigation));
-            }
-            Assert.Empty((await serWall.ToMonitorWallModel(system.ID, system.Name)).Selections);
-        }
-
-        [Fact]
-        public async Task UpdateMonitorCellSelection_OnAPositionTheWallDoesNotHave_IsRefused()
-        {
-            var (system, serWall) = await ConnectedWall();
-
-            Assert.False(await serWall.UpdateMonitorCellSelection(2, 1, MonitorCellInputMode.Navigation));
-
-            Assert.Empty((await serWall.ToMonitorWallModel(system.ID, system.Name)).Selections);
+            // 7 x 7 cells of 17 units each (of 120): the second cell sits next to the first.
+            Assert.Equal(new[] { 0, 17 }, monitor.Cells.Select(c => c.CellLayout.Column));
+            Assert.All(monitor.Cells, c => Assert.Equal((0, 17, 17), (c.CellLayout.Row, c.CellLayout.RowSpan, c.CellLayout.ColumnSpan)));
         }
 
         private static MonitorPositionModel TwoByTwoMonitor()

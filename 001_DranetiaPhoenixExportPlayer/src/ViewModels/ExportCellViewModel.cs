@@ -506,8 +506,32 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
 			get => this._zoomMapViewModel;
 			set
 			{
+				if (this._zoomMapViewModel != null)
+				{
+					this._zoomMapViewModel.PropertyChanged -= this.ZoomMapViewModel_PropertyChanged;
+				}
+
 				this._zoomMapViewModel = value;
+				if (value != null)
+				{
+					value.PropertyChanged += this.ZoomMapViewModel_PropertyChanged;
+				}
+
 				this.NotifyPropertyChanged(nameof(this.ZoomMapViewModel));
+			}
+		}
+
+		/// <summary>
+		/// Each crop of the zoom map is handed on to the overlay panel, as ExitDigitalPtzMode does
+		/// with its reset.
+		/// </summary>
+		private void ZoomMapViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			if (e.PropertyName == nameof(ZoomMapViewModel.CropBounds) && sender is ZoomMapViewModel zoomMap
+				&& this.VxdOverlayPanel is OverlayPanel overlayPanel)
+			{
+				Rect cropBounds = zoomMap.CropBounds;
+				overlayPanel.Dispatcher.Invoke(() => overlayPanel.CropBounds = cropBounds);
 			}
 		}
 

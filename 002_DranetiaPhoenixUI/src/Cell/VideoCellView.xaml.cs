@@ -58,6 +58,7 @@ namespace Dranetia.Phoenix.UI.Cell
         {
             InitializeComponent();
             CellCallUpDialogContainer = assignDataSourceContainer;
+            SetBinding(IsPixelSearchEnabledProperty, new Binding("PixelSearchViewModel.IsEnabled"));
             _memoryManagerRegistrationKey = MemoryManager.INSTANCE.Register(this);
         }
         ~VideoCellView()

@@ -1,6 +1,7 @@
 using System.Windows;
 using GalaSoft.MvvmLight;
 using Dranetia.Phoenix.Common.Dialogs;
+using Dranetia.Phoenix.Shared.EventViewer.Views;
 
 namespace Dranetia.Phoenix.UI.Events
 {
@@ -9,6 +10,12 @@ namespace Dranetia.Phoenix.UI.Events
 		public EventViewerWindow()
 		{
 			InitializeComponent();
+
+			// The shared event viewer shows the view model this window's view model feeds.
+			if (DataContext is EventViewerWindowViewModel viewModel)
+			{
+				eventViewerHost.Content = new EventViewerView(viewModel.EventViewerViewModel);
+			}
 		}
 
 		/// <summary>

@@ -67,13 +67,13 @@ namespace Dranetia.Phoenix.UI.Exports
                     // The player executables are copied from a "VideoXpert Player" folder beside
                     // this assembly into the export's target folder; a missing folder just skips
                     // the copy.
-                    var videoXpertPlayerFolder = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "VideoXpert Player");
+                    var videoXpertPlayerFolder = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), ExportConstants.EXPORT_PLAYER_PATH);
                     if (Directory.Exists(videoXpertPlayerFolder))
                     {
                         var fileInfo = new FileInfo(downloadExportRequest.FilePath);
                         var destinationFolder = fileInfo.Directory.FullName;
 
-                        foreach (var file in Directory.GetFiles(videoXpertPlayerFolder, "VideoXpert VxPlayer SFX*.exe", SearchOption.TopDirectoryOnly))
+                        foreach (var file in Directory.GetFiles(videoXpertPlayerFolder, ExportConstants.EXPORT_PLAYER_EXE, SearchOption.TopDirectoryOnly))
                         {
                             // A failed player copy is logged and does not stop the download.
                             try

@@ -344,13 +344,13 @@ namespace Dranetia.Phoenix.UI.Exports
         StreamExportStatusValues StartExportPlayer(string args)
         {
             string currDir = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-            string workingDir = System.IO.Path.Combine(currDir, "");
+            string workingDir = System.IO.Path.Combine(currDir, ExportConstants.EXPORT_STREAMING_PLAYER_PATH);
             if (!System.IO.Directory.Exists(workingDir))
                 return StreamExportStatusValues.ExportFailedPlayerUnavailable;
 
             // Only the exact executable name in the assembly's own directory is accepted. No
             // search path is used.
-            string[] fileNames = System.IO.Directory.GetFiles(workingDir, "VideoXpert VxPlayer.exe");
+            string[] fileNames = System.IO.Directory.GetFiles(workingDir, ExportConstants.EXPORT_STREAMING_PLAYER_EXE);
             if (fileNames.Length == 0)
                 return StreamExportStatusValues.ExportFailedPlayerUnavailable;
 

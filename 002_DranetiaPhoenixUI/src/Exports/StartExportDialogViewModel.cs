@@ -732,6 +732,8 @@ namespace Dranetia.Phoenix.UI.Exports
 
             ConfirmPassModified = confirmPasswordControl.MaskedText.Length > 0;
             PasswordsMatch = passwordControl.MaskedText.Equals(confirmPasswordControl.MaskedText);
+            // The Export button's state depends on both boxes being filled.
+            StartExportCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>

@@ -5,9 +5,12 @@ using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.Threading;
+using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.Common.ViewModel;
 using Dranetia.Serenity.Interfaces;
+using Dranetia.Phoenix.Shared.Messages;
 using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Messaging;
 
 namespace Dranetia.Phoenix.UI.Login
 {
@@ -19,6 +22,8 @@ namespace Dranetia.Phoenix.UI.Login
     {
         private readonly ISerUser _user;
         private readonly bool _showSuccessMessage;
+        private readonly bool _passwordExpired;
+        private readonly bool _sharedMode;
         private string _errorMessage;
         private bool _showSuccessMessageNow;
 
@@ -26,6 +31,11 @@ namespace Dranetia.Phoenix.UI.Login
         {
             Username = username;
             _errorMessage = serenityError?.Message;
+            // The expired-password error carries the account whose password is to be replaced.
+            _user = serenityError?.Resource as ISerUser;
+            _passwordExpired = serenityError != null;
+            _sharedMode = sharedMode;
+            _showSuccessMessage = sharedMode;
             ChangePasswordCommand = new RelayCommand<object>(async p => await ChangePassword(p));
             CancelCommand = new RelayCommand(() => RequestClose?.Invoke(this, EventArgs.Empty));
         }
@@ -98,6 +108,11 @@ namespace Dranetia.Phoenix.UI.Login
 
             NewPassword = newPassword;
             ShowSuccessMessage = _showSuccessMessage;
+            if (_passwordExpired && !_sharedMode)
+            {
+                // The login window logs in again with the new password.
+                Messenger.Default.Send(new ExpiredPasswordChangedMessage(new SimpleMaskedText(newPassword), Username));
+            }
             RequestClose?.Invoke(this, EventArgs.Empty);
         }
     }

@@ -392,6 +392,8 @@ namespace Dranetia.Phoenix.UI.Login
             var workstationData = _workstationDataRepo.WorkstationData ?? _workstationDataRepo.Load();
 
             workstationData.WorkstationMode = mode;
+            // The communications service starts this program in shared display mode.
+            workstationData.UpdateAssemblyPath();
             _workstationDataRepo.Save();
         }
 

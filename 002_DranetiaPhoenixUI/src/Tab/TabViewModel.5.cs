@@ -661,7 +661,11 @@ namespace Dranetia.Phoenix.UI.Tab
             cellInfo.ContentType = CellContentType.Video;
             cellInfo.DataSourceID = dataSourceId;
             cellInfo.PreviousDataSourceID = cell.CellInfo?.DataSourceID;
-            cellInfo.DataStorageSource = dataStorageSource;
+            // Unknown and NotApplicable name no storage: the cell keeps its default one.
+            if (dataStorageSource != StorageSource.Unknown && dataStorageSource != StorageSource.NotApplicable)
+            {
+                cellInfo.DataStorageSource = dataStorageSource;
+            }
             cellInfo.VideoRotation = (int)rotation;
             cellInfo.SinglePlaybackState = singlePlaybackStateToRestore;
 

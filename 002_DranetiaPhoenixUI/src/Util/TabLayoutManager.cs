@@ -11,26 +11,19 @@ using Dranetia.Serenity.Resources.Custom;
 namespace Dranetia.Phoenix.UI.Util
 {
     /// <summary>
-    /// The cell grids a tab can take: square grids of 1 x 1 to 5 x 5 cells that share one extent
-    /// of 120 units, ordered by cell count. Increasing and decreasing step through that order and
-    /// stay at its ends; investigation tabs step through the grids up to 3 x 3 only. Keys 1 to 5
-    /// pick the grid of that width.
+    /// The cell layouts a tab can take, all of one extent of 120 units: the square grids of 1 x 1
+    /// to 5 x 5 cells, 1 + 12 (a 4 x 4 grid whose first cell spans 2 x 2) and 19 (a 5 x 5 grid
+    /// whose two top corner cells span 2 x 2) are offered for new tabs; the grids of 6 x 6 to 9 x 9
+    /// and the high density grids of 10 x 10 and 13 x 13 can be switched to as well. All are
+    /// ordered by cell count; increasing and decreasing step through that order and stay at its
+    /// ends; investigation tabs step through the grids up to 3 x 3 only. Keys 1 to 5 pick the grid
+    /// of that width.
     /// </summary>
     public class TabLayoutManager : ITabLayoutManager
     {
         private const uint EXTENT = 120;
         private const int MAX_INVESTIGATION_WIDTH = 3;
-
-        private static readonly Dictionary<LayoutType, string> LayoutTypeIds = new Dictionary<LayoutType, string>
-        {
-            { LayoutType.ONE_CELL, "Tab1x1" },
-            { LayoutType.FOUR_CELL, "Tab2x2" },
-            { LayoutType.NINE_CELL, "Tab3x3" },
-            { LayoutType.SIXTEEN_CELL, "Tab4x4" },
-            { LayoutType.TWENTY_FIVE_CELL, "Tab5x5" },
-            { LayoutType.THIRTY_SIX_CELL, "Tab6x6" },
-            { LayoutType.SIXTY_FOUR_CELL, "Tab8x8" },
-        };
+        private static readonly uint[] FURTHER_GRID_WIDTHS = { 6, 7, 8, 9, 10, 13 };
 
         private readonly Lazy<IWorkspaceManager> _workspaceManagerProvider;
 
@@ -40,7 +33,8 @@ namespace Dranetia.Phoenix.UI.Util
 
             List<ISerCellGridDefinition> predefined = GetPreDefinedLayouts();
             PredefinedLayouts = new ObservableCollection<ISerCellGridDefinition>(predefined);
-            AllLayouts = new ObservableCollection<ISerCellGridDefinition>(predefined);
+            var further = FURTHER_GRID_WIDTHS.Select(CreateGrid).Where(grid => predefined.All(l => l.ID != grid.ID));
+            AllLayouts = new ObservableCollection<ISerCellGridDefinition>(predefined.Concat(further).OrderBy(l => l.Cells.Count));
             InvestigationLayouts = new ObservableCollection<ISerCellGridDefinition>(predefined.Where(l => GridWidth(l) <= MAX_INVESTIGATION_WIDTH));
             ShortcutLayouts = new ObservableCollection<ISerCellGridDefinition>(predefined.Where(l => GridWidth(l) <= 5 && l.ID == GridId(GridWidth(l))));
         }
@@ -68,12 +62,12 @@ namespace Dranetia.Phoenix.UI.Util
 
         public ISerCellGridDefinition GetLayoutByEnum(LayoutType layoutType)
         {
-            return LayoutTypeIds.TryGetValue(layoutType, out string id) ? GetLayout(id) : null;
+            return GetLayout(layoutType.ToLayoutTypeString());
         }
 
         public ISerCellGridDefinition GetIncreasingLayout(string id)
         {
-            return Step(PredefinedLayouts, id, 1);
+            return Step(AllLayouts, id, 1);
         }
 
         public ISerCellGridDefinition GetIncreasingLayoutForInvestigation(string id)
@@ -83,7 +77,7 @@ namespace Dranetia.Phoenix.UI.Util
 
         public ISerCellGridDefinition GetDecreasingLayout(string id)
         {
-            return Step(PredefinedLayouts, id, -1);
+            return Step(AllLayouts, id, -1);
         }
 
         public ISerCellGridDefinition GetDecreasingLayoutForInvestigation(string id)
@@ -124,18 +118,45 @@ namespace Dranetia.Phoenix.UI.Util
             {
                 layouts.Add(CreateGrid(width));
             }
-            return layouts;
+            layouts.Add(CreateLayout(LayoutType.ONE_PLUS_TWELVE_CELL.ToLayoutTypeString(), "1 + 12", 4, 0, 0));
+            layouts.Add(CreateLayout(LayoutType.NINETEEN_CELL.ToLayoutTypeString(), "19", 5, 0, 0, 0, 3));
+            return layouts.OrderBy(l => l.Cells.Count).ToList();
         }
 
         private static ISerCellGridDefinition CreateGrid(uint width)
         {
+            return CreateLayout(GridId((int)width), width + " x " + width, width);
+        }
+
+        /// <summary>
+        /// A layout on a grid of the given width whose cells are one grid square each, except the
+        /// cells of 2 x 2 squares whose top left squares are given as row, column pairs; cells are
+        /// numbered row by row.
+        /// </summary>
+        private static ISerCellGridDefinition CreateLayout(string id, string name, uint width, params uint[] largeCellCorners)
+        {
             uint size = EXTENT / width;
-            var cells = new List<ISerCellDefinition>();
-            for (uint index = 0; index < width * width; index++)
+            var spans = new uint[width, width];
+            for (int i = 0; i + 1 < largeCellCorners.Length; i += 2)
             {
-                cells.Add(new SerCellDefinition { Index = index, Row = index / width * size, Column = index % width * size, Height = size, Width = size });
+                uint top = largeCellCorners[i], left = largeCellCorners[i + 1];
+                spans[top, left] = 2;
+                spans[top, left + 1] = spans[top + 1, left] = spans[top + 1, left + 1] = uint.MaxValue;
             }
-            return new SerCellGridDefinition { ID = GridId((int)width), Name = width + " x " + width, IsAccessable = true, Cells = cells.AsReadOnly() };
+            var cells = new List<ISerCellDefinition>();
+            for (uint row = 0; row < width; row++)
+            {
+                for (uint column = 0; column < width; column++)
+                {
+                    if (spans[row, column] == uint.MaxValue)
+                    {
+                        continue;
+                    }
+                    uint span = Math.Max(1, spans[row, column]);
+                    cells.Add(new SerCellDefinition { Index = (uint)cells.Count, Row = row * size, Column = column * size, Height = span * size, Width = span * size });
+                }
+            }
+            return new SerCellGridDefinition { ID = id, Name = name, IsAccessable = true, Cells = cells.AsReadOnly() };
         }
 
         private static string GridId(int width)

@@ -15,6 +15,8 @@ namespace MugshotPlugin
 
         private PluginModel Model => DataContext as PluginModel;
 
+        private void Previous_Click(object sender, RoutedEventArgs e) => Model?.ShowPrevSlide();
+
         private void Play_Click(object sender, RoutedEventArgs e) => Model?.Play();
 
         private void Pause_Click(object sender, RoutedEventArgs e) => Model?.Pause();

@@ -273,7 +273,7 @@ namespace Dranetia.Phoenix.PluginHost.Host
         {
             // Only changes to this handle pass through, reduced to Unit, so subscribers learn that
             // a change happened but not its size.
-            return _windowDimensionChangeProvider.Where(p => p.Equals(hwnd)).Select(p => Unit.Default).Subscribe(size =>
+            return _windowDimensionChangeProvider.Where(p => p == new IntPtr(hwnd)).Select(p => Unit.Default).Subscribe(size =>
             {
                 model.DimensionChange.OnNext(size);
             });

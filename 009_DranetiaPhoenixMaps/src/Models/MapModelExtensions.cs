@@ -139,10 +139,10 @@ namespace Dranetia.Phoenix.Maps.Models
                         //verify only, test device exists and is online
                         if (device?.State?.Equals("online") == true)
                         {
-                            //online devices can display an alarm condition
-                            mapMarkerModel.TargetState = alarm.State == Common.Model.AlarmState.Active
-                                ? IconTargetState.Alert
-                                : IconTargetState.Online;
+                            //online devices can display an alarm condition; it is kept apart from the
+                            //state, as the alarm situations keep it, so that the alarm can clear
+                            mapMarkerModel.TargetState = IconTargetState.Online;
+                            mapMarkerModel.IconName.AlertActive = alarm.State == Common.Model.AlarmState.Active;
                         }
                         else
                         {

@@ -58,7 +58,7 @@ namespace Dranetia.Phoenix.Maps.Views
         private IDisposable _panSubscription = Disposable.Empty;
         private IDisposable _mouseHoverSubscription = Disposable.Empty;
 
-        private static readonly DependencyProperty MarkerClickedCommandProperty = DependencyProperty.Register(
+        public static readonly DependencyProperty MarkerClickedCommandProperty = DependencyProperty.Register(
                 "MarkerClickedCommand", typeof(ICommand), typeof(VxMapView), new PropertyMetadata(null));
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace Dranetia.Phoenix.Maps.Views
             set { SetValue(MarkerRightClickedCommandProperty, value); }
         }
 
-        private static readonly DependencyProperty MarkerDoubleClickedCommandProperty = DependencyProperty.Register(
+        public static readonly DependencyProperty MarkerDoubleClickedCommandProperty = DependencyProperty.Register(
                 "MarkerDoubleClickedCommand", typeof(ICommand), typeof(VxMapView), new PropertyMetadata(null));
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace Dranetia.Phoenix.Maps.Views
             set { SetValue(MarkerDoubleClickedCommandProperty, value); }
         }
 
-        private static readonly DependencyProperty DragHelperProperty = DependencyProperty.Register(
+        public static readonly DependencyProperty DragHelperProperty = DependencyProperty.Register(
                 "DragHelper", typeof(IDragHelper), typeof(VxMapView), new PropertyMetadata(null));
 
         /// <summary>

@@ -19,7 +19,17 @@ namespace Dranetia.Phoenix.Common.Commands
             _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        private EventHandler _canExecuteChanged;
+
+        /// <summary>
+        /// Raised by RaiseCanExecuteChanged and, as for WPF's own commands, whenever WPF suggests a requery (input
+        /// such as a typed password that the view model doesn't see).
+        /// </summary>
+        public event EventHandler CanExecuteChanged
+        {
+            add { _canExecuteChanged += value; System.Windows.Input.CommandManager.RequerySuggested += value; }
+            remove { _canExecuteChanged -= value; System.Windows.Input.CommandManager.RequerySuggested -= value; }
+        }
 
         public bool CanExecute(object parameter)
         {
@@ -45,7 +55,7 @@ namespace Dranetia.Phoenix.Common.Commands
 
         public void RaiseCanExecuteChanged()
         {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            _canExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -1,7 +1,9 @@
 namespace Dranetia.Phoenix.Common.Model
 {
     /// <summary>
-    /// Outcome of logging in to a system, or of checking credentials against several systems.
+    /// Outcome of logging in to a system, or of checking credentials against several systems. The
+    /// credential check names its outcomes ValidLogin, InvalidLogin, NoNetwork and Mixed; they are
+    /// the outcomes the login acts on under their other names.
     /// </summary>
     public enum LoginStatus
     {
@@ -9,10 +11,10 @@ namespace Dranetia.Phoenix.Common.Model
         ConnectionFailed,
         Unauthorized,
         Error,
-        ValidLogin,
-        InvalidLogin,
-        NoNetwork,
-        Mixed,
-        NoSystems
+        NoSystems,
+        ValidLogin = OK,
+        InvalidLogin = Unauthorized,
+        NoNetwork = ConnectionFailed,
+        Mixed = Error
     }
 }

@@ -5,7 +5,11 @@ namespace Dranetia.Phoenix.Common.Ptz
     /// <summary>
     /// Shows a zoom map view model's picture-in-picture.
     /// </summary>
-    public class ZoomMapView : UserControl
+    public partial class ZoomMapView : UserControl
     {
+        public ZoomMapView()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -5,10 +5,10 @@ namespace Dranetia.Phoenix.Interfaces.Tooltip
     /// </summary>
     public enum ToolTipCameraStatus
     {
-        Ok,
         Online,
         Offline,
         Warning,
-        Error
+        Error,
+        Ok = Online
     }
 }

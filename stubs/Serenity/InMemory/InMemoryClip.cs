@@ -1,6 +1,7 @@
 // Stand-in for the video management server's client SDK (Dranetia.Serenity): a recorded clip as the in-memory system hands it out.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Media.Imaging;
 using Dranetia.Serenity.Interfaces;
@@ -15,10 +16,14 @@ namespace Dranetia.Serenity.InMemory
     {
         private readonly SerClip _record;
 
-        public InMemoryClip(SerClip record, string dataSourceId)
+        /// <summary>
+        /// The recording of the data source; it is served on the data source's streams, asked for its span.
+        /// </summary>
+        public InMemoryClip(SerClip record, SerDataSource dataSource)
         {
             _record = record;
-            DataSourceID = dataSourceId;
+            DataSourceID = dataSource.ID;
+            DataInterfaces = dataSource.DataInterfaces.Select(i => (ISerDataInterface)i.ForRecording(record.Start, record.End)).ToList();
         }
 
         public string DataSourceID { get; }
@@ -30,7 +35,7 @@ namespace Dranetia.Serenity.InMemory
         public string Event => _record.Event;
         public string Framerate => _record.Framerate;
         public string MediaType => _record.MediaType;
-        public IList<ISerDataInterface> DataInterfaces => _record.DataInterfaces;
+        public IList<ISerDataInterface> DataInterfaces { get; }
 
         // The same recording, handed out again, is the same clip.
         public override bool Equals(object obj) => obj is InMemoryClip other && ReferenceEquals(_record, other._record);

@@ -28,6 +28,9 @@ namespace Dranetia.Serenity.InMemory
             }
         }
 
+        /// <summary>
+        /// Keeps a new object owned by the signed-in user; a global one has no owner, so every user sees it.
+        /// </summary>
         public Task<bool> AddDataObjectAsync(SerNewDataObjectRequest request)
         {
             var dataObject = new InMemoryDataObject
@@ -35,7 +38,7 @@ namespace Dranetia.Serenity.InMemory
                 Id = Guid.NewGuid().ToString(),
                 ClientType = request.ClientType,
                 Data = request.Data,
-                Owner = _user.Name,
+                Owner = request.Global ? null : _user.Name,
                 System = _system,
                 User = _user
             };

@@ -1,4 +1,4 @@
-// Stand-in for the video management server's client SDK (Dranetia.Serenity): a data source of an in-memory system as the client sees it; no video is served.
+// Stand-in for the video management server's client SDK (Dranetia.Serenity): a data source of an in-memory system as the client sees it; it names the streams its record holds (no video is served on them here).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,7 +42,7 @@ namespace Dranetia.Serenity.InMemory
         public bool Recorded { get => _record.Recorded; set => _record.Recorded = value; }
         public bool Recording { get => _record.Recording; set => _record.Recording = value; }
         public bool Capturing { get; set; }
-        public bool HasAudio => false;
+        public bool HasAudio => AudioRecord != null;
         public bool HasClips => _record.Clips.Count > 0;
         public bool HasMetadata => false;
         public bool CanEdit => true;
@@ -60,12 +60,37 @@ namespace Dranetia.Serenity.InMemory
             get => (BitmapImage)_lastSnapShot;
             set => _lastSnapShot = value;
         }
-        public ISerDataSource AudioDataSource => null;
+        /// <summary>
+        /// The audio data source the camera is linked to, when the system holds it.
+        /// </summary>
+        public ISerDataSource AudioDataSource
+        {
+            get
+            {
+                var audio = AudioRecord;
+                return audio == null ? null : new InMemoryDataSource(audio, System) { User = User };
+            }
+        }
+
+        private SerDataSource AudioRecord
+        {
+            get
+            {
+                if (System == null || string.IsNullOrEmpty(_record.AudioDataSourceId))
+                {
+                    return null;
+                }
+                lock (System.DataSources)
+                {
+                    return System.DataSources.FirstOrDefault(d => d.ID == _record.AudioDataSourceId);
+                }
+            }
+        }
         public ISerDataSource MetadataDataSource { get; set; }
         public ISerMember Member => null;
         public ISerDevice EmbeddedDevice => null;
         public ISerPtzController EmbeddedPtzController => null;
-        public IList<ISerDataInterface> DataInterfaces { get; } = new List<ISerDataInterface>();
+        public IList<ISerDataInterface> DataInterfaces => _record.DataInterfaces.ToList<ISerDataInterface>();
         public IList<ISerLinkedPtzInfo> LinkedPtzInfo { get; set; } = new List<ISerLinkedPtzInfo>();
         public IList<DataSourceCapability> Capabilities { get; } = new List<DataSourceCapability>();
 
@@ -161,7 +186,7 @@ namespace Dranetia.Serenity.InMemory
             var clips = _record.Clips
                 .Where(c => c.Overlaps(startTimeUtc, endTimeUtc) && (anyType || string.Equals(c.Event ?? string.Empty, eventName, StringComparison.OrdinalIgnoreCase)))
                 .OrderBy(c => c.Start)
-                .Select(c => new InMemoryClip(c, ID))
+                .Select(c => new InMemoryClip(c, _record))
                 .ToList();
             if (sort == "start_time-desc")
             {
@@ -170,8 +195,16 @@ namespace Dranetia.Serenity.InMemory
             return Task.FromResult<IList<ISerClip>>(clips.ToList<ISerClip>());
         }
 
-        public Task<ISerDataSource> GetAudioDataSourceAsync(IEnumerable<ISerDataSource> dataSources = null) => Task.FromResult<ISerDataSource>(null);
-        public string GetAudioDataSourceId() => null;
+        /// <summary>
+        /// The linked audio data source, taken from the given ones when they hold it.
+        /// </summary>
+        public Task<ISerDataSource> GetAudioDataSourceAsync(IEnumerable<ISerDataSource> dataSources = null)
+        {
+            var audioId = GetAudioDataSourceId();
+            return Task.FromResult(dataSources?.FirstOrDefault(d => d.ID == audioId) ?? AudioDataSource);
+        }
+
+        public string GetAudioDataSourceId() => AudioRecord?.ID;
         public Task<ISerMultiview> GetMultiviewAsync() => Task.FromResult<ISerMultiview>(null);
         public Task<ISerAnalyticConfigs> GetAnalyticConfigsAsync() => Task.FromResult<ISerAnalyticConfigs>(null);
         public Task<List<ISerConfigVideoEncoding>> GetConfigVideoEncodingsAsync() => Task.FromResult(new List<ISerConfigVideoEncoding>());

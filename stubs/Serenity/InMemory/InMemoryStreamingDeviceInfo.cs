@@ -12,7 +12,11 @@ namespace Dranetia.Serenity.InMemory
 
         public bool IsImmersive { get; }
 
-        public StreamingDeviceType DeviceType => IsImmersive ? StreamingDeviceType.Immersive : StreamingDeviceType.Video;
+        /// <summary>
+        /// An immersive (panoramic) camera is the panoramic immersive kind, which the cell and the monitor wall drive with
+        /// the immersive PTZ controller; any other is a video camera.
+        /// </summary>
+        public StreamingDeviceType DeviceType => IsImmersive ? StreamingDeviceType.ImmersiveVideoPanoramicCamera : StreamingDeviceType.Video;
 
         /// <summary>
         /// An immersive device of no particular make (all in-memory immersive devices are).

@@ -304,6 +304,8 @@ namespace Dranetia.Serenity.InMemory
             foreach (var monitor in monitors)
             {
                 monitor.System = _data;
+                monitor.User = _user;
+                monitor.WorkstationId = _workstationId;
                 await monitor.RefreshCells();
             }
             return monitors.ToList<ISerMonitor>();
@@ -323,10 +325,14 @@ namespace Dranetia.Serenity.InMemory
         public const int EXPORT_KB_PER_SECOND = 256;
         public const int MAX_EXPORT_KB = 4 * 1024 * 1024;
 
+        /// <summary>
+        /// The exports as far as they are written now.
+        /// </summary>
         public Task<ISerExports> GetExportsAsync()
         {
             lock (_data.Exports)
             {
+                _data.Exports.Concat(_data.TrashedExports).ToList().ForEach(e => e.Advance(DateTime.UtcNow));
                 return Task.FromResult<ISerExports>(new SerExports
                 {
                     ProtectEnabled = _data.ExportProtectEnabled,
@@ -343,6 +349,7 @@ namespace Dranetia.Serenity.InMemory
         {
             lock (_data.Exports)
             {
+                _data.Exports.Concat(_data.TrashedExports).ToList().ForEach(e => e.Advance(DateTime.UtcNow));
                 return _data.TrashedExports.ToList<ISerExport>();
             }
         }
@@ -564,7 +571,8 @@ namespace Dranetia.Serenity.InMemory
                 GroupID = groupId,
                 Time = time.ToUniversalTime().ToString("o"),
                 IsPrivate = isPrivate,
-                OwnerUpn = _user.UPN,
+                // Only a private bookmark has an owner (the client reads one with an owner as private).
+                OwnerUpn = isPrivate ? _user.UPN : null,
                 LockState = lockStart.HasValue
                     ? new SerBookmarkLock { Enabled = true, StartTime = lockStart.Value.ToUniversalTime().ToString("o"), EndTime = lockEnd.Value.ToUniversalTime().ToString("o") }
                     : null,

@@ -29,6 +29,12 @@ namespace Dranetia.Serenity.InMemory
         public List<InMemoryDataObject> DataObjects { get; set; } = new List<InMemoryDataObject>();
 
         /// <summary>
+        /// The users signed in, by the auth token their sign-in was given.
+        /// </summary>
+        [JsonIgnore]
+        public Dictionary<string, SerUser> Sessions { get; } = new Dictionary<string, SerUser>();
+
+        /// <summary>
         /// The events clients posted, newest last.
         /// </summary>
         [JsonIgnore]

@@ -7,12 +7,12 @@ namespace Dranetia.Serenity.Interfaces
         All,
         Analytic,
         Event,
-        FULL,
         Manual,
         Motion,
         None,
         Normal,
         Timed,
-        VixMindEvent
+        VixMindEvent,
+        FULL = All
     }
 }

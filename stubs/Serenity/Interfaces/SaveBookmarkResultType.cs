@@ -1,8 +1,13 @@
 // Stand-in for the video management server's client SDK (Dranetia.Serenity): SaveBookmarkResultType.
 namespace Dranetia.Serenity.Interfaces
 {
+    /// <summary>
+    /// Outcome of saving, locking or deleting a bookmark; None until there is one. The bookmark
+    /// manager reports a save as Saved, which is Success.
+    /// </summary>
     public enum SaveBookmarkResultType
     {
+        None,
         BookmarkDoesNotExist,
         Confirm,
         DeleteLocksFailed,
@@ -11,16 +16,15 @@ namespace Dranetia.Serenity.Interfaces
         LockDeleteFailed,
         LockFailed,
         LockNotSupportedPleaseUnlock,
-        None,
         NotAuthorized,
         OperationNotSupported,
         PermissionDenied,
         RequestNotProcessable,
         SaveFailed,
-        Saved,
         Success,
         TransactionInProgress,
         UnableToLockAudioOtherUser,
-        UnknownFailure
+        UnknownFailure,
+        Saved = Success
     }
 }

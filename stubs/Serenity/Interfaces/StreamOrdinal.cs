@@ -6,6 +6,6 @@ namespace Dranetia.Serenity.Interfaces
         Primary,
         Secondary,
         Tertiary,
-        Third
+        Third = Tertiary
     }
 }

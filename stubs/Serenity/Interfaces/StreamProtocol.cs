@@ -6,11 +6,11 @@ namespace Dranetia.Serenity.Interfaces
         Full,
         Jpeg,
         NetP2P,
-        RTSP,
         Reduced,
         Rtsp,
         Tcp,
         WebRTC,
-        Webrtc
+        RTSP = Rtsp,
+        Webrtc = WebRTC
     }
 }

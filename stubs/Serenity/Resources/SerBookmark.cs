@@ -24,7 +24,19 @@ namespace Dranetia.Serenity.Resources
 
         public bool CanEdit => true;
         public bool CanDelete => true;
-        public ISerBookmarkLock Lock => LockState;
+        /// <summary>
+        /// The bookmark's recording lock; an unlocked bookmark has a disabled one over its own time, which the
+        /// client enables and saves to lock it.
+        /// </summary>
+        public ISerBookmarkLock Lock
+        {
+            get
+            {
+                LockState = LockState ?? new SerBookmarkLock { Enabled = false, StartTime = Time, EndTime = Time };
+                LockState.Bookmark = this;
+                return LockState;
+            }
+        }
 
         public Task<ISerDataSource> GetDataSourceAsync()
         {

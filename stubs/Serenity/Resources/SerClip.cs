@@ -1,8 +1,6 @@
 // Stand-in for the video management server's client SDK (Dranetia.Serenity): a recorded clip of a data source, held in the stand-in's data.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
-using Dranetia.Serenity.Interfaces;
 
 namespace Dranetia.Serenity.Resources
 {
@@ -28,7 +26,6 @@ namespace Dranetia.Serenity.Resources
         public string Event { get; set; } = string.Empty;
         public string Framerate { get; set; } = "full";
         public string MediaType { get; set; } = "video";
-        public IList<ISerDataInterface> DataInterfaces { get; set; } = new List<ISerDataInterface>();
 
         public bool Overlaps(DateTime? from, DateTime? to)
         {

@@ -21,6 +21,16 @@ namespace Dranetia.Serenity.Resources
         public bool Recording { get; set; }
 
         /// <summary>
+        /// The streams the data source is served on (live); its recordings are served on the same streams.
+        /// </summary>
+        public List<SerDataInterface> DataInterfaces { get; set; } = new List<SerDataInterface>();
+
+        /// <summary>
+        /// The audio data source linked to this camera, if any.
+        /// </summary>
+        public string AudioDataSourceId { get; set; }
+
+        /// <summary>
         /// The recordings held for the data source.
         /// </summary>
         public List<SerClip> Clips

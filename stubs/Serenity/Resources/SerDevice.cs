@@ -20,6 +20,12 @@ namespace Dranetia.Serenity.Resources
         public string State { get; set; } = "online";
         public IList<DeviceStatus> Status { get; set; } = new List<DeviceStatus> { DeviceStatus.Online };
 
+        /// <summary>
+        /// The device's relay outputs and auxiliary commands.
+        /// </summary>
+        public List<SerRelayOutput> Relays { get; set; } = new List<SerRelayOutput>();
+        public List<SerAuxiliaryCommand> AuxiliaryCommands { get; set; } = new List<SerAuxiliaryCommand>();
+
         [JsonIgnore]
         internal SerSystemData System { get; set; }
 
@@ -67,9 +73,17 @@ namespace Dranetia.Serenity.Resources
             return Task.FromResult<IList<ISerMonitor>>(monitors.ToList<ISerMonitor>());
         }
 
-        public Task<ISerAuxiliaryCommands> GetSerAuxiliaryCommandsAsync() => Task.FromResult<ISerAuxiliaryCommands>(null);
+        public Task<ISerAuxiliaryCommands> GetSerAuxiliaryCommandsAsync()
+        {
+            AuxiliaryCommands.ForEach(c => c.Device = this);
+            return Task.FromResult<ISerAuxiliaryCommands>(new SerAuxiliaryCommands { AuxiliaryCommands = AuxiliaryCommands.ToList<ISerAuxiliaryCommand>() });
+        }
 
-        public Task<ISerRelayOutputs> GetSerRelayOutputsAsync(bool refresh = false) => Task.FromResult<ISerRelayOutputs>(null);
+        public Task<ISerRelayOutputs> GetSerRelayOutputsAsync(bool refresh = false)
+        {
+            Relays.ForEach(r => r.Device = this);
+            return Task.FromResult<ISerRelayOutputs>(new SerRelayOutputs { Relays = Relays.ToList<ISerRelayOutput>() });
+        }
 
         public Task<ISerLogs> GetSerLogs() => Task.FromResult<ISerLogs>(new SerLogs());
 

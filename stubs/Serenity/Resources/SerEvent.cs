@@ -39,7 +39,10 @@ namespace Dranetia.Serenity.Resources
         internal SerUser User { get; set; }
 
         public string SystemId => System?.Id;
-        public string OriginSystemId => System?.Id;
+        /// <summary>
+        /// Set only on an event another system forwarded; every event here is the system's own.
+        /// </summary>
+        public string OriginSystemId => null;
         public ISerDevice EmbeddedDevice => null;
 
         public Task<EventPostResult> AcknowledgeAsync()

@@ -1,4 +1,4 @@
-// Stand-in for the video management server's client SDK (Dranetia.Serenity): an export kept by the in-memory system.
+// Stand-in for the video management server's client SDK (Dranetia.Serenity): an export kept by the in-memory system; it is written at a fixed rate from when it was asked for.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +26,11 @@ namespace Dranetia.Serenity.Resources
             _password = password;
         }
 
+        /// <summary>
+        /// The size (KB) the system writes each second.
+        /// </summary>
+        public const int WRITE_KB_PER_SECOND = 10 * 1024;
+
         public string Id { get; set; } = Guid.NewGuid().ToString();
         public string SystemId { get; set; }
         public string Name { get; set; }
@@ -43,6 +48,37 @@ namespace Dranetia.Serenity.Resources
         public bool HasStreamExportPermission { get; set; } = true;
         public IList<ISerExportClip> ExportClips { get; set; } = new List<ISerExportClip>();
         public ISerExportEmbeddedResources EmbeddedResources => null;
+
+        /// <summary>
+        /// Whether a stream of the export was asked to be prepared (and not halted since).
+        /// </summary>
+        internal bool StreamRequested { get; set; }
+
+        /// <summary>
+        /// Brings the export to the given time: it is written from when it was asked for, at WRITE_KB_PER_SECOND, so it
+        /// is exporting until its size is written, then successful.
+        /// </summary>
+        internal void Advance(DateTime now)
+        {
+            if (Status == ExportStatus.Failed)
+            {
+                return;
+            }
+            var end = Initiated.AddSeconds((double)Size / WRITE_KB_PER_SECOND);
+            if (now < end)
+            {
+                Status = ExportStatus.Exporting;
+                PercentComplete = (float)(Math.Max(0, (now - Initiated).TotalSeconds) * WRITE_KB_PER_SECOND * 100 / Size);
+                Remaining = (int)Math.Ceiling((end - now).TotalSeconds);
+            }
+            else
+            {
+                Status = ExportStatus.Successful;
+                PercentComplete = 100;
+                Remaining = 0;
+                Completed = end;
+            }
+        }
 
         public Task<SerenityResponse> SaveAsync()
         {
@@ -95,9 +131,13 @@ namespace Dranetia.Serenity.Resources
         /// </summary>
         public Task<string> GetPassword() => Task.FromResult(Protected ? _password : null);
 
+        /// <summary>
+        /// The export's stream as it stands now.
+        /// </summary>
         public Task<SerExportStream> GetExportStream()
         {
-            return Task.FromResult(new SerExportStream { ExportStreamClips = new List<ISerExportClip>(ExportClips) });
+            Advance(DateTime.UtcNow);
+            return Task.FromResult(new SerExportStream(this));
         }
 
         /// <summary>

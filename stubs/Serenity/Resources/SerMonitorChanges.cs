@@ -7,5 +7,10 @@ namespace Dranetia.Serenity.Resources
         public string Name { get; set; }
         public int? MaximizedCell { get; set; }
         public string Layout { get; set; }
+
+        public override bool Equals(object obj) => obj is SerMonitorChanges other && Number == other.Number && Name == other.Name &&
+                                                   MaximizedCell == other.MaximizedCell && Layout == other.Layout;
+
+        public override int GetHashCode() => Number.GetHashCode() ^ (Name?.GetHashCode() ?? 0);
     }
 }

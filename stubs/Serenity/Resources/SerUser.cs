@@ -11,7 +11,7 @@ using Dranetia.Serenity.Resources.Requests;
 
 namespace Dranetia.Serenity.Resources
 {
-    public class SerUser : ISerUser
+    public class SerUser : ISerUser, ISerResourceBase
     {
         public const string ADMINISTRATOR_ROLE = "Administrator";
 
@@ -63,6 +63,24 @@ namespace Dranetia.Serenity.Resources
 
         [JsonIgnore]
         internal SerSystemData System { get; set; }
+
+        /// <summary>
+        /// The user as a resource of its system (an error about the account carries it).
+        /// </summary>
+        [JsonIgnore]
+        public string Type => "user";
+
+        [JsonIgnore]
+        public string SystemId => System?.Id;
+
+        [JsonIgnore]
+        public string SystemName => System?.Name;
+
+        [JsonIgnore]
+        public Version ApiVersion => Version.TryParse(System?.Version, out var version) ? version : null;
+
+        [JsonIgnore]
+        public Interfaces.Transport.ISerenityClient Client => null;
 
         /// <summary>
         /// The user's data objects of the client type; with create, an empty one is made when there is none.

@@ -5,6 +5,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using Dranetia.Phoenix.Common.Components;
+using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.UI.Playback.Bookmarks;
 using Dranetia.Phoenix.UI.View;
 
@@ -37,6 +38,34 @@ namespace Dranetia.Phoenix.UI.Prime.BookmarkList
             // double-clicks on cells still go through.
             if (dep != null && dep is DataGridColumnHeader)
             { e.Handled = true; }
+        }
+
+        /// <summary>
+        /// The "from" calendar sets the start of the date filter and keeps its end.
+        /// </summary>
+        private void StartCalendar_SelectDateTime(object sender, DateTimeEventArgs e)
+        {
+            if (DataContext is BookmarkListViewModel viewModel)
+            {
+                viewModel.DateTimeFilter = new DateTimeRangeNullable(e.DateTime, viewModel.DateTimeFilter?.End);
+            }
+        }
+
+        /// <summary>
+        /// The "to" calendar sets the end of the date filter and keeps its start.
+        /// </summary>
+        private void EndCalendar_SelectDateTime(object sender, DateTimeEventArgs e)
+        {
+            if (DataContext is BookmarkListViewModel viewModel)
+            {
+                viewModel.DateTimeFilter = new DateTimeRangeNullable(viewModel.DateTimeFilter?.Start, e.DateTime);
+            }
+        }
+
+        private void Calendar_CloseCalendarPopup(object sender, EventArgs e)
+        {
+            startDateButton.IsChecked = false;
+            endDateButton.IsChecked = false;
         }
 
         /// <summary>

@@ -324,6 +324,11 @@ namespace Dranetia.Phoenix.UI.Prime.BookmarkList
 
 		private void BookmarkList_SelectionChanged(SelectionChangedEventArgs e)
 		{
+			// Edit and delete depend on the selection, which the grid changes without a property
+			// the commands watch.
+			EditBookmarkCommand.RaiseCanExecuteChanged();
+			DeleteBookmarksCommand.RaiseCanExecuteChanged();
+			ConfirmDeleteBookmarkCommand.RaiseCanExecuteChanged();
 		}
 
 		public RelayCommand<DragEventArgs> BookmarkListDropCommand { get; }

@@ -9,6 +9,7 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Commands;
+using Dranetia.Phoenix.Common.Dialogs;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Resources;
@@ -32,6 +33,7 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
     {
         private readonly TabWorkspaceHelper _tabWorkspaceHelper = new TabWorkspaceHelper();
         private readonly IWorkspaceManager _workspaceManager;
+        private readonly IGlobalWindowManager _globalWindowManager;
         private readonly ISecurityManager _securityManager;
         private readonly ILoginManager _loginManager;
         private readonly IMessenger _messenger;
@@ -57,6 +59,7 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
             IMessenger messenger)
         {
             _workspaceManager = workspaceManager;
+            _globalWindowManager = globalWindowManager;
             _securityManager = securityManager;
             _loginManager = loginManager;
             _messenger = messenger;
@@ -66,11 +69,20 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
             _messenger.Register<UserLogoffMessage>(this, UserLogoffMessageReceived);
 
             RefreshCommand = new AsyncDelegateCommand(ExecuteRefreshCommand, CanExecuteRefreshCommand);
+            LaunchWorkspaceCommand = new RelayCommand<WorkspaceDefinitionModel>(ExecuteLaunchWorkspaceCommand);
+            EditCommand = new RelayCommand(ExecuteEditCommand, CanExecuteEditCommand);
+            DeleteCommand = new AsyncDelegateCommand(ExecuteDeleteCommand, CanExecuteDeleteCommand);
 
             _selectedCategoryIndex = DefaultCategoryIndex;
         }
 
         public ICommand RefreshCommand { get; }
+
+        public RelayCommand<WorkspaceDefinitionModel> LaunchWorkspaceCommand { get; }
+
+        public RelayCommand EditCommand { get; }
+
+        public AsyncDelegateCommand DeleteCommand { get; }
 
         public string FilterText
         {
@@ -113,7 +125,14 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
         public WorkspaceDefinitionModel SelectedWorkspace
         {
             get { return _selectedWorkspace; }
-            set { Set(ref _selectedWorkspace, value); }
+            set
+            {
+                if (Set(ref _selectedWorkspace, value))
+                {
+                    EditCommand.RaiseCanExecuteChanged();
+                    DeleteCommand.RaiseCanExecuteChanged();
+                }
+            }
         }
 
         public string LoadingText
@@ -215,6 +234,69 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
             if (preSelected != null && SavedWorkspacesView.Contains(preSelected))
             {
                 SelectedWorkspace = preSelected;
+            }
+        }
+
+        /// <summary>
+        /// Opens the workspace the way a keyboard shortcut does; the launch is announced so the
+        /// quick launch bar closes its popup.
+        /// </summary>
+        private void ExecuteLaunchWorkspaceCommand(WorkspaceDefinitionModel workspace)
+        {
+            workspace = workspace ?? SelectedWorkspace;
+            if (workspace?.SerWorkspace == null)
+            {
+                return;
+            }
+
+            _workspaceManager.OpenWorkspace(workspace.SerWorkspace);
+            _messenger.Send(new ItemLaunchedMessage(workspace, this));
+        }
+
+        private bool CanExecuteEditCommand()
+        {
+            return SelectedWorkspace?.HasSaveWorkspacePermission ?? false;
+        }
+
+        private void ExecuteEditCommand()
+        {
+            _globalWindowManager.ShowWorkspaceEditWindow(SelectedWorkspace);
+        }
+
+        private bool CanExecuteDeleteCommand()
+        {
+            return SelectedWorkspace != null;
+        }
+
+        private async Task ExecuteDeleteCommand()
+        {
+            // Captured once so the confirmation and the delete act on the same workspace.
+            var selectedWorkspace = SelectedWorkspace;
+            if (selectedWorkspace == null)
+            {
+                return;
+            }
+
+            bool result = _globalWindowManager.ShowConfirmationDialog(new ConfirmationDialogViewModel(
+                PhoenixStrings.DeleteTabConfirmationHeader,
+                string.Format(PhoenixStrings.DeleteTabConfirmationDescription, selectedWorkspace.Name),
+                new DialogButtonModel(PhoenixStrings.OkButton),
+                new DialogButtonDefaultCancel())).GetValueOrDefault();
+            if (!result)
+            {
+                return;
+            }
+
+            try
+            {
+                await _workspaceManager.DeleteWorkspaceDefinitionAndWorkspace(selectedWorkspace);
+
+                // The reloaded message then rebuilds this list.
+                _workspaceManager.ReloadWorkspacesAndTabsAsync().RunAsync();
+            }
+            catch (Exception ex)
+            {
+                Log.DebugException(ex);
             }
         }
 

@@ -444,6 +444,13 @@ namespace Dranetia.Phoenix.UI.Tab.Investigation
             }
         }
 
+        private InvestigationPlaybackBarViewModel _playbackBarViewModel;
+        /// <summary>
+        /// The view model of the tab's playback bar, created from the container the first time the bar asks for it.
+        /// </summary>
+        public InvestigationPlaybackBarViewModel PlaybackBarViewModel =>
+            _playbackBarViewModel ?? (_playbackBarViewModel = ViewModelLocator.LocateViewModel<InvestigationPlaybackBarViewModel>());
+
         private ObservableCollection<TrimmedClipModel> _trimmedClips = new ObservableCollection<TrimmedClipModel>();
         public ObservableCollection<TrimmedClipModel> TrimmedClips
         {

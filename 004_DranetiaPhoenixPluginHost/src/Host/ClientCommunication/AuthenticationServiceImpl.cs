@@ -9,8 +9,8 @@ using static Dranetia.Phoenix.PluginHost.IPC.Services.AuthenticationService;
 namespace Dranetia.Phoenix.PluginHost.Host.ClientCommunication
 {
     /// <summary>
-    /// Answers a plugin's questions about the system the user is logged on to, and stores the
-    /// credentials a plugin hands over.
+    /// Answers a plugin's questions about the system the user is logged on to and the systems the client
+    /// is connected to, and stores the credentials a plugin hands over.
     /// </summary>
     public class AuthenticationServiceImpl : HostServiceBase, IAuthenticationService
     {
@@ -47,8 +47,7 @@ namespace Dranetia.Phoenix.PluginHost.Host.ClientCommunication
         {
             return CompositeResponse<ConnectedSystemsResponse>(response =>
             {
-                ISerSystem system = _securityManager.SerSystem;
-                if (system != null)
+                foreach (ISerSystem system in _securityManager.Repository.ConnectionStore.GetConnectedSystems())
                 {
                     response.Systems.Add(new SystemInfo
                     {

@@ -1,7 +1,6 @@
 // Stand-in for the video management server's client SDK (Dranetia.Serenity): the client's own data for a user (preferences, filters, map settings), stored as one client data object.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using Dranetia.Phoenix.DataTypes.Enum;
 using Dranetia.Serenity.Interfaces;
@@ -60,16 +59,11 @@ namespace Dranetia.Serenity.Resources.Custom
         }
 
         /// <summary>
-        /// A new tab with one empty cell for each cell of the layout.
+        /// A new blank tab for the layout; the caller adds its cells.
         /// </summary>
         public ISerTab NewTab(ISerCellGridDefinition layout)
         {
-            var tab = new SerTab { Owner = _dataObject?.Owner, ModifiedDate = DateTime.Now };
-            foreach (var _ in layout?.Cells ?? Enumerable.Empty<ISerCellDefinition>())
-            {
-                tab.Cells.Add(NewCell());
-            }
-            return tab;
+            return new SerTab { Owner = _dataObject?.Owner, ModifiedDate = DateTime.Now };
         }
 
         public ISerTab NewTab(LayoutType layoutType)

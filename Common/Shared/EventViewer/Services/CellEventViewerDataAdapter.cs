@@ -30,7 +30,7 @@ namespace Dranetia.Phoenix.Shared.EventViewer.Services
                     Id = system.ID,
                     Name = system.Name,
                     AuthToken = system.SerAuthToken,
-                    BaseURI = system.SerBaseURI
+                    BaseURI = $"{(system.SerBaseSSL ? "https" : "http")}://{system.SerBaseURI}:{system.SerBasePort}"
                 });
             }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Dranetia.Phoenix.Shared.EventViewer.Models;
+using Dranetia.Serenity.Interfaces;
 
 namespace Dranetia.Phoenix.Shared.EventViewer.Services
 {
@@ -13,6 +14,11 @@ namespace Dranetia.Phoenix.Shared.EventViewer.Services
         bool IsRunningAsPlugin { get; }
 
         Task<IList<ConnectedSystemModel>> GetConnectedSystems();
+
+        /// <summary>
+        /// The newest events of the system, asked of the system at its address with its token.
+        /// </summary>
+        Task<IList<ISerEvent>> GetEvents(ConnectedSystemModel system, int maxEvents);
 
         void InitiateStreams(List<string> cameraList);
 

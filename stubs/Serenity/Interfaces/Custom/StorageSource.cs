@@ -1,38 +1,32 @@
 // Stand-in for the video management server's client SDK (Dranetia.Serenity): StorageSource.
 namespace Dranetia.Serenity.Interfaces.Custom
 {
+    /// <summary>
+    /// Where a cell's video, or a clip, comes from. A cell plays from the recorder (Device), from
+    /// the camera's own storage (CameraOnly) or from both (CplusCloud, a cell's default), or from
+    /// the clips of the site (LocalSite); the client's other names for these three are aliases.
+    /// </summary>
     public enum StorageSource
     {
-        ANY,
-        All,
-        Archiver,
-        Auto,
-        BOTH_STORAGE,
-        Backup,
-        Camera,
-        CameraOnly,
-        Central,
-        CloudFirst,
         CplusCloud,
+        Device,
+        CameraOnly,
+        LocalSite,
+        Auto,
+        Backup,
+        Central,
         DVR,
         DataOpsDefaults,
-        Device,
         Downloaded,
-        EDGE,
-        Edge,
-        EdgeNormalOnly,
         Excamera,
         JPEG,
         LOCAL,
         Live,
-        LocalSite,
         None,
         NotApplicable,
         NotDownloaded,
-        NvrNormalOnly,
         OperationCenter,
         Preview,
-        Primary,
         REMOTE,
         Recorded,
         Recording,
@@ -40,6 +34,17 @@ namespace Dranetia.Serenity.Interfaces.Custom
         SystemDefault,
         TieredAndRecorded,
         Unknown,
-        Video
+        Video,
+        ANY = CplusCloud,
+        All = CplusCloud,
+        BOTH_STORAGE = CplusCloud,
+        CloudFirst = CplusCloud,
+        Primary = Device,
+        Archiver = Device,
+        NvrNormalOnly = Device,
+        Camera = CameraOnly,
+        Edge = CameraOnly,
+        EDGE = CameraOnly,
+        EdgeNormalOnly = CameraOnly
     }
 }

@@ -2,7 +2,8 @@
 namespace Dranetia.Serenity.Interfaces.Custom
 {
     /// <summary>
-    /// Kind of a saved tab.
+    /// Kind of a saved tab. The client names a plain tab, an investigation, a traffic tab and a
+    /// monitor wall in more than one way; those names are aliases of one kind.
     /// </summary>
     public enum TabType
     {
@@ -10,24 +11,24 @@ namespace Dranetia.Serenity.Interfaces.Custom
         Investigation,
         TrafficXpert,
         MonitorWall,
-        MapWall,
         Alarm,
-        Cameras,
         Clip,
         CollaborativeUserDefined,
-        INVESTIGATION,
         Map,
         Monitoring,
-        NORMAL,
         Playback,
         StandaloneCollabTab,
-        Standard,
-        Tab,
-        TrafficChannels,
         UserDefined,
         Video,
-        Videos,
         VideoWall,
-        Workspace
+        Workspace,
+        NORMAL = Normal,
+        Standard = Normal,
+        Tab = Normal,
+        Cameras = Normal,
+        INVESTIGATION = Investigation,
+        Videos = Investigation,
+        TrafficChannels = TrafficXpert,
+        MapWall = MonitorWall
     }
 }

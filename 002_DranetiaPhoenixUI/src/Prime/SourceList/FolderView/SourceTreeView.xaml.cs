@@ -14,6 +14,32 @@ namespace Dranetia.Phoenix.UI.Prime.SourceList.FolderView
         {
             get { return Settings.Default.EnableFolderTagsTreeDeferredScrolling; }
         }
+
+        private void TreeViewItem_Expanded(object sender, RoutedEventArgs e)
+        {
+            (DataContext as SourceListViewModel)?.TreeViewItemExpandedCommand.Execute(e);
+        }
+
+        private void TreeViewItem_Collapsed(object sender, RoutedEventArgs e)
+        {
+            (DataContext as SourceListViewModel)?.TreeViewItemCollapsedCommand.Execute(e);
+        }
+
+        /// <summary>
+        /// The tree selects one node at a time; the view model's selection follows it, so the
+        /// context menu acts on the selected camera.
+        /// </summary>
+        private void TreeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            if (DataContext is SourceListViewModel viewModel)
+            {
+                viewModel.SelectedTreeViewItems.Clear();
+                if (e.NewValue is TreeNodeModel node)
+                {
+                    viewModel.SelectedTreeViewItems.Add(node);
+                }
+            }
+        }
     }
 
     public partial class SourceTreeView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {

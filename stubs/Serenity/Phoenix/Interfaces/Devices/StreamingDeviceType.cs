@@ -2,7 +2,9 @@
 namespace Dranetia.Phoenix.Interfaces.Devices
 {
     /// <summary>
-    /// Kind of device (and view of it) that a stream comes from.
+    /// Kind of device (and view of it) that a stream comes from. Where the client names one kind twice, the
+    /// second name stands for the same value: an optical (PTZ-able) video camera, the digital view of frames, and
+    /// the panoramic immersive camera that takes one immersive PTZ view.
     /// </summary>
     public enum StreamingDeviceType
     {
@@ -11,8 +13,6 @@ namespace Dranetia.Phoenix.Interfaces.Devices
         CameraIFrame,
         Frames,
         Ptz,
-        Optical,
-        Digital,
         Rotate,
         Fisheye,
         Panomorph,
@@ -22,7 +22,6 @@ namespace Dranetia.Phoenix.Interfaces.Devices
         ImmersiveFrontView,
         ImmersiveCeilingMount,
         ImmersiveWallMount,
-        ImmersiveOnePtz,
         ImmersiveTwoPtz,
         ImmersiveFourPtz,
         ImmersiveVideoPanoramicCamera,
@@ -35,6 +34,9 @@ namespace Dranetia.Phoenix.Interfaces.Devices
         RMS,
         VX,
         DranetiaPlayer,
-        Rotate180
+        Rotate180,
+        Optical = Video,
+        Digital = Frames,
+        ImmersiveOnePtz = ImmersiveVideoPanoramicCamera
     }
 }

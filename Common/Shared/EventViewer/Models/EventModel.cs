@@ -1,0 +1,20 @@
+using Dranetia.Serenity.Interfaces;
+
+namespace Dranetia.Phoenix.Shared.EventViewer.Models
+{
+    /// <summary>
+    /// One event as the viewer lists it: what happened, where, when, and on which system.
+    /// </summary>
+    public class EventModel
+    {
+        public ISerEvent Event { get; set; }
+
+        public string SystemName { get; set; }
+
+        public string Time { get; set; }
+
+        public string Name { get; set; }
+
+        public string Source { get; set; }
+    }
+}

@@ -1,0 +1,100 @@
+using System.Threading;
+using System.Threading.Tasks;
+using Dranetia.Phoenix.Common.Model;
+using Dranetia.Phoenix.Common.Ptz;
+using Dranetia.Phoenix.Common.Threading;
+using Dranetia.Phoenix.DataTypes.Streaming;
+using Dranetia.Phoenix.DataTypes.Video;
+using Dranetia.Phoenix.Interfaces.Streaming;
+using Dranetia.Phoenix.Shared.Util;
+using Dranetia.Phoenix.Tests.Maps;
+using Dranetia.Phoenix.UI.Cell.Audio;
+using Dranetia.Phoenix.UI.Cell.Helpers;
+using Dranetia.Phoenix.UI.Cell.Ptz;
+using Dranetia.Phoenix.UI.Cell.Ptz.Digital;
+using Dranetia.Phoenix.UI.Cell.Ptz.Mouse;
+using Dranetia.Phoenix.UI.Cell.Ptz.Serenity;
+using Dranetia.Phoenix.UI.Login;
+using Dranetia.Phoenix.UI.Tucson.Controls;
+using Dranetia.Phoenix.UI.Tucson.Core;
+using Dranetia.Phoenix.UI.Util;
+using Dranetia.Serenity.Interfaces;
+using Dranetia.Serenity.Interfaces.Custom;
+using Dranetia.Serenity.Transport;
+using Dranetia.Serenity.Utils;
+using NodaTime;
+using NSubstitute;
+using Xunit;
+
+namespace Dranetia.Phoenix.Tests.UI.Cell
+{
+    /// <summary>
+    /// A camera of the in-memory system put in a cell: the cell finds the camera's streams ("Lobby", ds-1: primary
+    /// stream1, secondary stream2, a JPEG stream), the audio source it is linked to (ds-4), and the PTZ control its kind
+    /// of device takes ("Main Entrance", ds-2, a PTZ camera; "Plaza panorama", ds-5, a panoramic one). A data source
+    /// hands out WPF images, which Mono cannot load, so these run where WPF is installed.
+    /// </summary>
+    public class ServerStandInCellTests
+    {
+        private static async Task<ISecurityManager> SignIn()
+        {
+            var repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
+            var system = await repository.ConnectionStore.AddConnection(
+                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, false);
+            var session = Substitute.For<ISecurityManager>();
+            session.Repository.Returns(repository);
+            session.SerSystem.Returns(system);
+            return session;
+        }
+
+        [WpfFact]
+        public async Task ACellPicksTheStreamOfTheCamerasEndpointsForTheQualityAsked()
+        {
+            var configuration = Substitute.For<IConfigurationProvider>();
+            configuration.GetSystemConfiguration(Arg.Any<string>()).Returns(new SystemConfigurationModel());
+            var cell = new CellDataSourceHelper(configuration, await SignIn(), null);
+
+            await cell.SetUpDataSource("ds-1", VideoQuality.High);
+            Assert.Equal("rtsp://127.0.0.11:554/stream1", cell.PrimaryDataInterface.EndPoint);
+            Assert.Equal("rtsp://127.0.0.11:554/stream2", cell.SecondaryDataInterface.EndPoint);
+
+            await cell.SetUpDataSource("ds-1", VideoQuality.SecondaryStream);
+            Assert.Equal("rtsp://127.0.0.11:554/stream2", cell.PrimaryDataInterface.EndPoint);
+            Assert.Equal(new System.Windows.Size(704, 480), cell.GetResolution());
+        }
+
+        [WpfFact]
+        public async Task APtzCameraGetsItsPtzControl_APanoramicCameraTheImmersiveOne()
+        {
+            var session = await SignIn();
+            var cellVideo = Substitute.For<IHaveTucsonController>();
+            cellVideo.TucsonController.Returns((ITucsonController)null);
+            var ptz = new CellPtzHelper(Substitute.For<ICanPtz>(), Substitute.For<ICanMousePtz>(), session, new SchedulerFactory(), SystemClock.Instance, null,
+                new DigitalZoomNotificationManager(session), cellVideo, Substitute.For<IHaveElement>(), Substitute.For<IViewPort>(), Substitute.For<IWorkspaceManager>());
+
+            var ptzCamera = await session.Repository.DataSources.GetDataSourceAsync("ds-2", false);
+            await ptz.LoadPtzController(ptzCamera, ptzCamera.DataInterfaces[0], false);
+            Assert.IsType<SerenityPtzController>(ptz.PtzController);
+
+            // The immersive control waits for the cell's video, which this cell has not; any other kind gets an error controller.
+            var panorama = await session.Repository.DataSources.GetDataSourceAsync("ds-5", false);
+            await ptz.LoadPtzController(panorama, panorama.DataInterfaces[0], false);
+            Assert.Same(NullPtzController.Instance, ptz.PtzController);
+        }
+
+        [WpfFact]
+        public async Task ACameraLinkedToAnAudioSourcePlaysTheAudioStream()
+        {
+            var camera = await (await SignIn()).Repository.DataSources.GetDataSourceAsync("ds-1", false);
+            var player = Substitute.For<IAudioPlayer>();
+            var audio = new AudioViewModel(player, null, ProtocolType.Rtsp);
+
+            audio.Initialize(camera, true, Substitute.For<ISerCell>(), VideoQuality.High);
+            await audio.Restore(PlayParameter.CreateLivePlayParameter(0), CancellationToken.None);
+
+            Assert.True(audio.HasAudio);
+            Assert.True(audio.AudioEnabled);
+            await player.Received().LoadNewSource("rtsp://127.0.0.11:554/audio", ProtocolType.Rtsp);
+        }
+    }
+}

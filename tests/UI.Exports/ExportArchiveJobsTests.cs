@@ -1,0 +1,73 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using Dranetia.Phoenix.Common.Model;
+using Dranetia.Phoenix.Common.Threading;
+using Dranetia.Phoenix.Shared.Util;
+using Dranetia.Phoenix.UI.Exports;
+using Dranetia.Serenity.Resources;
+using Dranetia.Serenity.Transport;
+using Dranetia.Serenity.Utils;
+using Xunit;
+
+namespace Dranetia.Phoenix.Tests.UI.Exports
+{
+    /// <summary>
+    /// The lists of the export archive and trash bin windows, loaded the way their view models load them
+    /// (ExportArchiveWindowViewModel, ExportsTrashBinWindowViewModel build a ListCollectionView, which Mono lacks),
+    /// from exports of the in-memory system's recordings (ds-1, recorded 2026-12-01 08:00 to 12:00 UTC).
+    /// </summary>
+    public class ExportArchiveJobsTests
+    {
+        private static readonly DateTime RecordedTime = new DateTime(2026, 12, 1, 9, 0, 0, DateTimeKind.Utc);
+
+        private static async Task<(SecurityManager Security, ExportSerenityManager Exports)> SignedInExports()
+        {
+            var security = new SecurityManager(new SerRepository(new SerenityConnectionStore(new SerClientFactory())));
+            security.SerSystem = await security.Repository.ConnectionStore.AddConnection(
+                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, false);
+            Assert.NotNull(security.SerSystem);
+            return (security, new ExportSerenityManager(security, null, null, null));
+        }
+
+        private static async Task Load(ExportSerenityManager exports, ObservableCollection<ExportedDataSetModel> list, bool trashBin)
+        {
+            await new LoadExportArchiveListRequest(exports, new ThreadSafeListWrapper<ExportedDataSetModel>(list), trashBin).Execute();
+        }
+
+        [Fact]
+        public async Task AnExportStarted_IsListedInTheArchive_AndAfterTrashingOnlyInTheTrashBin()
+        {
+            var (security, exports) = await SignedInExports();
+            var archive = new ObservableCollection<ExportedDataSetModel>();
+            var trashBin = new ObservableCollection<ExportedDataSetModel>();
+            var request = new SerNewExport
+            {
+                SystemId = security.SerSystem.ID,
+                Name = "Archive lobby",
+                Format = "application/vnd.dranetia.mkvzip",
+                Export_Clips = { new SerNewExportClip { Data_Source_ID = "ds-1", Start_Time = RecordedTime, End_Time = RecordedTime.AddMinutes(5) } },
+            };
+
+            Assert.Equal(AddExportResultType.Success, await exports.SendAddExportRequest(request, false));
+            await Load(exports, archive, trashBin: false);
+            var listed = Assert.Single(archive, e => e.Name == "Archive lobby");
+
+            // A second load updates the row in place instead of adding it again.
+            await Load(exports, archive, trashBin: false);
+            Assert.Same(listed, Assert.Single(archive, e => e.Name == "Archive lobby"));
+
+            await exports.TrashExportAsync(listed.Export);
+            await Load(exports, archive, trashBin: false);
+            await Load(exports, trashBin, trashBin: true);
+
+            Assert.DoesNotContain(archive, e => e.Name == "Archive lobby");
+            Assert.Single(trashBin, e => e.Name == "Archive lobby");
+
+            Assert.True(await exports.DeleteExportAsync(listed.Export));
+            await Load(exports, trashBin, trashBin: true);
+            Assert.DoesNotContain(trashBin, e => e.Name == "Archive lobby");
+        }
+    }
+}
