@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading;
 using Dranetia.Phoenix.Common.Threading;
+using Dranetia.Phoenix.DataTypes.Enum;
 using Dranetia.Phoenix.PhoenixInputDevices;
 using Dranetia.Phoenix.PhoenixInputDevices.Devices;
 using Dranetia.Phoenix.PhoenixInputDevices.Interfaces;
@@ -33,7 +34,7 @@ namespace Dranetia.Phoenix.Tests.InputDevices
                 hardware.SendReport(Reports.Kbd(Buttons.Shift));
                 // a joystick button is no keypad button
                 hardware.SendReport(Reports.Kbd(Buttons.J_SEL));
-                Assert.Equal(new[] { "ChangeLayout FOUR_CELL", "ShowCellCallUpDialog", "ChangeLayout ONE_CELL" }, manager.Calls);
+                Assert.Equal(new[] { $"ChangeLayout {LayoutType.FOUR_CELL}", "ShowCellCallUpDialog", $"ChangeLayout {LayoutType.ONE_CELL}" }, manager.Calls);
 
                 manager.Clear();
                 device.Mode(InputDeviceMode.CALL_UP);

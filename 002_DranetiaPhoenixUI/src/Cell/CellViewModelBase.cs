@@ -1581,7 +1581,7 @@ namespace Dranetia.Phoenix.UI.Cell
             var tabViewModel = ParentTabViewModel;
             // A 1x1 layout has nothing to maximize into. A cell that is already maximized stays
             // allowed, so it can still be restored.
-            if (tabViewModel == null || tabViewModel.CurrentLayout.ID == LayoutType.ONE_CELL.ToString() && !IsMaximizedCellActivated)
+            if (tabViewModel == null || tabViewModel.CurrentLayout.ID == LayoutType.OneByOne.ToLayoutTypeString() && !IsMaximizedCellActivated)
             {
                 return false;
             }
@@ -1604,7 +1604,7 @@ namespace Dranetia.Phoenix.UI.Cell
                 return;
             }
 
-            if (tabViewModel.CurrentLayout.ID == LayoutType.ONE_CELL.ToString() && !IsMaximizedCellActivated)
+            if (tabViewModel.CurrentLayout.ID == LayoutType.OneByOne.ToLayoutTypeString() && !IsMaximizedCellActivated)
             {
                 return;
             }

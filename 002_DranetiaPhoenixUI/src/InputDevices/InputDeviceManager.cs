@@ -1569,34 +1569,34 @@ namespace Dranetia.Phoenix.UI.InputDevices
                         PtzHome();
                         break;
                     case PhoenixAction.Layout1Plus12:
-                        ChangeLayout(LayoutType.ONE_PLUS_TWELVE_CELL);
+                        ChangeLayout(LayoutType.L1Plus12);
                         break;
                     case PhoenixAction.Layout1x1:
-                        ChangeLayout(LayoutType.ONE_CELL);
+                        ChangeLayout(LayoutType.L1X1);
                         break;
                     case PhoenixAction.Layout2x2:
-                        ChangeLayout(LayoutType.FOUR_CELL);
+                        ChangeLayout(LayoutType.L2X2);
                         break;
                     case PhoenixAction.Layout3x3:
-                        ChangeLayout(LayoutType.NINE_CELL);
+                        ChangeLayout(LayoutType.L3X3);
                         break;
                     case PhoenixAction.Layout4x4:
-                        ChangeLayout(LayoutType.SIXTEEN_CELL);
+                        ChangeLayout(LayoutType.L4X4);
                         break;
                     case PhoenixAction.Layout5x5:
-                        ChangeLayout(LayoutType.TWENTY_FIVE_CELL);
+                        ChangeLayout(LayoutType.L5X5);
                         break;
                     case PhoenixAction.Layout6x6:
-                        ChangeLayout(LayoutType.THIRTY_SIX_CELL);
+                        ChangeLayout(LayoutType.L6X6);
                         break;
                     case PhoenixAction.Layout7x7:
-                        ChangeLayout(LayoutType.FORTY_NINE_CELL);
+                        ChangeLayout(LayoutType.L7X7);
                         break;
                     case PhoenixAction.Layout8x8:
-                        ChangeLayout(LayoutType.SIXTY_FOUR_CELL);
+                        ChangeLayout(LayoutType.L8X8);
                         break;
                     case PhoenixAction.Layout9x9:
-                        ChangeLayout(LayoutType.EIGHTY_ONE_CELL);
+                        ChangeLayout(LayoutType.L9X9);
                         break;
                     case PhoenixAction.LiveSequenceNext:
                         LiveSequenceNext();

@@ -67,7 +67,7 @@ namespace Dranetia.Phoenix.UI.Util
         /// </summary>
         public TabDefinitionModel CreateTabDefinitionModelForDataSource(ISerDataSource dataSource, ISerPlaybackState playbackState = null)
         {
-            var serTab = new SerTab {TabType = TabType.Standard, Name = dataSource.Name, CurrentLayoutId = LayoutType.ONE_CELL, ActiveCellIndex = 0};
+            var serTab = new SerTab {TabType = TabType.Standard, Name = dataSource.Name, CurrentLayoutId = LayoutType.OneByOne, ActiveCellIndex = 0};
             var serCell = new SerCell()
             {
                 Id = Guid.NewGuid(),

@@ -153,7 +153,7 @@ namespace Dranetia.Phoenix.UI.Util
 
 		public ISerTab CreateMonitorWallTab()
 		{
-			var newTab = CreateTab(LayoutType.TWENTY_FIVE_CELL);
+			var newTab = CreateTab(LayoutType.FiveByFive);
 			newTab.TabType= TabType.Alarm;
 			return newTab;
 		}

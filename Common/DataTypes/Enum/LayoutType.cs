@@ -18,6 +18,19 @@ namespace Dranetia.Phoenix.DataTypes.Enum
         EIGHTY_ONE_CELL,
         // A layout no grid describes (a monitor set up cell by cell).
         CustomLayout,
+        // Other names the client gives the same layouts.
+        OneByOne = ONE_CELL,
+        FiveByFive = TWENTY_FIVE_CELL,
+        L1X1 = ONE_CELL,
+        L2X2 = FOUR_CELL,
+        L3X3 = NINE_CELL,
+        L1Plus12 = ONE_PLUS_TWELVE_CELL,
+        L4X4 = SIXTEEN_CELL,
+        L5X5 = TWENTY_FIVE_CELL,
+        L6X6 = THIRTY_SIX_CELL,
+        L7X7 = FORTY_NINE_CELL,
+        L8X8 = SIXTY_FOUR_CELL,
+        L9X9 = EIGHTY_ONE_CELL,
         // The grid layouts by their grid ids ("Layout_{columns}x{rows}x{variant}").
         Layout_1x1x00 = 1000,
         Layout_1x1x01 = 1001,

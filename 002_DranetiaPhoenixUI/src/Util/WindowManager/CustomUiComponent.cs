@@ -766,8 +766,12 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
                 parentWindow = Application.Current.MainWindow;
             }
 
-            // The generic overload closes the window when the view model asks to close.
-            _modalDialogService.ShowModalDialog<ChangePasswordWindow>(changePasswordViewModel, parentWindow);
+            var window = new ChangePasswordWindow();
+            window.DataContext = changePasswordViewModel;
+            window.Owner = parentWindow;
+            window.Closed += _windowEventsComponent.ChildWindow_Closed;
+            _windowZIndexComponent.MonitorWindowZIndexChanges(window);
+            _modalDialogService.ShowModalDialog(window);
         }
 
         public LoginWindow NewLoginWindow()

@@ -8,6 +8,7 @@ namespace Dranetia.Phoenix.Common.Services.ModalDialog
     {
         public bool? ShowModalDialog(Window window)
         {
+            CloseOnRequest(window, window.DataContext);
             return window.ShowDialog();
         }
 
@@ -31,14 +32,27 @@ namespace Dranetia.Phoenix.Common.Services.ModalDialog
             {
                 window.Owner = owner;
             }
-            // A view model that asks to close closes its window.
+            CloseOnRequest(window, viewModel);
+            return window.ShowDialog();
+        }
+
+        /// <summary>
+        /// A view model that asks to close closes its window, unless the window closed itself already.
+        /// </summary>
+        private static void CloseOnRequest(Window window, object viewModel)
+        {
             if (viewModel is IRequestClose requestClose)
             {
-                EventHandler close = (s, e) => window.Dispatcher.Invoke(window.Close);
+                EventHandler close = (s, e) => window.Dispatcher.Invoke(() =>
+                {
+                    if (window.IsVisible)
+                    {
+                        window.Close();
+                    }
+                });
                 requestClose.RequestClose += close;
                 window.Closed += (s, e) => requestClose.RequestClose -= close;
             }
-            return window.ShowDialog();
         }
     }
 }

@@ -4,7 +4,7 @@ namespace Dranetia.Phoenix.Interfaces.Devices
     /// <summary>
     /// Kind of device (and view of it) that a stream comes from. Where the client names one kind twice, the
     /// second name stands for the same value: an optical (PTZ-able) video camera, the digital view of frames, and
-    /// the panoramic immersive camera that takes one immersive PTZ view.
+    /// the panoramic immersive camera that takes one immersive PTZ view (and shows the immersive icon).
     /// </summary>
     public enum StreamingDeviceType
     {
@@ -18,7 +18,6 @@ namespace Dranetia.Phoenix.Interfaces.Devices
         Panomorph,
         Panorama,
         Panoramic,
-        Immersive,
         ImmersiveFrontView,
         ImmersiveCeilingMount,
         ImmersiveWallMount,
@@ -37,6 +36,7 @@ namespace Dranetia.Phoenix.Interfaces.Devices
         Rotate180,
         Optical = Video,
         Digital = Frames,
-        ImmersiveOnePtz = ImmersiveVideoPanoramicCamera
+        ImmersiveOnePtz = ImmersiveVideoPanoramicCamera,
+        Immersive = ImmersiveVideoPanoramicCamera
     }
 }
