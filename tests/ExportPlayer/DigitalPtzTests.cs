@@ -1,7 +1,6 @@
 using Dranetia.Phoenix.Common.Ptz;
 using Dranetia.Phoenix.ExportPlayer.Services.VxdPlayer.Ptz;
 using Dranetia.Phoenix.Tests.Maps;
-using Dranetia.Phoenix.UI.Tucson.Core;
 using Xunit;
 
 namespace Dranetia.Phoenix.Tests.ExportPlayer
@@ -12,16 +11,11 @@ namespace Dranetia.Phoenix.Tests.ExportPlayer
     /// </summary>
     public class DigitalPtzTests
     {
-        private sealed class Cell : IHaveTucsonController
-        {
-            public ITucsonController TucsonController { get; set; }
-        }
-
         [WpfFact]
         public void ZoomAndPanMoveTheCropWithinTheFrame()
         {
             var zoomMap = new ZoomMapViewModel();
-            var ptz = new PtzDigital(new Cell(), zoomMap);
+            var ptz = new PtzDigital(null, zoomMap);
 
             ptz.ZoomIn();
             ptz.PanRight();

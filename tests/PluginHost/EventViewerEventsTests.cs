@@ -76,11 +76,11 @@ namespace Dranetia.Phoenix.Tests.PluginHost
                 await viewer.RefreshEvents();
 
                 Assert.Equal(2, viewer.Systems.Count);
-                Assert.Equal(new[] { "s2", "s1" }, viewer.Events.Select(e => e.Event.ID));
+                Assert.Equal(new[] { "Motion", "Door Forced Open" }, viewer.Events.Select(e => e.Name));
                 Assert.Equal("Camera 1", viewer.Events.Last().Source);
 
                 viewer.FilterText = "door forced";
-                Assert.Equal("s1", viewer.Events.Single().Event.ID);
+                Assert.Equal("Door Forced Open", viewer.Events.Single().Name);
                 Assert.Equal(new[] { "south" }, viewer.EventViewerState.SelectedSystemIds);
                 window.Cleanup();
             }

@@ -90,7 +90,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
         /// </summary>
         private InputDeviceMode _previousMode;
 
-        private InputDeviceMode _currentMode = InputDeviceMode.NAVIGATION;
+        private InputDeviceMode _currentMode = InputDeviceMode.NavigationMode;
 
         private ITabCell _selectedCell;
         /// <summary>
@@ -249,53 +249,53 @@ namespace Dranetia.Phoenix.UI.InputDevices
             {
                 if (capabilitySyncPlayback.IsMemberOfSyncPlaybackGroup(_selectedCell))
                 {
-                    SetModeInfoOnInputDevices(InputDeviceModeInfo.SYNC_ALL_IN);
+                    SetModeInfoOnInputDevices(InputDeviceModeInfo.SyncPlaybackActive);
                 }
                 else
                 {
-                    SetModeInfoOnInputDevices(InputDeviceModeInfo.SYNC_ALL_OUT);
+                    SetModeInfoOnInputDevices(InputDeviceModeInfo.SyncPlaybackNotActive);
                 }
             }
         }
 
         private void PtzMode()
         {
-            SetModeOnInputDevices(InputDeviceMode.PTZ);
+            SetModeOnInputDevices(InputDeviceMode.PtzMode);
         }
 
         private void DigitalPtzMode()
         {
-            SetModeOnInputDevices(InputDeviceMode.DIGITAL_PTZ);
+            SetModeOnInputDevices(InputDeviceMode.DigitalPtzMode);
         }
 
         private void NavigationMode()
         {
-            SetModeOnInputDevices(InputDeviceMode.NAVIGATION);
+            SetModeOnInputDevices(InputDeviceMode.NavigationMode);
         }
 
         private void PlaybackMode()
         {
-            SetModeOnInputDevices(InputDeviceMode.PLAYBACK);
+            SetModeOnInputDevices(InputDeviceMode.PlaybackMode);
         }
 
         private void CallUpMode()
         {
-            SetModeOnInputDevices(InputDeviceMode.CALL_UP);
+            SetModeOnInputDevices(InputDeviceMode.CellCallUpMode);
         }
 
         private void CallUpModePlusCell()
         {
-            SetModeOnInputDevices(InputDeviceMode.CALL_UP_CELL_ON);
+            SetModeOnInputDevices(InputDeviceMode.CellCallUpPlusCell);
         }
 
         private void DatePickerMode()
         {
-            SetModeOnInputDevices(InputDeviceMode.DATE_PICKER);
+            SetModeOnInputDevices(InputDeviceMode.DatePickerMode);
         }
 
         private void DialogEnterMode()
         {
-            SetModeOnInputDevices(InputDeviceMode.DIALOG_ENTER);
+            SetModeOnInputDevices(InputDeviceMode.DialogEnterMode);
         }
 
         public void ShutdownAllInputDevices()
@@ -314,11 +314,11 @@ namespace Dranetia.Phoenix.UI.InputDevices
         public void Connected(DeviceTypeId deviceTypeId)
         {
             LogMessageFormat1("{0} connected", deviceTypeId);
-            if (deviceTypeId == DeviceTypeId.G910)
+            if (deviceTypeId == DeviceTypeId.GSeriesKeyboard)
             {
                 _keyboardShortcutManager.MaxKeyboardGkeys = GKeys.G15;
             }
-            else if (deviceTypeId == DeviceTypeId.G710)
+            else if (deviceTypeId == DeviceTypeId.GSeriesKeyboardNavigationPanel)
             {
                 _keyboardShortcutManager.MaxKeyboardGkeys = GKeys.G28;
             }
@@ -331,9 +331,9 @@ namespace Dranetia.Phoenix.UI.InputDevices
         public void Disconnected(DeviceTypeId deviceTypeId)
         {
             LogMessageFormat1("{0} disconnected", deviceTypeId);
-            if (deviceTypeId == DeviceTypeId.G910 || deviceTypeId == DeviceTypeId.G710)
+            if (deviceTypeId == DeviceTypeId.GSeriesKeyboard || deviceTypeId == DeviceTypeId.GSeriesKeyboardNavigationPanel)
             {
-                _keyboardShortcutManager.MaxKeyboardGkeys = GKeys.None;
+                _keyboardShortcutManager.MaxKeyboardGkeys = GKeys.Zero;
             }
         }
 
@@ -467,7 +467,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
          /// </summary>
          public void ToggleSyncPlayback()
         {
-            if (CurrentMode == InputDeviceMode.PTZ || CurrentMode == InputDeviceMode.DIGITAL_PTZ)
+            if (CurrentMode == InputDeviceMode.PtzMode || CurrentMode == InputDeviceMode.DigitalPtzMode)
                 return;
 
             LogMessage("Toggle Sync Playback");
@@ -640,7 +640,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
         /// </summary>
         public void WantNavigationMode()
         {
-            if (CurrentMode == InputDeviceMode.DATE_PICKER || CurrentMode == InputDeviceMode.PTZ || CurrentMode == InputDeviceMode.DIGITAL_PTZ)
+            if (CurrentMode == InputDeviceMode.DatePickerMode || CurrentMode == InputDeviceMode.PtzMode || CurrentMode == InputDeviceMode.DigitalPtzMode)
             {
                 return;
             }
@@ -679,7 +679,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         private bool IsAPtzMode()
         {
-            if (CurrentMode == InputDeviceMode.PTZ || CurrentMode == InputDeviceMode.DIGITAL_PTZ)
+            if (CurrentMode == InputDeviceMode.PtzMode || CurrentMode == InputDeviceMode.DigitalPtzMode)
             {
                 return true;
             }
@@ -1059,7 +1059,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
         /// </summary>
         private void CheckCellStateForPlayback()
         {
-            if (CurrentMode == InputDeviceMode.PLAYBACK)
+            if (CurrentMode == InputDeviceMode.PlaybackMode)
             {
                 Log.Info("Allow Joystick or Keyboard input to be sent to cell.");
                 var capabilityNavigation = _workspaceManager.GetActiveTabViewModel()?.Capabilities.Navigation;
@@ -1078,7 +1078,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void NavigateLeft()
         {
-            if (CurrentMode != InputDeviceMode.NAVIGATION)
+            if (CurrentMode != InputDeviceMode.NavigationMode)
             {
                 LogNotInNavigationMessage("NavigateLeft");
                 return;
@@ -1092,7 +1092,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void NavigateRight()
         {
-            if (CurrentMode != InputDeviceMode.NAVIGATION)
+            if (CurrentMode != InputDeviceMode.NavigationMode)
             {
                 LogNotInNavigationMessage("NavigateRight");
                 return;
@@ -1106,7 +1106,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void NavigateUp()
         {
-            if (CurrentMode != InputDeviceMode.NAVIGATION)
+            if (CurrentMode != InputDeviceMode.NavigationMode)
             {
                 LogNotInNavigationMessage("NavigateUp");
                 return;
@@ -1119,7 +1119,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void NavigateDown()
         {
-            if (CurrentMode != InputDeviceMode.NAVIGATION)
+            if (CurrentMode != InputDeviceMode.NavigationMode)
             {
                 LogNotInNavigationMessage("NavigateDown");
                 return;
@@ -1136,7 +1136,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
         /// </summary>
         public void NavigateStop()
         {
-            if (CurrentMode != InputDeviceMode.NAVIGATION)
+            if (CurrentMode != InputDeviceMode.NavigationMode)
             {
                 LogNotInNavigationMessage("NavigateStop");
             }
@@ -1170,7 +1170,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
         /// </summary>
         private void CallUpAction(Action<ITabCapabilityCallUpDialog> action, [System.Runtime.CompilerServices.CallerMemberName] String callerName = "")
         {
-            if (CurrentMode != InputDeviceMode.CALL_UP && CurrentMode != InputDeviceMode.CALL_UP_CELL_ON)
+            if (CurrentMode != InputDeviceMode.CellCallUpMode && CurrentMode != InputDeviceMode.CellCallUpPlusCell)
             {
                 LogNotInCellCallUpMessage(callerName);
                 return;
@@ -1238,7 +1238,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
         public void DatePickerEnter()
         {
             bool isPopupOpen = _jumpToTimePopupIsOpen;
-            if (CurrentMode != InputDeviceMode.DATE_PICKER)
+            if (CurrentMode != InputDeviceMode.DatePickerMode)
             {
                 LogNotInDatePickerModeMessage("DatePickerEnter");
                 return;
@@ -1251,7 +1251,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void DatePickerLeft()
         {
-            if (CurrentMode != InputDeviceMode.DATE_PICKER)
+            if (CurrentMode != InputDeviceMode.DatePickerMode)
             {
                 LogNotInDatePickerModeMessage("DatePickerLeft");
                 return;
@@ -1266,7 +1266,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void DatePickerRight()
         {
-            if (CurrentMode != InputDeviceMode.DATE_PICKER)
+            if (CurrentMode != InputDeviceMode.DatePickerMode)
             {
                 LogNotInDatePickerModeMessage("DatePickerRight");
                 return;
@@ -1279,7 +1279,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void DatePickerUp()
         {
-            if (CurrentMode != InputDeviceMode.DATE_PICKER)
+            if (CurrentMode != InputDeviceMode.DatePickerMode)
             {
                 LogNotInDatePickerModeMessage("DatePickerUp");
                 return;
@@ -1292,7 +1292,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void DatePickerDown()
         {
-            if (CurrentMode != InputDeviceMode.DATE_PICKER)
+            if (CurrentMode != InputDeviceMode.DatePickerMode)
             {
                 LogNotInDatePickerModeMessage("DatePickerDown");
                 return;
@@ -1305,7 +1305,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void DatePickerStop()
         {
-            if (CurrentMode != InputDeviceMode.DATE_PICKER)
+            if (CurrentMode != InputDeviceMode.DatePickerMode)
             {
                 LogNotInDatePickerModeMessage("DatePickerStop");
                 return;
@@ -1318,7 +1318,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void DatePickerJumpLeft()
         {
-            if (CurrentMode != InputDeviceMode.DATE_PICKER)
+            if (CurrentMode != InputDeviceMode.DatePickerMode)
             {
                 LogNotInDatePickerModeMessage("DatePickerJumpLeft");
                 return;
@@ -1332,7 +1332,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         public void DatePickerJumpRight()
         {
-            if (CurrentMode != InputDeviceMode.DATE_PICKER)
+            if (CurrentMode != InputDeviceMode.DatePickerMode)
             {
                 LogNotInDatePickerModeMessage("DatePickerJumpRight");
                 return;
@@ -1371,17 +1371,17 @@ namespace Dranetia.Phoenix.UI.InputDevices
             // already active. On close, the mode is restored only if a saved mode is still pending
             // and Enter mode is current. Resetting _previousMode afterwards marks the saved mode
             // as used.
-            if (message.IsOpen && CurrentMode != InputDeviceMode.DIALOG_ENTER)
+            if (message.IsOpen && CurrentMode != InputDeviceMode.DialogEnterMode)
             {
                 _previousMode = CurrentMode;
                 DialogEnterMode();
             }
-            else if(!message.IsOpen && _previousMode != InputDeviceMode.DIALOG_ENTER)
+            else if(!message.IsOpen && _previousMode != InputDeviceMode.DialogEnterMode)
             {
-                if (CurrentMode == InputDeviceMode.DIALOG_ENTER)
+                if (CurrentMode == InputDeviceMode.DialogEnterMode)
                 {
                     SetModeOnInputDevices(_previousMode);
-                    _previousMode = InputDeviceMode.DIALOG_ENTER;
+                    _previousMode = InputDeviceMode.DialogEnterMode;
                 }
             }
         }
@@ -1399,17 +1399,17 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
             // Same save-and-restore pattern as the Enter dialog. Because _previousMode is shared,
             // opening one dialog while the other is open overwrites the mode saved by the first.
-            if (_jumpToTimePopupIsOpen && CurrentMode != InputDeviceMode.DATE_PICKER)
+            if (_jumpToTimePopupIsOpen && CurrentMode != InputDeviceMode.DatePickerMode)
             {
                 _previousMode = CurrentMode;
                 DatePickerMode();
             }
-            else if (!_jumpToTimePopupIsOpen && _previousMode != InputDeviceMode.DATE_PICKER)
+            else if (!_jumpToTimePopupIsOpen && _previousMode != InputDeviceMode.DatePickerMode)
             {
-                if (CurrentMode == InputDeviceMode.DATE_PICKER)
+                if (CurrentMode == InputDeviceMode.DatePickerMode)
                 {
                     SetModeOnInputDevices(_previousMode);
-                    _previousMode = InputDeviceMode.DATE_PICKER;
+                    _previousMode = InputDeviceMode.DatePickerMode;
                 }
             }
         }
@@ -1454,14 +1454,14 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
         private void HandleSyncPlaybackChangeMessage(SyncPlaybackChangeMessage message)
         {
-            InputDeviceModeInfo modeInfo = message.IsSyncPlaybackActive ? InputDeviceModeInfo.SYNC_ALL_IN : InputDeviceModeInfo.SYNC_ALL_OUT;
+            InputDeviceModeInfo modeInfo = message.IsSyncPlaybackActive ? InputDeviceModeInfo.SyncPlaybackActive : InputDeviceModeInfo.SyncPlaybackNotActive;
 
             SetModeInfoOnInputDevices(modeInfo);
             // Turning sync playback on forces navigation mode on all devices. Turning it off only
             // updates the info, and the mode stays unchanged.
-            if (modeInfo == InputDeviceModeInfo.SYNC_ALL_IN)
+            if (modeInfo == InputDeviceModeInfo.SyncPlaybackActive)
             {
-                SetModeOnInputDevices(InputDeviceMode.NAVIGATION);
+                SetModeOnInputDevices(InputDeviceMode.NavigationMode);
             }
         }
 
@@ -1662,7 +1662,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
                             }
                         }
 
-                        if (CurrentMode == InputDeviceMode.PLAYBACK)
+                        if (CurrentMode == InputDeviceMode.PlaybackMode)
                         {
                             switch (message.Action)
                             {
@@ -1706,7 +1706,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
                             return;
                         }
 
-                        if (CurrentMode == InputDeviceMode.NAVIGATION)
+                        if (CurrentMode == InputDeviceMode.NavigationMode)
                         {
                             switch (message.Action) //Navigation
                             {

@@ -9,6 +9,9 @@ namespace Dranetia.Phoenix.PhoenixInputDevices.Interfaces
         G710,
         G910,
         KBD5000,
-        LOGITECH_EXTREME_3D_PRO
+        LOGITECH_EXTREME_3D_PRO,
+        // The client's names for the G-series keyboards.
+        GSeriesKeyboard = G910,
+        GSeriesKeyboardNavigationPanel = G710
     }
 }

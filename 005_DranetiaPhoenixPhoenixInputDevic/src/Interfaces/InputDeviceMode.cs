@@ -13,6 +13,15 @@ namespace Dranetia.Phoenix.PhoenixInputDevices.Interfaces
         DIGITAL_PTZ,
         DATE_PICKER,
         DIALOG_ENTER,
-        PTZ_NOT_RECONCILED
+        PTZ_NOT_RECONCILED,
+        // The client's names for the same modes.
+        PtzMode = PTZ,
+        PlaybackMode = PLAYBACK,
+        NavigationMode = NAVIGATION,
+        CellCallUpMode = CALL_UP,
+        CellCallUpPlusCell = CALL_UP_CELL_ON,
+        DigitalPtzMode = DIGITAL_PTZ,
+        DatePickerMode = DATE_PICKER,
+        DialogEnterMode = DIALOG_ENTER
     }
 }

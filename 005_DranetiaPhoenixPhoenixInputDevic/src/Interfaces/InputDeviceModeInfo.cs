@@ -6,6 +6,9 @@ namespace Dranetia.Phoenix.PhoenixInputDevices.Interfaces
     public enum InputDeviceModeInfo
     {
         SYNC_ALL_IN,
-        SYNC_ALL_OUT
+        SYNC_ALL_OUT,
+        // The client's names for the same values.
+        SyncPlaybackActive = SYNC_ALL_IN,
+        SyncPlaybackNotActive = SYNC_ALL_OUT
     }
 }

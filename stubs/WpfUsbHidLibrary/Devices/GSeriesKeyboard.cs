@@ -40,7 +40,9 @@ namespace WpfUsbHidLibrary.Devices
             G25,
             G26,
             G27,
-            G28
+            G28,
+            // The client's name for no G key.
+            Zero = None
         }
 
         public enum MKeys

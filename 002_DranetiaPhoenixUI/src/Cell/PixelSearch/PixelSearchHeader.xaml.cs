@@ -16,6 +16,9 @@ namespace Dranetia.Phoenix.UI.Cell.PixelSearch
 			this.InitializeComponent();
 			// The handler lives for the control's lifetime, so there is no matching unsubscribe.
 			this.eventListButton.DropDownContextMenu.Opened += DropDownContextMenu_Opened;
+			// The menu opens in a popup outside this control's tree; it gets this control's name scope so that
+			// the event list's ElementName binding finds the list.
+			NameScope.SetNameScope(this.eventListButton.DropDownContextMenu, NameScope.GetNameScope(this));
 		}
 
 		private void DropDownContextMenu_Opened(object sender, RoutedEventArgs e)

@@ -1,5 +1,3 @@
-using Dranetia.Serenity.Interfaces;
-
 namespace Dranetia.Phoenix.Shared.EventViewer.Models
 {
     /// <summary>
@@ -7,8 +5,6 @@ namespace Dranetia.Phoenix.Shared.EventViewer.Models
     /// </summary>
     public class EventModel
     {
-        public ISerEvent Event { get; set; }
-
         public string SystemName { get; set; }
 
         public string Time { get; set; }

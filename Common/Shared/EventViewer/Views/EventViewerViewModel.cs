@@ -32,6 +32,11 @@ namespace Dranetia.Phoenix.Shared.EventViewer.Views
         private int _loads;
 
         /// <summary>
+        /// The UI thread's context when the view model was made on it; changes of the systems reach it there.
+        /// </summary>
+        private readonly SynchronizationContext _viewContext = SynchronizationContext.Current as System.Windows.Threading.DispatcherSynchronizationContext;
+
+        /// <summary>
         /// The systems a restored state selects; null until a state is applied, and then a new
         /// system is selected only when it is among them.
         /// </summary>
@@ -84,6 +89,11 @@ namespace Dranetia.Phoenix.Shared.EventViewer.Views
 
         public void AddSystems(IList<ConnectedSystemModel> systems)
         {
+            if (_viewContext != null && SynchronizationContext.Current != _viewContext)
+            {
+                _viewContext.Post(_ => AddSystems(systems), null);
+                return;
+            }
             foreach (var system in systems.Where(s => Systems.All(o => o.Id != s.Id)))
             {
                 _logger.Debug($"Showing events of {system.Name}.");
@@ -96,6 +106,11 @@ namespace Dranetia.Phoenix.Shared.EventViewer.Views
 
         public void UpdateSystems(IList<ConnectedSystemModel> systems)
         {
+            if (_viewContext != null && SynchronizationContext.Current != _viewContext)
+            {
+                _viewContext.Post(_ => UpdateSystems(systems), null);
+                return;
+            }
             foreach (var system in systems)
             {
                 var index = Systems.ToList().FindIndex(s => s.Id == system.Id);
@@ -113,6 +128,11 @@ namespace Dranetia.Phoenix.Shared.EventViewer.Views
 
         public void RemoveSystems(IList<ConnectedSystemModel> systems)
         {
+            if (_viewContext != null && SynchronizationContext.Current != _viewContext)
+            {
+                _viewContext.Post(_ => RemoveSystems(systems), null);
+                return;
+            }
             foreach (var old in Systems.Where(s => systems.Any(r => r.Id == s.Id)).ToList())
             {
                 _logger.Debug($"No longer showing events of {old.Name}.");
@@ -139,10 +159,9 @@ namespace Dranetia.Phoenix.Shared.EventViewer.Views
                         var situation = await serEvent.GetSituationAsync();
                         events.Add(new EventModel
                         {
-                            Event = serEvent,
                             SystemName = system.Name,
                             Time = serEvent.Time,
-                            Name = situation?.Name ?? Utils.GetCamelCaseName(serEvent.Situation_Type),
+                            Name = situation?.Name ?? Utils.GetCamelCaseName(serEvent.Situation_Type?.Split('/').Last()),
                             Source = await serEvent.GetFriendlySourceNameAsync()
                         });
                     }
