@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace Dranetia.Phoenix.Common
+namespace Dranetia.Phoenix.Common.Constants
 {
     /// <summary>
     /// Folders shared by all users of the workstation.

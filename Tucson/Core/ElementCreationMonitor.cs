@@ -25,18 +25,12 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
             _registrationKey = memoryManager?.Register(this);
         }
 
-        public event EventHandler<IElement> Created;
-
-        public IElement Element { get; private set; }
-
         /// <summary>
-        /// The element handed to OnCreated (the same as Element).
+        /// The element handed to OnCreated.
         /// </summary>
-        public IElement CreatedItem => Element;
+        public IElement CreatedItem { get; private set; }
 
-        public bool IsCreated => Element != null;
-
-        public Task<IElement> ElementCreated => _created.Task;
+        public bool IsCreated => CreatedItem != null;
 
         /// <summary>
         /// Completes when the element (and the window it is in) exists.
@@ -50,14 +44,12 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
                 return;
             }
 
-            Element = element;
+            CreatedItem = element;
             _created.TrySetResult(element);
-            Created?.Invoke(this, element);
         }
 
         public void Dispose()
         {
-            Created = null;
             if (_registrationKey != null)
             {
                 _memoryManager.Unregister(_registrationKey);

@@ -83,10 +83,6 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
         /// </summary>
         public Task VideoAdded => _videoAdded.Task;
 
-        public ElementCreationMonitor ElementCreationMonitor { get; private set; }
-
-        public bool IsStopped { get; private set; }
-
         /// <summary>
         /// The stand-in shows its video on the client's own screen, never on an enhanced decoder.
         /// </summary>
@@ -136,8 +132,7 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
         /// </summary>
         public void SwitchElement(ElementCreationMonitor elementCreationMonitor)
         {
-            ElementCreationMonitor = elementCreationMonitor;
-            elementCreationMonitor?.ElementCreated.ContinueWith(t =>
+            elementCreationMonitor?.WindowCreatedTask.ContinueWith(t =>
             {
                 _videoAdded.TrySetResult(true);
                 if (!IsDisposed)
@@ -149,7 +144,6 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
 
         public Task Stop()
         {
-            IsStopped = true;
             PlayParameter current = _playbackController.LastRequestedPlayParameter;
             return _playbackController.Pause(current.GetCurrentPlaybackTime(_clock));
         }
@@ -259,7 +253,7 @@ namespace Dranetia.Phoenix.UI.Tucson.Core
                 return Task.FromResult(Option<VideoStatistics>.None);
             }
 
-            bool playing = !_playbackController.LastRequestedPlayParameter.IsPaused() && !IsStopped;
+            bool playing = !_playbackController.LastRequestedPlayParameter.IsPaused();
             double frameRate = playing ? TimeSpan.TicksPerSecond / (double)Dranetia.Phoenix.UI.Tucson.Core.PlaybackController.FrameInterval.BclCompatibleTicks : 0;
             Instant now = _clock.GetCurrentInstant();
             int decodedFrames = (int)((now - _createdAt).TotalSeconds * frameRate);

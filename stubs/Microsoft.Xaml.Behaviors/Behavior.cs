@@ -26,8 +26,6 @@ namespace Microsoft.Xaml.Behaviors
 
         DependencyObject IAttachedObject.AssociatedObject => AssociatedObject;
 
-        protected Type AssociatedType => _associatedType;
-
         protected virtual void OnAttached()
         {
         }

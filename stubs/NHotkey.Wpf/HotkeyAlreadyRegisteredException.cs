@@ -8,9 +8,6 @@ namespace NHotkey
         public HotkeyAlreadyRegisteredException(string name)
             : base("The hot key " + name + " is already registered.")
         {
-            Name = name;
         }
-
-        public string Name { get; }
     }
 }

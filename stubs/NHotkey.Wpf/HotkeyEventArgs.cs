@@ -11,7 +11,5 @@ namespace NHotkey
         }
 
         public string Name { get; }
-
-        public bool Handled { get; set; }
     }
 }

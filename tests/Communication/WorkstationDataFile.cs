@@ -4,6 +4,7 @@ using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Serialization;
 using Dranetia.Phoenix.DataTypes.Enum;
 using Xunit;
+using Dranetia.Phoenix.Common.Constants;
 
 namespace Dranetia.Phoenix.Tests.Communication
 {

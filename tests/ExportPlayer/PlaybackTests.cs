@@ -30,15 +30,6 @@ namespace Dranetia.Phoenix.Tests.ExportPlayer
     {
         private static readonly DateTime Start = new DateTime(2016, 3, 1, 10, 0, 0, DateTimeKind.Utc);
 
-        private sealed class InlineDispatcher : IDispatcher
-        {
-            public void Dispatch(Action action) => action();
-
-            public T Dispatch<T>(Func<T> func) => func();
-
-            public System.Windows.Threading.Dispatcher UnderlyingDispatcher => null;
-        }
-
         private sealed class Cell : IHaveTucsonController
         {
             public ITucsonController TucsonController { get; set; }

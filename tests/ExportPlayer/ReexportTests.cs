@@ -60,15 +60,6 @@ namespace Dranetia.Phoenix.Tests.ExportPlayer
             }
         }
 
-        private sealed class Closeable : ICloseable
-        {
-            public bool? DialogResult { get; set; }
-
-            public bool Closed { get; private set; }
-
-            public void Close() => Closed = true;
-        }
-
         private ExportClipModel Clip(string name, bool exists = true)
         {
             string path = exists ? _files.Mkv(name + ".mkv", TimeSpan.FromSeconds(5), Start, false) : _files.PathOf(name + ".mkv");
@@ -121,7 +112,7 @@ namespace Dranetia.Phoenix.Tests.ExportPlayer
         {
             var service = new ReexportService(new TucsonConfig(new TimestampProvider()));
             var lastClipError = new ReexportErrorWindowViewModel(_files.Folder, "Door", "Disk full", false, true, service);
-            var window = new Closeable();
+            var window = new ClosedDialog();
 
             Assert.False(lastClipError.ContinueCommand.CanExecute(window));
             lastClipError.AbortCommand.Execute(window);
@@ -130,7 +121,7 @@ namespace Dranetia.Phoenix.Tests.ExportPlayer
             Assert.Throws<ArgumentException>(() => new ReexportErrorWindowViewModel(_files.Folder, "", "Disk full", true, false, service));
 
             var abort = new AbortReexportWindowViewModel(hasNextClip: true);
-            window = new Closeable();
+            window = new ClosedDialog();
             Assert.True(abort.ContinueCommand.CanExecute(window));
             abort.ContinueCommand.Execute(window);
             Assert.True(AbortReexportWindowViewModel.ShouldContinue(window.DialogResult));

@@ -37,9 +37,7 @@ namespace Dranetia.Phoenix.Tests.Maps
         [WpfFact]
         public async Task Get_CameraMarker_FillsTheTooltipFromTheConnectedSystem()
         {
-            var repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
-            await repository.ConnectionStore.AddConnection(
-                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, false);
+            var repository = (await StandInSession.SignIn()).Repository;
             var marker = new MapMarkerModel(new Point(0, 0), "m-1", new RelatedResourceModel("ds-2", MapResourceType.DataSource, null, "old name"));
 
             var tooltip = await LoadedTooltip(new TooltipModelFactory(repository), marker);

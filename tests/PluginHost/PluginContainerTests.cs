@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reactive.Concurrency;
 using System.Threading;
 using System.Threading.Tasks;
-using Functional.Option;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.DataTypes.Windows;
@@ -16,6 +15,7 @@ using Dranetia.Phoenix.PluginHost.Host.ClientCommunication;
 using Dranetia.Phoenix.PluginHost.Host.Core.Discovery;
 using Dranetia.Phoenix.PluginHost.IPC.Services;
 using Dranetia.Phoenix.PluginHostInterfaces;
+using Dranetia.Phoenix.UI.Util;
 using Xunit;
 using CorePlugin = Dranetia.Phoenix.PluginHost.Host.Core.Plugin;
 using EventViewerPlugin = Dranetia.Phoenix.EventViewer.Plugin;
@@ -52,10 +52,11 @@ namespace Dranetia.Phoenix.Tests.PluginHost
                 canCreate = false;
             }
 
-            using (var factory = new PluginFactory(new PluginDiscoveryService(_logger, null), new NoCredentials(), _logger,
+            // Discovery reads no saved plugin password, so the client's credential container needs no workspace here.
+            using (var factory = new PluginFactory(new PluginDiscoveryService(_logger, null), new PluginCredentialContainer(null), _logger,
                        new SchedulerFactory(), null, new WindowDimensionProvider()))
             {
-                var discovered = await WithTimeout(factory.DiscoverPlugins());
+                var discovered = await factory.DiscoverPlugins().WithTimeout(60);
 
                 var eventViewer = discovered.Where(p => p.StartupInfo.MainClass == typeof(EventViewerPlugin).FullName).ToList();
                 Assert.Equal(canCreate ? 1 : 0, eventViewer.Count);
@@ -81,7 +82,7 @@ namespace Dranetia.Phoenix.Tests.PluginHost
                 process.Start(server.Port, true, false, missing, id, false);
                 try
                 {
-                    int port = await WithTimeout(server.WaitForPluginToStart(id));
+                    int port = await server.WaitForPluginToStart(id).WithTimeout(60);
                     using (var ipc = new PluginHostIpc(port))
                     {
                         var load = await ipc.PluginService.LoadPluginAsync(new LoadPluginRequest
@@ -146,7 +147,7 @@ namespace Dranetia.Phoenix.Tests.PluginHost
 
                     // Disposing the model completes the stream.
                     model.Dispose();
-                    while (await WithTimeout(call.ResponseStream.MoveNext(System.Threading.CancellationToken.None)))
+                    while (await call.ResponseStream.MoveNext(System.Threading.CancellationToken.None).WithTimeout(60))
                     {
                     }
                 }
@@ -170,50 +171,11 @@ namespace Dranetia.Phoenix.Tests.PluginHost
 
         private static bool CreateEventViewer()
         {
-            using ((IPlugin)Activator.CreateInstance(typeof(EventViewerPlugin), new SilentHost()))
+            // The host a plugin gets when it is created only to be read (the container's own, internal to it).
+            var host = Activator.CreateInstance(typeof(PluginFactory).Assembly.GetType("Dranetia.Phoenix.PluginHost.Client.FakePluginViewOfHost"), true);
+            using ((IPlugin)Activator.CreateInstance(typeof(EventViewerPlugin), host))
             {
                 return true;
-            }
-        }
-
-        private static async Task<T> WithTimeout<T>(Task<T> task)
-        {
-            if (await Task.WhenAny(task, Task.Delay(Timeout)) != task)
-            {
-                throw new TimeoutException("The plugin container did not answer in time.");
-            }
-            return await task;
-        }
-
-        private class NoCredentials : IPluginCredentialContainer
-        {
-            public Option<string> GetSavedPassword(string passwordKey) => Option<string>.None;
-
-            public void SavePassword(string passwordKey, string credentials)
-            {
-            }
-        }
-
-        private class SilentHost : IHost
-        {
-            public int HostProcessId => 0;
-
-            public object GetService(Type serviceType) => null;
-
-            public void ReportFatalError(string userMessage, string fullExceptionText)
-            {
-            }
-
-            public void RequestClose()
-            {
-            }
-
-            public void RequestFullScreen()
-            {
-            }
-
-            public void ReturnFromFullScreen()
-            {
             }
         }
     }

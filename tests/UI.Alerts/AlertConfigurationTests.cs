@@ -22,17 +22,10 @@ namespace Dranetia.Phoenix.Tests.UI.Alerts
     /// </summary>
     public class AlertConfigurationTests
     {
-        private static async Task<ISerSystem> ConnectedSystem()
-        {
-            var store = new SerenityConnectionStore(new SerClientFactory());
-            return await store.AddConnection(
-                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, false);
-        }
-
         [Fact]
         public async Task LoadConfig_HoldsTheSettingsOfEachSituationTypeOfTheSystem()
         {
-            var system = await ConnectedSystem();
+            var system = (await StandInSession.SignIn()).SerSystem;
 
             var config = await AlertConfigurationModel.LoadConfig(system, new FileIO());
 

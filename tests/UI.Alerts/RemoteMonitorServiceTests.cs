@@ -1,11 +1,8 @@
 using System;
 using System.Threading.Tasks;
-using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Monitors;
 using Dranetia.Serenity.Interfaces;
-using Dranetia.Serenity.Transport;
-using Dranetia.Serenity.Utils;
 using Xunit;
 
 namespace Dranetia.Phoenix.Tests.UI.Alerts
@@ -16,21 +13,11 @@ namespace Dranetia.Phoenix.Tests.UI.Alerts
     /// </summary>
     public class RemoteMonitorServiceTests
     {
-        private sealed class SignedInSession : ISecurityManager
-        {
-            public ISerSystem SerSystem { get; set; }
-            public ISerRepository Repository { get; set; }
-            public ISerUser SerUser { get; set; }
-            public System.Security.Cryptography.X509Certificates.X509Certificate ServerCertificate { get; set; }
-        }
-
-        private readonly SignedInSession _session = new SignedInSession();
+        private ISecurityManager _session;
 
         private async Task<RemoteMonitorService> ConnectedService()
         {
-            _session.Repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
-            _session.SerSystem = await _session.Repository.ConnectionStore.AddConnection(
-                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, false);
+            _session = await StandInSession.SignIn();
             return new RemoteMonitorService(_session);
         }
 

@@ -11,18 +11,6 @@ namespace Dranetia.Phoenix.Tests.UI.Alerts
     /// </summary>
     public class TagsConfirmationTests
     {
-        private sealed class Dialog : ICloseable
-        {
-            public bool? DialogResult { get; set; }
-
-            public bool IsClosed { get; private set; }
-
-            public void Close()
-            {
-                IsClosed = true;
-            }
-        }
-
         [Fact]
         public async Task YesButton_RunsTheActionOnceLoaded()
         {
@@ -69,11 +57,11 @@ namespace Dranetia.Phoenix.Tests.UI.Alerts
         public void TagsResultsDialog_ProceedAndCancelCloseTheDialog()
         {
             var results = new TagsResultsDialogViewModel("Entrances") { TagCreatedSystems = new[] { "Local Serenity" } };
-            var dialog = new Dialog();
+            var dialog = new ClosedDialog();
 
             results.ProceedCommand.Execute(dialog);
             Assert.True(results.Proceed);
-            Assert.True(dialog.IsClosed);
+            Assert.True(dialog.Closed);
 
             results.CancelCommand.Execute(null);
             Assert.False(results.Proceed);

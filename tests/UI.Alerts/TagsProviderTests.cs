@@ -1,11 +1,7 @@
 using System.Linq;
 using System.Threading.Tasks;
-using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Tags;
-using Dranetia.Serenity.Transport;
-using Dranetia.Serenity.Utils;
-using NSubstitute;
 using Xunit;
 
 namespace Dranetia.Phoenix.Tests.UI.Alerts
@@ -16,22 +12,10 @@ namespace Dranetia.Phoenix.Tests.UI.Alerts
     /// </summary>
     public class TagsProviderTests
     {
-        private static async Task<ISecurityManager> SignIn(string user, string password)
-        {
-            var repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
-            var system = await repository.ConnectionStore.AddConnection(
-                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = user, Password = password }, false);
-            Assert.NotNull(system);
-            var session = Substitute.For<ISecurityManager>();
-            session.Repository.Returns(repository);
-            session.SerSystem.Returns(system);
-            return session;
-        }
-
         [Fact]
         public async Task GetTags_GivesTheOwnerTheirPrivateTags_AndHidesThemFromAnotherUser()
         {
-            var tags = (await new TagsProvider().GetTags(await SignIn("admin", "admin123"))).ToList();
+            var tags = (await new TagsProvider().GetTags(await StandInSession.SignIn())).ToList();
 
             Assert.Equal(new[] { "Building A", "Entrances" }, tags.Select(t => t.Name));
             var entrances = tags[1];
@@ -41,7 +25,7 @@ namespace Dranetia.Phoenix.Tests.UI.Alerts
             Assert.False(entrances.IsFolderTag);
             Assert.True(tags[0].IsFolderTag);
 
-            Assert.Empty(await new TagsProvider().GetTags(await SignIn("operator", "operator123")));
+            Assert.Empty(await new TagsProvider().GetTags(await StandInSession.SignIn("operator", "operator123")));
         }
 
         [Fact]

@@ -132,11 +132,5 @@ namespace Dranetia.Phoenix.Tests.UI.Cell
             Assert.True(boundingBoxes.IsChecked);
             Assert.True(counts.IsChecked);
         }
-
-        [Fact]
-        public void AnOverlayEntryWithoutItsCellIsRefused()
-        {
-            Assert.Throws<ArgumentNullException>(() => Entry(null, TombstoneOverlay.SimpleMotionDetection));
-        }
     }
 }

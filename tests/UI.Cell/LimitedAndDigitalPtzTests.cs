@@ -9,6 +9,7 @@ using Dranetia.Phoenix.UI.Cell.Notification;
 using Dranetia.Phoenix.UI.Cell.Ptz.Digital;
 using Dranetia.Phoenix.UI.Cell.Ptz.Limited;
 using Dranetia.Serenity.Interfaces;
+using NSubstitute;
 using Xunit;
 
 namespace Dranetia.Phoenix.Tests.UI.Cell
@@ -34,41 +35,10 @@ namespace Dranetia.Phoenix.Tests.UI.Cell
             Messenger.Default.Unregister(this);
         }
 
-        /// <summary>
-        /// The adapter provider of a cell whose camera must not be steered.
-        /// </summary>
-        private sealed class UnreachableCamera : IPtzAdapterProvider
-        {
-            public int Requests { get; private set; }
-
-            public Task<IPtzAdapter> GetPtzAdapterFromCache() => Request();
-
-            public Task<IPtzAdapter> GetPtzAdapter() => Request();
-
-            public Task<IPtzAdapter> GetPtzAdapterDirect() => Request();
-
-            private Task<IPtzAdapter> Request()
-            {
-                Requests++;
-                return Task.FromResult<IPtzAdapter>(null);
-            }
-        }
-
-        private sealed class SignedInSession : ISecurityManager
-        {
-            public ISerSystem SerSystem { get; set; }
-
-            public ISerUser SerUser { get; set; }
-
-            public System.Security.Cryptography.X509Certificates.X509Certificate ServerCertificate { get; set; }
-
-            public ISerRepository Repository => null;
-        }
-
         [Fact]
         public async Task JoystickOnAnMjpegCellOnlyTellsThatPtzIsUnavailable()
         {
-            var camera = new UnreachableCamera();
+            var camera = Substitute.For<IPtzAdapterProvider>();
             var joystick = new LimitedJoystickComponent(camera, _cellId);
 
             await joystick.HandleJoystickData(500, -200, 0, 0);
@@ -76,13 +46,13 @@ namespace Dranetia.Phoenix.Tests.UI.Cell
             var notice = Assert.IsType<DisplayCellNotificationMessage>(Assert.Single(_messages));
             Assert.Equal(_cellId, notice.CellId);
             Assert.Equal(PhoenixStrings.MJPEGSource_PtzUnavailableMessage, notice.NotificationText);
-            Assert.Equal(0, camera.Requests);
+            Assert.Empty(camera.ReceivedCalls());
         }
 
         [Fact]
         public void ADigitalPtzFailureIsShownOnceAndTakenBackOnce()
         {
-            var notices = new DigitalZoomNotificationManager(new SignedInSession());
+            var notices = new DigitalZoomNotificationManager(new SecurityManager(null));
             string failure = PhoenixStrings.DigitalPtzCommandFailed;
 
             // Taking back a notice that was never shown sends nothing.

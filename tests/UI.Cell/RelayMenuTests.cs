@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Threading.Tasks;
-using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Shared.Util;
@@ -13,8 +12,6 @@ using Dranetia.Phoenix.UI.Cell.Helpers;
 using Dranetia.Phoenix.UI.Cell.Ptz;
 using Dranetia.Phoenix.UI.Util;
 using Dranetia.Serenity.Resources;
-using Dranetia.Serenity.Transport;
-using Dranetia.Serenity.Utils;
 using NSubstitute;
 using Xunit;
 
@@ -32,13 +29,11 @@ namespace Dranetia.Phoenix.Tests.UI.Cell
         [WpfFact]
         public async Task RelayEntriesAreOrderedByNameInNaturalOrderAndSwitchTheirRelay()
         {
-            var repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
-            var system = await repository.ConnectionStore.AddConnection(
-                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, false);
-            var camera = await repository.DataSources.GetDataSourceAsync("ds-2", false);
+            var session = await StandInSession.SignIn();
+            var camera = await session.Repository.DataSources.GetDataSourceAsync("ds-2", false);
             var cell = Substitute.For<IHaveAuxAndRelays>();
             cell.Get().Returns(_ => new AuxAndRelayCommandRequest().Send(camera));
-            var menu = new CellContextMenuViewModel(Substitute.For<ISendToHelper>(), new SecurityManager(repository) { SerSystem = system },
+            var menu = new CellContextMenuViewModel(Substitute.For<ISendToHelper>(), session,
                 Substitute.For<IDispatcher>(), Substitute.For<ICanPtz>(), Substitute.For<IGlobalWindowManager>(), Substitute.For<IWorkspaceManager>(),
                 Substitute.For<ICellPlaybackHelper>(), Substitute.For<IDranetiaToolsManager>(), cell, Substitute.For<ICellAdvancedAnalyticsSupport>());
             menu.Initialize(camera, Substitute.For<ICellContextMenuHelper>());

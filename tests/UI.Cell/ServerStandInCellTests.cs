@@ -20,8 +20,7 @@ using Dranetia.Phoenix.UI.Tucson.Core;
 using Dranetia.Phoenix.UI.Util;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
-using Dranetia.Serenity.Transport;
-using Dranetia.Serenity.Utils;
+using Dranetia.Serenity.Resources.Custom;
 using NodaTime;
 using NSubstitute;
 using Xunit;
@@ -36,25 +35,17 @@ namespace Dranetia.Phoenix.Tests.UI.Cell
     /// </summary>
     public class ServerStandInCellTests
     {
-        private static async Task<ISecurityManager> SignIn()
-        {
-            var repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
-            var system = await repository.ConnectionStore.AddConnection(
-                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, false);
-            var session = Substitute.For<ISecurityManager>();
-            session.Repository.Returns(repository);
-            session.SerSystem.Returns(system);
-            return session;
-        }
-
         [WpfFact]
         public async Task ACellPicksTheStreamOfTheCamerasEndpointsForTheQualityAsked()
         {
             var configuration = Substitute.For<IConfigurationProvider>();
             configuration.GetSystemConfiguration(Arg.Any<string>()).Returns(new SystemConfigurationModel());
-            var cell = new CellDataSourceHelper(configuration, await SignIn(), null);
+            var cell = new CellDataSourceHelper(configuration, await StandInSession.SignIn(), null);
+            var cellInfo = new SerCell();
+            cellInfo.ResetVideoInfo("ds-1");
 
-            await cell.SetUpDataSource("ds-1", VideoQuality.High);
+            // The cell is set to the camera with the storage the client gives it.
+            await cell.SetUpDataSource(cellInfo.DataSourceID, VideoQuality.High, cellInfo.DataStorageSource);
             Assert.Equal("rtsp://127.0.0.11:554/stream1", cell.PrimaryDataInterface.EndPoint);
             Assert.Equal("rtsp://127.0.0.11:554/stream2", cell.SecondaryDataInterface.EndPoint);
 
@@ -66,7 +57,7 @@ namespace Dranetia.Phoenix.Tests.UI.Cell
         [WpfFact]
         public async Task APtzCameraGetsItsPtzControl_APanoramicCameraTheImmersiveOne()
         {
-            var session = await SignIn();
+            var session = await StandInSession.SignIn();
             var cellVideo = Substitute.For<IHaveTucsonController>();
             cellVideo.TucsonController.Returns((ITucsonController)null);
             var ptz = new CellPtzHelper(Substitute.For<ICanPtz>(), Substitute.For<ICanMousePtz>(), session, new SchedulerFactory(), SystemClock.Instance, null,
@@ -85,7 +76,7 @@ namespace Dranetia.Phoenix.Tests.UI.Cell
         [WpfFact]
         public async Task ACameraLinkedToAnAudioSourcePlaysTheAudioStream()
         {
-            var camera = await (await SignIn()).Repository.DataSources.GetDataSourceAsync("ds-1", false);
+            var camera = await (await StandInSession.SignIn()).Repository.DataSources.GetDataSourceAsync("ds-1", false);
             var player = Substitute.For<IAudioPlayer>();
             var audio = new AudioViewModel(player, null, ProtocolType.Rtsp);
 

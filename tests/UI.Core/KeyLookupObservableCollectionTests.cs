@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.ComponentModel;
+using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.UI.Core.Collections;
 using Xunit;
 
@@ -9,100 +9,83 @@ namespace Dranetia.Phoenix.Tests.UI.Core
 {
     public class KeyLookupObservableCollectionTests
     {
-        private class Camera : INotifyPropertyChanged
-        {
-            public Camera(string id)
-            {
-                Id = id;
-            }
-
-            public string Id { get; }
-
-            public event PropertyChangedEventHandler PropertyChanged;
-
-            public void Rename()
-            {
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Name"));
-            }
-        }
-
         [Fact]
         public void ItemsAreFoundAndRemovedByKey()
         {
-            var cameras = new KeyLookupObservableCollection<Camera>(c => c.Id);
-            var first = new Camera("1");
-            cameras.Add(first);
-            cameras.Add(new Camera("2"));
+            var systems = new KeyLookupObservableCollection<SystemModel>(s => s.SystemId);
+            var first = new SystemModel { SystemId = "1" };
+            systems.Add(first);
+            systems.Add(new SystemModel { SystemId = "2" });
             var actions = new List<NotifyCollectionChangedAction>();
-            cameras.CollectionChanged += (s, e) => actions.Add(e.Action);
+            systems.CollectionChanged += (s, e) => actions.Add(e.Action);
 
-            Assert.True(cameras.ContainsKey("1"));
-            Assert.Same(first, cameras.GetByKey("1"));
-            Assert.Null(cameras.GetByKey("3"));
+            Assert.True(systems.ContainsKey("1"));
+            Assert.Same(first, systems.GetByKey("1"));
+            Assert.Null(systems.GetByKey("3"));
 
-            cameras.RemoveByKey("3");
-            cameras.RemoveByKey("1");
+            systems.RemoveByKey("3");
+            systems.RemoveByKey("1");
 
-            Assert.False(cameras.ContainsKey("1"));
-            Assert.Single(cameras);
+            Assert.False(systems.ContainsKey("1"));
+            Assert.Single(systems);
             Assert.Equal(new[] { NotifyCollectionChangedAction.Remove }, actions.ToArray());
         }
 
         [Fact]
         public void ReplacingAndClearing_KeepTheLookupInStep()
         {
-            var cameras = new KeyLookupObservableCollection<Camera>(c => c.Id);
-            cameras.Add(new Camera("1"));
-            var replacement = new Camera("1");
+            var systems = new KeyLookupObservableCollection<SystemModel>(s => s.SystemId);
+            systems.Add(new SystemModel { SystemId = "1" });
+            var replacement = new SystemModel { SystemId = "1" };
 
-            cameras[0] = replacement;
-            Assert.Same(replacement, cameras.GetByKey("1"));
+            systems[0] = replacement;
+            Assert.Same(replacement, systems.GetByKey("1"));
 
-            cameras.Clear();
-            Assert.False(cameras.ContainsKey("1"));
-            cameras.Add(new Camera("1"));
-            Assert.True(cameras.ContainsKey("1"));
+            systems.Clear();
+            Assert.False(systems.ContainsKey("1"));
+            systems.Add(new SystemModel { SystemId = "1" });
+            Assert.True(systems.ContainsKey("1"));
         }
 
         [Fact]
         public void DuplicateKey_IsRefused()
         {
-            var cameras = new KeyLookupObservableCollection<Camera>(c => c.Id);
-            cameras.Add(new Camera("1"));
+            var systems = new KeyLookupObservableCollection<SystemModel>(s => s.SystemId);
+            systems.Add(new SystemModel { SystemId = "1" });
 
-            Assert.Throws<ArgumentException>(() => cameras.Add(new Camera("1")));
+            Assert.Throws<ArgumentException>(() => systems.Add(new SystemModel { SystemId = "1" }));
         }
 
         [Fact]
         public void WithReplaceEvents_ItemChangesAreReportedUntilTheItemLeaves()
         {
-            var cameras = new KeyLookupObservableCollection<Camera>(c => c.Id, true);
-            var camera = new Camera("1");
-            cameras.Add(camera);
+            var systems = new KeyLookupObservableCollection<SystemModel>(s => s.SystemId, true);
+            var system = new SystemModel { SystemId = "1" };
+            systems.Add(system);
             var events = new List<NotifyCollectionChangedEventArgs>();
-            cameras.CollectionChanged += (s, e) => events.Add(e);
+            systems.CollectionChanged += (s, e) => events.Add(e);
 
-            camera.Rename();
+            system.Name = "Lobby";
             Assert.Single(events);
             Assert.Equal(NotifyCollectionChangedAction.Replace, events[0].Action);
-            Assert.Same(camera, events[0].NewItems[0]);
+            Assert.Same(system, events[0].NewItems[0]);
 
-            cameras.Remove(camera);
+            systems.Remove(system);
             events.Clear();
-            camera.Rename();
+            system.Name = "Lobby 2";
             Assert.Empty(events);
         }
 
         [Fact]
         public void WithoutReplaceEvents_ItemChangesAreNotReported()
         {
-            var cameras = new KeyLookupObservableCollection<Camera>(c => c.Id);
-            var camera = new Camera("1");
-            cameras.Add(camera);
+            var systems = new KeyLookupObservableCollection<SystemModel>(s => s.SystemId);
+            var system = new SystemModel { SystemId = "1" };
+            systems.Add(system);
             var events = new List<NotifyCollectionChangedEventArgs>();
-            cameras.CollectionChanged += (s, e) => events.Add(e);
+            systems.CollectionChanged += (s, e) => events.Add(e);
 
-            camera.Rename();
+            system.Name = "Lobby";
 
             Assert.Empty(events);
         }

@@ -2,13 +2,10 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Exports;
 using Dranetia.Serenity.Resources;
-using Dranetia.Serenity.Transport;
-using Dranetia.Serenity.Utils;
 using Xunit;
 
 namespace Dranetia.Phoenix.Tests.UI.Exports
@@ -22,15 +19,6 @@ namespace Dranetia.Phoenix.Tests.UI.Exports
     {
         private static readonly DateTime RecordedTime = new DateTime(2026, 12, 1, 9, 0, 0, DateTimeKind.Utc);
 
-        private static async Task<(SecurityManager Security, ExportSerenityManager Exports)> SignedInExports()
-        {
-            var security = new SecurityManager(new SerRepository(new SerenityConnectionStore(new SerClientFactory())));
-            security.SerSystem = await security.Repository.ConnectionStore.AddConnection(
-                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, false);
-            Assert.NotNull(security.SerSystem);
-            return (security, new ExportSerenityManager(security, null, null, null));
-        }
-
         private static async Task Load(ExportSerenityManager exports, ObservableCollection<ExportedDataSetModel> list, bool trashBin)
         {
             await new LoadExportArchiveListRequest(exports, new ThreadSafeListWrapper<ExportedDataSetModel>(list), trashBin).Execute();
@@ -39,7 +27,8 @@ namespace Dranetia.Phoenix.Tests.UI.Exports
         [Fact]
         public async Task AnExportStarted_IsListedInTheArchive_AndAfterTrashingOnlyInTheTrashBin()
         {
-            var (security, exports) = await SignedInExports();
+            var security = await StandInSession.SignIn();
+            var exports = new ExportSerenityManager(security, null, null, null);
             var archive = new ObservableCollection<ExportedDataSetModel>();
             var trashBin = new ObservableCollection<ExportedDataSetModel>();
             var request = new SerNewExport

@@ -8,6 +8,7 @@ using Dranetia.Phoenix.DataTypes.Enum;
 using Dranetia.Phoenix.UI.Login;
 using Dranetia.Phoenix.UI.Util;
 using Xunit;
+using Dranetia.Phoenix.Common.Constants;
 
 namespace Dranetia.Phoenix.Tests.UI.Login
 {

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Serialization;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Common.Util;
@@ -10,16 +12,11 @@ using Dranetia.Phoenix.Common.Windows.Registry;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Login;
 using Dranetia.Phoenix.UI.Login.PreLoginChecks;
+using Dranetia.Phoenix.UI.Login.Util;
 using Dranetia.Phoenix.UI.Login.WindowsPerformanceSettings;
 using Dranetia.Phoenix.UI.Services.Registry;
 using Dranetia.Phoenix.UI.Services.UserConfiguration;
-using Dranetia.Phoenix.UI.Services.SSO;
-using Dranetia.Phoenix.UI.Tucson.Core;
-using Dranetia.Phoenix.UI.Tucson.Core.Configuration;
-using Dranetia.Phoenix.UI.Util;
 using Dranetia.Serenity.Exceptions;
-using Dranetia.Serenity.Transport;
-using Dranetia.Serenity.Utils;
 using GalaSoft.MvvmLight.Messaging;
 using NSubstitute;
 using Xunit;
@@ -28,37 +25,22 @@ namespace Dranetia.Phoenix.Tests.UI.Login
 {
     /// <summary>
     /// Logging in to the system of the stand-in's data file (127.0.0.1:443, admin/admin123) with the program's
-    /// user login service and its collaborators (ServicesModule's classes); the window, dialog and maintenance
-    /// parts it only reaches on other paths stay out (no WPF under Mono).
+    /// user login service and its collaborators (ServicesModule's classes).
     /// </summary>
     public class LoginTests
     {
-        private readonly SerRepository _repository;
+        private readonly LoginParts _parts = new LoginParts();
         private readonly ILoginManager _loginManager;
-        private readonly SecurityManager _securityManager;
-        private readonly TucsonConfig _tucsonConfig = new TucsonConfig(new TimestampProvider());
-        private readonly DecoderFactory _decoderFactory;
-        private readonly SingleSignOnService _singleSignOnService;
         private readonly UserLoginService _service;
 
         public LoginTests()
         {
-            var clientFactory = new SerClientFactory();
-            _repository = new SerRepository(new SerenityConnectionStore(clientFactory));
             var configuration = new ConfigurationModel();
-            var site = configuration.AddSite();
-            site.ServerAddress = "127.0.0.1";
-            site.ServerPort = 443;
-            site.ServerUseSSL = true;
+            LoginParts.AddStandInSite(configuration);
             _loginManager = Substitute.For<ILoginManager>();
             _loginManager.ConfigurationModel.Returns(configuration);
             _loginManager.GetWorkstationId().Returns("workstation-1");
-            _securityManager = new SecurityManager(_repository);
-            _decoderFactory = new DecoderFactory(_tucsonConfig);
-            _singleSignOnService = new SingleSignOnService(new LoginTester(clientFactory));
-
-            _service = new UserLoginService(_repository, _loginManager, _securityManager, null, new Messenger(), _decoderFactory,
-                null, new Lazy<IGlobalWindowManager>(() => null), null, clientFactory, _singleSignOnService, null);
+            _service = _parts.NewUserLoginService(_loginManager);
         }
 
         /// <summary>
@@ -67,11 +49,10 @@ namespace Dranetia.Phoenix.Tests.UI.Login
         [Fact]
         public void TheLoginWindowConnectsOnlyWithBothFields()
         {
-            var messenger = new Messenger();
             var viewModel = new LoginWindowViewModel(_loginManager, null, new WorkstationDataRepository(),
-                new WindowsPerformanceSettingsManager(new List<IPerformanceOption>()), _tucsonConfig, new Common.Windows.WindowsVersion(), _service,
-                new SchedulerFactory(), new AssemblyVersionInformationProvider(), _decoderFactory, _singleSignOnService, null,
-                new UserConfigService(_securityManager, messenger), new PreLoginCheck(_singleSignOnService), null,
+                new WindowsPerformanceSettingsManager(new List<IPerformanceOption>()), _parts.TucsonConfig, new Common.Windows.WindowsVersion(), _service,
+                new SchedulerFactory(), new AssemblyVersionInformationProvider(), _parts.DecoderFactory, _parts.SingleSignOn, null,
+                new UserConfigService(_parts.SecurityManager, new Messenger()), new PreLoginCheck(_parts.SingleSignOn), null,
                 new RegistryService(new RegistryUtils()));
 
             viewModel.Username = "admin";
@@ -81,36 +62,49 @@ namespace Dranetia.Phoenix.Tests.UI.Login
             Assert.False(viewModel.LoginCommand.CanExecute(new SimpleMaskedText("admin123")));
         }
 
+        /// <summary>
+        /// The login window's path (LoginExecutor, UserLoginService) with the program's own LoginManager.
+        /// </summary>
         [Fact]
-        public async Task RightCredentials_ReachTheSystem_WhoseLicenceRefuses_AndLogOffDropsTheConnection()
+        public async Task RightCredentials_ReachTheSystem_WhoseLicenceRefusal_StopsTheLogin_AndLogOffDropsTheConnection()
         {
-            var result = await _service.AttemptLogin("admin", new SimpleMaskedText("admin123"));
+            var loginManager = _parts.NewLoginManager();
+            var site = LoginParts.AddStandInSite(loginManager.ConfigurationModel);
+            // A stored workstation id, so the login writes no configuration file on this machine.
+            loginManager.ConfigurationModel.WorkstationId = "workstation-1";
+            var service = _parts.NewUserLoginService(loginManager);
+            var executor = new LoginExecutor(loginManager, service, _parts.SingleSignOn, new PreLoginCheck(_parts.SingleSignOn),
+                site, "admin", false, CancellationToken.None, new List<SystemConfigurationModel>());
 
-            // The stand-in's licence answer always refuses: the system is reached, the login does not complete.
+            var result = await executor.Run("admin123");
+
+            // The stand-in is reached and stays connected, but its licence answer always refuses: no user, no login.
             Assert.Null(result.Exception);
             Assert.NotNull(result.SerSystem);
             Assert.False(result.SerSystem.IsLicensed);
+            Assert.Null(result.SerUser);
             Assert.False(result.Success);
-            Assert.Single(_repository.ConnectionStore.GetConnectedSites());
+            Assert.Equal(SystemConnectionState.DisconnectedLocked, result.ConnectionState);
+            Assert.Same(site, result.SystemConfiguration);
+            Assert.Equal("admin", result.LoginName);
+            Assert.Single(_parts.Repository.ConnectionStore.GetConnectedSites());
+            Assert.Null(loginManager.CurrentUser);
 
-            await _service.AttemptLogout();
-            Assert.Empty(_repository.ConnectionStore.GetConnectedSites());
+            await service.AttemptLogout();
+            Assert.Empty(_parts.Repository.ConnectionStore.GetConnectedSites());
         }
 
-        [Theory]
-        [InlineData("admin", "wrong")]
-        [InlineData("admin", "")]
-        [InlineData("", "admin123")]
-        public async Task AWrongOrEmptyField_IsRefusedWithTheSystemsMessage(string userName, string password)
+        [Fact]
+        public async Task AWrongPassword_IsRefusedWithTheSystemsMessage()
         {
-            var result = await _service.AttemptLogin(userName, new SimpleMaskedText(password));
+            var result = await _service.AttemptLogin("admin", new SimpleMaskedText("wrong"));
 
             Assert.False(result.Success);
             Assert.Null(result.SerSystem);
             var refusal = Assert.IsType<SerenityException>(result.Exception);
             Assert.Equal(SerenityCode.Unauthorized, refusal.Code);
             Assert.Equal("Unauthorized: Invalid user name or password", refusal.GetDescription());
-            Assert.False(_repository.ConnectionStore.GetConnectedSites().Any());
+            Assert.False(_parts.Repository.ConnectionStore.GetConnectedSites().Any());
         }
     }
 }

@@ -9,13 +9,6 @@ using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Login;
 using Dranetia.Phoenix.UI.Login.Models;
 using Dranetia.Phoenix.UI.Login.Util;
-using Dranetia.Phoenix.UI.Services.SSO;
-using Dranetia.Phoenix.UI.Tucson.Core;
-using Dranetia.Phoenix.UI.Tucson.Core.Configuration;
-using Dranetia.Phoenix.UI.Util;
-using Dranetia.Serenity.Transport;
-using Dranetia.Serenity.Utils;
-using GalaSoft.MvvmLight.Messaging;
 using NSubstitute;
 using Xunit;
 
@@ -30,16 +23,11 @@ namespace Dranetia.Phoenix.Tests.UI.Login
     {
         private static LoginExecutor MsaLogin(SystemConfigurationModel system)
         {
-            var clientFactory = new SerClientFactory();
-            var repository = new SerRepository(new SerenityConnectionStore(clientFactory));
+            var parts = new LoginParts();
             var loginManager = Substitute.For<ILoginManager>();
             loginManager.ConfigurationModel.Returns(new ConfigurationModel());
             loginManager.GetWorkstationId().Returns("workstation-msa");
-            var singleSignOn = new SingleSignOnService(new LoginTester(clientFactory));
-            var service = new UserLoginService(repository, loginManager, new SecurityManager(repository), null, new Messenger(),
-                new DecoderFactory(new TucsonConfig(new TimestampProvider())), null, new Lazy<IGlobalWindowManager>(() => null), null,
-                clientFactory, singleSignOn, null);
-            return new LoginExecutor(loginManager, service, singleSignOn, null, new MSASystemConfigurationModel(), "admin", false,
+            return new LoginExecutor(loginManager, parts.NewUserLoginService(loginManager), parts.SingleSignOn, null, new MSASystemConfigurationModel(), "admin", false,
                 CancellationToken.None, new List<SystemConfigurationModel> { system });
         }
 

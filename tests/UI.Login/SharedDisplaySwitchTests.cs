@@ -15,9 +15,8 @@ using Dranetia.Phoenix.UI.Login.Util;
 using Dranetia.Phoenix.UI.Tucson.Core;
 using Dranetia.Phoenix.UI.Tucson.Core.Configuration;
 using Dranetia.Phoenix.UI.Util;
-using Dranetia.Serenity.Transport;
-using Dranetia.Serenity.Utils;
 using Xunit;
+using Dranetia.Phoenix.Common.Constants;
 
 namespace Dranetia.Phoenix.Tests.UI.Login
 {
@@ -37,9 +36,7 @@ namespace Dranetia.Phoenix.Tests.UI.Login
         {
             // A client path left by an earlier installation that no longer exists.
             _workstationData.Write(WorkstationModeOption.Standard, Path.Combine(Path.GetTempPath(), "Removed", "Dranetia.Phoenix.UI.exe"));
-            var loginManager = new LoginManager(new Orchestrator(new DecoderFactory(new TucsonConfig(new TimestampProvider()))),
-                new SecurityManager(new SerRepository(new SerenityConnectionStore(new SerClientFactory()))), new WorkstationDataRepository(),
-                new NtpHelper(new RegistryUtils()), null, new Lazy<IGlobalWindowManager>(() => null), new SchedulerFactory(), null);
+            var loginManager = new LoginParts().NewLoginManager();
 
             Assert.True(loginManager.SaveConfiguration(new ConfigurationModel { WorkstationMode = WorkstationModeOption.SharedDisplayMode }));
 

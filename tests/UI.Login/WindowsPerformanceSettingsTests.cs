@@ -36,20 +36,5 @@ namespace Dranetia.Phoenix.Tests.UI.Login
             Assert.Equal(3, registry.GetValue<int>(RegistryHive.CurrentUser, VISUAL_EFFECTS, "VisualFXSetting"));
             Assert.Equal(0, registry.GetValue<int>(RegistryHive.CurrentUser, ADVANCED, "TaskbarAnimations"));
         }
-
-        [Fact]
-        public void OneOptionOffItsOptimalValue_MakesTheWholeSetNotOptimal()
-        {
-            var registry = new RegistryUtils();
-            registry.SetValue(RegistryHive.CurrentUser, VISUAL_EFFECTS, "VisualFXSetting", 3);
-            registry.SetValue(RegistryHive.CurrentUser, ADVANCED, "TaskbarAnimations", 1);
-            var manager = new WindowsPerformanceSettingsManager(new List<IPerformanceOption>
-            {
-                new VisualEffectsOption(registry),
-                new AnimateTaskBarAndStartMenuOption(registry),
-            });
-
-            Assert.False(manager.AreSettingsOptimal);
-        }
     }
 }

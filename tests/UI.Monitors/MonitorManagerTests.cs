@@ -2,14 +2,11 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Messaging;
-using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Monitors;
 using Dranetia.Serenity.Interfaces;
-using Dranetia.Serenity.Transport;
 using Dranetia.Serenity.Resources;
-using Dranetia.Serenity.Utils;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -24,13 +21,10 @@ namespace Dranetia.Phoenix.Tests.UI.Monitors
     {
         private static async Task<(MonitorManager Manager, ISerSystem System)> ConnectedManager()
         {
-            var repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
-            var system = await repository.ConnectionStore.AddConnection(
-                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, false);
-            var securityManager = new SecurityManager(repository) { SerSystem = system };
+            var securityManager = await StandInSession.SignIn();
             var manager = new MonitorManager(securityManager, new RemoteMonitorService(securityManager), null,
                 new SchedulerFactory(), null, new Messenger(), null);
-            return (manager, system);
+            return (manager, securityManager.SerSystem);
         }
 
         [Fact]
@@ -54,10 +48,9 @@ namespace Dranetia.Phoenix.Tests.UI.Monitors
         [Fact]
         public async Task ChangesSavedToAMonitorAndItsCells_AreHeardAsTheSystemsMonitorNotices()
         {
-            var repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
-            var system = await repository.ConnectionStore.AddConnection(
-                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, "ws-admin", false);
-            var monitors = new RemoteMonitorService(new SecurityManager(repository) { SerSystem = system });
+            var session = await StandInSession.SignIn(workstationId: "ws-admin");
+            var system = session.SerSystem;
+            var monitors = new RemoteMonitorService(session);
             var monitor = await system.GetSerMonitorAsync("mon-1");
 
             Assert.True(await monitors.PushDatasourceToMonitor(1, 2, "ds-3", null));

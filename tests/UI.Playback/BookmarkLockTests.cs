@@ -2,15 +2,12 @@ using System;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Extensions;
-using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.Tests.Maps;
 using Dranetia.Phoenix.UI.Playback.Bookmarks;
 using Dranetia.Phoenix.UI.Playback.Managers;
 using Dranetia.Serenity.Interfaces;
-using Dranetia.Serenity.Transport;
-using Dranetia.Serenity.Utils;
 using Xunit;
 
 namespace Dranetia.Phoenix.Tests.UI.Playback
@@ -70,15 +67,13 @@ namespace Dranetia.Phoenix.Tests.UI.Playback
         [WpfFact]
         public async Task AnUnlockedBookmarkOfTheSystem_IsLockedThroughTheBookmarkManager()
         {
-            var repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
-            var system = await repository.ConnectionStore.AddConnection(
-                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, false);
-            var bookmark = await system.BookmarkManager.GetBookmarkAsync("bm-1");
+            var session = await StandInSession.SignIn();
+            var bookmark = await session.SerSystem.BookmarkManager.GetBookmarkAsync("bm-1");
             var model = new BookmarkModel(bookmark, null);
             model.Lock.IsLocked = true;
             try
             {
-                Assert.Equal(SaveBookmarkResultType.Saved, await new BookmarkManager(new SecurityManager(repository) { SerSystem = system }, null, new Messenger()).EditBookmarkAsync(model));
+                Assert.Equal(SaveBookmarkResultType.Saved, await new BookmarkManager(session, null, new Messenger()).EditBookmarkAsync(model));
                 Assert.True(bookmark.Lock.Enabled);
             }
             finally

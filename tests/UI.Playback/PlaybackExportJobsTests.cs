@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using Dranetia.Phoenix.Common.Constants;
-using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Playback.Scrubber.ViewModel;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.DataTypes.Streaming;
@@ -20,8 +19,6 @@ using Dranetia.Phoenix.UI.Tucson.Core;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
 using Dranetia.Serenity.Resources;
-using Dranetia.Serenity.Transport;
-using Dranetia.Serenity.Utils;
 using NodaTime;
 using Xunit;
 
@@ -34,15 +31,6 @@ namespace Dranetia.Phoenix.Tests.UI.Playback
     public class PlaybackExportJobsTests
     {
         private static readonly DateTime RecordedTime = new DateTime(2026, 12, 1, 9, 0, 0, DateTimeKind.Utc);
-
-        private sealed class InlineDispatcher : IDispatcher
-        {
-            public void Dispatch(Action action) => action();
-
-            public T Dispatch<T>(Func<T> func) => func();
-
-            public System.Windows.Threading.Dispatcher UnderlyingDispatcher => System.Windows.Threading.Dispatcher.CurrentDispatcher;
-        }
 
         /// <summary>
         /// A cell that shows one video; a video cell view model can't load under Mono.
@@ -82,23 +70,6 @@ namespace Dranetia.Phoenix.Tests.UI.Playback
             public bool GetStreamingState() => true;
             public VideoAspectRatioMode VideoAspectRatio => default(VideoAspectRatioMode);
             public void Cleanup() { }
-        }
-
-        private sealed class SignedInSession : ISecurityManager
-        {
-            public ISerSystem SerSystem { get; set; }
-            public ISerRepository Repository { get; set; }
-            public ISerUser SerUser { get; set; }
-            public System.Security.Cryptography.X509Certificates.X509Certificate ServerCertificate { get; set; }
-        }
-
-        private static async Task<ISecurityManager> SignIn()
-        {
-            var session = new SignedInSession { Repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory())) };
-            session.SerSystem = await session.Repository.ConnectionStore.AddConnection(
-                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, false);
-            Assert.NotNull(session.SerSystem);
-            return session;
         }
 
         private static (VideoCell Cell, SingleCellPlaybackManager Manager) CreateLiveCell()
@@ -156,7 +127,7 @@ namespace Dranetia.Phoenix.Tests.UI.Playback
         [Fact]
         public async Task Export_CreatedFromRecordings_IsEstimatedListedTrashedRestoredAndDeleted()
         {
-            var session = await SignIn();
+            var session = await StandInSession.SignIn();
             var exports = new ExportSerenityManager(session, null, null, new InlineDispatcher());
             var request = NewExport(session, "Lobby morning", RecordedTime, RecordedTime.AddMinutes(10), "secret");
 
@@ -180,7 +151,7 @@ namespace Dranetia.Phoenix.Tests.UI.Playback
         [Fact]
         public async Task Export_IsWrittenToItsEnd_AndItsStreamIsThenReady()
         {
-            var session = await SignIn();
+            var session = await StandInSession.SignIn();
             var exports = new ExportSerenityManager(session, null, null, new InlineDispatcher());
             // Four seconds of video (1 MB) take the system a tenth of a second to write.
             Assert.Equal(AddExportResultType.Success, await exports.SendAddExportRequest(NewExport(session, "Lobby glimpse", RecordedTime, RecordedTime.AddSeconds(4)), false));
@@ -212,7 +183,7 @@ namespace Dranetia.Phoenix.Tests.UI.Playback
         [Fact]
         public async Task Export_EndingBeforeItStartsOrWithoutClips_IsNotCreated()
         {
-            var session = await SignIn();
+            var session = await StandInSession.SignIn();
             var exports = new ExportSerenityManager(session, null, null, new InlineDispatcher());
             var backwards = NewExport(session, "Backwards", RecordedTime, RecordedTime.AddMinutes(-10));
             var empty = NewExport(session, "Empty", RecordedTime, RecordedTime.AddMinutes(10));

@@ -91,15 +91,4 @@ namespace Dranetia.Phoenix.Tests.UI.Playback
             Assert.Equal(new[] { "first ran", "second skipped", "third ran" }, log.ToArray());
         }
     }
-
-    internal static class TaskTimeoutExtensions
-    {
-        public static async Task WithTimeout(this Task task)
-        {
-            if (await Task.WhenAny(task, Task.Delay(TimeSpan.FromSeconds(10))) != task)
-            {
-                throw new TimeoutException();
-            }
-        }
-    }
 }

@@ -13,13 +13,6 @@ namespace Dranetia.Phoenix.Tests.UI.Prime
     /// </summary>
     public class AdminLoginTests
     {
-        private class Dialog : ICloseable
-        {
-            public bool Closed;
-            public bool? DialogResult { get; set; }
-            public void Close() => Closed = true;
-        }
-
         private static AdminLoginWindowViewModel NewViewModel()
         {
             var loginManager = Substitute.For<ILoginManager>();
@@ -32,7 +25,7 @@ namespace Dranetia.Phoenix.Tests.UI.Prime
         {
             var viewModel = NewViewModel();
             var password = new SimpleMaskedText("secret");
-            var dialog = new Dialog();
+            var dialog = new ClosedDialog();
 
             viewModel.LoginCommand.Execute(new object[] { password, dialog });
 
@@ -47,7 +40,7 @@ namespace Dranetia.Phoenix.Tests.UI.Prime
         {
             var viewModel = NewViewModel();
             var password = new SimpleMaskedText("guess");
-            var dialog = new Dialog();
+            var dialog = new ClosedDialog();
 
             viewModel.LoginCommand.Execute(new object[] { password, dialog });
 

@@ -13,13 +13,6 @@ namespace Dranetia.Phoenix.Tests.UI.Prime
     /// </summary>
     public class CustomFieldTests
     {
-        private class Dialog : ICloseable
-        {
-            public bool Closed;
-            public bool? DialogResult { get; set; }
-            public void Close() => Closed = true;
-        }
-
         private static AddCustomFieldWindowViewModel NewViewModel()
         {
             var site = new SystemConfigurationModel { ServerAddress = "127.0.0.1" };
@@ -35,7 +28,7 @@ namespace Dranetia.Phoenix.Tests.UI.Prime
         public void NewNameIsSavedTrimmedAndClosesTheDialog()
         {
             var viewModel = NewViewModel();
-            var dialog = new Dialog();
+            var dialog = new ClosedDialog();
 
             viewModel.NewCustomFieldName = "Floor 2 ";
             viewModel.SaveCommand.Execute(dialog);
@@ -49,7 +42,7 @@ namespace Dranetia.Phoenix.Tests.UI.Prime
         public void NameAnySiteHoldsIsRefusedWhateverItsCase()
         {
             var viewModel = NewViewModel();
-            var dialog = new Dialog();
+            var dialog = new ClosedDialog();
 
             viewModel.NewCustomFieldName = "ZONE";
             viewModel.SaveCommand.Execute(dialog);
@@ -67,7 +60,7 @@ namespace Dranetia.Phoenix.Tests.UI.Prime
             viewModel.SelectedFieldName = "Zone";
 
             viewModel.NewCustomFieldName = "zone";
-            viewModel.SaveCommand.Execute(new Dialog());
+            viewModel.SaveCommand.Execute(new ClosedDialog());
 
             Assert.True(viewModel.IsEditMode);
             Assert.True(viewModel.DialogResult);

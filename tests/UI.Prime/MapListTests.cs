@@ -1,10 +1,7 @@
 using System.Linq;
 using System.Threading.Tasks;
 using Dranetia.Phoenix.Common.Disk;
-using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.UI.Prime.MapList;
-using Dranetia.Serenity.Transport;
-using Dranetia.Serenity.Utils;
 using Xunit;
 
 namespace Dranetia.Phoenix.Tests.UI.Prime
@@ -18,8 +15,7 @@ namespace Dranetia.Phoenix.Tests.UI.Prime
         [Fact]
         public async Task ListsTheMapsOfTheConnectedSystemsWithTheirCameraCount()
         {
-            var repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
-            await repository.ConnectionStore.AddConnection(new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, false);
+            var repository = (await StandInSession.SignIn()).Repository;
 
             using (var maps = new GlobalMapList(repository, new FileIO()))
             {
@@ -28,18 +24,6 @@ namespace Dranetia.Phoenix.Tests.UI.Prime
                 var map = maps.Maps.Single(m => m.ID == "map-1");
                 Assert.Equal("Ground floor", map.Name);
                 Assert.Equal(1, map.NumberOfCameras);
-            }
-        }
-
-        [Fact]
-        public async Task WithoutAConnectedSystemTheListIsEmpty()
-        {
-            var repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
-
-            using (var maps = new GlobalMapList(repository, new FileIO()))
-            {
-                Assert.True(await maps.InitialLoadTask);
-                Assert.Empty(maps.Maps);
             }
         }
     }

@@ -2,15 +2,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Logging;
-using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Shared.EventViewer.Services;
 using Dranetia.Phoenix.Shared.EventViewer.Views;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Events;
 using Dranetia.Phoenix.UI.Login.Messages;
 using Dranetia.Serenity.Interfaces;
-using Dranetia.Serenity.Transport;
-using Dranetia.Serenity.Utils;
 using Xunit;
 
 namespace Dranetia.Phoenix.Tests.UI.Shell
@@ -21,20 +18,10 @@ namespace Dranetia.Phoenix.Tests.UI.Shell
     /// </summary>
     public class EventViewerWindowTests
     {
-        private sealed class SignedInSession : ISecurityManager
-        {
-            public ISerSystem SerSystem { get; set; }
-            public ISerRepository Repository { get; set; }
-            public ISerUser SerUser { get; set; }
-            public System.Security.Cryptography.X509Certificates.X509Certificate ServerCertificate { get; set; }
-        }
-
         [Fact]
         public async Task EventViewer_ListsTheConnectedSystems_AndDropsADisconnectedOne()
         {
-            var session = new SignedInSession { Repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory())) };
-            var site = new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" };
-            session.SerSystem = await session.Repository.ConnectionStore.AddConnection(site, false);
+            var session = await StandInSession.SignIn();
             var logger = new Logger();
             var messenger = new Messenger();
 

@@ -15,18 +15,6 @@ namespace Dranetia.Phoenix.Tests.UI.Shell
 {
     public class ShellDialogTests
     {
-        private class Closeable : ICloseable
-        {
-            public bool? DialogResult { get; set; }
-
-            public bool Closed { get; private set; }
-
-            public void Close()
-            {
-                Closed = true;
-            }
-        }
-
         /// <summary>
         /// The dialog finds the tools manager the way the program registers it (ServicesModule).
         /// </summary>
@@ -45,8 +33,8 @@ namespace Dranetia.Phoenix.Tests.UI.Shell
             using (var container = ProgramContainer())
             {
                 var viewModel = new CertificateWarningDialogViewModel();
-                var continued = new Closeable();
-                var disconnected = new Closeable();
+                var continued = new ClosedDialog();
+                var disconnected = new ClosedDialog();
 
                 viewModel.ContinueCommand.Execute(continued);
                 viewModel.DisconnectCommand.Execute(disconnected);

@@ -1,12 +1,9 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Dranetia.Phoenix.Common.Model;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Resources.Custom;
 using Dranetia.Serenity.Resources.Requests;
-using Dranetia.Serenity.Transport;
-using Dranetia.Serenity.Utils;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -18,16 +15,10 @@ namespace Dranetia.Phoenix.Tests.UI.Tab
     /// </summary>
     public class GlobalSavedTabTests
     {
-        private static Task<ISerSystem> SignIn(string user, string password)
-        {
-            return new SerenityConnectionStore(new SerClientFactory()).AddConnection(
-                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = user, Password = password }, false);
-        }
-
         [Fact]
         public async Task AGlobalTabIsListedForEveryUser_APersonalOneForItsOwnerOnly()
         {
-            var admin = await SignIn("admin", "admin123");
+            var admin = (await StandInSession.SignIn()).SerSystem;
             var global = new SerTab { Name = "Global " + Guid.NewGuid() };
             var personal = new SerTab { Name = "Personal " + Guid.NewGuid() };
             var adminObjects = await admin.GetSerDataObjectsAsync();
@@ -35,7 +26,7 @@ namespace Dranetia.Phoenix.Tests.UI.Tab
             Assert.True(await adminObjects.AddDataObjectAsync(new SerNewDataObjectRequest(SerTab.CLIENT_TYPE, JsonConvert.SerializeObject(personal)) { Global = false }));
             try
             {
-                var operatorTabs = (await (await SignIn("operator", "operator123")).GetSerDataObjectsAsync(SerTab.CLIENT_TYPE)).Items.Select(d => SerTab.ParseDataObject(d).Name).ToList();
+                var operatorTabs = (await (await StandInSession.SignIn("operator", "operator123")).SerSystem.GetSerDataObjectsAsync(SerTab.CLIENT_TYPE)).Items.Select(d => SerTab.ParseDataObject(d).Name).ToList();
                 var adminTabs = (await admin.GetSerDataObjectsAsync(SerTab.CLIENT_TYPE)).Items.Select(d => SerTab.ParseDataObject(d).Name).ToList();
 
                 Assert.Contains(global.Name, operatorTabs);

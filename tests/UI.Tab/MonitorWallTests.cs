@@ -11,8 +11,6 @@ using Dranetia.Phoenix.UI.Util;
 using Dranetia.Phoenix.UI.ViewModel;
 using Dranetia.Serenity.Enums;
 using Dranetia.Serenity.Interfaces;
-using Dranetia.Serenity.Transport;
-using Dranetia.Serenity.Utils;
 using GalaSoft.MvvmLight.Messaging;
 using NSubstitute;
 using Xunit;
@@ -31,10 +29,9 @@ namespace Dranetia.Phoenix.Tests.UI.Tab
 
         private static async Task<(ISerSystem System, ISerMonitorWall Wall)> ConnectedWall()
         {
-            var repository = new SerRepository(new SerenityConnectionStore(new SerClientFactory()));
-            var system = await repository.ConnectionStore.AddConnection(
-                new SystemModel { Address = "127.0.0.1", Port = 443, UseSsl = true, Username = "admin", Password = "admin123" }, WorkstationId, false);
-            var walls = await repository.GetMonitorWallsAsync();
+            var session = await StandInSession.SignIn(workstationId: WorkstationId);
+            var system = session.SerSystem;
+            var walls = await session.Repository.GetMonitorWallsAsync();
             return (system, walls.Single(w => w.SystemId == system.ID).MonitorWalls.Single(w => w.Id == "wall-1"));
         }
 

@@ -35,21 +35,13 @@ namespace Dranetia.Phoenix.Tests.UI.Tab
 
             tab.Name = "  Lobby east";
             Assert.Equal("Lobby east", tab.Tab.Name);
+            tab.Name = string.Empty;
+            Assert.Null(tab.Name);
 
             tab.Layout = _layouts.GetIncreasingLayout(tab.Layout.ID);
             Assert.Equal("Tab3x3", tab.Layout.ID);
             Assert.Equal(LayoutType.NINE_CELL, tab.Tab.CurrentLayoutId);
             Assert.Equal("Tab3x3", tab.Tab.CurrentLayoutId.ToLayoutTypeString());
-        }
-
-        [Fact]
-        public void AnEmptyName_CountsAsNoName()
-        {
-            var tab = NewTab("Lobby");
-
-            tab.Name = string.Empty;
-
-            Assert.Null(tab.Name);
         }
     }
 }

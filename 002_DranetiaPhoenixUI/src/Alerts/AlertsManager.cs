@@ -32,6 +32,7 @@ using Dranetia.Phoenix.UI.Properties;
 using GalaSoft.MvvmLight.Messaging;
 using static Dranetia.Phoenix.Shared.Alerts.WebSocketManager;
 using Newtonsoft.Json.Linq;
+using static Dranetia.Phoenix.Shared.SpillGuardConstants;
 using System.Diagnostics;
 
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Dranetia.Phoenix.Common.Extensions.CollectionExtensions;
 
 namespace Dranetia.Phoenix.UI.Core
 {
@@ -15,18 +16,11 @@ namespace Dranetia.Phoenix.UI.Core
         }
 
         /// <summary>
-        /// Removes every item that matches the condition, one by one from the end, so an observable
-        /// collection reports each removal.
+        /// Removes every item that matches the condition.
         /// </summary>
-        public static void RemoveAll<T>(System.Collections.Generic.IList<T> collection, Func<T, bool> condition)
+        public static void RemoveAll<T>(ObservableCollection<T> collection, Func<T, bool> condition)
         {
-            for (int i = collection.Count - 1; i >= 0; i--)
-            {
-                if (condition(collection[i]))
-                {
-                    collection.RemoveAt(i);
-                }
-            }
+            collection.RemoveAll(condition);
         }
     }
 }

@@ -1,10 +1,10 @@
-using Dranetia.Phoenix.Shared.Alerts;
 using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Logging;
 using Dranetia.Phoenix.Common.Model;
 using Dranetia.Phoenix.Common.Serialization;
 using Dranetia.Phoenix.Common.Threading;
+using Dranetia.Phoenix.Shared.Alerts;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Alerts;
 using Dranetia.Phoenix.UI.Alerts.Messages;

@@ -1,8 +1,8 @@
-using Functional.Option;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Messaging;
+using Functional.Option;
 using Dranetia.Phoenix.Common.ViewModel;
 using Dranetia.Phoenix.Common.Util;
 using Dranetia.Phoenix.UI.Login.Messages;

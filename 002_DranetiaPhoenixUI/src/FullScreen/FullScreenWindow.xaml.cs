@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Markup;
 using Dranetia.Phoenix.Common.Components;
 using Dranetia.Phoenix.Common.Extensions;
+using Dranetia.Phoenix.Common.PerMonitorDpi;
 using Dranetia.Phoenix.UI.Playback.Managers;
 using Dranetia.Phoenix.UI.Tab;
 using Dranetia.Phoenix.UI.Tab.SyncPlayback;
@@ -12,7 +13,6 @@ using Dranetia.Phoenix.UI.Tucson.Controls;
 using Dranetia.Phoenix.UI.Core.Commands;
 using Dranetia.Phoenix.Common.Windows;
 using Dranetia.Phoenix.Common.Dialogs;
-using Dranetia.Phoenix.Common.PerMonitorDpi;
 
 namespace Dranetia.Phoenix.UI.FullScreen
 {

@@ -1,4 +1,3 @@
-using System.Windows;
 using Dranetia.Phoenix.Common.Dialogs;
 
 namespace Dranetia.Phoenix.UI.Login
@@ -11,11 +10,6 @@ namespace Dranetia.Phoenix.UI.Login
         public ChangePasswordWindow()
         {
             InitializeComponent();
-        }
-
-        private void OkButton_Click(object sender, RoutedEventArgs e)
-        {
-            (DataContext as ChangePasswordWindowViewModel)?.ChangePasswordCommand.Execute(new object[] { oldPasswordBox, newPasswordBox, confirmPasswordBox });
         }
     }
 }

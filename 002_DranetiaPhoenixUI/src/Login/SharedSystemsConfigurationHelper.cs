@@ -20,7 +20,7 @@ namespace Dranetia.Phoenix.UI.Login
         /// The cache folder is a fixed SharedConfig folder under the common app-data directory. It
         /// is shared by single-file and folder modes.
         /// </summary>
-        private static readonly string _systemFilesCacheDirectory = $"{CommonDirectories.CommonAppDataFolder.IncludeTrailingBackslash()}{CACHE_DIRECTORY_NAME}";
+        private static readonly string _systemFilesCacheDirectory = $"{Common.Constants.CommonDirectories.CommonAppDataFolder.IncludeTrailingBackslash()}{CACHE_DIRECTORY_NAME}";
         private static readonly FileIO _fileIO = new FileIO();
         private const string SHARED_CONFIG_FILES_SEARCH_PATTERN = "*.xml";
         private const string ALL_FILES_SEARCH_PATTERN = "*.*";

@@ -1,5 +1,5 @@
 using System.IO;
-using Dranetia.Phoenix.Common;
+using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.UI.Login;
 

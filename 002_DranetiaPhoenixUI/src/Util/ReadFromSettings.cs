@@ -6,10 +6,6 @@ namespace Dranetia.Phoenix.UI.Util
     public static class ReadFromSettings
     {
         /// <summary>
-        /// Clamps seconds into [min, max] and converts to milliseconds, e.g. 500 with max 300 gives
-        /// 300000. When allowNull is set, -1 or int.MaxValue mean null.
-        /// </summary>
-        /// <summary>
         /// Seconds of at least one, up to an hour, in milliseconds.
         /// </summary>
         public static long? GetMilliseconds(int settingValue, int defaultValueInSeconds)
@@ -17,6 +13,10 @@ namespace Dranetia.Phoenix.UI.Util
             return GetMilliseconds(settingValue, defaultValueInSeconds, 1, 3600, false);
         }
 
+        /// <summary>
+        /// Clamps seconds into [min, max] and converts to milliseconds, e.g. 500 with max 300 gives
+        /// 300000. When allowNull is set, -1 or int.MaxValue mean null.
+        /// </summary>
         public static long? GetMilliseconds(int settingValue, int defaultValueInSeconds, int minValueInSeconds, int maxValueInSeconds, bool allowNull)
         {
             long? milliseconds;

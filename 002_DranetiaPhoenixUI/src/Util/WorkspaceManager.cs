@@ -481,7 +481,7 @@ namespace Dranetia.Phoenix.UI.Util
             else if (_globalWindowManager.IsSharedDisplayMode)
             {
                 // If shutdown workspace is a shared display, then load from data file
-                var filePath = Dranetia.Phoenix.Common.CommonDirectories.CommonAppDataFolder.IncludeTrailingBackslash() + SHARED_DISPLAY_DATA_FILE;
+                var filePath = Dranetia.Phoenix.Common.Constants.CommonDirectories.CommonAppDataFolder.IncludeTrailingBackslash() + SHARED_DISPLAY_DATA_FILE;
                 // A missing or empty file yields no workspace, and the method returns null.
                 var data = DataFileHelper.ReadDataFromFile(filePath);
 

@@ -1,5 +1,4 @@
 using Dranetia.Phoenix.Common.Components.ObjectDetectionDesignerControl.Models;
-using Dranetia.Serenity.Enums;
 
 namespace Dranetia.Phoenix.Common.Analytics
 {
@@ -9,14 +8,11 @@ namespace Dranetia.Phoenix.Common.Analytics
     /// </summary>
     public class AnalyticBehaviorModel : ObjectDetectionItemModel
     {
-        public AnalyticBehaviorModel(string id, string name, AnalyticBehaviorType behaviorType, string associatedPresetId)
+        public AnalyticBehaviorModel(string id, string name, string associatedPresetId)
             : base(id, name)
         {
-            BehaviorType = behaviorType;
             AssociatedPresetId = associatedPresetId;
         }
-
-        public AnalyticBehaviorType BehaviorType { get; }
 
         public string AssociatedPresetId { get; }
     }

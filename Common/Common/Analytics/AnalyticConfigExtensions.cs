@@ -32,7 +32,7 @@ namespace Dranetia.Phoenix.Common.Analytics
                 return new CounterAnalyticBehaviorModel(config.Id, config.Name, config.PresetId, config.CounterAnalytic);
             }
 
-            return new AnalyticBehaviorModel(config.Id, config.Name, config.BehaviorType, config.PresetId);
+            return new AnalyticBehaviorModel(config.Id, config.Name, config.PresetId);
         }
     }
 }

@@ -1,4 +1,3 @@
-using Dranetia.Serenity.Enums;
 using Dranetia.Serenity.Interfaces;
 
 namespace Dranetia.Phoenix.Common.Analytics
@@ -9,7 +8,7 @@ namespace Dranetia.Phoenix.Common.Analytics
     public class CounterAnalyticBehaviorModel : AnalyticBehaviorModel
     {
         public CounterAnalyticBehaviorModel(string id, string name, string associatedPresetId, ICounterAnalytic sourceCounterAnalytic)
-            : base(id, name, AnalyticBehaviorType.Counter, associatedPresetId)
+            : base(id, name, associatedPresetId)
         {
             SourceCounterAnalytic = sourceCounterAnalytic;
         }

@@ -47,11 +47,6 @@ namespace Dranetia.Phoenix.Common.Collections
             }
         }
 
-        public bool ContainsKey(TKey key)
-        {
-            return TryGetValue(key, out _);
-        }
-
         protected void NotifyPropertyChanged(string propertyName)
         {
             OnPropertyChanged(new PropertyChangedEventArgs(propertyName));

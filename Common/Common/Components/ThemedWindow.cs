@@ -32,20 +32,13 @@ namespace Dranetia.Phoenix.Common.Components
         public bool IsSystemControlledClose { get; set; }
 
         [StructLayout(LayoutKind.Sequential)]
-        private struct POINT
-        {
-            public int X;
-            public int Y;
-        }
-
-        [StructLayout(LayoutKind.Sequential)]
         private struct MINMAXINFO
         {
-            public POINT Reserved;
-            public POINT MaxSize;
-            public POINT MaxPosition;
-            public POINT MinTrackSize;
-            public POINT MaxTrackSize;
+            public System.Drawing.Point Reserved;
+            public System.Drawing.Point MaxSize;
+            public System.Drawing.Point MaxPosition;
+            public System.Drawing.Point MinTrackSize;
+            public System.Drawing.Point MaxTrackSize;
         }
 
         private static readonly Dranetia.Phoenix.Common.Windows.HT[,] _hitTestBorders =

@@ -100,10 +100,6 @@ namespace Dranetia.Phoenix.Common.Dialogs
             RequestClose?.Invoke(this, EventArgs.Empty);
         }
 
-        public string Title => DialogTitle;
-
-        public string Message => DialogText;
-
         public IReadOnlyList<DialogButtonModel> Buttons
         {
             get => _buttons;

@@ -50,9 +50,5 @@ namespace Dranetia.Phoenix.Common.Dialogs
         public string Text { get; }
 
         public bool? Result { get; protected set; }
-
-        public bool IsDefault => DefaultButton;
-
-        public bool IsCancel => CancelButton;
     }
 }

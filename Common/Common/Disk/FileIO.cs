@@ -47,11 +47,7 @@ namespace Dranetia.Phoenix.Common.Disk
                         return true;
                     }
                 }
-                var probe = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(path)), Path.GetRandomFileName());
-                using (File.Create(probe, 1, FileOptions.DeleteOnClose))
-                {
-                    return true;
-                }
+                return IsFolderWriteable(Path.GetDirectoryName(Path.GetFullPath(path)));
             }
             catch (System.Exception)
             {

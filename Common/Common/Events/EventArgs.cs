@@ -5,16 +5,11 @@ namespace Dranetia.Phoenix.Common.Events
     /// </summary>
     public class EventArgs<T> : System.EventArgs
     {
-        public EventArgs(T value)
+        public EventArgs(T parameter)
         {
-            Value = value;
+            Parameter = parameter;
         }
 
-        public T Value { get; }
-
-        /// <summary>
-        /// The value, as the event's handlers name it.
-        /// </summary>
-        public T Parameter => Value;
+        public T Parameter { get; }
     }
 }

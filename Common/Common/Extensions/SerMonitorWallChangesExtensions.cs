@@ -28,14 +28,22 @@ namespace Dranetia.Phoenix.Common.Extensions
         /// </summary>
         public static IList<MonitorCellSelectionModel> GetMonitorCellSelectionModels(this SerMonitorWallChanges changes)
         {
-            return (changes?.Selections ?? new List<SerMonitorCellSelection>()).Select(s => new MonitorCellSelectionModel
+            return (changes?.Selections ?? new List<SerMonitorCellSelection>()).Select(ToMonitorCellSelectionModel).ToList();
+        }
+
+        /// <summary>
+        /// A user's cell selection on a monitor wall (indexes from 0; the system counts from 1).
+        /// </summary>
+        public static MonitorCellSelectionModel ToMonitorCellSelectionModel(this SerMonitorCellSelection selection)
+        {
+            return new MonitorCellSelectionModel
             {
-                MonitorIndex = s.MonitorIndex - 1,
-                CellIndex = s.CellIndex - 1,
-                Username = s.Username,
-                InputMode = Enum.TryParse(s.InputMode, out MonitorCellInputMode inputMode) ? inputMode : MonitorCellInputMode.Navigation,
-                LastModifiedTime = s.LastModifiedTime
-            }).ToList();
+                MonitorIndex = selection.MonitorIndex - 1,
+                CellIndex = selection.CellIndex - 1,
+                Username = selection.Username,
+                InputMode = Enum.TryParse(selection.InputMode, out MonitorCellInputMode inputMode) ? inputMode : MonitorCellInputMode.Navigation,
+                LastModifiedTime = selection.LastModifiedTime
+            };
         }
     }
 }

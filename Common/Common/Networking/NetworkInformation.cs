@@ -1,8 +1,8 @@
 using System;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Dranetia.Phoenix.Common.Logging;
+using Dranetia.Phoenix.Common.Util;
 
 namespace Dranetia.Phoenix.Common.Networking
 {
@@ -22,12 +22,7 @@ namespace Dranetia.Phoenix.Common.Networking
                 {
                     return null;
                 }
-                if (!IPAddress.TryParse(host, out var address))
-                {
-                    address = Dns.GetHostAddresses(host).FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork)
-                              ?? Dns.GetHostAddresses(host).FirstOrDefault();
-                }
-                if (address == null)
+                if (!IPAddress.TryParse(IpResolver.ResolveToIp(host), out var address))
                 {
                     return null;
                 }

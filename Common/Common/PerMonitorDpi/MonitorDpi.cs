@@ -14,15 +14,8 @@ namespace Dranetia.Phoenix.Common.PerMonitorDpi
         private const uint MONITOR_DEFAULTTONEAREST = 2;
         private const int MDT_EFFECTIVE_DPI = 0;
 
-        [StructLayout(LayoutKind.Sequential)]
-        private struct POINT
-        {
-            public int X;
-            public int Y;
-        }
-
         [DllImport("user32.dll")]
-        private static extern IntPtr MonitorFromPoint(POINT pt, uint flags);
+        private static extern IntPtr MonitorFromPoint(System.Drawing.Point pt, uint flags);
 
         [DllImport("shcore.dll")]
         private static extern int GetDpiForMonitor(IntPtr monitor, int dpiType, out uint dpiX, out uint dpiY);
@@ -51,7 +44,7 @@ namespace Dranetia.Phoenix.Common.PerMonitorDpi
         /// </summary>
         public static double GetScaleRatioForPoint(Point point)
         {
-            IntPtr monitor = MonitorFromPoint(new POINT { X = (int)point.X, Y = (int)point.Y }, MONITOR_DEFAULTTONEAREST);
+            IntPtr monitor = MonitorFromPoint(new System.Drawing.Point((int)point.X, (int)point.Y), MONITOR_DEFAULTTONEAREST);
             if (monitor != IntPtr.Zero && GetDpiForMonitor(monitor, MDT_EFFECTIVE_DPI, out uint dpiX, out _) == 0)
             {
                 return dpiX / DEFAULT_DPI;

@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media;
+using Dranetia.Phoenix.Common.Windows;
 
 namespace Dranetia.Phoenix.Common.PerMonitorDpi
 {
@@ -14,23 +15,9 @@ namespace Dranetia.Phoenix.Common.PerMonitorDpi
     public class PerMonitorDpiBehavior
     {
         private const int WM_DPICHANGED = 0x02E0;
-        private const uint SWP_NOZORDER = 0x0004;
-        private const uint SWP_NOACTIVATE = 0x0010;
 
         private readonly Window _window;
         private double _systemDpi = 96;
-
-        [StructLayout(LayoutKind.Sequential)]
-        private struct RECT
-        {
-            public int Left;
-            public int Top;
-            public int Right;
-            public int Bottom;
-        }
-
-        [DllImport("user32.dll")]
-        private static extern bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, uint flags);
 
         public PerMonitorDpiBehavior(Window window)
         {
@@ -57,7 +44,7 @@ namespace Dranetia.Phoenix.Common.PerMonitorDpi
                 // window rectangle in device pixels.
                 var newDpi = (double)(wParam.ToInt64() & 0xFFFF);
                 var rect = (RECT)Marshal.PtrToStructure(lParam, typeof(RECT));
-                SetWindowPos(hwnd, IntPtr.Zero, rect.Left, rect.Top, rect.Right - rect.Left, rect.Bottom - rect.Top, SWP_NOZORDER | SWP_NOACTIVATE);
+                Win32.SetWindowPos(hwnd, IntPtr.Zero, rect.Left, rect.Top, rect.Width, rect.Height, SetWindowPosFlags.NoZOrder | SetWindowPosFlags.NoActivate);
 
                 if (VisualTreeHelper.GetChildrenCount(_window) > 0 && VisualTreeHelper.GetChild(_window, 0) is FrameworkElement root)
                 {

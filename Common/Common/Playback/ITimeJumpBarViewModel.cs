@@ -1,5 +1,3 @@
-using System.Windows.Input;
-
 namespace Dranetia.Phoenix.Common.Playback
 {
     /// <summary>
@@ -7,12 +5,5 @@ namespace Dranetia.Phoenix.Common.Playback
     /// </summary>
     public interface ITimeJumpBarViewModel
     {
-        bool JumpToTimePopupIsOpen { get; set; }
-
-        JumpToPopupViewModel JumpToPopupModel { get; }
-
-        ICommand CloseJumpToTimeCommand { get; }
-
-        void ShowJumpToTimePopup();
     }
 }

@@ -51,10 +51,8 @@ namespace Dranetia.Phoenix.Common.Ptz
 
         public void UpdateCropBounds(Point center)
         {
-            double size = 1.0 / Math.Max(1.0, ZoomLevel);
-            double left = Math.Min(Math.Max(center.X - size / 2, 0), 1 - size);
-            double top = Math.Min(Math.Max(center.Y - size / 2, 0), 1 - size);
-            CropBounds = new Rect(left, top, size, size);
+            DigitalPtzUtils.ComputeCropBoundPoints(center, ZoomLevel, out double height, out double width, out double left, out double top);
+            CropBounds = new Rect(left, top, width, height);
         }
 
         public void UpdateCropBounds(Rect cropBounds)
@@ -94,14 +92,7 @@ namespace Dranetia.Phoenix.Common.Ptz
         public void StartSnapShotTimer()
         {
             StopSnapShotTimer();
-            _snapshotTimer = Observable.Timer(TimeSpan.Zero, SNAPSHOT_INTERVAL).Subscribe(async _ =>
-            {
-                ISnapshotter snapshotter = Snapshotter;
-                if (snapshotter != null)
-                {
-                    SnapshotPath = await snapshotter.TakeSnapshotAsync(CancellationToken.None) ?? SnapshotPath;
-                }
-            });
+            _snapshotTimer = Observable.Timer(TimeSpan.Zero, SNAPSHOT_INTERVAL).Subscribe(async _ => await UpdateSnapshot(CancellationToken.None));
         }
 
         public void StopSnapShotTimer()

@@ -369,6 +369,8 @@ namespace Dranetia.Phoenix.Common.Resources
 
         public static string DoNotSaveLabel => ResourceManager.GetString("DoNotSaveLabel", Culture);
 
+        public static string DoNotShowThisWarningAgainLabel => ResourceManager.GetString("DoNotShowThisWarningAgainLabel", Culture);
+
         public static string DontDeleteExportButton => ResourceManager.GetString("DontDeleteExportButton", Culture);
 
         public static string DownloadButtonContent => ResourceManager.GetString("DownloadButtonContent", Culture);

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Xml.Serialization;
+using Dranetia.Phoenix.Common.Constants;
 
 namespace Dranetia.Phoenix.Common.Serialization
 {

@@ -73,9 +73,6 @@ namespace Dranetia.Phoenix.Common.Util
         }
 
         /// <summary>
-        /// A cursor showing the element as it is, with its hot spot at the point given.
-        /// </summary>
-        /// <summary>
         /// A cursor showing the element as it is, with its hot spot at its top left corner.
         /// </summary>
         public static Cursor CreateCursor(UIElement element)
@@ -83,6 +80,9 @@ namespace Dranetia.Phoenix.Common.Util
             return CreateCursor(element, 0, 0);
         }
 
+        /// <summary>
+        /// A cursor showing the element as it is, with its hot spot at the point given.
+        /// </summary>
         public static Cursor CreateCursor(UIElement element, int xHotSpot, int yHotSpot)
         {
             return CreateCursor(element, xHotSpot, yHotSpot, false, null);

@@ -19,8 +19,6 @@ namespace Dranetia.Phoenix.Common.Util
         /// </summary>
         public bool IsPasswordChanged => true;
 
-        public bool IsWarningMode { get; private set; }
-
         public void Clear()
         {
             MaskedText = string.Empty;
@@ -30,9 +28,11 @@ namespace Dranetia.Phoenix.Common.Util
         {
         }
 
+        /// <summary>
+        /// A plain string has no field to mark.
+        /// </summary>
         public void UpdateIsWarningMode(bool isWarningMode)
         {
-            IsWarningMode = isWarningMode;
         }
     }
 }

@@ -70,6 +70,10 @@ namespace Dranetia.Phoenix.Common.Windows
         public T ShowWindow<T>(string windowPositionSettingKey = null, CommonViewModelBase viewModel = null, ApplicationSettingsBase appSettings = null, Window owner = null) where T : Window
         {
             T window = CreateWindow<T>(viewModel, owner);
+            if (windowPositionSettingKey != null && appSettings != null)
+            {
+                window.EnabledSaveRestorePositionHelper(windowPositionSettingKey, appSettings);
+            }
             window.Show();
             return window;
         }

@@ -14,8 +14,6 @@ namespace Dranetia.Phoenix.Common.Windows
 
         public bool Failed => Code != 0;
 
-        public bool Succeeded => Code == 0;
-
         /// <summary>
         /// Throws the system error of a failed call as a Win32Exception.
         /// </summary>

@@ -5,7 +5,6 @@ namespace Dranetia.Phoenix.Common.Windows
     /// </summary>
     public enum HT
     {
-        NOWHERE = 0,
         CLIENT = 1,
         CAPTION = 2,
         LEFT = 10,

@@ -5,12 +5,7 @@ namespace Dranetia.Phoenix.Common.Windows
     /// </summary>
     public enum ShowWindowOptions
     {
-        SW_HIDE = 0,
-        SW_SHOWNORMAL = 1,
         SW_SHOWMINIMIZED = 2,
-        SW_SHOWMAXIMIZED = 3,
-        SW_SHOW = 5,
-        SW_MINIMIZE = 6,
         SW_RESTORE = 9
     }
 }

@@ -80,15 +80,6 @@ namespace Dranetia.Phoenix.Common.Windows
 
         private const int GWL_HWNDPARENT = -8;
 
-        [StructLayout(LayoutKind.Sequential)]
-        private struct NativeRect
-        {
-            public int Left;
-            public int Top;
-            public int Right;
-            public int Bottom;
-        }
-
         [DllImport("user32.dll")]
         [return: MarshalAs(UnmanagedType.Bool)]
         public static extern bool PrintWindow(IntPtr hwnd, IntPtr hdcBlt, uint nFlags);
@@ -123,7 +114,7 @@ namespace Dranetia.Phoenix.Common.Windows
 
         [DllImport("user32.dll", EntryPoint = "GetWindowRect", SetLastError = true)]
         [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool NativeGetWindowRect(IntPtr hWnd, out NativeRect rect);
+        private static extern bool NativeGetWindowRect(IntPtr hWnd, out RECT rect);
 
         [DllImport("user32.dll", EntryPoint = "SetWindowLongPtr", SetLastError = true)]
         public static extern IntPtr SetWindowLongPtr(IntPtr hWnd, int nIndex, IntPtr dwNewLong);
@@ -158,23 +149,16 @@ namespace Dranetia.Phoenix.Common.Windows
         [DllImport("user32.dll", EntryPoint = "GetWindow", SetLastError = true)]
         public static extern IntPtr GetNextWindow(IntPtr hWnd, uint wCmd);
 
-        [StructLayout(LayoutKind.Sequential)]
-        private struct NativePoint
-        {
-            public int X;
-            public int Y;
-        }
-
         [DllImport("user32.dll", EntryPoint = "GetCursorPos")]
         [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool NativeGetCursorPos(out NativePoint point);
+        private static extern bool NativeGetCursorPos(out System.Drawing.Point point);
 
         /// <summary>
         /// Where the mouse cursor is on the screen, in physical pixels.
         /// </summary>
         public static System.Windows.Point GetCursorPosition()
         {
-            NativeGetCursorPos(out NativePoint point);
+            NativeGetCursorPos(out System.Drawing.Point point);
             return new System.Windows.Point(point.X, point.Y);
         }
 
@@ -206,7 +190,7 @@ namespace Dranetia.Phoenix.Common.Windows
         /// </summary>
         public static System.Drawing.Rectangle GetWindowRect(IntPtr hWnd)
         {
-            NativeGetWindowRect(hWnd, out NativeRect rect);
+            NativeGetWindowRect(hWnd, out RECT rect);
             return System.Drawing.Rectangle.FromLTRB(rect.Left, rect.Top, rect.Right, rect.Bottom);
         }
 

@@ -6,7 +6,6 @@ namespace Dranetia.Phoenix.Common.Windows
     public enum WindowMessage
     {
         WmGetMinMaxInfo = 0x0024,
-        WmNcHitTest = 0x0084,
         GETMINMAXINFO = 0x0024,
         WM_NCHITTEST = 0x0084,
         NCLBUTTONDBLCLK = 0x00A3,

@@ -7,6 +7,7 @@ using GalaSoft.MvvmLight.Messaging;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.DataTypes.Enum;
 using Dranetia.Serenity.Interfaces.Custom;
+using Dranetia.Phoenix.Common.Constants;
 
 namespace Dranetia.Phoenix.Services.Keyboard
 {

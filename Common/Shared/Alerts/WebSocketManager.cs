@@ -28,12 +28,9 @@ namespace Dranetia.Phoenix.Shared.Alerts
         {
             System = system;
             _callbacks = callbacks ?? new List<IWebSocketManagerCallbacks>();
-            IsAlarmConnection = isAlarmConnection;
         }
 
         public ISerSystem System { get; }
-
-        public bool IsAlarmConnection { get; }
 
         public bool Enabled
         {

@@ -1,6 +1,6 @@
-using System;
 using System.Linq;
 using System.Threading.Tasks;
+using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Model;
 using Dranetia.Serenity.Interfaces;
 
@@ -31,14 +31,7 @@ namespace Dranetia.Phoenix.Shared.MonitorWalls
                 Width = p.Width,
                 Height = p.Height
             }).ToList();
-            wall.Selections = monitorWall.Selections.Select(s => new MonitorCellSelectionModel
-            {
-                MonitorIndex = s.MonitorIndex - 1,
-                CellIndex = s.CellIndex - 1,
-                Username = s.Username,
-                InputMode = Enum.TryParse(s.InputMode, out MonitorCellInputMode inputMode) ? inputMode : MonitorCellInputMode.Navigation,
-                LastModifiedTime = s.LastModifiedTime
-            }).ToList();
+            wall.Selections = monitorWall.Selections.Select(s => s.ToMonitorCellSelectionModel()).ToList();
             return wall;
         }
 

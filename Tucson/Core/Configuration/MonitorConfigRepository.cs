@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Logging;
 using GalaSoft.MvvmLight.Messaging;
+using Dranetia.Phoenix.Common.Constants;
 
 namespace Dranetia.Phoenix.UI.Tucson.Core.Configuration
 {

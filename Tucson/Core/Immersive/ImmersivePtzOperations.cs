@@ -40,7 +40,7 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Immersive
             {
                 result = new Point(x * 4 - 2, y * 4 - 2);
             }
-            else if (subCell == SubCell.Cell2 || subCell == SubCell.PtzableView)
+            else if (subCell == SubCell.Cell2)
             {
                 result = new Point(_view.Pan + (x * 4 - 2) / _view.Zoom, _view.Tilt + (y * 4 - 2) / _view.Zoom);
             }
@@ -108,7 +108,7 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Immersive
             {
                 return SubCell.Divider;
             }
-            return cellPosition.Y < divider.PercentToCenterOfDivider ? SubCell.Cell1 : SubCell.PtzableView;
+            return DetermineSubCell(cellPosition, divider);
         }
 
         public Tuple<double, double, double> GetLastRequestedCoordinates()
@@ -118,7 +118,7 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Immersive
 
         public Task<Option<(double X, double Y, double Z)>> GetAbsoluteCoordinates(SubCell subCell)
         {
-            Option<(double X, double Y, double Z)> result = subCell == SubCell.Cell2 || subCell == SubCell.PtzableView
+            Option<(double X, double Y, double Z)> result = subCell == SubCell.Cell2
                 ? (_view.Pan, _view.Tilt, _view.Zoom)
                 : Option<(double X, double Y, double Z)>.None;
             return Task.FromResult(result);

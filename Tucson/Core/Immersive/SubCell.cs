@@ -8,6 +8,7 @@ namespace Dranetia.Phoenix.UI.Tucson.Core.Immersive
         Cell1,
         Cell2,
         Divider,
-        PtzableView
+        // The name the client's cells give the steerable view.
+        PtzableView = Cell2
     }
 }

@@ -8,9 +8,6 @@ namespace Dranetia.Serenity.Exceptions
         public NonUniqueSerPropertyException(string propertyName, object value)
             : base($"Another resource already has {propertyName} {value}.")
         {
-            PropertyName = propertyName;
         }
-
-        public string PropertyName { get; }
     }
 }

@@ -26,7 +26,7 @@ namespace Dranetia.Serenity.InMemory
         public string ID => _record.ID;
         public string Name { get => _record.Name; set => _record.Name = value; }
         public int? Number { get => _record.Number; set => _record.Number = value; }
-        public int? Index { get; set; }
+        public int? Index { get => _record.Index; set => _record.Index = value; }
         public string IP => _record.IP;
         public string State { get => _record.State; set => _record.State = value; }
         public string DeviceId => _record.DeviceId;

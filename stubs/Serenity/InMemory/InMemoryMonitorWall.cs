@@ -79,26 +79,12 @@ namespace Dranetia.Serenity.InMemory
 
         private void AddModifiedEvent(List<SerMonitorCellSelection> original, List<SerMonitorCellSelection> changed)
         {
-            var serEvent = new SerEvent
+            _data.AddChangeEvent("system/monitorwallselections_modified", new Dictionary<string, object>
             {
-                ID = Guid.NewGuid().ToString(),
-                Situation_Type = "system/monitorwallselections_modified",
-                Source_User_Name = _user.UPN,
-                Source_Client_ID = _workstationId,
-                Time = DateTime.UtcNow.ToString("o"),
-                Properties = new Dictionary<string, object>
-                {
-                    { "MonitorWallId", _record.Id },
-                    { "ModOriginal", new SerMonitorWallChanges { Selections = original } },
-                    { "ModChanges", new SerMonitorWallChanges { Selections = changed } }
-                },
-                System = _data,
-                User = _user
-            };
-            lock (_data.Events)
-            {
-                _data.Events.Add(serEvent);
-            }
+                { "MonitorWallId", _record.Id },
+                { "ModOriginal", new SerMonitorWallChanges { Selections = original } },
+                { "ModChanges", new SerMonitorWallChanges { Selections = changed } }
+            }, _user, _workstationId);
         }
     }
 }

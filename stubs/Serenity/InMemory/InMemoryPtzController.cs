@@ -14,7 +14,7 @@ namespace Dranetia.Serenity.InMemory
         private readonly State _state;
 
         /// <summary>
-        /// What every user's controller of one camera shares: its position and lock.
+        /// What every user's controller of one camera shares: its position and lock (and when the lock runs out).
         /// </summary>
         internal class State
         {
@@ -24,6 +24,7 @@ namespace Dranetia.Serenity.InMemory
             public int? Focus;
             public int? Iris;
             public SerPtzLockState Lock = new SerPtzLockState(null, false);
+            public DateTime? LockExpires;
         }
 
         public InMemoryPtzController(SerDataSource record, SerUser user)
@@ -55,7 +56,23 @@ namespace Dranetia.Serenity.InMemory
         public bool IsClickToCenterAvailable => true;
         public bool IsZoomToBoxAvailable => true;
         public bool IsRefreshPresetsAndPatternsAvailable => false;
-        public bool? Locked => _state.Lock.Lock;
+        public bool? Locked => CurrentLock.Lock;
+
+        /// <summary>
+        /// The lock held; one whose time ran out is released.
+        /// </summary>
+        private SerPtzLockState CurrentLock
+        {
+            get
+            {
+                if (_state.LockExpires <= DateTime.UtcNow)
+                {
+                    _state.Lock = new SerPtzLockState(null, false);
+                    _state.LockExpires = null;
+                }
+                return _state.Lock;
+            }
+        }
 
         /// <summary>
         /// Offsets move the held position; velocities start or stop a movement. A camera locked by another user refuses with a Forbidden error that names it.
@@ -131,16 +148,17 @@ namespace Dranetia.Serenity.InMemory
         public Task RefreshPresetsAndPatterns() => Task.CompletedTask;
 
         /// <summary>
-        /// Only the holder of a lock can change it while it is held.
+        /// Only the holder of a lock can change it while it is held; a lock with an expire time (seconds) runs out then.
         /// </summary>
         public Task SetPtzLock(SerPtzLockState lockState)
         {
             CheckNotLockedByOther();
             _state.Lock = new SerPtzLockState(lockState.ExpireTime, lockState.Lock) { Owner = lockState.Lock ? User?.Name : null };
+            _state.LockExpires = lockState.Lock && lockState.ExpireTime.HasValue ? DateTime.UtcNow.AddSeconds(lockState.ExpireTime.Value) : (DateTime?)null;
             return Task.CompletedTask;
         }
 
-        public Task<SerPtzLockState> GetPtzLock() => Task.FromResult(_state.Lock);
+        public Task<SerPtzLockState> GetPtzLock() => Task.FromResult(CurrentLock);
 
         public Task<ISerUser> GetPtzUser() => Task.FromResult<ISerUser>(User);
 
@@ -153,10 +171,11 @@ namespace Dranetia.Serenity.InMemory
 
         private void CheckNotLockedByOther()
         {
-            if (_state.Lock.Lock && _state.Lock.Owner != null && User?.IsSameAs(_state.Lock.Owner) != true)
+            var held = CurrentLock;
+            if (held.Lock && held.Owner != null && User?.IsSameAs(held.Owner) != true)
             {
                 var resource = new SerResourceResourceRef { Value = new SerResourceRef(_record.ID, "DataSource") };
-                throw new SerenityException(new SerError(SerenityCode.PtzLocked, $"PTZ of {_record.Name} is locked by {_state.Lock.Owner}", resource), HttpStatusCode.Forbidden);
+                throw new SerenityException(new SerError(SerenityCode.PtzLocked, $"PTZ of {_record.Name} is locked by {held.Owner}", resource), HttpStatusCode.Forbidden);
             }
         }
 

@@ -1,4 +1,5 @@
 // Stand-in for the video management server's client SDK (Dranetia.Serenity): what one in-memory system holds.
+using System;
 using System.Collections.Generic;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Resources;
@@ -55,5 +56,28 @@ namespace Dranetia.Serenity.InMemory
         public bool ExportProtectEnabled { get; set; } = true;
 
         public bool ExportForceProtectEnabled { get; set; }
+
+        /// <summary>
+        /// Every client hears of a change through an event of the given type, marked with the user and workstation
+        /// that made it.
+        /// </summary>
+        internal void AddChangeEvent(string situationType, Dictionary<string, object> properties, SerUser user, string workstationId)
+        {
+            var serEvent = new SerEvent
+            {
+                ID = Guid.NewGuid().ToString(),
+                Situation_Type = situationType,
+                Source_User_Name = user?.UPN,
+                Source_Client_ID = workstationId,
+                Time = DateTime.UtcNow.ToString("o"),
+                Properties = properties,
+                System = this,
+                User = user
+            };
+            lock (Events)
+            {
+                Events.Add(serEvent);
+            }
+        }
     }
 }

@@ -11,11 +11,6 @@ namespace Dranetia.Serenity.Resources
         public AuxiliaryCommandType Type { get; set; }
         public string VendorCommand { get; set; }
 
-        /// <summary>
-        /// When the command was last triggered (UTC).
-        /// </summary>
-        public DateTime? LastTriggered { get; set; }
-
         [JsonIgnore]
         internal SerDevice Device { get; set; }
 
@@ -24,12 +19,7 @@ namespace Dranetia.Serenity.Resources
         /// </summary>
         public Task<bool> Trigger()
         {
-            if (!string.Equals(Device?.State, "online", StringComparison.OrdinalIgnoreCase))
-            {
-                return Task.FromResult(false);
-            }
-            LastTriggered = DateTime.UtcNow;
-            return Task.FromResult(true);
+            return Task.FromResult(string.Equals(Device?.State, "online", StringComparison.OrdinalIgnoreCase));
         }
     }
 }

@@ -6,7 +6,6 @@ namespace Dranetia.Serenity.Resources
 {
     public class SerClip
     {
-        public string DataSourceID { get; set; }
         public string DataStorageID { get; set; }
         public string SourceDataStorageID { get; set; }
         public string DataEncodingID { get; set; }

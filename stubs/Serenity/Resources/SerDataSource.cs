@@ -9,6 +9,11 @@ namespace Dranetia.Serenity.Resources
         public string ID { get; set; }
         public string Name { get; set; }
         public int? Number { get; set; }
+
+        /// <summary>
+        /// Which input of its device an input data source is (the alarm index its device's events carry).
+        /// </summary>
+        public int? Index { get; set; }
         public string IP { get; set; }
         public string State { get; set; } = "online";
         public string DeviceId { get; set; }

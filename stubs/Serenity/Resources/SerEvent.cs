@@ -107,7 +107,15 @@ namespace Dranetia.Serenity.Resources
 
         public string GetAlarmInputIdFromProperties() => SerEventExtensions.GetString(this, "alarm_input_id");
 
-        public Task<ISerDataSource> GetDataSourceIdFromAlarmIndex(int alarmIndex) => Task.FromResult<ISerDataSource>(null);
+        /// <summary>
+        /// The input data source of the event's source device that has the alarm index.
+        /// </summary>
+        public Task<ISerDataSource> GetDataSourceIdFromAlarmIndex(int alarmIndex)
+        {
+            var record = System?.DataSources.FirstOrDefault(d => d.DataSourceType == DataSourceType.Input && d.DeviceId != null
+                                                                 && d.DeviceId == Source_Device_ID && d.Index == alarmIndex);
+            return Task.FromResult<ISerDataSource>(record == null ? null : new InMemoryDataSource(record, System));
+        }
 
         public Task<ISerDataSource> GetDataSourceFromProperties()
         {

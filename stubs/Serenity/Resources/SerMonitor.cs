@@ -126,21 +126,7 @@ namespace Dranetia.Serenity.Resources
         {
             properties["monitor_id"] = Id;
             properties["monitor_name"] = Name;
-            var serEvent = new SerEvent
-            {
-                ID = Guid.NewGuid().ToString(),
-                Situation_Type = situationType,
-                Source_User_Name = User?.UPN,
-                Source_Client_ID = WorkstationId,
-                Time = DateTime.UtcNow.ToString("o"),
-                Properties = properties,
-                System = System,
-                User = User
-            };
-            lock (System.Events)
-            {
-                System.Events.Add(serEvent);
-            }
+            System.AddChangeEvent(situationType, properties, User, WorkstationId);
         }
 
         /// <summary>

@@ -39,10 +39,6 @@ namespace Dranetia.Phoenix.UI.Tab.Messages
         public bool IsCollaborative { get; set; }
 
         /// <summary>
-        /// Short form for a save-as that sets only the name and description. The shortcut stays
-        /// null and the flags stay false.
-        /// </summary>
-        /// <summary>
         /// Saves the tab under its own name, as it was saved before.
         /// </summary>
         public TabSavingMessage(TabViewModel tab)
@@ -50,6 +46,10 @@ namespace Dranetia.Phoenix.UI.Tab.Messages
         {
         }
 
+        /// <summary>
+        /// Short form for a save-as that sets only the name and description. The shortcut stays
+        /// null and the flags stay false.
+        /// </summary>
         public TabSavingMessage(TabViewModel tab, string saveAsName, string saveAsDescription)
         {
             this.Tab = tab;

@@ -63,8 +63,6 @@ namespace Dranetia.Phoenix.Common.Components.MonitorWallDesignerControl
             }
         }
 
-        public MonitorViewer Viewer => this.FindVisualParent<MonitorViewer>();
-
         /// <summary>
         /// Places the item on its monitor's grid; a maximized cell fills the monitor and hides the
         /// others.

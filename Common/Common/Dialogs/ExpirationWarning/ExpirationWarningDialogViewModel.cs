@@ -21,7 +21,13 @@ namespace Dranetia.Phoenix.Common.Dialogs.ExpirationWarning
             AllowDismissing = allowDismissing;
             AllowSnoozing = allowSnoozing;
             SnoozeCommand = new RelayCommand(() => IsSnoozed = true, () => AllowSnoozing);
-            DismissCommand = new RelayCommand(() => IsDismissed = true, () => AllowDismissing);
+            DismissCommand = new RelayCommand(() =>
+            {
+                foreach (var license in Licenses)
+                {
+                    license.Dismissed = true;
+                }
+            }, () => AllowDismissing);
         }
 
         public string Message { get; }
@@ -37,8 +43,6 @@ namespace Dranetia.Phoenix.Common.Dialogs.ExpirationWarning
         public bool AllowSnoozing { get; }
 
         public bool IsSnoozed { get; private set; }
-
-        public bool IsDismissed { get; private set; }
 
         public ICommand SnoozeCommand { get; }
 

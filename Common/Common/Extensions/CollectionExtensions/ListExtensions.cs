@@ -8,13 +8,14 @@ namespace Dranetia.Phoenix.Common.Extensions.CollectionExtensions
     public static class ListExtensions
     {
         /// <summary>
-        /// Appends the items in order.
+        /// Adds the items one by one, in order (a set adds those it does not hold yet; an observable collection
+        /// raises a change notification for each).
         /// </summary>
-        public static void AddRange<T>(this IList<T> list, IEnumerable<T> items)
+        public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
         {
             foreach (var item in items)
             {
-                list.Add(item);
+                collection.Add(item);
             }
         }
 

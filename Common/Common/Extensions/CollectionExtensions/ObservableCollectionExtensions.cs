@@ -1,21 +1,9 @@
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 namespace Dranetia.Phoenix.Common.Extensions.CollectionExtensions
 {
     public static class ObservableCollectionExtensions
     {
-        /// <summary>
-        /// Adds the items one by one, in order; each raises its own change notification.
-        /// </summary>
-        public static void AddRange<T>(this ObservableCollection<T> collection, IEnumerable<T> items)
-        {
-            foreach (var item in items)
-            {
-                collection.Add(item);
-            }
-        }
-
         /// <summary>
         /// Removes every item that matches; returns how many were removed.
         /// </summary>

@@ -1,5 +1,3 @@
-using Dranetia.Serenity.Interfaces;
-
 namespace Dranetia.Phoenix.Common.Extensions.User
 {
     public static class UserExtensions
@@ -24,11 +22,6 @@ namespace Dranetia.Phoenix.Common.Extensions.User
         /// The user as a tooltip shows it: "First Last (name)", or the name alone when the user has
         /// no first or last name; null for no user.
         /// </summary>
-        public static string GetTooltip(this ISerUser user)
-        {
-            return GetTooltip((Dranetia.Phoenix.Interfaces.User.IEmployeeInfo)user);
-        }
-
         public static string GetTooltip(this Dranetia.Phoenix.Interfaces.User.IEmployeeInfo user)
         {
             if (user == null)

@@ -36,8 +36,6 @@ namespace Dranetia.Phoenix.Common.Playback.Managers
 
         bool IsScrubberContextMenuOpen { get; set; }
 
-        string DebugId { get; set; }
-
         DateTime TimeOnMouseRightClickPosition { get; set; }
 
         PlaybackCommandFeedback VisibleCommandFeedback { get; set; }
@@ -47,10 +45,6 @@ namespace Dranetia.Phoenix.Common.Playback.Managers
         Task JumpToNextClipAsync();
 
         Task JumpToPreviousClipAsync();
-
-        void JumpToClipEndOrNextClip();
-
-        void JumpToClipStartOrPreviousClip();
 
         void RefreshClips();
 

@@ -25,7 +25,6 @@ namespace Dranetia.Phoenix.Shared.EventViewer.Views
         private const int MAX_EVENTS = 500;
 
         private readonly IEventViewerDataAdapter _dataAdapter;
-        private readonly ICommonGlobalWindowManager _windowManager;
         private readonly ILogger _logger;
         private string _filterText = string.Empty;
         private List<EventModel> _allEvents = new List<EventModel>();
@@ -45,7 +44,6 @@ namespace Dranetia.Phoenix.Shared.EventViewer.Views
         public EventViewerViewModel(IEventViewerDataAdapter dataAdapter, ICommonGlobalWindowManager windowManager, ILogger logger)
         {
             _dataAdapter = dataAdapter;
-            _windowManager = windowManager;
             _logger = logger;
             RefreshEventsCommand = new RelayCommand(() => RefreshEvents().RunAsync());
         }

@@ -53,15 +53,24 @@ namespace Dranetia.Phoenix.Common.Playback.Scrubber.View
                 }
             }
             bool limitedSpace = pixelsPerTick < MIN_TICK_SPACING * 1.5;
-            DateTime first = start - TickListStartBuffer;
-            DateTime tickTime = new DateTime(first.Ticks - first.Ticks % interval.Ticks, DateTimeKind.Utc);
-            for (; tickTime <= end; tickTime += interval)
+            foreach (RulerTickModel tick in LayTicks(start, end, interval))
             {
-                var tick = new RulerTickModel(tickTime, _rulerView.DateTimeToPixel(tickTime));
                 tick.Text = GetTickText(tick, limitedSpace);
                 ticks.Add(tick);
             }
             return ticks;
+        }
+
+        /// <summary>
+        /// The ticks at whole multiples of the interval from TickListStartBuffer before start up to end.
+        /// </summary>
+        private IEnumerable<RulerTickModel> LayTicks(DateTime start, DateTime end, TimeSpan interval)
+        {
+            DateTime first = start - TickListStartBuffer;
+            for (var tickTime = new DateTime(first.Ticks - first.Ticks % interval.Ticks, DateTimeKind.Utc); tickTime <= end; tickTime += interval)
+            {
+                yield return new RulerTickModel(tickTime, _rulerView.DateTimeToPixel(tickTime));
+            }
         }
 
         /// <summary>
@@ -80,12 +89,8 @@ namespace Dranetia.Phoenix.Common.Playback.Scrubber.View
             {
                 return;
             }
-            TimeSpan interval = GetInterval(zoomLevel);
-            DateTime first = start - TickListStartBuffer;
-            DateTime tickTime = new DateTime(first.Ticks - first.Ticks % interval.Ticks, DateTimeKind.Utc);
-            for (; tickTime <= end; tickTime += interval)
+            foreach (RulerTickModel tick in LayTicks(start, end, GetInterval(zoomLevel)))
             {
-                var tick = new RulerTickModel(tickTime, _rulerView.DateTimeToPixel(tickTime));
                 var line = new Line { X1 = tick.Pixel, X2 = tick.Pixel, Y1 = 0, Y2 = 4, Stroke = Brushes.Gray, StrokeThickness = 1 };
                 canvas.Children.Add(line);
                 if (drawLabels)

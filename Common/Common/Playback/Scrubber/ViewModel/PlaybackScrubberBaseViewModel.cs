@@ -281,8 +281,6 @@ namespace Dranetia.Phoenix.Common.Playback.Scrubber.ViewModel
 
         public bool IsScrubberContextMenuOpen { get; set; }
 
-        public string DebugId { get; set; }
-
         public DateTime TimeOnMouseRightClickPosition { get; set; }
 
         public PlaybackCommandFeedback VisibleCommandFeedback
@@ -394,14 +392,6 @@ namespace Dranetia.Phoenix.Common.Playback.Scrubber.ViewModel
         public virtual Task JumpToPreviousClipAsync()
         {
             return Task.CompletedTask;
-        }
-
-        public virtual void JumpToClipEndOrNextClip()
-        {
-        }
-
-        public virtual void JumpToClipStartOrPreviousClip()
-        {
         }
 
         public virtual void RefreshClips()
