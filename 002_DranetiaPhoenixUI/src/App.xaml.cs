@@ -123,7 +123,7 @@ namespace Dranetia.Phoenix.UI {
                 .RegisterModule<TucsonModule>()
                 .RegisterModule<CommonServicesModule>();
             
-            if (configurationModel.WorkstationMode == WorkstationModeOption.SharedDisplayMode) {
+            if (configurationModel.WorkstationMode == WorkstationModeOption.SharedDisplay) {
                 // Bootstrap Shared Display modules
                 bootstrapper.RegisterModule<SharedDisplayModule>();
             } else {
@@ -150,7 +150,7 @@ namespace Dranetia.Phoenix.UI {
             var globalWindowManager = ServiceLocator.Current.GetInstance<IGlobalWindowManager>();
             globalWindowManager.WorkstationName = configurationModel.WorkstationName;
 
-            if (configurationModel != null && configurationModel.WorkstationMode == WorkstationModeOption.SharedDisplayMode) {
+            if (configurationModel != null && configurationModel.WorkstationMode == WorkstationModeOption.SharedDisplay) {
                 globalWindowManager.IsSharedDisplayMode = true;
                 ConfigurationFileHelper.MigrateSharedDisplayNumberIfNeeded(configurationModel);
                 // In shared-display mode the global handler is detached, so dispatcher exceptions

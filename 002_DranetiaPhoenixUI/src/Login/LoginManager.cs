@@ -255,7 +255,7 @@ namespace Dranetia.Phoenix.UI.Login
 
             // Shared display uses its own system config and stored credentials rather than the
             // current site.
-            if (ConfigurationModel.WorkstationMode == WorkstationModeOption.SharedDisplayMode)
+            if (ConfigurationModel.WorkstationMode == WorkstationModeOption.SharedDisplay)
             {
                 systemModel = ConfigurationModel.SharedModeSystemConfig.ToSystemModel();
 
@@ -281,7 +281,7 @@ namespace Dranetia.Phoenix.UI.Login
 
                 // In shared display mode the stored password has to follow the change, or the next
                 // automatic login would fail.
-                if (vm.ShowSuccessMessage && ConfigurationModel.WorkstationMode == WorkstationModeOption.SharedDisplayMode)
+                if (vm.ShowSuccessMessage && ConfigurationModel.WorkstationMode == WorkstationModeOption.SharedDisplay)
                 {
                     ConfigurationModel.SharedModePassword = vm.NewPassword;
                     SaveConfiguration(ConfigurationModel);

@@ -188,7 +188,7 @@ namespace Dranetia.Phoenix.UI.Login
 			// changing ConnectAutomatically here does not touch the loaded configuration until
 			// LoginToServerSucceeded copies it back.
 			VxSystemConfigs = LoginManager.ConfigurationModel?.Sites?
-				.Where(sc => sc.ConfigurationType == SystemConfigurationType.Single)
+				.Where(sc => sc.ConfigurationType == SystemConfigurationType.V5)
 				.Select(sc =>
 				{
 					var data = new SystemConfigurationModel(sc);
@@ -238,7 +238,7 @@ namespace Dranetia.Phoenix.UI.Login
 					selectedSystem = AvailableSystemConfigs.FirstOrDefault(sc =>
 						sc.Matches(_windowsUserConfig.LoginWindowLastSystem.ServerAddress, _windowsUserConfig.LoginWindowLastSystem.ServerPort));
 				}
-				else if (_windowsUserConfig.LoginWindowLastSystem.ConfigurationType == SystemConfigurationType.Msa)
+				else if (_windowsUserConfig.LoginWindowLastSystem.ConfigurationType == SystemConfigurationType.MSA)
 				{
 					selectedSystem = _msaSystemConfig;
 				}
@@ -246,7 +246,7 @@ namespace Dranetia.Phoenix.UI.Login
 
 			// Falls back when the saved system is missing, has no address and is not MSA, or
 			// matches no entry in the list.
-			selectedSystem ??= AvailableSystemConfigs.FirstOrDefault(sc => sc.ConfigurationType != SystemConfigurationType.Msa);
+			selectedSystem ??= AvailableSystemConfigs.FirstOrDefault(sc => sc.ConfigurationType != SystemConfigurationType.MSA);
 
 			SelectedSystemConfig = selectedSystem;
 		}
@@ -289,7 +289,7 @@ namespace Dranetia.Phoenix.UI.Login
 			SingleSignOnInfoModel ssoInfo = null;
 
 			// V7.x.x.x
-			if (SelectedSystemConfig.ConfigurationType == SystemConfigurationType.Msa)
+			if (SelectedSystemConfig.ConfigurationType == SystemConfigurationType.MSA)
 			{
 				if (MSAShowSystemSelector)
 				{
@@ -592,12 +592,12 @@ namespace Dranetia.Phoenix.UI.Login
 					return;
 				}
 
-				if (result.SystemConfiguration.ConfigurationType == SystemConfigurationType.Single)
+				if (result.SystemConfiguration.ConfigurationType == SystemConfigurationType.V5)
 				{
 					LoginManager.ConfigurationModel.CurrentSite.UserName = result.LoginName;
 					LoginManager.ConfigurationModel.CurrentSite.UserPassword = passwordText;
 				}
-				else if (result.SystemConfiguration.ConfigurationType == SystemConfigurationType.Msa)
+				else if (result.SystemConfiguration.ConfigurationType == SystemConfigurationType.MSA)
 				{
 					// Auto-connect flags come from the V5 copies built in the constructor. Lookup
 					// is by Id, and sites with no copy keep their own flag.
@@ -783,7 +783,7 @@ namespace Dranetia.Phoenix.UI.Login
 			}
 		}
 
-		private bool IsMSASelected => SelectedSystemConfig?.ConfigurationType == SystemConfigurationType.Msa;
+		private bool IsMSASelected => SelectedSystemConfig?.ConfigurationType == SystemConfigurationType.MSA;
 
 		/// <summary>
 		/// True when MSA with No Login Mode is enabled and MSA is selected.
@@ -898,7 +898,7 @@ namespace Dranetia.Phoenix.UI.Login
 
 			var loginNameKey = GetLoginNameKey();
 
-			if (SelectedSystemConfig.ConfigurationType == SystemConfigurationType.Msa)
+			if (SelectedSystemConfig.ConfigurationType == SystemConfigurationType.MSA)
 			{
 				// With no auto-connect systems, there is nothing to log in to automatically, so
 				// the selector opens with an explanation.

@@ -103,7 +103,7 @@ namespace Dranetia.Phoenix.UI.Util
                 return;
             }
 
-            if (_loginManager.ConfigurationModel.WorkstationMode == WorkstationModeOption.SharedDisplayMode)
+            if (_loginManager.ConfigurationModel.WorkstationMode == WorkstationModeOption.SharedDisplay)
             {
                 SaveSharedDisplayWindow();
                 return;

@@ -47,5 +47,12 @@ namespace Dranetia.Phoenix.Common.Playback
         JumpForwardHour,
         JumpToNextClip,
         JumpToPreviousClip,
+        // The client's other names for the same feedback.
+        GoToNextClip = JumpToNextClip,
+        NextClip = JumpToNextClip,
+        GoToPreviousClip = JumpToPreviousClip,
+        PreviousClip = JumpToPreviousClip,
+        StepForward = FrameForward,
+        StepBack = FrameReverse,
     }
 }

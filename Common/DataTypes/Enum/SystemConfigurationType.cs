@@ -8,6 +8,10 @@ namespace Dranetia.Phoenix.DataTypes.Enum
         Single,
         Msa,
         Local,
-        WatchDog
+        WatchDog,
+        // The client's other names for the same kinds.
+        V5 = Single,
+        MSA = Msa,
+        LocalSystem = Local
     }
 }

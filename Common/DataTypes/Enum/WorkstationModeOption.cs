@@ -7,6 +7,7 @@ namespace Dranetia.Phoenix.DataTypes.Enum
     {
         Standard,
         SharedDisplayMode,
-        SharedMode = SharedDisplayMode
+        SharedMode = SharedDisplayMode,
+        SharedDisplay = SharedDisplayMode
     }
 }

@@ -408,7 +408,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
         {
             if (giveUserFeedback)
             {
-                FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.JumpToPreviousClip);
+                FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.GoToPreviousClip);
             }
 
             var previousClip = SyncPlaybackGroup.OfType<VideoCellViewModelBase>()
@@ -439,7 +439,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
         {
             if (giveUserFeedback)
             {
-                FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.JumpToNextClip);
+                FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.GoToNextClip);
             }
 
             var nextClip = SyncPlaybackGroup.OfType<VideoCellViewModelBase>()

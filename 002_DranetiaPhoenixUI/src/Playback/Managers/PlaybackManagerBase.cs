@@ -409,7 +409,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
             {
                 if (giveUserFeedback)
                 {
-                    FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.JumpToPreviousClip);
+                    FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.PreviousClip);
                 }
                 return ScrubberViewModel.JumpToPreviousClipAsync();
             }
@@ -424,7 +424,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
             {
                 if (giveUserFeedback)
                 {
-                    FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.JumpToNextClip);
+                    FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.NextClip);
                 }
                 return ScrubberViewModel.JumpToNextClipAsync();
             }

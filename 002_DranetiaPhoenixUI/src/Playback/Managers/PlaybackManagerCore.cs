@@ -689,7 +689,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
 
             if (giveUserFeedback)
             {
-                request = new ShowUIFeedback(request, PlaybackCommandFeedback.FrameReverse, this);
+                request = new ShowUIFeedback(request, PlaybackCommandFeedback.StepBack, this);
             }
 
             request.Task.ContinueWith(
@@ -994,7 +994,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
 
             if (giveUserFeedback)
             {
-                request = new ShowUIFeedback(request, PlaybackCommandFeedback.FrameForward, this);
+                request = new ShowUIFeedback(request, PlaybackCommandFeedback.StepForward, this);
             }
 
             request.Task.ContinueWith(

@@ -42,7 +42,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
         {
             if (giveUserFeedback)
             {
-                FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.JumpToPreviousClip);
+                FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.PreviousClip);
             }
 
             // While the range can be changed, the jump goes to the start of the range and leaves
@@ -80,7 +80,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
         {
             if (giveUserFeedback)
             {
-                FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.JumpToNextClip);
+                FirePlaybackCommandFeedbackChangedEvent(PlaybackCommandFeedback.NextClip);
             }
 
             if (CanChangeRange)

@@ -171,7 +171,7 @@ namespace Dranetia.Phoenix.UI.Services.UserConfiguration
         {
             return new SerSystemIdentification
             {
-                ServerAddress = systemConfiguration.ConfigurationType == SystemConfigurationType.Msa ? "MSA_MODE" : systemConfiguration.ServerAddress,
+                ServerAddress = systemConfiguration.ConfigurationType == SystemConfigurationType.MSA ? "MSA_MODE" : systemConfiguration.ServerAddress,
                 ServerPort = systemConfiguration.ServerPort
             };
         }
@@ -185,7 +185,7 @@ namespace Dranetia.Phoenix.UI.Services.UserConfiguration
             {
                 ServerAddress = isMSA ? string.Empty : serSystemInfo.ServerAddress,
                 ServerPort = serSystemInfo.ServerPort,
-                ConfigurationType = isMSA ? SystemConfigurationType.Msa : SystemConfigurationType.Local
+                ConfigurationType = isMSA ? SystemConfigurationType.MSA : SystemConfigurationType.LocalSystem
             };
         }
 
@@ -217,6 +217,6 @@ namespace Dranetia.Phoenix.UI.Services.UserConfiguration
         /// Defaults used when no setting exists: empty address, port 443, local system.
         /// </summary>
         public int ServerPort { get; set; } = 443;
-        public SystemConfigurationType ConfigurationType { get; set; } = SystemConfigurationType.Local;
+        public SystemConfigurationType ConfigurationType { get; set; } = SystemConfigurationType.LocalSystem;
     }
 }
