@@ -799,6 +799,7 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
 			// Update visibility of certain UI controls
 			this.NotifyPropertyChanged("IsFileLoaded");
 			this.NotifyPropertyChanged("IsDigitalPtzAllowed");
+			this.ToggleDigitalPtzModeCommand.RaiseCanExecuteChanged();
 
 			UpdateContextMenu();
 
@@ -957,6 +958,8 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
 		{
 			// Check to see if the video is in a gap and update the image accordingly.
 			this.IsExistingRecording = this.IsCurrentPlayTimeWithinClip();
+			// The PTZ button's test reads the same play time, so it is re-run with each check.
+			this._dispatcher.Dispatch(() => this.ToggleDigitalPtzModeCommand.RaiseCanExecuteChanged());
 		}
 
 		/// <summary>
@@ -1445,6 +1448,7 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
 		private async Task ExecuteTakeSnapshotCommand()
 		{
 			this._snapshotInProgress = true;
+			this.TakeSnapshotCommand.RaiseCanExecuteChanged();
 
 			try
 			{
@@ -1526,6 +1530,7 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
 			{
 				// This always runs, so a timeout or failure never leaves snapshots blocked.
 				this._snapshotInProgress = false;
+				this.TakeSnapshotCommand.RaiseCanExecuteChanged();
 			}
 		}
 

@@ -133,6 +133,7 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
                 // empty value.
                 Set(ref _destinationDirectory, value);
                 CheckLowDiskSpace();
+                StartReexportCommand.RaiseCanExecuteChanged();
             }
         }
 
@@ -148,6 +149,7 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
             if (args.PropertyName == nameof(ReexportClipModel.IsChecked))
             {
                 CheckLowDiskSpace();
+                StartReexportCommand.RaiseCanExecuteChanged();
             }
         }
 

@@ -1,5 +1,7 @@
 using System.Windows;
+using System.Windows.Controls;
 using Dranetia.Phoenix.Common.Dialogs;
+using Dranetia.Phoenix.ExportPlayer.ViewModels;
 
 namespace Dranetia.Phoenix.ExportPlayer.Views
 {
@@ -22,6 +24,12 @@ namespace Dranetia.Phoenix.ExportPlayer.Views
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             passwordTextBox.Focus();
+        }
+
+        private void PasswordTextBox_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            // OK's test reads the password field, so it is re-run as the user types.
+            (DataContext as ExportPlayerWindowViewModel)?.VerifyPasswordCommand.RaiseCanExecuteChanged();
         }
     }
 }

@@ -511,6 +511,11 @@ namespace MugshotPlugin
                         break;
                     }
             }
+            NotifyPropertyChanged("Hold2Seconds");
+            NotifyPropertyChanged("Hold10Seconds");
+            NotifyPropertyChanged("Hold30Seconds");
+            NotifyPropertyChanged("Hold60Seconds");
+            NotifyPropertyChanged("Hold120Seconds");
         }
 
         /// <summary>
