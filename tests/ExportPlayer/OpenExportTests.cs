@@ -67,6 +67,23 @@ namespace Dranetia.Phoenix.Tests.ExportPlayer
         }
 
         [Fact]
+        public void UnloadingOneExportKeepsTheFilesOfAnother()
+        {
+            var factory = _container.Resolve<IExportModelFactory>();
+            using (ExportZipFileModel first = factory.CreateExportZipFileModel(new FileInfo(PlaylistZip("First.zip"))))
+            using (ExportZipFileModel second = factory.CreateExportZipFileModel(new FileInfo(_files.PathOf("First.zip"))))
+            {
+                first.Load();
+                second.Load();
+                Assert.True(second.IsLoadSuccessful);
+
+                first.Unload();
+
+                Assert.True(File.Exists(second.Clips[0].Metadata.FileInfo.FullName));
+            }
+        }
+
+        [Fact]
         public void ClipFileNamedOnTheCommandLineIsParsed()
         {
             _files.Mkv("fisheye.mkv", TimeSpan.FromSeconds(10), Recorded, withAudio: false);

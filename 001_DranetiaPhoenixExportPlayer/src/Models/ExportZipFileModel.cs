@@ -143,7 +143,18 @@ namespace Dranetia.Phoenix.ExportPlayer.Models
 
         private void CleanupUnzipDirectory()
         {
-            DeleteBaseTempDirectory();
+            if (_unzipDirectoryInfo != null)
+            {
+                try
+                {
+                    _unzipDirectoryInfo.Refresh();
+                    if (_unzipDirectoryInfo.Exists) _unzipDirectoryInfo.Delete(true);
+                }
+                catch (Exception ex)
+                {
+                    Log.WarnException($"Error deleting temporary directory {_unzipDirectoryInfo.FullName}.", ex);
+                }
+            }
             _unzipDirectoryInfo = null;
         }
 
