@@ -26,7 +26,7 @@ namespace Dranetia.Phoenix.ExportPlayer.Services.FileParser.Parsers
             {ClipMetadata.RenderType.Optera, "optera"},
         };
 
-        public override Task Open(FileInfo info)
+        public override async Task Open(FileInfo info)
         {
             var clips = JsonConvert.DeserializeObject<JsonClips>(File.ReadAllText(info.FullName)).clips;
             foreach (var clip in clips)
@@ -52,14 +52,12 @@ namespace Dranetia.Phoenix.ExportPlayer.Services.FileParser.Parsers
                 // if it's not specified in the manifest file (becuased we didn't know it at the time the mainfest was written) check the file directly.
                 if (!clipMetadata.HasAudio && clip.video_data_source_id == null && _mkvParser != null)
                 {
-                    _mkvParser.Open(clipMetadata.FileInfo);
+                    await _mkvParser.Open(clipMetadata.FileInfo);
                     clipMetadata.HasAudio = _mkvParser.HasAudio;
                 }
 
                 Clips.Add(clipMetadata);
             }
-
-            return Task.FromResult(true);
         }
 
         public static string Serialize(List<ClipMetadata> clips)
