@@ -163,7 +163,8 @@ namespace Dranetia.Phoenix.ExportPlayer.Services.PlaybackManager
         protected void UpdateCurrentVcrMode()
         {
             // Order matters: negatives before the normal check map every reverse speed to
-            // FastReverse; speeds strictly between 0 and 1 fall through to Pause.
+            // FastReverse; defined fractional forward speeds map to FastForward, and other
+            // speeds strictly between 0 and 1 fall through to Pause.
             if (PlaybackSpeed == ActualSpeed.STOPPED)
             {
                 CurrentVcrMode = VcrMode.Pause;
@@ -176,7 +177,7 @@ namespace Dranetia.Phoenix.ExportPlayer.Services.PlaybackManager
             {
                 CurrentVcrMode = VcrMode.Play;
             }
-            else if (PlaybackSpeed > ActualSpeed.NORMAL)
+            else if (PlaybackSpeed > ActualSpeed.NORMAL || FASTFORWARD_FRACTIONAL_SPEEDS.Contains(PlaybackSpeed))
             {
                 CurrentVcrMode = VcrMode.FastForward;
             }
