@@ -108,6 +108,23 @@ namespace Dranetia.Phoenix.Tests.ExportPlayer
         }
 
         [Fact]
+        public async Task ABatchAfterAStopIsStillWritten()
+        {
+            string destination = Directory.CreateDirectory(_files.PathOf("out")).FullName;
+            var model = new ReexportModel { DestinationDirectory = destination, ReexportType = ReexportType.MP4 };
+            model.Clips.Add(Clip("Door"));
+            var progress = new Progress();
+            var service = new ReexportService(new TucsonConfig(new TimestampProvider()));
+
+            await service.Stop();
+            await service.Start(progress, model);
+            await Task.WhenAny(progress.Completed, Task.Delay(TimeSpan.FromSeconds(20)));
+
+            Assert.Equal(new[] { "started 1 Door", "progress 100", "completed" }, progress.Events);
+            Assert.Single(Directory.GetFiles(destination, "Door@*.mp4"));
+        }
+
+        [Fact]
         public void ErrorAndAbortDialogsContinueOnlyWhenAClipIsLeft()
         {
             var service = new ReexportService(new TucsonConfig(new TimestampProvider()));

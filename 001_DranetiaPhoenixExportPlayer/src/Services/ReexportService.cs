@@ -24,10 +24,10 @@ namespace Dranetia.Phoenix.ExportPlayer.Services
     public class ReexportService : IReexportService
     {
         /// <summary>
-        /// Never replaced, so once Stop has cancelled it every later batch on this instance is
-        /// cancelled at its first clip.
+        /// Replaced by Start once Stop has cancelled it, so a later batch on this instance runs
+        /// with a fresh token.
         /// </summary>
-        private readonly CancellationTokenSource _reexportCts = new CancellationTokenSource();
+        private CancellationTokenSource _reexportCts = new CancellationTokenSource();
         private readonly ConcurrentQueue<ReexportTask> _reexportTasks = new ConcurrentQueue<ReexportTask>();
         private CancellationTokenSource _currentReexportCts;
         private readonly ITucsonConfig tucsonConfig;
@@ -49,6 +49,11 @@ namespace Dranetia.Phoenix.ExportPlayer.Services
             if (_reexportTasks.Any())
             {
                 throw new InvalidOperationException("Operation in progress.");
+            }
+
+            if (_reexportCts.IsCancellationRequested)
+            {
+                _reexportCts = new CancellationTokenSource();
             }
 
             // Index is 1-based so the receiver can show "clip 1 of N" directly.
@@ -355,7 +360,7 @@ namespace Dranetia.Phoenix.ExportPlayer.Services
                 startTime = startTime.Substring(0, startTime.Length - 3);
             }
 
-            outputFileName = this._exportClipModel.DisplayName;
+            outputFileName = string.Concat(this._exportClipModel.DisplayName.Split(Path.GetInvalidFileNameChars()));
 
             // Removes ':' and '#', which would otherwise break the path or file name.
             return (outputFileName + "@" + startTime + "." + extension).Replace("#", string.Empty).Replace(":", string.Empty);
