@@ -206,6 +206,8 @@ namespace Dranetia.Phoenix.ExportPlayer.Services.VxdPlayer.Ptz
 
         async void ZoomDiscrete (bool zoomIn)
         {
+            try
+            {
             var factory = new ImmersivePtzOperationsFactory();
             var imPtzOperations = factory.Get(TucsonControllerProvider);
             if (imPtzOperations != null)
@@ -234,6 +236,11 @@ namespace Dranetia.Phoenix.ExportPlayer.Services.VxdPlayer.Ptz
                 }
 
                 imPtzOperations.Dispose();
+            }
+            }
+            catch (Exception exception)
+            {
+                Log.WarnException(exception);
             }
         }
 
