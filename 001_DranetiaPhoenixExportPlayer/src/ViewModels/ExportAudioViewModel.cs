@@ -140,7 +140,7 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
       }
 
       /// <summary>
-      /// async void: exceptions from Mute or Unmute are not caught here, and the finally block only
+      /// async void: exceptions from Mute or Unmute are logged and swallowed here, and the finally block only
       /// clears the busy flag.
       /// </summary>
       private async void ExecuteToggleMuteCommand(bool isMuting)
@@ -184,6 +184,10 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
             {
                await this.Mute();
             }
+         }
+         catch (Exception ex)
+         {
+            Log.DebugException(ex);
          }
          finally
          {
