@@ -158,7 +158,7 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
 
 		private IDisposable _gapCheckTimer = Disposable.Empty;
 
-		private readonly IDisposable _timestampSubscription = Disposable.Empty;
+		private IDisposable _timestampSubscription = Disposable.Empty;
 		private DateTime _timestamp;
 
 		private ITucsonController _tucsonController;
@@ -785,11 +785,6 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
 			await (this.TucsonController?.DisposeAsync() ?? Task.CompletedTask);
 			this.TucsonController = null;
 
-			if (this.CurrentClip != null)
-			{
-				this.CurrentClip.CellsViewingCount--;
-			}
-
 			// Reset frame rate
 			this.FrameRate = default(Option<float>);
 
@@ -866,8 +861,6 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
 				this.CameraType = exportClip.Metadata.GetExportType();
 
 				InitPtz();
-
-				exportClip.CellsViewingCount++;
 
 				this.NotifyPropertyChanged(nameof(this.IsFileLoaded));
 				this.NotifyPropertyChanged(nameof(this.IsDigitalPtzAllowed));
@@ -1556,7 +1549,7 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
 				return;
 			}
 
-			this._controllerFactory.TimestampProvider.Subscribe(this.TucsonController.Id, this.OnTimestampReceived);
+			this._timestampSubscription = this._controllerFactory.TimestampProvider.Subscribe(this.TucsonController.Id, this.OnTimestampReceived);
 		}
 
 		/// <summary>
@@ -1609,6 +1602,7 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
 				// logged and not shown to the user.
 				var optera = new PtzOptera(this);
 				optera.SetImmersiveCellLayout(cellLayout).RunAsync();
+				this.CellLayout = cellLayout;
 			}
 			catch (Exception e)
 			{
