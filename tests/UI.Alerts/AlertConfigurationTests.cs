@@ -1,9 +1,12 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reactive.Concurrency;
 using System.Threading.Tasks;
 using Dranetia.Phoenix.Common.Disk;
 using Dranetia.Phoenix.Common.Model;
+using Dranetia.Phoenix.UI.Alerts;
 using Dranetia.Phoenix.UI.Alerts.Helpers;
 using Dranetia.Phoenix.UI.Alerts.Models;
 using Dranetia.Serenity.InMemory;
@@ -17,8 +20,8 @@ namespace Dranetia.Phoenix.Tests.UI.Alerts
 {
     /// <summary>
     /// Alert settings: the situation types of the in-memory system ("Motion" and "Camera offline")
-    /// read into the alert configuration and the situation lists, and the alarm sound saved for a
-    /// situation type.
+    /// read into the alert configuration and the situation lists, the alarm sound saved for a
+    /// situation type, and the timer that loops it.
     /// </summary>
     public class AlertConfigurationTests
     {
@@ -73,6 +76,22 @@ namespace Dranetia.Phoenix.Tests.UI.Alerts
 
             Assert.Null(SituationHelper.SaveAudio(bytes, "text/plain", "system/door_forced", new FileIO()));
             Assert.Null(SituationHelper.GetAudioLastWriteTimeUtc("text/plain", "system/door_forced"));
+        }
+
+        [Fact]
+        public void ALoopTimerStartedAgainWhileItsTickIsPending_RingsOncePerInterval()
+        {
+            var scheduler = new HistoricalScheduler();
+            var timer = new KeyedTimer("alert-1", scheduler) { Interval = TimeSpan.FromSeconds(5) };
+            var rings = 0;
+            timer.Elapsed += (sender, e) => rings++;
+
+            timer.Start();
+            scheduler.AdvanceBy(TimeSpan.FromSeconds(2));
+            timer.Start();
+            scheduler.AdvanceBy(TimeSpan.FromSeconds(10));
+
+            Assert.Equal(1, rings);
         }
     }
 }

@@ -368,8 +368,9 @@ namespace Dranetia.Phoenix.UI.Alerts
 
       public void Start()
       {
-         // The previous handle is overwritten without being disposed, so only the latest Start can
-         // be cancelled by Stop.
+         // Any pending tick from an earlier Start is cancelled first, so only one Elapsed is
+         // scheduled at a time and Stop can always cancel it.
+         _pendingActionHandle.Dispose();
          _pendingActionHandle = System.Reactive.Concurrency.Scheduler.Schedule(_scheduler, Interval, RaiseElapsed);
       }
 
