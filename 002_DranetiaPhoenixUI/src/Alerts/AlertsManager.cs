@@ -151,6 +151,7 @@ namespace Dranetia.Phoenix.UI.Alerts
         }
 
         protected Queue<Tuple<ISerEvent, EventSource>> _eventQueue = new Queue<Tuple<ISerEvent, EventSource>>();
+        private readonly object _eventQueueLock = new object();
         protected Queue<IAlert> _pendingDismissals = new Queue<IAlert>();
 
         // All List<T> with binding implementations should derive from ListBase<T>
@@ -331,10 +332,6 @@ namespace Dranetia.Phoenix.UI.Alerts
                 //fetch the UPN here for the current logged in user
                 string upn = _securityManager.SerUser?.UPN;
 
-                // The event time is parsed and converted to UTC; a Time that cannot be parsed
-                // throws here, before the server call, and that exception goes unhandled.
-                var clientSnoozeEvent = new SerClientSnoozeEvent( alertModel.SerEvent.ID , alertModel.SerEvent.Situation_Type , DateTime.Parse( alertModel.SerEvent.Time ).ToUniversalTime() , durationInSeconds , _loginManager.GetWorkstationId(), upn, DateTime.Now);
-
                 //NOTE: switched from AddEvent to AddClientEvent2.  
                 //AddClientEvent2 is generating additional websocket event (to mobile) whereas AddEvent is not.
                 //This was considered intentional where AddClientEvent2 was to match subsequent
@@ -345,6 +342,9 @@ namespace Dranetia.Phoenix.UI.Alerts
                 // Change deemed as low risk as AddClientEvent2 is just an extension to AddEvent.
                 try
                 {
+                    // The event time is parsed and converted to UTC; a Time that cannot be parsed
+                    // throws here, before the server call, and is caught below.
+                    var clientSnoozeEvent = new SerClientSnoozeEvent( alertModel.SerEvent.ID , alertModel.SerEvent.Situation_Type , DateTime.Parse( alertModel.SerEvent.Time ).ToUniversalTime() , durationInSeconds , _loginManager.GetWorkstationId(), upn, DateTime.Now);
                     var response = await Repository.Events.AddClientEvent2(alertModel.SerEvent.SystemId, clientSnoozeEvent);
                     Log.DebugFormat( "Sent ClientSnoozeEvent [ eventID: {0} sourceID: {1} ]" , alertModel.SerEvent.ID , alertModel.SourceID );
                 }
@@ -544,6 +544,11 @@ namespace Dranetia.Phoenix.UI.Alerts
 
             _eventTimer.Stop();
 
+            lock( _eventQueueLock )
+            {
+                _eventQueue.Clear();
+            }
+
             Alerts.Clear();
             _snoozeManager.Clear();
             _alarmManager.IsEnabled = false;
@@ -642,7 +647,11 @@ namespace Dranetia.Phoenix.UI.Alerts
             }
 
             // Generate a new event queue, getting the old one we will process
-            Queue<Tuple<ISerEvent, EventSource>> pendingEvents = Interlocked.Exchange( ref _eventQueue , new Queue<Tuple<ISerEvent, EventSource>>() );
+            Queue<Tuple<ISerEvent, EventSource>> pendingEvents;
+            lock( _eventQueueLock )
+            {
+                pendingEvents = Interlocked.Exchange( ref _eventQueue , new Queue<Tuple<ISerEvent, EventSource>>() );
+            }
             Queue<IAlert> pendingDismissals = Interlocked.Exchange( ref _pendingDismissals , new Queue<IAlert>() );
 
             // Nothing to do
@@ -705,7 +714,10 @@ namespace Dranetia.Phoenix.UI.Alerts
 
         private void EnqueueEvent( ISerEvent serEvent , EventSource eventSource = EventSource.WEB_SOCKET)
         {
-            _eventQueue.Enqueue( Tuple.Create( serEvent , eventSource ) );
+            lock( _eventQueueLock )
+            {
+                _eventQueue.Enqueue( Tuple.Create( serEvent , eventSource ) );
+            }
             EnsureEventProcessor();
         }
 
@@ -716,7 +728,10 @@ namespace Dranetia.Phoenix.UI.Alerts
                 return;
             }
 
-            serEvents.Select( ( ISerEvent e ) => Tuple.Create( e , eventSource ) ).ForEach( _eventQueue.Enqueue );
+            lock( _eventQueueLock )
+            {
+                serEvents.Select( ( ISerEvent e ) => Tuple.Create( e , eventSource ) ).ForEach( _eventQueue.Enqueue );
+            }
             EnsureEventProcessor();
         }
 
