@@ -670,6 +670,8 @@ namespace Dranetia.Phoenix.UI.Alerts
             if(msg.UserPreferenceName == nameof(ISerPhxUserPreferences.AlertSortType))
             {
                 ExpandedItemsView = CreateView();
+                UpdateVisibleItemsView();
+                UpdateSingleItemsView();
             }
         }
         #endregion
