@@ -71,7 +71,7 @@ namespace Dranetia.Phoenix.Tests.UI.Alerts
 
             Assert.Equal(Path.Combine(Path.GetTempPath(), "systemdoor_forced.wav"), path);
             Assert.Equal(bytes, File.ReadAllBytes(path));
-            Assert.Equal(File.GetLastWriteTime(path), SituationHelper.GetAudioLastWriteTimeUtc("audio/wav", "system/door_forced"));
+            Assert.Equal(File.GetLastWriteTimeUtc(path), SituationHelper.GetAudioLastWriteTimeUtc("audio/wav", "system/door_forced"));
             File.Delete(path);
 
             Assert.Null(SituationHelper.SaveAudio(bytes, "text/plain", "system/door_forced", new FileIO()));

@@ -91,7 +91,7 @@ namespace Dranetia.Phoenix.UI.Alerts.Helpers
                 string audioFile = AUDIO_DIRECTORY + fileName + fileExtension;
                 if (File.Exists(audioFile))
                 {
-                    return File.GetLastWriteTime(audioFile);
+                    return File.GetLastWriteTimeUtc(audioFile);
                 }
             }
             return null;
