@@ -63,6 +63,9 @@ namespace Dranetia.Phoenix.UI {
 
             InitializeUiComponents();
             EnsureSingleInstance();
+            if (!_firstInstance) {
+                return;
+            }
 
             base.OnStartup(e);
 
