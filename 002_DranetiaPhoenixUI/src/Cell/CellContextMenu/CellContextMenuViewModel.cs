@@ -907,8 +907,8 @@ namespace Dranetia.Phoenix.UI.Cell.CellContextMenu
 
 
             // order presets and patterns by name (ex. preset-1, preset-2, etc)
-            if (presetsTask.Result != null) cameraPresets = new SortedSet<IPreset>(presetsTask.Result, new PresetComparer());
-            if (patternsTask.Result != null) cameraPatterns = new SortedSet<IPreset>(patternsTask.Result, new PresetComparer());
+            if (presetsTask.Status == TaskStatus.RanToCompletion && presetsTask.Result != null) cameraPresets = new SortedSet<IPreset>(presetsTask.Result, new PresetComparer());
+            if (patternsTask.Status == TaskStatus.RanToCompletion && patternsTask.Result != null) cameraPatterns = new SortedSet<IPreset>(patternsTask.Result, new PresetComparer());
 
             // Build "Presets" menu options if they exist.
             if (cameraPresets != null && cameraPresets.Any())
