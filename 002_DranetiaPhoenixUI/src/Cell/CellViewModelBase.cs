@@ -1148,7 +1148,14 @@ namespace Dranetia.Phoenix.UI.Cell
             // instead of being loaded into this cell.
             if (!string.IsNullOrEmpty(CellCallUpDialog.MonitorNumber))
             {
-                await MonitorSend(CellCallUpDialog.MonitorNumber, CellCallUpDialog.CellNumber, number);
+                try
+                {
+                    await MonitorSend(CellCallUpDialog.MonitorNumber, CellCallUpDialog.CellNumber, number);
+                }
+                catch (Exception ex)
+                {
+                    Log.WarnException(ex);
+                }
             }
             else
             {
