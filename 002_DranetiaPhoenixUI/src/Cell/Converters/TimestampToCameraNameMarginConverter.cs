@@ -52,9 +52,9 @@ namespace Dranetia.Phoenix.UI.Cell.Converters
 
             //this instant represents the largest timestamp possible, it is for the purpose of calculating the margin
             Instant instantBufferStamp = Instant.FromUtc(2000, 12, 30, 12, 59);
-            // Shifting by the local UTC offset gives the reference instant the same local clock
-            // reading it would show in the local zone.
-            instantBufferStamp = instantBufferStamp.PlusTicks((long)DateTimeZoneProviderWrapper.Instance.GetSystemDefault().GetUtcOffset(instantBufferStamp).Ticks);
+            // Shifting back by the local UTC offset makes the reference instant show this same
+            // clock reading once it is converted to the local zone.
+            instantBufferStamp = instantBufferStamp.PlusTicks(-(long)DateTimeZoneProviderWrapper.Instance.GetSystemDefault().GetUtcOffset(instantBufferStamp).Ticks);
 
             CellCameraNameLabel cellCameraNameLabel = (CellCameraNameLabel)values[2];
 
