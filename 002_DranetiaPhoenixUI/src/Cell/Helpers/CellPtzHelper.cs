@@ -104,6 +104,7 @@ namespace Dranetia.Phoenix.UI.Cell.Helpers
         {
             //unsink from PTZ events from existing PTZ controller
             UnlinkPrimaryPtzEventHandlers();
+            _primaryPtzController.Shutdown();
             // Stays null unless the device is immersive, so SerPtzController is cleared on every
             // load of another type.
             ISerPtzController linkedSerPtzController = null;
@@ -118,6 +119,7 @@ namespace Dranetia.Phoenix.UI.Cell.Helpers
                     // Only optical streams get a secondary controller. For every other type the
                     // previous secondary is kept as it was, so switching to secondary is only
                     // meaningful after an optical load.
+                    _secondaryPtzController.Shutdown();
                     _secondaryPtzController = LoadDigitalPtzController(dataSource);
                     break;
 
@@ -284,13 +286,19 @@ namespace Dranetia.Phoenix.UI.Cell.Helpers
         private async Task DoPtzZoomBegin(Func<Task> ptzAction)
         {
             _isZoomInProgress = true;
-            await DoPtz(ptzAction);
-            _isZoomInProgress = false;
-
-            if (_sendStopAfterZoom)
+            try
             {
-                _sendStopAfterZoom = false;
-                await ZoomEnd();
+                await DoPtz(ptzAction);
+            }
+            finally
+            {
+                _isZoomInProgress = false;
+
+                if (_sendStopAfterZoom)
+                {
+                    _sendStopAfterZoom = false;
+                    await ZoomEnd();
+                }
             }
         }
 
