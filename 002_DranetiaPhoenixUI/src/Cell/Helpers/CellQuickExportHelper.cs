@@ -75,7 +75,7 @@ namespace Dranetia.Phoenix.UI.Cell.Helpers
             DateTime correctedTime = GetReferenceTime();
 
             // Export is offered only where a clip exists at the reference time.
-            return VideoCellViewModel.PlaybackManager.GetClipExistsAtPosition(correctedTime);
+            return VideoCellViewModel.PlaybackManager?.GetClipExistsAtPosition(correctedTime) == true;
 
         }
 
