@@ -65,8 +65,9 @@ namespace Dranetia.Phoenix.UI.Cell
 			VideoCellOnAfterSwap(CellOne as VideoCellViewModelBase);
 			VideoCellOnAfterSwap(CellTwo as VideoCellViewModelBase);
 
-			var viewModelOneTab = CellOne.ParentTabViewModel;
-			var viewModelTwoTab = CellTwo.ParentTabViewModel;
+			// The parent tabs were exchanged by the swap, so each cell's original tab is now the other cell's.
+			var viewModelOneTab = CellTwo.ParentTabViewModel;
+			var viewModelTwoTab = CellOne.ParentTabViewModel;
 
 			// If before the swap the cell is in maximized state, then swap out the maximized cell view model as well.
 
