@@ -100,9 +100,9 @@ namespace Dranetia.Phoenix.UI.Cell.Models
         {
             try
             {
-                // Earliest-starting non-null clip across all sources. Any exception returns null,
-                // including one from a source with no DataSourceViewModel.
-                var nextClip = (await _canDoPlaybacks.SelectAsync(
+                // Earliest-starting non-null clip across the sources that have a DataSourceViewModel.
+                // Any exception returns null.
+                var nextClip = (await _canDoPlaybacks.Where(ds => ds.DataSourceViewModel != null).ToList().SelectAsync(
                         async ds => await _clipManager.GetNextClipAsync(ds.DataSourceViewModel.SerDataSource, currentTime)))
                         .Where(clip => clip != null)
                         .OrderBy(clip => clip.StartTime)
@@ -121,7 +121,7 @@ namespace Dranetia.Phoenix.UI.Cell.Models
         {
             // Latest-starting clip across sources. Unlike the next-clip path, exceptions here
             // reach the caller.
-            var previousClip = (await _canDoPlaybacks.SelectAsync(
+            var previousClip = (await _canDoPlaybacks.Where(ds => ds.DataSourceViewModel != null).ToList().SelectAsync(
                         ds => _clipManager.GetPreviousClipAsync(ds.DataSourceViewModel.SerDataSource, currentTime)))
                         .Where(clip => clip != null)
                         .OrderByDescending(clip => clip.StartTime)
