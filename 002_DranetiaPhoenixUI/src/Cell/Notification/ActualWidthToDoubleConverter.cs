@@ -30,11 +30,11 @@ namespace Dranetia.Phoenix.UI.Cell.Notification
                 switch (parameter.ToString())
                 {
                     case BUTTON_WIDTH_KEY :
-                        return 20;
+                        return 20.0;
                     case PANEL_HEIGHT_KEY :
-                        return 24;
+                        return 24.0;
                     case FONT_SIZE_KEY :
-                        return 9;
+                        return 9.0;
                 }
             }
             if (width < 300.0)
@@ -42,11 +42,11 @@ namespace Dranetia.Phoenix.UI.Cell.Notification
                 switch (parameter.ToString())
                 {
                     case BUTTON_WIDTH_KEY :
-                        return 20;
+                        return 20.0;
                     case PANEL_HEIGHT_KEY :
-                        return 27;
+                        return 27.0;
                     case FONT_SIZE_KEY :
-                        return 10;
+                        return 10.0;
                 }
             }
             if (width < 600.0)
@@ -54,22 +54,22 @@ namespace Dranetia.Phoenix.UI.Cell.Notification
                 switch (parameter.ToString())
                 {
                     case BUTTON_WIDTH_KEY :
-                        return 40;
+                        return 40.0;
                     case PANEL_HEIGHT_KEY :
-                        return 30;
+                        return 30.0;
                     case FONT_SIZE_KEY :
-                        return 11;
+                        return 11.0;
                 }
             }
             // Widths of 600 and above get the largest sizes: button 60, panel 33, font 12.
             switch (parameter.ToString())
             {
                 case BUTTON_WIDTH_KEY :
-                    return 60;
+                    return 60.0;
                 case PANEL_HEIGHT_KEY :
-                    return 33;
+                    return 33.0;
                 case FONT_SIZE_KEY :
-                    return 12;
+                    return 12.0;
             }
             throw new ArgumentException("invalid parameter value.");
         }
