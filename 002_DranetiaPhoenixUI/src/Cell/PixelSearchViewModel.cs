@@ -250,7 +250,7 @@ namespace Dranetia.Phoenix.UI.Cell
         public PixelSearchClip GetCurrentClip()
         {
             var playbackPositionLocalTime = PlaybackManager.Position.ToLocalTime();
-            return CurrentSearch?.Clips.FirstOrDefault(c => c.StartTime >= playbackPositionLocalTime && c.EndTime <= PlaybackManager.Position);
+            return CurrentSearch?.Clips.FirstOrDefault(c => c.StartTime <= playbackPositionLocalTime && c.EndTime >= playbackPositionLocalTime);
         }
 
         public void Cleanup()
