@@ -51,7 +51,7 @@ namespace Dranetia.Phoenix.UI.Cell.Plugin
         {
             _logger.Debug($"Received request to draw overlay (ID={request.OverlayId}, Type={request.Type})");
 
-            return _tucsonController?.DrawOverlay(ToOverlayDrawing(request));
+            return _tucsonController?.DrawOverlay(ToOverlayDrawing(request)) ?? Task.CompletedTask;
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace Dranetia.Phoenix.UI.Cell.Plugin
         {
             _logger.Debug($"Received overlay update request for overlay (ID={request.OverlayId}, Type={request.Type})");
 
-            return _tucsonController?.UpdateOverlay(ToOverlayDrawing(request));
+            return _tucsonController?.UpdateOverlay(ToOverlayDrawing(request)) ?? Task.CompletedTask;
         }
 
         public Task RemoveOverlay(string overlayId)
