@@ -277,6 +277,7 @@ namespace Dranetia.Phoenix.UI.Cell.Plugin
                     // instance.
                     _loadPluginCancelToken.Cancel();
                     _loadPluginCancelToken = new CancellationTokenSource();
+                    CancellationToken loadToken = _loadPluginCancelToken.Token;
                     Option<PluginMetaData> pluginMetaData = _pluginFactory.Get(pluginId, pluginKey);
                     if (!pluginMetaData.HasValue)
                     {
@@ -288,11 +289,15 @@ namespace Dranetia.Phoenix.UI.Cell.Plugin
                     // created with their handles.
                     await elementCreationMonitor.WindowCreatedTask;
                     await _pluginWindowCreated.Task;
+                    if (loadToken.IsCancellationRequested)
+                    {
+                        return;
+                    }
 
                     _overlayDrawer.Load(tucsonController);
 
                     Plugin = await _pluginFactory.CreateNewInstance(IntPtr.Zero.ToInt32(), PluginWindowHandle, PluginVideoWindowHandle,
-                        pluginMetaData.Value, savedState, _requestAssistant, _loadPluginCancelToken.Token);
+                        pluginMetaData.Value, savedState, _requestAssistant, loadToken);
                     Plugin.Error += PluginError;
                 }
 
@@ -388,7 +393,14 @@ namespace Dranetia.Phoenix.UI.Cell.Plugin
         private async void PluginError(object sender, PluginErrorEventArgs e)
         {
             _logger.Debug($"PluginError: {e.Message}.");
-            await (Plugin?.Stop() ?? Task.CompletedTask);
+            try
+            {
+                await (Plugin?.Stop() ?? Task.CompletedTask);
+            }
+            catch (Exception ex)
+            {
+                _logger.Exception(ex);
+            }
             _cellLife.Dispose();
         }
 
