@@ -328,21 +328,21 @@ namespace Dranetia.Phoenix.UI.Cell.Plugin
 
         public Task UnPause()
         {
-            return _playable.GetCurrentPlaybackManager().Play(true) ?? Task.CompletedTask;
+            return _playable?.GetCurrentPlaybackManager().Play(true) ?? Task.CompletedTask;
         }
 
         public Task Seek(DateTime startTime)
         {
-            return _playable.GetCurrentPlaybackManager().Seek(startTime, true) ?? Task.CompletedTask;
+            return _playable?.GetCurrentPlaybackManager().Seek(startTime, true) ?? Task.CompletedTask;
         }
 
         public Task AdjustSpeed(double speed)
         {
-            return _playable.GetCurrentPlaybackManager().Play(speed, true) ?? Task.CompletedTask;
+            return _playable?.GetCurrentPlaybackManager().Play(speed, true) ?? Task.CompletedTask;
         }
         public Task JumpToLive()
         {
-            return _playable.GetCurrentPlaybackManager().GoLive(true);
+            return _playable?.GetCurrentPlaybackManager().GoLive(true) ?? Task.CompletedTask;
         }
 
         /// <summary>
