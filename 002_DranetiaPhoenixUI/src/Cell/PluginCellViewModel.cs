@@ -264,9 +264,9 @@ namespace Dranetia.Phoenix.UI.Cell
                 Log.Debug("Plugin Process already loaded.");
                 if (this._needToRemovePlugin)
                 {
-                    this.Plugin.Stop().RunAsync();
+                    this.Plugin?.Stop().RunAsync();
                 }
-                else
+                else if (this.Plugin != null)
                 {
                     await this.Plugin.SwitchWindow(this.WindowHandle);
                 }
@@ -313,6 +313,7 @@ namespace Dranetia.Phoenix.UI.Cell
                 // captured first so it can be restored later.
                 if (this._needToRemovePlugin)
                 {
+                    this._needToRemovePlugin = false;
                     await this.GetPluginState();
                     await this.Plugin.Stop();
                 }
