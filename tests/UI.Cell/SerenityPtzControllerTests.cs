@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reactive.Concurrency;
 using System.Threading.Tasks;
 using System.Windows;
 using GalaSoft.MvvmLight.Messaging;
@@ -139,6 +140,37 @@ namespace Dranetia.Phoenix.Tests.UI.Cell
             Assert.Equal(_camera.ID, error.DataSourceId);
             Assert.False(camera.IsMoving);
             Assert.True((await guardAdapter.GetLockState()).IsLockedByCurrentUser);
+        }
+
+        /// <summary>
+        /// Reads the time of the scheduler that runs the lock's renewal.
+        /// </summary>
+        private class SchedulerClock : IClock
+        {
+            private readonly IScheduler _scheduler;
+
+            public SchedulerClock(IScheduler scheduler)
+            {
+                _scheduler = scheduler;
+            }
+
+            public Instant GetCurrentInstant() => Instant.FromDateTimeOffset(_scheduler.Now);
+        }
+
+        [Fact]
+        public async Task ALockUsedHoursAfterItWasTakenIsRenewedForAWholeDay()
+        {
+            var camera = CameraAs("admin");
+            var scheduler = new HistoricalScheduler(new DateTimeOffset(2024, 3, 1, 8, 0, 0, TimeSpan.Zero));
+            var cellLock = new LockComponent(new AdapterProvider(camera), Guid.NewGuid(), scheduler, new SchedulerClock(scheduler));
+
+            await cellLock.Lock();
+            // The last command comes at 14:00; the renewal runs at 08:00 the next day.
+            cellLock.LastPtzCommandTime = scheduler.Now.AddHours(6).UtcDateTime;
+            scheduler.AdvanceBy(TimeSpan.FromHours(24));
+
+            Assert.True(cellLock.IsLocked);
+            Assert.Equal((uint?)(24 * 60 * 60), (await camera.GetPtzLock()).ExpireTime);
         }
     }
 }

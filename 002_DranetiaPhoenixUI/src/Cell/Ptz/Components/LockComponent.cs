@@ -21,7 +21,6 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Components
         private readonly IScheduler _scheduler;
         private readonly IClock _clock;
         private IDisposable _scheduledLockRefresh;
-        private Instant _lockAquiredTime;
         private bool _isLocked;
         private bool _cameraCanLock;
 
@@ -110,10 +109,9 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Components
             var lastPtzCommandTimeAsUtcInstant = Instant.FromDateTimeUtc(LastPtzCommandTime.ToUniversalTime());
             if (_clock.GetCurrentInstant() - lastPtzCommandTimeAsUtcInstant < LOCK_DURATION)
             {
-                // The renewal length is the time between acquiring the lock and the last command;
-                // for example, a lock taken at 08:00 with the last command at 14:00 is renewed for
-                // 6 hours.
-                var lockDuration = lastPtzCommandTimeAsUtcInstant - _lockAquiredTime;
+                // The renewal length matches the refresh interval, so the lock stays held until
+                // the next scheduled refresh.
+                var lockDuration = LOCK_DURATION;
                 await Lock(lockDuration);
             }
         }
@@ -124,9 +122,6 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Components
             if (ptzAdapter != null)
             {
                 await ptzAdapter.Lock(expireTime.ToTimeSpan());
-                // Records the time after the lock call returns, and ReLockIfNeeded measures the
-                // next renewal from this value.
-                _lockAquiredTime = _clock.GetCurrentInstant();
                 await RefreshLocalLockState();
                 ScheduleLockRefresh();
             }
