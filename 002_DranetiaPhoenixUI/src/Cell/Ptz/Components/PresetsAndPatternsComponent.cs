@@ -151,9 +151,9 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Components
 
         public async Task<bool> HasAddDigitalPresetPermission()
         {
-            // Unlike the methods above, this does not check for a missing adapter, so a null from
-            // the cache throws here.
-            return await (await _ptzAdapterProvider.GetPtzAdapterFromCache()).HasAddDigitalPresetPermission();
+            // Like the methods above, a missing adapter from the cache reports no permission.
+            var ptzAdapter = await _ptzAdapterProvider.GetPtzAdapterFromCache();
+            return ptzAdapter != null && await ptzAdapter.HasAddDigitalPresetPermission();
         }
 
         public async Task<bool> AddDigitalPreset(string name, double x, double y, double z, string description = null)
@@ -182,7 +182,8 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Components
 
         public async Task<bool> HasAddPresetPermission()
         {
-            return await (await _ptzAdapterProvider.GetPtzAdapterFromCache()).HasAddPresetPermission();
+            var ptzAdapter = await _ptzAdapterProvider.GetPtzAdapterFromCache();
+            return ptzAdapter != null && await ptzAdapter.HasAddPresetPermission();
         }
 
         public async Task<bool> AddPreset(int index)
