@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Reactive.Concurrency;
 using System.Threading.Tasks;
+using System.Windows;
 using GalaSoft.MvvmLight.Messaging;
+using Dranetia.Phoenix.Common.Ptz;
 using Dranetia.Phoenix.Common.Resources;
 using Dranetia.Phoenix.Interfaces.Ptz;
 using Dranetia.Phoenix.Shared.Util;
@@ -66,6 +69,19 @@ namespace Dranetia.Phoenix.Tests.UI.Cell
             Assert.Collection(_messages,
                 shown => Assert.Equal(_cellId, Assert.IsType<DisplayCellNotificationMessage>(shown).CellId),
                 removed => Assert.Equal(_cellId, Assert.IsType<RemoveCellNotificationMessage>(removed).CellId));
+        }
+
+        [Fact]
+        public async Task ADigitalZoomToHalfWayStartsFromTheFullFrame()
+        {
+            var viewPort = new ZoomMapViewModel { VideoResolution = new Size(1920, 1080) };
+            var zoom = new DigitalZoomComponent(new DigitalPtzContext(null, viewPort), ImmediateScheduler.Instance, _cellId,
+                new DigitalZoomNotificationManager(new SecurityManager(null)));
+
+            await zoom.ZoomToPercent(50);
+
+            Assert.Equal(50, zoom.CurrentZoomPercentage);
+            Assert.Equal(4.75, viewPort.ZoomLevel);
         }
     }
 }

@@ -79,11 +79,6 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Digital {
         public Task ZoomToPercent(int zoomPercent) {
             ZoomCommandCheck();
 
-            // At either limit the call stops any running zoom and sets no new percentage.
-            if (Context.CurrentZoomPercentage >= _zoomMaximum || Context.CurrentZoomPercentage <= 1) {
-                return Stop();
-            }
-
             double previousZoom = Context.CurrentZoomPercentage;
             double newZoom = ((zoomPercent / 100.0) * (this._zoomMaximum - 1)) + 1;
 
