@@ -109,7 +109,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Digital {
             if (_monitorCell.Z.HasValue) {
                 // Z is stored scaled by 100000, so 250000 gives zoom 2.5; with no Z the zoom goes
                 // back to 1.
-                _zoomLevel = _monitorCell.Z.Value / 100000d;
+                _zoomLevel = Math.Max(1, _monitorCell.Z.Value / 100000d);
             }
             else {
                 _zoomLevel = 1;
