@@ -179,7 +179,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz
 
     public Task<Option<CellLayout>> GetImmersiveCellLayout()
     {
-      return null;
+      return Task.FromResult(Option<CellLayout>.None);
     }
 
     /// <summary>
