@@ -47,19 +47,19 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Immersive
             {
                 var ptzController = await _dataSource.GetPtzControllerFromCache();
 
-                // If the cache returns null the task is never completed and every adapter request
-                // waits with no end.
+                // If the cache returns null the task is still completed, and the preset provider
+                // keeps no controller.
                 if (ptzController != null)
                 {
                     _presetProvider.SerPtzController = ptzController;
-                    _retrievedPtzController.TrySetResult(ptzController);
                 }
+                _retrievedPtzController.TrySetResult(ptzController);
             }
             catch (System.Exception e)
             {
                 Log.DebugException(e);
-                // Rethrowing after logging also leaves the task unset, so waiting callers hang in
-                // the same way.
+                // The task is faulted before rethrowing, so waiting callers receive the exception.
+                _retrievedPtzController.TrySetException(e);
                 throw;
             }
         }
