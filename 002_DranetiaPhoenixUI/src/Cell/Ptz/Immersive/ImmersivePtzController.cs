@@ -89,11 +89,14 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Immersive
                 return;
             }
 
-            // ImmersiveCoordinate is read without a null check, so a state that has none throws
-            // here.
+            // ImmersiveCoordinate is absent when no coordinates were known; the view position is
+            // then left as it is.
             var sc = ptzState.ImmersiveCoordinate;
-            Log.Debug($"Restore coordinates: {sc.X}, {sc.Y}, {sc.Z}");
-            _operations.RestoreState(sc.X, sc.Y, sc.Z);
+            if (sc != null)
+            {
+                Log.Debug($"Restore coordinates: {sc.X}, {sc.Y}, {sc.Z}");
+                _operations.RestoreState(sc.X, sc.Y, sc.Z);
+            }
             double pos = ptzState.ImmersiveDividerPos;
             bool isDynamic = ptzState.IsImmersiveDividerDynamic;
             // A dynamic divider strictly between 0 and 1 is restored as a dynamic split layout,
