@@ -104,7 +104,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.LinkedPtz
         }
 
         // Exists because this.IsLinkedPtzEnabled && CanEnabledLinkedPtz is the actual state of LinkedPtz mode
-        public bool IsInLinkedPtzMode => IsLinkedPtzEnabled;
+        public bool IsInLinkedPtzMode => IsLinkedPtzEnabled && CanEnabledLinkedPtz;
 
         /// <summary>
         /// With force set, the indicator and the user action run again even if the flag already has
