@@ -18,6 +18,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.MonitorWall
         public IPtzController PtzController { get; private set; } = NullPtzController.Instance;
         public IPtzController DigitalPtzController { get; private set; } = NullPtzController.Instance;
         private readonly MonitorWallTabEnvironment _tabEnvironment;
+        private int _updateVersion;
 
         public MonitorWallCellPtzManager(MonitorCellModel monitorCell, MonitorWallTabEnvironment tabEnvironment)
         {
@@ -47,6 +48,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.MonitorWall
         public void Dispose()
         {
             // Only the main controller is shut down; the digital one may be the same instance.
+            _updateVersion++;
             PtzController.Shutdown();
             PtzController = NullPtzController.Instance;
             DigitalPtzController = NullPtzController.Instance;
@@ -55,6 +57,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.MonitorWall
 
         private async Task UpdatePtzControllerAsync(MonitorCellModel monitorCell)
         {
+            var version = _updateVersion;
             var dataSourceModel = monitorCell.DataSourceModel as SourceList.IxmeriaDataSourceModel;
             if (dataSourceModel != null)
             {
@@ -63,7 +66,13 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.MonitorWall
                 switch (deviceType)
                 {
                     case Dranetia.Phoenix.Interfaces.Devices.StreamingDeviceType.Video:
-                        PtzController = await MonitorWallSerenityPtzControllerFactory.CreatePtzController(dataSourceModel.SerDataSource, _tabEnvironment);
+                        var ptzController = await MonitorWallSerenityPtzControllerFactory.CreatePtzController(dataSourceModel.SerDataSource, _tabEnvironment);
+                        if (version != _updateVersion)
+                        {
+                            ptzController.Shutdown();
+                            break;
+                        }
+                        PtzController = ptzController;
                         DigitalPtzController = MonitorWallDigitalPtzControllerFactory.CreatePtzController(monitorCell, _tabEnvironment);
                         break;
                     case Dranetia.Phoenix.Interfaces.Devices.StreamingDeviceType.ImmersiveVideoTrackingCamera:
