@@ -27,6 +27,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Mouse.Capabilities
         private readonly Timer _beginPtzWithMouseTimer;
         private readonly Timer _ptzWithMouseTimer;
         private bool _isMousePtzActive;
+        private bool _isBeginMousePtzPending;
         private PtzMouseHelper _ptzMouseHelper;
         private Point _mouseDownPoint;
 
@@ -41,7 +42,15 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Mouse.Capabilities
             _beginPtzWithMouseTimer.Elapsed += (s, e) =>
             {
                 _beginPtzWithMouseTimer.Stop();
-                BeginMousePtz();
+                _dispatcherScheduler.Schedule(() =>
+                {
+                    if (!_isBeginMousePtzPending)
+                    {
+                        return;
+                    }
+                    _isBeginMousePtzPending = false;
+                    BeginMousePtz();
+                });
             };
             _ptzWithMouseTimer = new Timer(MOUSE_PTZ_TICK_IN_MILLISECONDS) { AutoReset = true };
             _ptzWithMouseTimer.Elapsed += MousePtzTimerElapsed;
@@ -65,6 +74,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Mouse.Capabilities
                     _mouseDownPoint = eventArgs.GetPosition(source);
                     if (IsClickToCenterAvailable)
                     {
+                        _isBeginMousePtzPending = true;
                         _beginPtzWithMouseTimer.Start();
                     }
                     else
@@ -81,9 +91,10 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Mouse.Capabilities
         {
             var handled = false;
 
-            // Read before Stop: if still enabled, the hold delay had not elapsed, so the press was
+            // If steering is still pending, it had not begun on the dispatcher, so the press was
             // a click.
-            var beginMousePtzTimerWasEnabled = _beginPtzWithMouseTimer.Enabled;
+            var beginMousePtzTimerWasEnabled = _isBeginMousePtzPending;
+            _isBeginMousePtzPending = false;
             _beginPtzWithMouseTimer.Stop();
 
             if(_isMousePtzActive)
