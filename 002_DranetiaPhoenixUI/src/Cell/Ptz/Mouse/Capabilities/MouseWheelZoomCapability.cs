@@ -39,26 +39,30 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Mouse.Capabilities
             if(!_mouseWheelZoomInProgress)
             {
                 _mouseWheelZoomInProgress = true;
-
-                // Only attempt to ptz if we have that capability
-                if(IsPtzAvailable)
+                try
                 {
-                    var centerPoint = GetCenterPoint(eventArgs);
+                    // Only attempt to ptz if we have that capability
+                    if(IsPtzAvailable)
+                    {
+                        var centerPoint = GetCenterPoint(eventArgs);
 
-                    if(eventArgs.Delta > 0)
-                    {
-                        await DoPtz(p => p.Zoom.ZoomInOnPoint(centerPoint, MouseWheelZoomDuration),
-                            UserPlaybackAction.PtzZoomingIn);
-                    }
-                    else if(eventArgs.Delta < 0)
-                    {
-                        await DoPtz(p => p.Zoom.ZoomOutOnPoint(centerPoint, MouseWheelZoomDuration),
-                            UserPlaybackAction.PtzZoomingOut);
+                        if(eventArgs.Delta > 0)
+                        {
+                            await DoPtz(p => p.Zoom.ZoomInOnPoint(centerPoint, MouseWheelZoomDuration),
+                                UserPlaybackAction.PtzZoomingIn);
+                        }
+                        else if(eventArgs.Delta < 0)
+                        {
+                            await DoPtz(p => p.Zoom.ZoomOutOnPoint(centerPoint, MouseWheelZoomDuration),
+                                UserPlaybackAction.PtzZoomingOut);
+                        }
                     }
                 }
-                // The flag is cleared only after the zoom completes; if DoPtz throws, it stays set
-                // and later wheel events are ignored.
-                _mouseWheelZoomInProgress = false;
+                finally
+                {
+                    // The flag is cleared once the zoom completes, whether or not DoPtz throws.
+                    _mouseWheelZoomInProgress = false;
+                }
             }
 
             // Always reports the event as unhandled, so other handlers still see the wheel.
