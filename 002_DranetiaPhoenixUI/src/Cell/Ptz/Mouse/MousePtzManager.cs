@@ -315,8 +315,12 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Mouse
                 }
 
                 // Updated only while PTZ is available. Otherwise the loop keeps calling this
-                // without delay until it is cancelled.
+                // after a short delay until it is cancelled.
                 _lastMouseEventArgs = eventArgs;
+            }
+            else
+            {
+                await Task.Delay(STATIONARY_MOUSE_DELAY);
             }
         }
 
