@@ -118,7 +118,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz
         public Task<bool> SetImmersiveCellLayout(CellLayout layout) =>  Task.FromResult(true);
 
         /// <inheritdoc/>
-        public Task<Option<CellLayout>> GetImmersiveCellLayout() => null;
+        public Task<Option<CellLayout>> GetImmersiveCellLayout() => Task.FromResult(Option<CellLayout>.None);
 
         /// <inheritdoc/>
         public event EventHandler<ImmersiveCellLayoutChangedEventArgs> ImmersiveCellLayoutChanged { add { } remove { } }
