@@ -294,7 +294,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz
                     ISet<IPreset> presets = await PresetsAndPatterns.GetPtzPresets();
                     if (presets.Count > zeroBasedIndex && zeroBasedIndex >= 0)
                     {
-                        await presets.ElementAt(zeroBasedIndex).Trigger();
+                        await presets.ToSortedSet(new PresetComparer()).ElementAt(zeroBasedIndex).Trigger();
                         Messenger.Default.Send(new PresetFoundStatusMessage(true));
                     }
                     else
@@ -446,9 +446,8 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz
 
         public virtual Task<Functional.Option.Option<CellLayout>> GetImmersiveCellLayout()
         {
-            // This returns a null Task rather than a completed Task, so any caller that awaits the
-            // base implementation gets a NullReferenceException.
-            return null;
+            // This returns a completed Task holding the default option value.
+            return Task.FromResult(default(Functional.Option.Option<CellLayout>));
         }
 
         public event EventHandler<ImmersiveCellLayoutChangedEventArgs> ImmersiveCellLayoutChanged;
