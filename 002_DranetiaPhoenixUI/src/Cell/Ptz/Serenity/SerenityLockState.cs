@@ -24,9 +24,9 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Serenity
             }
         }
         /// <summary>
-        /// Unlike IsLocked, this dereferences the lock state without a null check.
+        /// Like IsLocked, a null lock state reads as not locked by the current user.
         /// </summary>
-        public bool IsLockedByCurrentUser => _currentUser.IsSameAs(_ptzLockState.Owner);
+        public bool IsLockedByCurrentUser => _ptzLockState != null && _currentUser.IsSameAs(_ptzLockState.Owner);
         public SerenityLockState(ISerUser currentUser, SerPtzLockState ptzLockState)
         {
             _currentUser = currentUser;
