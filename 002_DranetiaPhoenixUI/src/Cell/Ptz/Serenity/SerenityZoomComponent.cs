@@ -116,6 +116,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Serenity
             else
             {
                 await Stop();
+                lastZoomAction = Stop;
             }
         }
     }
