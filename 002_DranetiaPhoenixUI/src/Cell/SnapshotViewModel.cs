@@ -270,12 +270,14 @@ namespace Dranetia.Phoenix.UI.Cell
         }
 
         /// <summary>
-        /// Always encodes PNG whatever the chosen extension or filter, so a .jpg path still holds
-        /// PNG data. File.Create overwrites an existing file.
+        /// Encodes JPEG when the path ends in .jpg and PNG otherwise. File.Create overwrites an
+        /// existing file.
         /// </summary>
         public void SaveSnapshot(BitmapSource snapshot, string savePath)
         {
-            var encoder = new PngBitmapEncoder();
+            BitmapEncoder encoder = string.Equals(Path.GetExtension(savePath), SNAPSHOT_JPG_EXTENSION, StringComparison.OrdinalIgnoreCase)
+                ? (BitmapEncoder)new JpegBitmapEncoder()
+                : new PngBitmapEncoder();
 
             var frame = BitmapFrame.Create(snapshot);
             encoder.Frames.Add(frame);
