@@ -108,6 +108,7 @@ namespace Dranetia.Phoenix.UI.Cell
                 if (alarmPropertyWasChanged)
                 {
                     this.AlarmsToDisplay = null;
+                    this._lastAlarmsToTake = 0;
                 }
 
                 return;
