@@ -866,9 +866,9 @@ namespace Dranetia.Phoenix.UI.Cell
                     await CellPtzHelper.PtzController.HandleJoystickData(x, y, z, u);
                 }
 
-                // The base handler is waited on synchronously, so a SerenityException from it
+                // The base handler is awaited, so a SerenityException from it
                 // reaches the catch below.
-                base.HandleJoystickData(x, y, z, u).Wait();
+                await base.HandleJoystickData(x, y, z, u);
             }
             catch (SerenityException e)
             {
