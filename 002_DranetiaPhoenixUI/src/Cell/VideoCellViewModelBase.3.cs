@@ -298,7 +298,7 @@ namespace Dranetia.Phoenix.UI.Cell
                     await LoadTucsonController();
                     var isLive = TucsonController?.IsLive() ?? false;
 
-                    if (isRealDataSource)
+                    if (isRealDataSource && DataSource != null)
                     {
                         if (!DataSource.IsOnline)
                         {
@@ -399,7 +399,8 @@ namespace Dranetia.Phoenix.UI.Cell
             // The loop only repeats while there is a non-epoch anchor and a non-default VCR mode;
             // otherwise the timer is stopped and LoopTime is cleared so it is not scheduled again.
             // It only seeks back to the anchor while playing forward (Speed > 0).
-            if (playbackState?.PlayParameter?.Anchor != Instant.FromMillisecondsSinceUnixEpoch(0) &&
+            if (playbackState != null &&
+                playbackState?.PlayParameter?.Anchor != Instant.FromMillisecondsSinceUnixEpoch(0) &&
                 playbackState?.VcrMode != default(VcrMode))
             {
                 if (playbackState.Speed > 0)
@@ -804,8 +805,8 @@ namespace Dranetia.Phoenix.UI.Cell
             WantsJoystickOrKeyboardInput = false;
             IsZoomToBoxActive = false;
             
-            // If _mousePtzManager is null this awaits a null task and throws.
-            await _mousePtzManager?.TurnOffMousePtz();
+            // Mouse PTZ is only turned off when a mouse PTZ manager exists.
+            if (_mousePtzManager != null) await _mousePtzManager.TurnOffMousePtz();
 
             if (CellPtzHelper.PtzController.ShouldSendStopOnExit)
             {
