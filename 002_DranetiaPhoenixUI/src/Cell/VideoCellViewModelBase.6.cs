@@ -70,8 +70,7 @@ namespace Dranetia.Phoenix.UI.Cell
                 // while the controls are shown.
                 CellPtzHelper.PtzController.Zoom.ZoomUpdatesEnabled = IsCellHoverControlsVisible;
 
-                // Hiding the controls clears this flag silently, because the setter notifies only
-                // when it becomes true.
+                // Hiding the controls also clears this flag, and the setter notifies on every change.
                 IsFullViewEnabled = value;
             }
         }
@@ -685,10 +684,7 @@ namespace Dranetia.Phoenix.UI.Cell
                 if (_isFullViewEnabled != value)
                 {
                     _isFullViewEnabled = value;
-                    if (_isFullViewEnabled)
-                    {
-                        NotifyPropertyChanged(nameof(IsFullViewEnabled));
-                    }
+                    NotifyPropertyChanged(nameof(IsFullViewEnabled));
                 }
             }
         }
@@ -791,9 +787,9 @@ namespace Dranetia.Phoenix.UI.Cell
 
         protected override void OnCellLoadFailure()
         {
-            // A timeout error is recorded only if the video never showed and an error message is
-            // already present; the loading task is then completed with false.
-            if (!_videoShowing.Task.IsCompleted && StreamErrorMessage != NoErrorStreamMessage.Instance)
+            // A timeout error is recorded only if the video never showed and no error message is
+            // present yet; the loading task is then completed with false.
+            if (!_videoShowing.Task.IsCompleted && StreamErrorMessage == NoErrorStreamMessage.Instance)
             {
                 StreamErrorMessage = new AdHocStreamErrorMessage(StreamError.REQUEST_TIMEOUT);
             }
