@@ -40,11 +40,11 @@ namespace Dranetia.Phoenix.UI.Cell
                     }
 
                     // The collaboration notice is sent after GoLive finishes, whether it succeeded
-                    // or failed. If there is no playback manager, the await is on null.
-                    await GetCurrentPlaybackManager()?.GoLive(true).ContinueWith(task =>
+                    // or failed. If there is no playback manager, nothing is awaited and no notice is sent.
+                    await (GetCurrentPlaybackManager()?.GoLive(true).ContinueWith(task =>
                     {
                         CollaborationWatcher.OnCollaborationAction("PlaybackToggleAsync");
-                    })!;
+                    }) ?? Task.CompletedTask);
 
                     LeaveMode(CellInputMode.PlaybackInputMode);
 
@@ -81,10 +81,10 @@ namespace Dranetia.Phoenix.UI.Cell
 
                 // Entering playback means pausing the live stream. The collaboration notice is
                 // sent once the pause completes in any state.
-                await GetCurrentPlaybackManager()?.Pause(true).ContinueWith(task =>
+                await (GetCurrentPlaybackManager()?.Pause(true).ContinueWith(task =>
                 {
                     CollaborationWatcher.OnCollaborationAction("EnterPlaybackAsync");
-                })!;
+                }) ?? Task.CompletedTask);
 
                 WantsJoystickOrKeyboardInput = true;
 
@@ -138,7 +138,7 @@ namespace Dranetia.Phoenix.UI.Cell
         protected async void ExecutePtzMouseLeftButtonUpCommand(System.Windows.Input.MouseEventArgs e)
         {
             Log.Debug("Left Button up");
-            await (_mousePtzManager?.OnMouseLeftButtonUp(e));
+            await (_mousePtzManager?.OnMouseLeftButtonUp(e) ?? Task.CompletedTask);
         }
 
         public PlayParameter? AddVideoPlayParameter { get; set; }
