@@ -99,6 +99,8 @@ namespace Dranetia.Phoenix.UI.Cell
                 NotifyPropertyChanged(nameof(NumberOfLostPackets));
                 NotifyPropertyChanged(nameof(IsGpuAccelerationActive));
                 NotifyPropertyChanged(nameof(StreamIndex));
+                NotifyPropertyChanged(nameof(DataInterface));
+                NotifyPropertyChanged(nameof(DataInterfaceStreamOrdinal));
                 NotifyPropertyChanged(nameof(IsKeyFrameOnly));
                 NotifyPropertyChanged(nameof(IsLive));
                 NotifyPropertyChanged(nameof(CallupTiming));
