@@ -111,6 +111,9 @@ namespace Dranetia.Phoenix.UI.Core.Behaviors
                 case PopupHorizontalPlacement.Right:
                     horizontalOffset += targetWidth;
                     break;
+                case PopupHorizontalPlacement.LeftAligned:
+                    // Left edges line up: X stays at the offset.
+                    break;
                 case PopupHorizontalPlacement.RightAligned:
                     // Right edges line up: a 100-wide popup on a 20-wide target gets 20 - 100 =
                     // -80.
