@@ -92,7 +92,7 @@ namespace Dranetia.Phoenix.UI.Core.Behaviors
             {
                 double width;
 
-                if (textBlock.MaxWidth > 0)
+                if (textBlock.MaxWidth > 0 && !double.IsInfinity(textBlock.MaxWidth))
                     width = textBlock.MaxWidth - textBlock.Margin.Right;
                 else
                     width = textBlock.ActualWidth;
