@@ -27,6 +27,24 @@ namespace Dranetia.Phoenix.Tests.UI.Core
         }
 
         [Fact]
+        public void SelectingAllTwice_CountsEachItemOnce()
+        {
+            var list = new SelectionList<string>(new[] { "north", "south" });
+
+            for (var pass = 0; pass < 2; pass++)
+            {
+                foreach (var item in list) { item.IsSelected = true; }
+            }
+            Assert.Equal(2, list.SelectionCount);
+
+            for (var pass = 0; pass < 2; pass++)
+            {
+                foreach (var item in list) { item.IsSelected = false; }
+            }
+            Assert.Equal(0, list.SelectionCount);
+        }
+
+        [Fact]
         public void ItemsAddedWithoutAddItem_AreNotWatched()
         {
             var list = new SelectionList<string>();

@@ -42,8 +42,9 @@ namespace Dranetia.Phoenix.UI.Core.Collections
             get { return _isSelected; }
             set
             {
-                // Notifies on every assignment, even when the value is unchanged; SelectionList
+                // Notifies only when the value changes; SelectionList
                 // counts each notification as a change.
+                if (_isSelected == value) return;
                 _isSelected = value;
                 RaisePropertyChanged( () => IsSelected );
             }
