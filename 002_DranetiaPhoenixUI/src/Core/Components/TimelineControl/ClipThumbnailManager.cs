@@ -29,6 +29,7 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
 
         private readonly Timer _cleanupTimer;
         private bool _requestRunning;
+        private DownloadThumbnailsRequest _currentRequest;
 
         private readonly Dictionary<string, List<SnapshotModel>> _thumbnailsByDataSourceId = new Dictionary<string, List<SnapshotModel>>();
         private readonly List<DownloadThumbnailsRequest> _requests = new List<DownloadThumbnailsRequest>();
@@ -103,8 +104,8 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
             base.OnUserLoggedIn(msg);
             // Each login starts with an empty cache and queue, so images from the previous session
             // never show.
-            ClearAllThumbnails();
             ClearRequests();
+            ClearAllThumbnails();
             StartCleanupTimer();
         }
         protected override void OnUserLoggedOff(UserLogoffMessage msg)
@@ -113,8 +114,8 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
             // The timer is stopped before clearing, so an elapsed run afterwards finds an empty
             // cache and does not re-arm.
             _cleanupTimer.Stop();
-            ClearAllThumbnails();
             ClearRequests();
+            ClearAllThumbnails();
         }
 
         private void StartCleanupTimer()
@@ -140,6 +141,7 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
         {
             lock (_requestListLock)
             {
+                if (_currentRequest != null) { _currentRequest.Abort = true; }
                 while (_requests.Count > 0)
                 {
                     _requests[0].Abort = true;
@@ -214,9 +216,12 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
 
         private async Task ExecuteRequests()
         {
-            if (_requestRunning) { return; }
+            lock (_requestListLock)
+            {
+                if (_requestRunning) { return; }
 
-            _requestRunning = true;
+                _requestRunning = true;
+            }
 
             try
             {
@@ -231,6 +236,7 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
                         request = _requests[0];
                         _requests.RemoveAt(0);
                         remaining = _requests.Count;
+                        _currentRequest = request;
                     }
 
                     // Requests aborted after being queued are dequeued and skipped without
@@ -243,7 +249,16 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
             }
             finally
             {
-                _requestRunning = false;
+                bool restart;
+                lock (_requestListLock)
+                {
+                    _requestRunning = false;
+                    restart = _requests.Count > 0;
+                }
+                if (restart)
+                {
+                    ExecuteRequests().RunAsync();
+                }
             }
         }
 
@@ -291,10 +306,13 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
             startDate.ThrowIfNotUtc();
             endDate.ThrowIfNotUtc();
 
-            return GetThumbnailsByDataSource(dataSourceId)
-                .Where(s => s.DateTimeOriginal >= startDate && s.DateTimeOriginal <= endDate)
-                .OrderBy(s => s.DateTimeOriginal)
-                .ToList();
+            lock (_thumbnailsByDataSourceIdLock)
+            {
+                return GetThumbnailsByDataSource(dataSourceId)
+                    .Where(s => s.DateTimeOriginal >= startDate && s.DateTimeOriginal <= endDate)
+                    .OrderBy(s => s.DateTimeOriginal)
+                    .ToList();
+            }
         }
 
         internal void RemoveRequest(DownloadThumbnailsRequest request)
