@@ -109,7 +109,7 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
                     }
 
                     // Without a timestamp, an image is placed one offset after the previous one,
-                    // or at the request StartTime if it is the first of a chunk.
+                    // or at the chunk's start time if it is the first of a chunk.
                     if (snapshotTime == null)
                     {
                         if (previousSoanshotTime != null)
@@ -118,7 +118,7 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
                         }
                         else
                         {
-                            snapshotTime = StartTime;
+                            snapshotTime = requestStartTime;
                         }
                     }
 
