@@ -118,6 +118,7 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
                 _drawTickDelayer.Execute(() =>
                 {
                     var zoomLevel = CalculateZoomLevel(size.Width);
+                    ZoomLevel = zoomLevel;
                   
                     _rulerHelper.DrawRange(Start, End, false, zoomLevel, true);
                 });
