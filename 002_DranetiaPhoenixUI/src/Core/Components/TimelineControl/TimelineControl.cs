@@ -211,7 +211,7 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl {
 
         /// <summary>
         /// Runs on every Loaded event. If the control is unloaded and loaded again, the columns are
-        /// added a second time and the handlers are attached again.
+        /// kept and the handlers are attached again.
         /// </summary>
         private void TimelineControl_Loaded(object sender, RoutedEventArgs e) {
             SizeChanged += TimelineControl_SizeChanged;
@@ -220,24 +220,26 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl {
             Style timelineHeaderStyle = Application.Current.Resources["TimelineHeaderStyle"] as Style;
             Style timelineRulerHeaderStyle = Application.Current.Resources["TimelineRulerHeaderStyle"] as Style;
 
-            var column = new DataGridTemplateColumn {
-                Width = DataGridLength.Auto, // set width to DataGridLengthUnitType.Auto
-                HeaderStyle = timelineHeaderStyle,
-                HeaderTemplate = Style.Resources["DataSourceHeader"] as DataTemplate, // unsure why this is necessary
-                CellTemplateSelector = Style.Resources["DataSourceCellSelector"] as DataTemplateSelector
-            };
-            // Column order matters. The name column comes first and the timeline column second.
-            Columns.Add(column);
-            NameColumn = column;
+            if (NameColumn == null) {
+                var column = new DataGridTemplateColumn {
+                    Width = DataGridLength.Auto, // set width to DataGridLengthUnitType.Auto
+                    HeaderStyle = timelineHeaderStyle,
+                    HeaderTemplate = Style.Resources["DataSourceHeader"] as DataTemplate, // unsure why this is necessary
+                    CellTemplateSelector = Style.Resources["DataSourceCellSelector"] as DataTemplateSelector
+                };
+                // Column order matters. The name column comes first and the timeline column second.
+                Columns.Add(column);
+                NameColumn = column;
 
-            column = new DataGridTemplateColumn {
-                Width = DataGridLength.Auto, // set width to DataGridLengthUnitType.Auto
-                HeaderStyle = timelineRulerHeaderStyle,
-                HeaderTemplate = Style.Resources["TimelineHeader"] as DataTemplate, // unsure why this is necessary
-                CellTemplateSelector = Style.Resources["TimelineCellSelector"] as DataTemplateSelector
-            };
-            Columns.Add(column);
-            TimelineColumn = column;
+                column = new DataGridTemplateColumn {
+                    Width = DataGridLength.Auto, // set width to DataGridLengthUnitType.Auto
+                    HeaderStyle = timelineRulerHeaderStyle,
+                    HeaderTemplate = Style.Resources["TimelineHeader"] as DataTemplate, // unsure why this is necessary
+                    CellTemplateSelector = Style.Resources["TimelineCellSelector"] as DataTemplateSelector
+                };
+                Columns.Add(column);
+                TimelineColumn = column;
+            }
 
             _trimModeNormalButton = GetTemplateChild("TrimModeNormalButton") as ToggleButton;
             if (_trimModeNormalButton != null) {
