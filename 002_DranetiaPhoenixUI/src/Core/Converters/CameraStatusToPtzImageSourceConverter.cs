@@ -19,14 +19,14 @@ namespace Dranetia.Phoenix.UI.Core.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Null returns the inactive image; a null parameter would throw from ToString below.
+            // Null returns the inactive image; a null parameter selects the plain image below.
             if (value is null)
             {
                 return PtzInactive;
             }
             // Only optical PTZ shows as active; digital PTZ shows the inactive image.
             var isPtz = (CameraPtzStatus)value == CameraPtzStatus.Ptz;
-            var hover = parameter.ToString() == "Hover";
+            var hover = parameter?.ToString() == "Hover";
 
             if (isPtz)
             {
