@@ -836,10 +836,11 @@ namespace Dranetia.Phoenix.UI.Events
         }
 
         /// <summary>
-        /// Only two kinds of event pass: initial alarm notifications, and events whose origin
-        /// system differs from the receiving system and whose time is less than a minute old by
-        /// local clock. For example, an event stamped 10:00:30 passes until 10:01:30. Any other
-        /// event, including any non-initial one with equal system ids, is dropped before routing.
+        /// Three kinds of event pass: initial alarm notifications, events whose ack state is not
+        /// auto_acked, acked or silenced, and events whose origin system differs from the receiving
+        /// system and whose time is less than a minute old by local clock. For example, an event
+        /// stamped 10:00:30 passes until 10:01:30. Any other event, including any non-initial acked
+        /// one with equal system ids, is dropped before routing.
         /// </summary>
         private bool IsEventNotificationRelevant(ISerEvent evnt)
         {
@@ -847,6 +848,12 @@ namespace Dranetia.Phoenix.UI.Events
             {
                 // event is part of initial alarm notifications
                 // so accept it
+                return true;
+            }
+
+            if (!ACKED_STATES.Contains(evnt.Ack_State))
+            {
+                // event has not been acknowledged or silenced, so accept it
                 return true;
             }
 
