@@ -315,6 +315,7 @@ namespace Dranetia.Phoenix.UI.Exports
                 SavedEnd = trimmedClip.End;
                 IsSelectedInTimeline = trimmedClip.IsSelectedInTimeline;
                 DataSource = trimmedClip.DataSource;
+                DataSourceName = DataSource?.GetNameAtDate(Start);
                 DataStorageSource = trimmedClip.DataStorageSource;
                 DataEncodingID = trimmedClip.DataEncodingID;
                 // Setting SavedStart/SavedEnd above may raise change notifications; the copied
@@ -397,10 +398,10 @@ namespace Dranetia.Phoenix.UI.Exports
                 DataSource = this.DataSource,
                 CameraNumber = CameraNumber,
                 Name = Name,
-                Start = Start,
-                End = End,
                 SavedStart = SavedStart,
                 SavedEnd = SavedEnd,
+                Start = Start,
+                End = End,
                 IsLocked = IsLocked,
                 CameraType = CameraType,
                 CameraTypeIcon = CameraTypeIcon,
