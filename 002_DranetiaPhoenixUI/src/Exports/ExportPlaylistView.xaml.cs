@@ -52,7 +52,7 @@ namespace Dranetia.Phoenix.UI.Exports
         {
             if (ViewModel != null)
             {
-                ViewModel.IsEnabled = true;
+                ViewModel.IsEnabled = false;
             }
         }
 
@@ -121,7 +121,10 @@ namespace Dranetia.Phoenix.UI.Exports
             // A null item removes the arrow and discards it; the next item creates a new one.
             if (item == null)
             {
-                layer.Remove(_retrimArrowAdorner);
+                if (_retrimArrowAdorner != null)
+                {
+                    layer.Remove(_retrimArrowAdorner);
+                }
                 _retrimArrowAdorner = null;
             }
             else
