@@ -72,6 +72,11 @@ namespace Dranetia.Phoenix.UI.Exports
             bool cleanup = false;
             lock (_currentExportLock)
             {
+                // A tick that was queued behind an earlier one whose timer has since been cleaned up does nothing.
+                lock (_exportPreparationLock)
+                {
+                    if (sender != _preparingExportTimer) { return; }
+                }
                 if (CurrentExport != null)
                 {
                     // This runs on a timer thread and blocks on the result while holding
@@ -372,13 +377,27 @@ namespace Dranetia.Phoenix.UI.Exports
                 _exportPlayerProcess = new Process();
                 _exportPlayerHWnd = IntPtr.Zero;
                 _exportPlayerProcess.StartInfo = psi;
-                // The Exited handler fires only if EnableRaisingEvents is set, which is not set
-                // here, so unexpected exits are found by the one-second timer.
+                // The Exited handler fires because EnableRaisingEvents is set; the one-second
+                // timer also cleans up after unexpected exits.
+                _exportPlayerProcess.EnableRaisingEvents = true;
                 _exportPlayerProcess.Exited += HandlePlayerProcessExit;
                 Log.Debug($"Starting {fullPath}, with args={args}");
-                if (!_exportPlayerProcess.Start())
+                bool started;
+                try
+                {
+                    started = _exportPlayerProcess.Start();
+                }
+                catch (Exception ex)
+                {
+                    Log.DebugException(ex);
+                    started = false;
+                }
+                if (!started)
                 {
                     Log.Debug($"Could not start process {fullPath}");
+                    _exportPlayerProcess.Exited -= HandlePlayerProcessExit;
+                    _exportPlayerProcess.Dispose();
+                    _exportPlayerProcess = null;
                     return StreamExportStatusValues.ExportFailedPlayerUnavailable;
                 }
 
