@@ -494,6 +494,7 @@ namespace Dranetia.Phoenix.UI.Exports
             // The message is sent first, before DownloadStarted and DownloadCompleted are updated.
             Messenger.Default.Send(new ExportDownloadCompletedMessage(this));
             DownloadStarted = false;
+            _downloadCanceled = false;
 
             // A cancelled download leaves DownloadCompleted unchanged.
             if (!cancelled)
