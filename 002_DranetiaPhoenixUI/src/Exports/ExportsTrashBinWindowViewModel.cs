@@ -131,12 +131,13 @@ namespace Dranetia.Phoenix.UI.Exports
                 _currentLoadRequest = null;
             }
 
-            _currentLoadRequest = new LoadExportArchiveListRequest(_exportSerenityManager, _exportArchiveListThreadSafe, true);
+            var request = new LoadExportArchiveListRequest(_exportSerenityManager, _exportArchiveListThreadSafe, true);
+            _currentLoadRequest = request;
 
             IsLoading = true;
             try
             {
-                await _currentLoadRequest.Execute();
+                await request.Execute();
                 // The view is refreshed after the load so sorting and filtering use the new items.
                 ExportsView.Refresh();
             }
@@ -148,8 +149,11 @@ namespace Dranetia.Phoenix.UI.Exports
             }
             finally
             {
-                _currentLoadRequest = null;
-                IsLoading = false;
+                if (_currentLoadRequest == request)
+                {
+                    _currentLoadRequest = null;
+                    IsLoading = false;
+                }
             }
         }
         /// <summary>
