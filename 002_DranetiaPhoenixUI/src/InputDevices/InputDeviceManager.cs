@@ -351,17 +351,16 @@ namespace Dranetia.Phoenix.UI.InputDevices
         }
 
         /// <summary>
-        /// Unlike ChangeLayout, this and DecreaseLayout do not null-check the active tab; they
-        /// expect a tab to be present.
+        /// Like ChangeLayout, this and DecreaseLayout do nothing when there is no active tab.
         /// </summary>
         public void IncreaseLayout()
         {
-            _workspaceManager.GetActiveTabViewModel().IncreaseLayout();
+            _workspaceManager.GetActiveTabViewModel()?.IncreaseLayout();
         }
 
         public void DecreaseLayout()
         {
-            _workspaceManager.GetActiveTabViewModel().DecreaseLayout();
+            _workspaceManager.GetActiveTabViewModel()?.DecreaseLayout();
         }
 
         public void AddBookmark()
