@@ -223,6 +223,7 @@ namespace Dranetia.Phoenix.UI.Login.Components
                 }
 
                 Log.DebugException(ex);
+                result = false;
             }
             catch (Exception ex)
             {
