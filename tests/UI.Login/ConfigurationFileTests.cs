@@ -96,6 +96,19 @@ namespace Dranetia.Phoenix.Tests.UI.Login
         }
 
         [Fact]
+        public void RemovingEverySite_LeavesNoCurrentSite()
+        {
+            var config = NewConfiguration();
+            config.AddSite();
+            Assert.Same(config.Sites[0], config.CurrentSite);
+
+            config.RemoveSites(config.Sites.ToList());
+
+            Assert.Empty(config.Sites);
+            Assert.Null(config.CurrentSite);
+        }
+
+        [Fact]
         public void UpgradeIfNeeded_MovesTheOldDeviceIdAndTheSharedDisplayName()
         {
             File.WriteAllText(DeviceIdFile, "device-42");

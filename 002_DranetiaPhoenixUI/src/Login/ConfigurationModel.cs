@@ -163,9 +163,9 @@ namespace Dranetia.Phoenix.UI.Login
         {
             get
             {
-                // Count is never negative, so this branch never runs; clearing of the current site
-                // happens only through the setter or when it stays null.
-                if (Sites.Count < 0)
+                // With no sites left, the current site is cleared so a site no longer in the list
+                // is not returned.
+                if (Sites.Count == 0)
                 {
                     _currentSite = null;
                 }
