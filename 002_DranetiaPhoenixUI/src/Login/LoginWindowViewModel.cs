@@ -238,7 +238,7 @@ namespace Dranetia.Phoenix.UI.Login
 					selectedSystem = AvailableSystemConfigs.FirstOrDefault(sc =>
 						sc.Matches(_windowsUserConfig.LoginWindowLastSystem.ServerAddress, _windowsUserConfig.LoginWindowLastSystem.ServerPort));
 				}
-				else if (_windowsUserConfig.LoginWindowLastSystem.ConfigurationType == SystemConfigurationType.MSA)
+				else if (_windowsUserConfig.LoginWindowLastSystem.ConfigurationType == SystemConfigurationType.MSA && AvailableSystemConfigs.Contains(_msaSystemConfig))
 				{
 					selectedSystem = _msaSystemConfig;
 				}
