@@ -131,7 +131,14 @@ namespace Dranetia.Phoenix.UI.Login
 				.ObserveOn(ThreadPoolScheduler.Instance)
 				.Subscribe(async monitorNumber =>
 				{
-					await CheckForUniqueMonitorNumbers();
+					try
+					{
+						await CheckForUniqueMonitorNumbers();
+					}
+					catch (Exception ex)
+					{
+						Log.DebugException(ex);
+					}
 					_dispatcher.Dispatch(() =>
 					{
 						FinishCommand.RaiseCanExecuteChanged();
@@ -306,6 +313,10 @@ namespace Dranetia.Phoenix.UI.Login
 						)
 					);
 				}
+			}
+			catch (Exception ex)
+			{
+				Log.DebugException(ex);
 			}
 			finally
 			{
@@ -545,7 +556,7 @@ namespace Dranetia.Phoenix.UI.Login
 			{
 				Log.DebugException(ex);
 				// Rethrown after logging. Callers in async void methods, and the throttle
-				// subscription, do not catch it.
+				// subscription, catch it.
 				throw;
 			}
 		}
