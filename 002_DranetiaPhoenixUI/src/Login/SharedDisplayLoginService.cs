@@ -130,8 +130,9 @@ namespace Dranetia.Phoenix.UI.Login
 
             // start a retry login timer in case the error condition gets resolved.
             _timer.Interval = RETRY_TIMESPAN;
-            // The handler detaches itself when it fires, so each failure adds one subscription and
+            // Any earlier subscription is removed first, so each failure leaves one subscription and
             // a retry never stacks duplicate handlers.
+            _timer.Elapsed -= RetryTimer_Elapsed;
             _timer.Elapsed += RetryTimer_Elapsed;
             _timer.Start();
 
@@ -151,6 +152,7 @@ namespace Dranetia.Phoenix.UI.Login
                         if (_window != null)
                         {
                             Log.Warn($"{_window.Title} is wrong type, relaunching.");
+                            _window.Closed -= ErrorDialogClosed;
                             _window.Close();
                         }
                         if (passwordExpired)
