@@ -241,7 +241,7 @@ namespace Dranetia.Phoenix.UI.Login
 		/// <returns>True if yes, false if not.</returns>
 		public Task<bool> HasAddPublicTagPermission()
 		{
-			return Task.FromResult(true);
+			return Task.FromResult(false);
 		}
 
 		/// <summary>
@@ -287,7 +287,7 @@ namespace Dranetia.Phoenix.UI.Login
 		/// <returns>True if yes, false if not.</returns>
 		public Task<bool> HasAddFolderTagPermission()
 		{
-			return Task.FromResult(true);
+			return Task.FromResult(false);
 		}
 
 		/// <summary>
