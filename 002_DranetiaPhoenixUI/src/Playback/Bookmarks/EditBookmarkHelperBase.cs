@@ -471,8 +471,8 @@ namespace Dranetia.Phoenix.UI.Playback.Bookmarks
                 return true;
             }
 
-            // True when no audio bookmark existed before this call.
-            bool wasAudioLocked = bookmark.AudioBookmark == null;
+            // True when an audio bookmark existed before this call.
+            bool wasAudioLocked = bookmark.AudioBookmark != null;
             bool success;
             try
             {
@@ -514,7 +514,7 @@ namespace Dranetia.Phoenix.UI.Playback.Bookmarks
                     bookmark.AudioBookmark = null;
                 }
 
-                bookmark.IgnoreAudioLock = _customUiComponent.ShowAudioLockFailureDialog(_viewModel, bookmark.AudioBookmark?.SerenityResponse);
+                bookmark.IgnoreAudioLock = _customUiComponent.ShowAudioLockFailureDialog(_viewModel, seriResponse);
                 // Declining the dialog keeps the failure and shows a message chosen from the
                 // server response.
                 if (!bookmark.IgnoreAudioLock)
@@ -546,7 +546,7 @@ namespace Dranetia.Phoenix.UI.Playback.Bookmarks
                 return true;
             }
 
-            bool wasMetadataLocked = bookmark.MetadataBookmark == null;
+            bool wasMetadataLocked = bookmark.MetadataBookmark != null;
 
             bool success;
             try
