@@ -250,8 +250,8 @@ namespace Dranetia.Phoenix.UI.Playback
             }
             else
             {
-                // Outside sync playback this returns true only while the cell's popup is closed.
-                return !_cellVcrControlsViewModel.JumpToTimePopupIsOpen;
+                // Outside sync playback this returns true only while the cell's popup is open.
+                return _cellVcrControlsViewModel.JumpToTimePopupIsOpen;
             }
         }
 
