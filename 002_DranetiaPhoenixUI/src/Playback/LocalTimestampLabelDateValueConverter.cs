@@ -21,7 +21,7 @@ namespace Dranetia.Phoenix.UI.Playback
                 {
                     DateTime timestampLocal = ((DateTime)value).ToLocalTime();
                     // MinValue is treated as "no timestamp" and shows nothing.
-                    if (DateTime.MinValue.Equals(timestampLocal))
+                    if (DateTime.MinValue.Equals((DateTime)value))
                     {
                         return null;
                     }
