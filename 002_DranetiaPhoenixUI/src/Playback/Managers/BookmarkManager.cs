@@ -102,13 +102,19 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
                         }
                     }
 
+                }, ex =>
+                {
+                    Log.WarnException(ex);
+                    if (cancelToken.IsCancellationRequested)
+                        return;
+                    IsLoading = false;
+                    Messenger.Send(new BookmarksLoadedMessage());
                 }, () =>
                 {
                     if (cancelToken.IsCancellationRequested)
                         return;
                     // IsLoading only goes back to false, and BookmarksLoadedMessage is only sent,
-                    // when the refresh completes without a cancel. The error path doesn't reset
-                    // IsLoading.
+                    // when the refresh completes or fails without a cancel.
                     IsLoading = false;
                     Messenger.Send(new BookmarksLoadedMessage());
                 });
@@ -338,8 +344,10 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
             var endTimeStr = bookmarkModel.Lock.TimeRange?.End?.ToSerenityUTCString();
 
             // No request is sent when both the enabled flag and the time range already match the
-            // server. DateTime.Parse throws if either stored time is null or can't be parsed.
+            // server. A null stored time always sends the request. DateTime.Parse throws if a
+            // stored time can't be parsed.
             if (bookmarkModel.IsLocked == origEnabled
+                && origStartTime != null && origEndTime != null
                 && new DateTimeRangeNullable(DateTime.Parse(origStartTime), DateTime.Parse(origEndTime)).Equals(bookmarkModel.Lock.TimeRange))
             {
                 return SaveBookmarkResultType.Saved;
