@@ -329,7 +329,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
                 var clips = await GetNextPreviousClipBuffer(dataSource, currentTime, clipType, edge, dataStorageId, true);
 
                 // it's important to put the predicate last
-                var last = clips.OrderByDescending(clip => clip.StartTime).FirstOrDefault(clip => predicate?.Invoke(clip) ?? true); 
+                var last = clips.Where(clip => clip.StartTime < currentTime).OrderByDescending(clip => clip.StartTime).FirstOrDefault(clip => predicate?.Invoke(clip) ?? true); 
 
                 return last;
             }
@@ -408,11 +408,15 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
                 requestRange.From,
                 requestRange.To,
                 optionalParameters,
-                edge)).Select(c => new VideoClipModel(c, dataSource)).ToList<IClipModel>();
+                edge)).Select(c => dataSource.DataSourceType == DataSourceType.AUDIO ? (IClipModel)new AudioClipModel(c, dataSource) : new VideoClipModel(c, dataSource)).ToList<IClipModel>();
 
-            // The whole buffer window is cached as covered, even when the server returns only part
-            // of it because of the sort or a limit.
-            CacheClips(dataSource, requestRange.From, requestRange.To, clips, dataStorageId);
+            // The buffer window, up to the present, is cached as covered, even when the server
+            // returns only part of it because of the sort or a limit.
+            var now = DateTime.UtcNow;
+            if (requestRange.From < now)
+            {
+                CacheClips(dataSource, requestRange.From, requestRange.To > now ? now : requestRange.To, clips, dataStorageId);
+            }
 
             return clips;
         }
