@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using Dranetia.Phoenix.Common.Constants;
+using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Playback.Scrubber.ViewModel;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.DataTypes.Streaming;
@@ -122,6 +123,19 @@ namespace Dranetia.Phoenix.Tests.UI.Playback
 
             Assert.Equal(VcrMode.Live, manager.CurrentVcrMode);
             Assert.True(cell.TucsonController.PlaybackController.LastRequestedPlayParameter.IsLive());
+        }
+
+        [Fact]
+        public void Investigation_ANewScopeWithThePositionInsideTheRange_IsAppliedAtOnce()
+        {
+            var manager = new InvestigationSyncPlaybackManager(new PlaybackScrubberBaseViewModel(new InlineDispatcher(), null, false), null, new SchedulerFactory());
+            manager.Range = new DateTimeRange(RecordedTime.AddMinutes(-30), RecordedTime.AddMinutes(30));
+            manager.Position = RecordedTime;
+            Assert.Equal(VcrMode.Investigate, manager.CurrentVcrMode);
+
+            manager.PlaybackScopeInMinutes = 10;
+
+            Assert.Equal(new DateTimeRange(RecordedTime.AddMinutes(-5), RecordedTime.AddMinutes(5)), manager.Range);
         }
 
         [Fact]

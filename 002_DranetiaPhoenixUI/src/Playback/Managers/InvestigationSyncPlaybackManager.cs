@@ -241,9 +241,9 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
                         position.AddMinutes(PlaybackScopeInMinutes / 2));
 
                     // Far from now the range follows the position only when it has drifted into
-                    // the outer sixth. Moving away from the live window clears _inLiveRange, so
-                    // the next approach fires the event again.
-                    if (Range != range && info.IsLastFrameTimeOutOfRange)
+                    // the outer sixth, or when an update is forced. Moving away from the live
+                    // window clears _inLiveRange, so the next approach fires the event again.
+                    if (Range != range && (info.IsLastFrameTimeOutOfRange || forceUpdate))
                     {
                         if (CanChangeRange)
                         {
@@ -378,7 +378,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
                     base.PlaybackScopeInMinutes = value;
                     // Applies the new scope at once instead of waiting for the next one-second
                     // tick.
-                    UpdateStartEndRange();
+                    UpdateStartEndRange(true);
                 }
             }
         }
