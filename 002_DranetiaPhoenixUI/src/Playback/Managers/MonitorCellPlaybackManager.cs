@@ -334,8 +334,8 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
             }
             else if (Cell.Time != null)
             {
-                // If Time is set but Speed is null, the state is left as it was. On the first call
-                // from the constructor it stays null.
+                // If Time is set but Speed is null, the state is left as it was. When there is no
+                // state yet, as on the first call from the constructor, the paused state is used.
                 if (Cell.Speed != null)
                 {
                     // A zero speed at a recorded time means paused. Any other value, negative ones
@@ -348,6 +348,10 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
                     {
                         MonitorCellState = RecordedState;
                     }
+                }
+                else if (MonitorCellState == null)
+                {
+                    MonitorCellState = PausedState;
                 }
             }
             else
@@ -442,7 +446,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
                 {
                     await _sem.WaitAsync();
                     value = await func();
-                });
+                }).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
