@@ -335,9 +335,9 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
 
                 if (SyncPlaybackGroup.Count >= MAX_STREAMS)
                 {
-                    // Returns without firing the change event or sending any command, so items
-                    // added earlier in this call join silently.
-                    return;
+                    // Stops adding; items added earlier in this call still get the change event
+                    // and the playback command below.
+                    break;
                 }
 
                 syncPlaybackItem.TucsonController?.JoinSyncPlaybackGroup();
@@ -665,7 +665,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
             DateTime playbackTime = Position;
             // The first permitted member with a controller supplies the time; without one, the
             // manager's stored Position is used.
-            var itemWithPlayback = PlaybackGroup.FirstOrDefault(t => t.PlaybackPermission && t.TucsonController != null);
+            var itemWithPlayback = PlaybackGroup.FirstOrDefault(t => t.PlaybackPermission && t.TucsonController != null && t.TucsonController.PlaybackController != null);
 
             if (itemWithPlayback != null)
             {
