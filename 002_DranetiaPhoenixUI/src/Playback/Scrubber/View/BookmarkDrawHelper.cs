@@ -85,6 +85,21 @@ namespace Dranetia.Phoenix.UI.Playback.Scrubber.View
                 int reDrawnBookmarks = 0;
                 foreach (BookmarkIcon bookmarkIcon in existingBookmarkIcons)
                 {
+                    // Icons whose bookmark is no longer listed are removed along with their marker.
+                    BookmarkIconViewModel iconViewModel = bookmarkIcon.DataContext as BookmarkIconViewModel;
+                    if (iconViewModel != null && iconViewModel.Bookmark != null &&
+                        !allBookmarks.Any(b => b != null && string.Equals(b.Id, iconViewModel.Bookmark.Id)))
+                    {
+                        _expandedCanvas.Children.Remove(bookmarkIcon);
+                        Rectangle staleRectangle = _collapsedCanvas.Children.OfType<Rectangle>()
+                            .FirstOrDefault(rect => string.Equals(rect.Tag as string, iconViewModel.Bookmark.Id));
+                        if (staleRectangle != null)
+                        {
+                            _collapsedCanvas.Children.Remove(staleRectangle);
+                        }
+                        continue;
+                    }
+
                     // A false result means the icon was removed from the canvas. Its bookmark
                     // stays in allBookmarks and is drawn fresh below.
                     if (RedrawBookmark(bookmarkIcon))
