@@ -138,7 +138,15 @@ namespace Dranetia.Phoenix.UI.Playback.Scrubber.ViewModel
         /// </summary>
         private async Task<SendClipsRequestResult> SendClipsRequest(DateTime startRange, DateTime clipsRequestEndRange, CancellationTokenSource cancelTokenSource)
         {
-            var list = await ViewModel.DataSourceViewModel.GetClipsAsync(startRange, clipsRequestEndRange);
+            IReadOnlyCollection<IClipModel> list = null;
+            try
+            {
+                list = await ViewModel.DataSourceViewModel.GetClipsAsync(startRange, clipsRequestEndRange);
+            }
+            catch (Exception e)
+            {
+                Log.DebugException(e);
+            }
 
             return new SendClipsRequestResult
             {
@@ -154,8 +162,8 @@ namespace Dranetia.Phoenix.UI.Playback.Scrubber.ViewModel
         /// </summary>
         private void SendClipsRequestCompleted(Task<SendClipsRequestResult> task)
         {
-            // If the request faulted, reading Result rethrows here and the continuation ends
-            // without re-arming the timer.
+            // A faulted lookup is caught in SendClipsRequest and arrives here with no clips, so
+            // the timer is still re-armed below.
             if (task.Result == null) return;
             try
             {
@@ -187,6 +195,13 @@ namespace Dranetia.Phoenix.UI.Playback.Scrubber.ViewModel
             catch (Exception ex)
             {
                 Log.DebugException(ex);
+                if (!task.Result.Cancelled)
+                {
+                    _lastClipsRequest = DateTime.UtcNow;
+                    _requestClipsTask = null;
+                    _requestClipsCancelTokenSource = null;
+                    UpdateRequestClipsTimerIsEnabled();
+                }
             }
             finally
             {
