@@ -605,21 +605,18 @@ namespace Dranetia.Phoenix.UI.Prime.BookmarkList
 			Tags = newTags;
 		}
 
-		private void SelectedTagsChanged(object sender, NotifyCollectionChangedEventArgs e)
+		private async void SelectedTagsChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
-			// Tag changes use the same delayer as the other filters. The data sources are resolved
-			// asynchronously before the refresh, so the list is cleared and refilled first and
-			// FilterCollection then sees the new set.
-			_filterDelayer.Execute(async () =>
+			// The data sources are resolved right away, outside the delayer, and only the refresh
+			// goes through the same delayer as the other filters. The list is cleared and refilled
+			// first, so FilterCollection then sees the new set.
+			_tagFilteredDataSources.Clear();
+			if (SelectedTags.Count > 0)
 			{
-				_tagFilteredDataSources.Clear();
-				if (SelectedTags.Count > 0)
-				{
-					var sources = await _securityManager.Repository.DataSources.GetDataSourcesByTagAsync(SelectedTags.Select(t => t.ToString()).ToList(), true);
-					_tagFilteredDataSources.AddRange(sources.Select(ds => ds.ID));
-				}
-				FilterCollection();
-			});
+				var sources = await _securityManager.Repository.DataSources.GetDataSourcesByTagAsync(SelectedTags.Select(t => t.ToString()).ToList(), true);
+				_tagFilteredDataSources.AddRange(sources.Select(ds => ds.ID));
+			}
+			FilterCollectionDelayed();
 		}
 
 		private void BookmarkList_DragEnter(DragEventArgs e)
