@@ -186,7 +186,7 @@ namespace Dranetia.Phoenix.UI.Prime.Configuration
                 _globalWindowManager.ShowConfirmationDialog(new ConfirmationDialogViewModel(
                     PhoenixStrings.LogOffRequiredTitle,
                     PhoenixStrings.LogOffRequiredText, 
-                    new DialogButtonModel(PhoenixStrings.OkButton, new RelayCommand(() =>
+                    new DialogButtonModel(PhoenixStrings.OkButton, new StrongActionRelayCommand(() =>
                     {
                         DispatchHelper.DispatchIfNeeded(Application.Current, () =>
                         {
