@@ -450,11 +450,10 @@ namespace Dranetia.Phoenix.UI.Prime.Configuration
                             // If the file cannot be written, SaveCurrentConfiguration has already
                             // shown the failure dialog. Nothing further happens: the service is
                             // not started or stopped, the NTP server is not sent, and
-                            // LoginManager's model is not updated. The return value is still true
-                            // because the checks passed.
+                            // LoginManager's model is not updated. The method then returns false.
                             if (!SaveCurrentConfiguration())
                             {
-                                return saveSuccessful;
+                                return false;
                             }
 
                             //Start/Stop the shared display service.
