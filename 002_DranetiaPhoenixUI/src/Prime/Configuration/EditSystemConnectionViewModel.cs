@@ -69,7 +69,7 @@ namespace Dranetia.Phoenix.UI.Prime.Configuration
       var config = ConfigurationModel.Sites.FirstOrDefault(s => s.ServerAddress.Equals(_systemConfigurationModelToEdit.ServerAddress));
       // Computed before config is overwritten below; afterwards every comparison would find no
       // change.
-      bool resetStream = RequiresStreamReset(config);
+      bool resetStream = config != null && RequiresStreamReset(config);
 
       if (config != null)
       {
