@@ -261,12 +261,13 @@ namespace Dranetia.Phoenix.UI.Prime.Configuration
         }
 
         /// <summary>
-        /// Only the path, counts and merge visibility are reset; SiteModelList and DuplicateSystems
-        /// keep their previous contents.
+        /// The path, counts, merge visibility and SiteModelList are reset; DuplicateSystems
+        /// keeps its previous contents.
         /// </summary>
         private void ExecuteClearImportCommand() 
         {
             ImportFilePath = string.Empty;
+            SiteModelList = new List<SystemConfigurationModel>();
             NumberOfImportSystems = 0;
             NumberOfConflictingImportSystems = 0;
             NumberOfCurrentSystems = 0;
