@@ -118,10 +118,16 @@ namespace Dranetia.Phoenix.UI.Prime.MapList
         private async Task ExecuteRefreshCommand()
         {
             // LoadingText is set before the await and cleared after it, so the view can show it
-            // for the duration of the refresh; if Refresh throws, it is not cleared.
+            // for the duration of the refresh; it is cleared even if Refresh throws.
             LoadingText = PhoenixStrings.LoadingText;
-            await _globalMapList.Refresh();
-            LoadingText = null;
+            try
+            {
+                await _globalMapList.Refresh();
+            }
+            finally
+            {
+                LoadingText = null;
+            }
         }
 
         private void ExecuteDoubleClick(MouseButtonEventArgs arg)
@@ -159,7 +165,14 @@ namespace Dranetia.Phoenix.UI.Prime.MapList
         /// </summary>
         private async void OnSystemConnectionChanged(SystemConnectionChangedMessage obj)
         {
-            await ExecuteRefreshCommand();
+            try
+            {
+                await ExecuteRefreshCommand();
+            }
+            catch (Exception)
+            {
+                // The list keeps its current contents; a later refresh can reload it.
+            }
         }
 
         private bool OnFilter(object item)
