@@ -174,6 +174,8 @@ namespace Dranetia.Phoenix.UI.Prime.PluginsList
 
         protected void PluginsList_PreviewMouseLeftButtonDown(MouseEventArgs e)
         {
+            _mouseDownCoord = null;
+            _mouseDownItem = null;
             var listBoxItem = GetParentListBoxItem(e);
             if (listBoxItem != null && DragHelper.IsValidOriginalSource(e.OriginalSource))
             {
