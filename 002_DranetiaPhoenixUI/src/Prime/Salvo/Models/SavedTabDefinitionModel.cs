@@ -63,7 +63,7 @@ namespace Dranetia.Phoenix.UI.Prime.Salvo.Models {
         /// <value>
         ///   True if this object is collaborative view, false if not.
         /// </value>
-        public override bool IsCollaborativeView => TabDefinition.IsCollaborative;
+        public override bool IsCollaborativeView => TabDefinition?.IsCollaborative == true;
 
         /// <summary>   Gets the tool tip. </summary>
         /// <value> The tool tip. </value>
