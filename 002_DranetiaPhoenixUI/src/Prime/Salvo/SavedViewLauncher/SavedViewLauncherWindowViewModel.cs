@@ -57,6 +57,8 @@ namespace Dranetia.Phoenix.UI.Prime.Salvo.SavedViewLauncher
 
         private SystemModel _selectedSystem;
 
+        private int _destinationsLoadVersion;
+
         public bool CanLaunchDeletedViews;
 
         #endregion Private Members
@@ -144,7 +146,10 @@ namespace Dranetia.Phoenix.UI.Prime.Salvo.SavedViewLauncher
             SelectedDestinations.Clear();
             AvailableDestinations.Clear();
 
-            if (SelectedSystem == null)
+            var loadVersion = ++_destinationsLoadVersion;
+            var system = SelectedSystem;
+
+            if (system == null)
             {
                 Log.Debug($"no selected System");
                 return;
@@ -152,13 +157,15 @@ namespace Dranetia.Phoenix.UI.Prime.Salvo.SavedViewLauncher
 
             // A null first argument is passed along as it is. Destinations are rebuilt for the
             // selected system each time it changes.
-            var devices = await _securityManager.Repository.Devices.GetUiAndMonitorDevicesAsync(null, SelectedSystem.SystemId);
+            var devices = await _securityManager.Repository.Devices.GetUiAndMonitorDevicesAsync(null, system.SystemId);
+            if (loadVersion != _destinationsLoadVersion) { return; }
 
             foreach (var device in devices.OrderBy(d => d.Name))
             {
-                var newDestinationModel = new DestinationModel(device, SelectedSystem);
+                var newDestinationModel = new DestinationModel(device, system);
 
-                var monitors = await device.GetMonitorsAsync();                                
+                var monitors = await device.GetMonitorsAsync();
+                if (loadVersion != _destinationsLoadVersion) { return; }
                 // Only monitors numbered 1 or higher are offered as destinations.
                 monitors = monitors
                     .Where(sm => { return sm.Number > 0; })
@@ -179,7 +186,7 @@ namespace Dranetia.Phoenix.UI.Prime.Salvo.SavedViewLauncher
                 {
                     if (monitor.CanEdit)
                     {
-                        DestinationModel monitorModel = new DestinationModel(device, SelectedSystem);
+                        DestinationModel monitorModel = new DestinationModel(device, system);
                         // Each monitor entry is a separate DestinationModel for the same device,
                         // told apart only by MonitorId.
                         monitorModel.SerDestination.MonitorId = monitor != null ? monitor.Number.ToString() : null;
