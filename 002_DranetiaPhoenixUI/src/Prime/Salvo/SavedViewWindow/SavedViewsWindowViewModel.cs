@@ -213,8 +213,8 @@ namespace Dranetia.Phoenix.UI.Prime.Salvo.SavedViewWindow {
                     }
                 }
 
-                // Only users who own at least one data object appear in the user menu.
-                _serUserList = serUserList.Where(item => strOwnerList.Contains(item.UPN)).ToObservableCollection();
+                // Only the current user and users who own at least one data object appear in the user menu.
+                _serUserList = serUserList.Where(item => strOwnerList.Contains(item.UPN) || item.UPN == _workspaceManager.CurrentUser.UPN).ToObservableCollection();
                 UsersList = _serUserList.Select(u => u.FriendlyName).ToObservableCollection();
                 // The menu and the personalised title are set only after a successful load; on
                 // failure the default title stays and the menu stays hidden.
@@ -346,7 +346,7 @@ namespace Dranetia.Phoenix.UI.Prime.Salvo.SavedViewWindow {
 
             // Reached for items that are neither tab nor workspace models, or for an unmatched
             // view type such as null before one is chosen.
-            return value.ToString().IndexOf(FilterText, StringComparison.CurrentCultureIgnoreCase) >= 0;
+            return FilterText.IsNullOrEmpty() || value.ToString().IndexOf(FilterText, StringComparison.CurrentCultureIgnoreCase) >= 0;
         }
 
         /// <summary> Executes the clear filter command action. </summary>
