@@ -232,7 +232,7 @@ namespace Dranetia.Phoenix.UI.Prime.Salvo.SavedViews
                         var workspace = launchViews.ViewsToDestinations.WorkspaceSourceList.First();
                         _dispatcher.Dispatch(() =>
                         {
-                            HandleWorkspaceSentToUs(workspace, launchViews.OriginatorsName, launchViews.ForceAcceptance,
+                            HandleWorkspaceSentToUs(workspace, launchViews.OriginatorsName, forceAcceptance,
                                 requestId, destination);
                         });
                     }
@@ -243,7 +243,7 @@ namespace Dranetia.Phoenix.UI.Prime.Salvo.SavedViews
                     {
                         isSet = true;
                         HandleTabsSentToUs(launchViews.ViewsToDestinations.TabSourceList, launchViews.OriginatorsName,
-                            launchViews.ForceAcceptance, requestId, destination);
+                            forceAcceptance, requestId, destination);
                     }
 
                     // The delayer coalesces calls made within one second, so several destinations
