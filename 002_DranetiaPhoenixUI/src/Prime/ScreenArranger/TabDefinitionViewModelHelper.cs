@@ -121,7 +121,11 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
             UIElement source = e.OriginalSource as UIElement;
             // Presses on a button inside an item are left to the button and never start a drag or
             // launch.
-            if (source.FindVisualParent<Button>() != null) return;
+            if (source.FindVisualParent<Button>() != null)
+            {
+                _currentMouseAction = new MouseActionModel(null, null) { Handled = true };
+                return;
+            }
 
             ListBoxItem listBoxItem = source.FindVisualParent<ListBoxItem>();
 
@@ -150,6 +154,10 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
                 {
                     SingleClickLaunch = UXGHelper.GetSingleClickLaunch(listBoxItem)
                 };
+            }
+            else if (listBoxItem == null)
+            {
+                _currentMouseAction = new MouseActionModel(null, null) { Handled = true };
             }
         }
 
@@ -354,7 +362,6 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
                     var tabDefinition =
                         listBoxItem.DataContext as TabDefinitionModel;
                     ExecuteLaunchTabCommand(tabDefinition);
-                    Messenger.Default.Send(new ItemLaunchedMessage(tabDefinition, _viewModel));
                 }
             }
         }
