@@ -44,6 +44,8 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
             // The helper receives this view model, so it must be created after the manager fields
             // above are assigned.
             _tabDefinitionViewModelHelper = new TabDefinitionViewModelHelper(this, workspaceManager, dragDropManager);
+
+            PopulateLayouts();
         }
 
         /// <summary>
