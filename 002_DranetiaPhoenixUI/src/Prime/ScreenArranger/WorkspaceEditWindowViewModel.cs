@@ -239,7 +239,13 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
         public bool SaveAsGlobalWorkspace
         {
             get => _saveAsGlobalWorkspace;
-            set => Set(ref _saveAsGlobalWorkspace, value);
+            set
+            {
+                if (Set(ref _saveAsGlobalWorkspace, value))
+                {
+                    UpdateIsShortcutAlreadyUsed();
+                }
+            }
         }
 
         public IList<string> Shortcuts
