@@ -96,8 +96,9 @@ namespace Dranetia.Phoenix.UI.Prime.SourceList
 
                     if (dataSource == null)
                     {
-                        // The created view stays as HoverContent without a data context, so no
-                        // view model is opened and the next open won't rebuild it.
+                        // The created view is dropped without a data context, so no view model
+                        // is opened and the next open builds it again.
+                        DataSourceInfoView = null;
                         return;
                     }
 
