@@ -98,8 +98,8 @@ namespace Dranetia.Phoenix.UI.Prime.SourceList {
         #region Event Handlers
 
         /// <summary>
-        /// Detaches handlers and the messenger registration at shutdown; Unloaded does nothing, so
-        /// this is the only teardown point.
+        /// Detaches handlers and the messenger registration at shutdown; Unloaded only detaches this
+        /// shutdown handler, and Loaded attaches it again.
         /// </summary>
         private void Dispatcher_ShutdownStarted(object sender, EventArgs e) {
             TextChanged -= OnTextChanged;
@@ -119,6 +119,8 @@ namespace Dranetia.Phoenix.UI.Prime.SourceList {
         }
 
         private void TextBox_Loaded(object sender, RoutedEventArgs e) {
+            Application.Current.Dispatcher.ShutdownStarted -= Dispatcher_ShutdownStarted;
+            Application.Current.Dispatcher.ShutdownStarted += Dispatcher_ShutdownStarted;
             // MaxHeight is set to 100 only below, so it marks that setup already ran; a second
             // Loaded would otherwise add the popup to the grid again and double the key and click
             // handlers.
@@ -142,6 +144,7 @@ namespace Dranetia.Phoenix.UI.Prime.SourceList {
         }
 
         private void TextBox_Unloaded(object sender, RoutedEventArgs e) {
+            Application.Current.Dispatcher.ShutdownStarted -= Dispatcher_ShutdownStarted;
         }
 
 
@@ -352,6 +355,7 @@ namespace Dranetia.Phoenix.UI.Prime.SourceList {
             if (FilteredTags.Count() == 0 || 
                 (!bIgnoreText && text.Length == 0)) {
                 _tagPopup.IsOpen = false;
+                _tagListBox.SelectedIndex = -1;
                 _tagListBox.Visibility = Visibility.Collapsed;
             } else {
                 _tagPopup.IsOpen = true;
@@ -384,10 +388,10 @@ namespace Dranetia.Phoenix.UI.Prime.SourceList {
             Paragraph paragraph = CaretPosition.Paragraph;
 
             if (paragraph != null && inputText.Length > 0) {
-                // The first run whose text is a case-insensitive prefix of the tag is taken as the
-                // typed fragment and replaced in place by the token; for example typed "ca"
-                // becomes the "Camera" token.
-                if (paragraph.Inlines.FirstOrDefault(inline => inline is Run r && inputText.ToUpper().StartsWith(r.Text.ToUpper())) is Run run) {
+                // The run at the caret, when its text is a case-insensitive prefix of the tag, is
+                // taken as the typed fragment and replaced in place by the token; for example
+                // typed "ca" becomes the "Camera" token.
+                if (CaretPosition.Parent is Run run && run.Parent == paragraph && inputText.ToUpper().StartsWith(run.Text.ToUpper())) {
                     InlineUIContainer container = CreateTokenContainer(inputText);
                     paragraph.Inlines.InsertBefore(run, container);
                     paragraph.Inlines.Remove(run);
