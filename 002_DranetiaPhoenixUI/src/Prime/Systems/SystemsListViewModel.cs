@@ -312,7 +312,7 @@ namespace Dranetia.Phoenix.UI.Prime.Systems
 
         #region Systems list events
 
-        private void OnUserLoggedIn(UserLoginMessage userLoginMessage)
+        private async void OnUserLoggedIn(UserLoginMessage userLoginMessage)
         {
             try
             {
@@ -323,9 +323,9 @@ namespace Dranetia.Phoenix.UI.Prime.Systems
                 // The list is cleared first, so the load adds every system as new and none is
                 // matched to a model from an earlier session.
                 Systems.Clear();
-                // The load runs without being awaited. The credential-clearing loop below
-                // therefore only sees systems the load has added by the time it runs.
-                LoadSystemsAsync(false).RunAsync();
+                // The load is awaited, so the credential-clearing loop below sees every
+                // system the load has added.
+                await LoadSystemsAsync(false);
 
                 if (IsMsaNoCredentialsModeEnabled)
                 {
@@ -933,9 +933,9 @@ namespace Dranetia.Phoenix.UI.Prime.Systems
             try
             {
                 // Sites are matched on address only. If no site has this address, sysConfig is
-                // null and the next line throws.
+                // null and the system keeps its current SSO setting.
                 var sysConfig = _loginManager.ConfigurationModel.Sites.Where(s=>s.ServerAddress == system.Address).FirstOrDefault();
-                system.UseSingleSignOn = sysConfig.UseSingleSignOn;
+                system.UseSingleSignOn = sysConfig?.UseSingleSignOn ?? system.UseSingleSignOn;
                 // This may prompt the user. If the user cancels, OperationCanceledException is
                 // thrown and handled by the catch below.
                 var usingTempCredentials = PromptForPasswordIfNeeded(system);
