@@ -169,7 +169,7 @@ namespace Dranetia.Phoenix.UI.Prime.User
 
         /// <summary>
         /// Whatever happens, the finally block clears GatheringLogs and closes the window. Failures
-        /// here are only logged, not shown to the user.
+        /// here are logged and, unless the window was closed, shown to the user in an error dialog.
         /// </summary>
         private async Task GetLogsNow(ISerLog serLog)
         {
@@ -198,6 +198,8 @@ namespace Dranetia.Phoenix.UI.Prime.User
             catch (Exception e)
             {
                 Log.DebugException(e);
+                if (!_cancelTokenSource.IsCancellationRequested)
+                    _globalWindowManager.ShowConfirmationDialog(new ConfirmationDialogViewModel(PhoenixStrings.LogsErrorTitle, PhoenixStrings.LogsErrorText, new DialogButtonCancel(PhoenixStrings.CloseButton)));
             }
             finally
             {
