@@ -181,7 +181,7 @@ namespace Dranetia.Phoenix.UI.Prime.User
                 return;
             }
 
-            // With no row selected, keys are still recorded into KeyCombo.
+            // With no row selected, keys are not recorded into KeyCombo.
             if (shortcutsDataGrid.SelectedItem is ShortcutBindingsModel selectedItem)
             {
                 // Key down only captured if there is:
@@ -191,6 +191,10 @@ namespace Dranetia.Phoenix.UI.Prime.User
                     e.Handled = true; // Capture but ignore the key press
                     return;
                 }
+            }
+            else
+            {
+                return;
             }
 
             IsShortcutKeyInputMode = true;
