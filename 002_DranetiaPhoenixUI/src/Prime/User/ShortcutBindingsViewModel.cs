@@ -79,9 +79,8 @@ namespace Dranetia.Phoenix.UI.Prime.User
             // disabled in that mode.
             if (UseMultipleSites)
             {
-                // Setting the profile here already starts a load, and the call below starts a
-                // second one while the first may still be running.
-                SelectedShortcutKeysProfile = ShortcutKeysProfile.MultiSite;
+                // The field is set directly so that only the load below runs.
+                _selectedShortcutKeysProfile = ShortcutKeysProfile.MultiSite;
                 Profiles = new ObservableCollection<ShortcutKeysProfile>() { ShortcutKeysProfile.MultiSite };
             }
             else
@@ -684,12 +683,13 @@ namespace Dranetia.Phoenix.UI.Prime.User
                     {
                         var keyList = model.CurrentBinding.ToKeyList();
                         prefBindings.TryAdd(model.Id, keyList);
-                        // Once saved, the current binding becomes the new baseline, so after the
-                        // save the rows are no longer dirty.
-                        model.OriginalBinding = model.CurrentBinding;
                     }
 
                     await _workspaceManager.SaveGlobalPreferences(globalPrefs);
+
+                    // Once saved, the current binding becomes the new baseline, so after the
+                    // save the rows are no longer dirty.
+                    _shortcutBindings.ForEach(m => m.OriginalBinding = m.CurrentBinding);
                 }
             }
             catch (Exception e)
@@ -731,7 +731,6 @@ namespace Dranetia.Phoenix.UI.Prime.User
                     {
                         var keyList = model.CurrentBinding.ToKeyList();
                         prefBindings.TryAdd(model.Id, keyList);
-                        model.OriginalBinding = model.CurrentBinding;
                         isEqualToDefaults &= model.IsEqualToDefault;
                     }
 
@@ -744,6 +743,8 @@ namespace Dranetia.Phoenix.UI.Prime.User
                     // Personal preferences are saved through the client data object rather than
                     // through a dedicated preferences call.
                     await _workspaceManager.SaveClientDataObject();
+
+                    _shortcutBindings.ForEach(m => m.OriginalBinding = m.CurrentBinding);
                 }
             }
             catch (Exception e)
