@@ -287,7 +287,18 @@ namespace Dranetia.Phoenix.UI.Prime.User
             var devicesFound = this._securityManager.Repository.Devices.Resources?.Any(dev => dev.DeviceType == DeviceType.CameraUiMongoose);
             if (!devicesFound ?? true)
             {
-                devicesFound = (await this._securityManager.Repository.Devices.GetUiAndMonitorDevicesAsync()).Any();
+                try
+                {
+                    devicesFound = (await this._securityManager.Repository.Devices.GetUiAndMonitorDevicesAsync()).Any();
+                }
+                catch (Exception ex)
+                {
+                    Log.DebugException(ex);
+                    this._globalWindowManager.ShowErrorDialog(new ErrorDialogViewModel(
+                        PhoenixStrings.ErrorLabel,
+                        ex.Message, null));
+                    return;
+                }
             }
 
             // Still null or false after the query means no destination exists, so an error is
