@@ -162,7 +162,7 @@ namespace Dranetia.Phoenix.UI.Services.UserConfiguration
         {
             return new SerSystemIdentification
             {
-                ServerAddress = systemIdentificationInfo.ServerAddress,
+                ServerAddress = systemIdentificationInfo.ConfigurationType == SystemConfigurationType.MSA ? "MSA_MODE" : systemIdentificationInfo.ServerAddress,
                 ServerPort = systemIdentificationInfo.ServerPort
             };
         }
