@@ -171,7 +171,14 @@ namespace Dranetia.Phoenix.UI.Tab.CollabTab
                 return;
             }
 
-            _userHasSavePermission = await Repository.HasCollabTabPermission();
+            try
+            {
+                _userHasSavePermission = await Repository.HasCollabTabPermission();
+            }
+            catch (Exception ex)
+            {
+                Log.Debug($"CollabTab permission lookup failed: {ex}");
+            }
         }
 
         public void ShowSaveLocalTabOption(TabViewModel tabViewModel)
