@@ -292,10 +292,10 @@ namespace Dranetia.Phoenix.UI.Tab.CollabTab
                 var currenntCellPlayParameter = currentCell?.CollaborativePlaybackState?.PlayParameter;
 
                 // If the new cell has no play parameters, the values count as unequal.
-                // CreateVideoControlOrder then reads PlayParameter from
-                // CollaborativePlaybackState, which must not be null.
+                // CreateVideoControlOrder reads PlayParameter from CollaborativePlaybackState,
+                // so a new cell without one gets no control order.
                 var playParametersAreEqual = (newDataSourcePlayParameter?.Equals(currenntCellPlayParameter) == true);
-                if (!playParametersAreEqual)
+                if (!playParametersAreEqual && newCell.CollaborativePlaybackState != null)
                 {
                     orders.Add(CreateVideoControlOrder(cellIndex, newCell.CollaborativePlaybackState));
                 }
