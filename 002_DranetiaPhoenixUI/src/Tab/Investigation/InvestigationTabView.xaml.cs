@@ -232,7 +232,12 @@ namespace Dranetia.Phoenix.UI.Tab.Investigation
                     child => child is CellViewBase
                     ) as CellViewBase;
 
-            // control is null when the click is not inside a cell view, so this line would throw.
+            // control is null when the click is not inside a cell view.
+            if (control == null)
+            {
+                return;
+            }
+
             uint index = ((CellViewModelBase)control.DataContext).CellDefinition.Index;
             var viewModel = (TabViewModel)DataContext;
 
