@@ -1367,6 +1367,14 @@ namespace Dranetia.Phoenix.UI.Tab.Investigation
 
                         // TimelineDropIndex must be a valid index into the row-column ordered
                         // cells at this point.
+                        if (this.TimelineDropIndex < 0 || this.TimelineDropIndex >= cells.Count)
+                        {
+                            this.IsTimelineDropTarget = false;
+                            this.TimelineDropIndex = -1;
+                            CursorHelper.OverrideCursor(null);
+                            return;
+                        }
+
                         var cellDroppedOn = cells[this.TimelineDropIndex];
 
                         if (cellDroppedOn != null)
@@ -2033,7 +2041,7 @@ namespace Dranetia.Phoenix.UI.Tab.Investigation
 
         private async Task SetExportPermissionAsync()
         {
-            bool exportPermission = true;
+            bool exportPermission = false;
             try
             {
                 exportPermission = await this._securityManager.Repository.HasAddExportPermission();
