@@ -1817,10 +1817,9 @@ namespace Dranetia.Phoenix.UI.Tab.MonitorWallTab
             if (monitor != null && monitor.Number.HasValue && monitor.SelectedCell.HasValue &&
                 !String.IsNullOrEmpty(cell.PreviousDataSourceId))
             {
-                // Blocks the caller until the load finishes.
+                // Starts the load without waiting for it to finish.
                 LoadDataSource(monitor.SystemId, string.Empty, monitor.Id, monitor.Number.Value,
-                    monitor.SelectedCell.Value, cell.PreviousDataSourceId).Result
-                    .ToString();
+                    monitor.SelectedCell.Value, cell.PreviousDataSourceId).RunAsync();
             }
             else
             {
@@ -2018,8 +2017,8 @@ namespace Dranetia.Phoenix.UI.Tab.MonitorWallTab
             get
             {
                 MonitorCellModel cell = GetSelectedCell();
-                // A selected cell without a DataSourceModel throws here.
-                if (cell != null && cell.DataSourceModel.Recording)
+                // A selected cell without a DataSourceModel has no recordings.
+                if (cell?.DataSourceModel != null && cell.DataSourceModel.Recording)
                     return true;
                 else
                     return false;
