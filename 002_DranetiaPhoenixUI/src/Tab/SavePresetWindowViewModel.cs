@@ -301,9 +301,9 @@ namespace Dranetia.Phoenix.UI.Tab
       // null, so the name is not generated until the explicit call below.
       this.SelectedType = this.Types[0];
 
-      if (SelectedType == PhoenixStrings.Tab && this._tabViewModel.TabDefinition.TabType == TabType.Standard)
+      if (SelectedType == PhoenixStrings.Tab && this._tabViewModel.TabDefinition.TabType == TabType.Standard && CheckManageViewsPermission)
       {
-        // Unlike the SelectedType setter, this branch does not check the manage-views permission.
+        // Like the SelectedType setter, this branch requires the manage-views permission.
         IsCollabTabCheckBoxVisible = _tabViewModel.TabDefinition.TabMode is SequenceTabModeModel ? false : true;
       }
 
