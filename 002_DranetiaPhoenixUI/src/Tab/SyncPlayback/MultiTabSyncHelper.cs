@@ -54,11 +54,14 @@ namespace Dranetia.Phoenix.UI.Tab.SyncPlayback
                                                         // No peer replied in time, so this tab catches up
                                                         // from the shared last parameter. The message has a
                                                         // null sender so it is not skipped as its own.
-                                                        if (LAST_PLAYPARAMETER != null)
+                                                        Application.Current?.Dispatcher.BeginInvoke(new Action(() =>
                                                         {
-                                                            // self transmit to catch up
-                                                            MultiTabSyncPlaybackChangeMessageReceived(new MultiTabSyncPlaybackChangeMessage(LAST_PLAYPARAMETER, null));
-                                                        }
+                                                            if (LAST_PLAYPARAMETER != null)
+                                                            {
+                                                                // self transmit to catch up
+                                                                MultiTabSyncPlaybackChangeMessageReceived(new MultiTabSyncPlaybackChangeMessage(LAST_PLAYPARAMETER, null));
+                                                            }
+                                                        }));
                                                     };
         }
 
