@@ -74,9 +74,11 @@ namespace Dranetia.Phoenix.UI.Tab.SyncPlayback
 			{
 				_currentTabViewModel = value;
 				SyncPlaybackManager = _currentTabViewModel?.CurrentSyncPlaybackManager;
-				// Swap messages are tied to the previous manager's token; registration for the new
-				// manager happens in the SyncPlaybackManager setter.
+				// Swap messages are tied to the previous manager's token, so they are registered
+				// again against the current manager's token.
 				Messenger.Default.Unregister<SyncPlaybackCellSwapMessage>(this);
+				if (_syncPlaybackManager != null)
+					Messenger.Default.Register<SyncPlaybackCellSwapMessage>(this, _syncPlaybackManager, SyncPlaybackCellSwapMessageReceived);
                 NotifyPropertyChanged(nameof(CurrentTabViewModel));
                 NotifyPropertyChanged(nameof(SyncPlaybackManager));
             }
@@ -272,10 +274,9 @@ namespace Dranetia.Phoenix.UI.Tab.SyncPlayback
 
 			if (start < end)
 			{
-				// Integer division of ticks yields whole hours only: a 90-minute range gives 1,
-				// not 1.5. A range shorter than one hour gives 0, and the division below then
-				// yields positive infinity, which the clamp turns into 10000.
-				var totalDataRangeInHours = (end - start).Ticks / TimeSpan.TicksPerHour;
+				// Fractional hours are kept: a 90-minute range gives 1.5. A range shorter than one
+				// hour gives a value below 1, and the clamp below bounds the resulting zoom.
+				var totalDataRangeInHours = (end - start).TotalHours;
 				// Zoom is pixels per hour, e.g. an 800-wide timeline over a 24-hour range gives
 				// 800 / 24, about 33.3.
 				zoom = timelineWidth / totalDataRangeInHours;
