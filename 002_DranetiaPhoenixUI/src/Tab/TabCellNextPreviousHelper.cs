@@ -20,6 +20,8 @@ namespace Dranetia.Phoenix.UI.Tab
     private readonly ISecurityManager _securityManager;
     private readonly Timer _actionTimer;
     private int _additionalInvokes;
+    private System.Threading.SynchronizationContext _uiContext;
+    private volatile bool _elapsedPending;
     private Action<CellViewModelBase, int> _loadDataSourceAction;
     private TabViewModel TabViewModel { get; }
 
@@ -59,6 +61,15 @@ namespace Dranetia.Phoenix.UI.Tab
 
     private void ActionTimer_Elapsed(object sender, EventArgs e)
     {
+      var uiContext = _uiContext;
+      if (sender == _actionTimer && uiContext != null)
+      {
+        _elapsedPending = true;
+        uiContext.Post(_ => ActionTimer_Elapsed(null, e), null);
+        return;
+      }
+      _elapsedPending = false;
+
       if (_additionalInvokes > 0) // otherwise no additional NP events invoked during timer period
       {
         // The first press in a burst was already loaded at once, so the deferred load skips one
@@ -86,6 +97,7 @@ namespace Dranetia.Phoenix.UI.Tab
 
     private void LoadNextOrPrevousSourceRequest(bool next)
     {
+      _uiContext = System.Threading.SynchronizationContext.Current ?? _uiContext;
       var cvm = TabViewModel.GetSelectedCellViewModel();
 
       if(cvm == null)
@@ -111,7 +123,7 @@ namespace Dranetia.Phoenix.UI.Tab
           _actionTimer.Stop();
           _actionTimer.Start();
         }
-        else if (_actionTimer.Enabled)
+        else if (_actionTimer.Enabled || _elapsedPending)
         {
           _actionTimer.Stop();
           _additionalInvokes++;
