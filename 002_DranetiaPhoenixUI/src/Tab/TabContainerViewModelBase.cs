@@ -125,7 +125,7 @@ namespace Dranetia.Phoenix.UI.Tab
                     _selectedTabViewModel = value;
                     
                     // Explicitly set Shared Display Title on tab select, but only if the selected tab is changing
-                    if (IsSharedDisplayMode)
+                    if (IsSharedDisplayMode && value != null)
                     {
                         SetSharedDisplayTitle(value);
                     }
@@ -675,6 +675,7 @@ namespace Dranetia.Phoenix.UI.Tab
             {
                 // Cleanup runs only after a successful removal and only once, guarded by
                 // IsCleanedUp.
+                bool wasSelected = SelectedTabViewModel == viewModel;
                 if (RemoveTab(viewModel, true, true))
                 {
                     if (!viewModel.IsCleanedUp)
@@ -685,7 +686,7 @@ namespace Dranetia.Phoenix.UI.Tab
                     // In situations where the user attempts to close a selected monitor-wall tab that retained the quad
                     // split in single monitor mode, ensure that upon any successful tab closure, the monitor is placed in
                     // the full screen mode.
-                    if (SelectedTabViewModel == viewModel)
+                    if (wasSelected)
                     {
                         Messenger.Default.Send(new UpdateMonitorsLayoutMessage());
                     }
@@ -1202,11 +1203,12 @@ namespace Dranetia.Phoenix.UI.Tab
         {
             // Like NewTabCommand, the tab is created only after the close request succeeds. It is
             // inserted at DropIndex, and -1 there means right after the selected tab.
+            int dropIndex = DropIndex;
             _shutdownManager.RequestClose(SelectedTabViewModel, (Success) =>
             {
                 if (Success)
                 {
-                    TabViewModelBase newTabVM = CreateNewTab(tabDefinitionModel, DropIndex);
+                    TabViewModelBase newTabVM = CreateNewTab(tabDefinitionModel, dropIndex);
                     if (newTabVM != null)
                     {
                         SelectedTabViewModel = newTabVM;
