@@ -43,5 +43,14 @@ namespace Dranetia.Phoenix.Tests.UI.Tab
             Assert.Equal(LayoutType.NINE_CELL, tab.Tab.CurrentLayoutId);
             Assert.Equal("Tab3x3", tab.Tab.CurrentLayoutId.ToLayoutTypeString());
         }
+
+        [Fact]
+        public void ATabWithALayout_IsNotEquivalentToOneWithout()
+        {
+            var tab = NewTab("Lobby");
+            var withoutLayout = new TabDefinitionModel(new SerTab { Name = "Lobby" }, null, null, tab.SecurityManager, null, null, null);
+
+            Assert.False(tab.IsEquivalentTo(withoutLayout));
+        }
     }
 }

@@ -760,7 +760,7 @@ namespace Dranetia.Phoenix.UI.Tab
             // instance.
             if (!ReferenceEquals(tabDefinition.Layout, Layout))
             {
-                if (Layout == null)
+                if (Layout == null || tabDefinition.Layout == null)
                 {
                     return false;
                 }
@@ -962,7 +962,10 @@ namespace Dranetia.Phoenix.UI.Tab
                         }
 
                         clip.DataSource = dataSources.FirstOrDefault(ds => ds.ID == clip.DataSourceID);
-                        await clip.DataSource.UpdateResourceMeta();
+                        if (clip.DataSource != null)
+                        {
+                            await clip.DataSource.UpdateResourceMeta();
+                        }
                     }
                 }
                 catch (Exception ex)
