@@ -70,8 +70,9 @@ namespace Dranetia.Phoenix.UI.Tab
         {
             // The drop index can equal Count, one past the last slot, so it is clamped to Count -
             // 1 to stay a valid Move target.
-            var destinationIndex = Math.Min(GetTabDropIndex(destinationTabContainer), destinationTabContainer.TabViewModels.Count - 1);
+            var dropIndex = GetTabDropIndex(destinationTabContainer);
             var oldIndex = destinationTabContainer.TabViewModels.IndexOf(droppedTabViewModel);
+            var destinationIndex = Math.Min(dropIndex > oldIndex ? dropIndex - 1 : dropIndex, destinationTabContainer.TabViewModels.Count - 1);
 
             if (oldIndex != destinationIndex)
             {
