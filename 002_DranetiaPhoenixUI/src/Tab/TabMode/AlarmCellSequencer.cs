@@ -791,9 +791,9 @@ namespace Dranetia.Phoenix.UI.Tab.TabMode
             // one fires and reschedules.
             if (_autoCloseScheduled == null)
             {
-                // The first key enumerated is treated as the oldest. Its time plus
+                // The entry with the earliest added time is treated as the oldest. Its time plus
                 // AutoCloseTimeSpan becomes the due time.
-                var oldestDataSource = _dataSourceAddedTimes.Keys.FirstOrDefault();
+                var oldestDataSource = _dataSourceAddedTimes.OrderBy(kvp => kvp.Value).Select(kvp => kvp.Key).FirstOrDefault();
 
                 if (oldestDataSource != null && _dataSourceAddedTimes.TryGetValue(oldestDataSource, out DateTime oldest))
                 {
