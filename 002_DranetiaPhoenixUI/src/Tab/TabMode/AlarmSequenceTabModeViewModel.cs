@@ -275,11 +275,19 @@ namespace Dranetia.Phoenix.UI.Tab.TabMode
                         if (serDataSourceForAlert != null)
                         {
                             DataSourceModel sequenceDataSource = new AlarmSequenceDataSourceModel(serDataSourceForAlert);
+                            bool added = false;
                             lock (_dataSourcesToSequence)
                             {
-                                _dataSourcesToSequence.Add(sequenceDataSource);
+                                if (!_dataSourcesToSequence.Any(d => string.Equals(d.DataSourceID, alertStatus.DataSourceID)))
+                                {
+                                    _dataSourcesToSequence.Add(sequenceDataSource);
+                                    added = true;
+                                }
                             }
-                            CellSequencer.OnDataSourceAddedToSequence(sequenceDataSource);
+                            if (added)
+                            {
+                                CellSequencer.OnDataSourceAddedToSequence(sequenceDataSource);
+                            }
                         }
                     }
                 }
@@ -471,9 +479,19 @@ namespace Dranetia.Phoenix.UI.Tab.TabMode
                     }
 
                     AlarmSequenceDataSourceModel sequenceDataSource = new AlarmSequenceDataSourceModel(serDataSourceForAlert);
+                    DataSourceModel existing;
                     lock (_dataSourcesToSequence)
                     {
-                        _dataSourcesToSequence.Add(sequenceDataSource);
+                        existing = _dataSourcesToSequence.FirstOrDefault(d => string.Equals(d.DataSourceID, dataSourceID));
+                        if (existing == null)
+                        {
+                            _dataSourcesToSequence.Add(sequenceDataSource);
+                        }
+                    }
+                    if (existing != null)
+                    {
+                        AddEventToDataSource(existing as AlarmSequenceDataSourceModel, serEvent);
+                        return;
                     }
                     CellSequencer.OnDataSourceAddedToSequence(sequenceDataSource);
                     AddEventToDataSource(sequenceDataSource, serEvent);
