@@ -100,13 +100,13 @@ namespace Dranetia.Phoenix.UI.Tab.TabMode
         public SelectEventWindowViewModel(ISecurityManager securityManager, ISchedulerFactory schedulerFactory,
                 ILoginManager loginManager)
         {
-            // ObserveOn runs before Throttle, so the throttle timer and UpdateSelectionDetail run
-            // on this dedicated thread, not on the UI thread.
+            // ObserveOn runs before Throttle, so the throttle timer runs on this dedicated thread,
+            // and UpdateSelectionDetail is then invoked on the UI thread.
             _scheduler = schedulerFactory.GetNewThreadScheduler("SelectEventWindowViewModel");
             _updateListObserver = _updateListSubject
                     .ObserveOn(_scheduler)
                     .Throttle(UPDATE_SELECTION_THROTTLE_DURATION)
-                    .Subscribe(_ => UpdateSelectionDetail());
+                    .Subscribe(_ => System.Windows.Application.Current?.Dispatcher.Invoke(UpdateSelectionDetail));
 
             LoadingText = PhoenixStrings.ListDefaultLoadingMessage;
             _securityManager = securityManager;
@@ -120,7 +120,7 @@ namespace Dranetia.Phoenix.UI.Tab.TabMode
             _selectedSituationsList = new ObservableCollection<SituationModel>();
 
             // Registered before the list load starts, because the first throttled update may fill
-            // this collection from the scheduler thread.
+            // this collection.
             BindingOperations.EnableCollectionSynchronization(_selectedSituationsList, 
                 _selectedSituationsListLock);
 
@@ -458,9 +458,9 @@ namespace Dranetia.Phoenix.UI.Tab.TabMode
             // Situation Category Filter
             if (1 == SituationCategoryTypeItem && (situation.Type != SituationType.ADMIN) ||
                 2 == SituationCategoryTypeItem && situation.Type != SituationType.ANALYTIC ||
-                3 == SituationCategoryTypeItem && situation.Type != SituationType.HARDWARE ||
-                4 == SituationCategoryTypeItem && situation.Type != SituationType.CUSTOM ||
-                5 == SituationCategoryTypeItem && situation.Type != SituationType.EXTERNAL ||
+                3 == SituationCategoryTypeItem && situation.Type != SituationType.CUSTOM ||
+                4 == SituationCategoryTypeItem && situation.Type != SituationType.EXTERNAL ||
+                5 == SituationCategoryTypeItem && situation.Type != SituationType.HARDWARE ||
                 6 == SituationCategoryTypeItem && situation.Type != SituationType.SYSTEM)
             {
                 return false;
@@ -505,7 +505,7 @@ namespace Dranetia.Phoenix.UI.Tab.TabMode
         }
 
         /// <summary>
-        /// Runs on the throttle scheduler thread, not the UI thread.
+        /// Invoked on the UI thread after the throttle fires on the scheduler thread.
         /// </summary>
         private void UpdateSelectionDetail()
         {
