@@ -475,9 +475,8 @@ namespace Dranetia.Phoenix.UI.Tab
             tabMode = null;
          }
 
-         // Not awaited: the mode change may still be running while the tab is serialized and saved
-         // below.
-         tabDefinition.SetTabModeAsync(tabMode).RunAsync();
+         // Awaited so the mode change completes before the tab is serialized and saved below.
+         await tabDefinition.SetTabModeAsync(tabMode);
 
          tabDefinition.PrepareForSerialization(_tabViewModel);
          // A shortcut held by another tab is taken over before saving, so two tabs do not share
