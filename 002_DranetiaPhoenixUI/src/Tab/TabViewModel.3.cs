@@ -508,7 +508,7 @@ namespace Dranetia.Phoenix.UI.Tab
         {
             // Reference comparison, so selecting the already active layout does nothing, including
             // no unmaximize.
-            if (CurrentLayout == layout)
+            if (layout == null || CurrentLayout == layout)
             {
                 return;
             }
