@@ -517,7 +517,7 @@ namespace Dranetia.Phoenix.UI.Tab
             //and all those events will generate updated collab messages, we reject the messages that are generated 
             //while applying the payloads.
             
-            if (calledFromRemoteControl && _collabTabChangeProcessor.IsProcessing)
+            if (!calledFromRemoteControl && _collabTabChangeProcessor.IsProcessing)
             {
                 Log.Debug("Tab update not sent, because changes are being applied.");
                 return;
