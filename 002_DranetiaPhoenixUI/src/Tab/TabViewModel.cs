@@ -456,7 +456,12 @@ namespace Dranetia.Phoenix.UI.Tab {
 
                         // The remote monitor takes one-based cell positions, so the zero-based
                         // CellDefinition.Index gets 1 added: index 0 is sent as cell 1.
-                        await _monitorManager.RemoteMonitorService.UpdateCellPtzProperties(monitorConfig.MonitorNumber.Value, (int)cellViewModel.CellDefinition.Index + 1, cropLeft, cropTop, zoomLevel, cropWidth, cropHeight);
+                        try {
+                            await _monitorManager.RemoteMonitorService.UpdateCellPtzProperties(monitorConfig.MonitorNumber.Value, (int)cellViewModel.CellDefinition.Index + 1, cropLeft, cropTop, zoomLevel, cropWidth, cropHeight);
+                        } catch (Exception ex) {
+                            Log.Info($"Failed to update cell PTZ properties on remote monitor: {ex}");
+                            return;
+                        }
 
                         // The message is recorded only after the remote update finishes. A message
                         // that fails or is skipped for lack of a monitor number is not stored, so
