@@ -242,13 +242,13 @@ namespace Dranetia.Phoenix.UI.Tab
         {
             if (e.Reason == SessionSwitchReason.SessionLock)
             {
-                // On lock the current state is kept and the window minimized; any other switch
-                // reason restores that kept state. Before the first lock the field holds the
+                // On lock the current state is kept and the window minimized; an unlock
+                // restores that kept state. Before the first lock the field holds the
                 // WindowState default, Normal.
                 _unlockRestoreWindowState = WindowState;
                 WindowState = WindowState.Minimized;
             }
-            else
+            else if (e.Reason == SessionSwitchReason.SessionUnlock)
                 WindowState = _unlockRestoreWindowState;
         }
 
