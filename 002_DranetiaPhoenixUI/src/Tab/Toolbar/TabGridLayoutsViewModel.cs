@@ -71,10 +71,13 @@ namespace Dranetia.Phoenix.UI.Tab.Toolbar
                 {
                     var exceedingCells = parentTab.CellViewModels.Skip(newCellCount).ToList();
                     
-                    // The layout is applied in this callback whatever the success value is.
+                    // The layout is applied in this callback only when the cells were closed.
                     await _shutdownManager.RequestClose(exceedingCells, success =>
                     {
-                        ChangeGridLayout(model, parentTab);
+                        if (success)
+                        {
+                            ChangeGridLayout(model, parentTab);
+                        }
                     }, true);
                 }
                 else
