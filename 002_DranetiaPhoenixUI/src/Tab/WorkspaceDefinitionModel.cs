@@ -153,7 +153,9 @@ namespace Dranetia.Phoenix.UI.Tab
                 {
                     _serWorkspace.Name = value.TrimStart();
                     RaisePropertyChanged(() => Name);
-                    // Renaming marks the workspace dirty, which also refreshes Label.
+                    RaisePropertyChanged(() => Label);
+                    RaisePropertyChanged(()=>SerWorkspace);
+                    // Renaming marks the workspace dirty.
                     IsDirty = true;
                 }
             }
@@ -434,13 +436,15 @@ namespace Dranetia.Phoenix.UI.Tab
 
         /// <summary>
         /// Clones the wrapped workspace but shares the user and system objects. Save rights are
-        /// read again from the clone, and the global flag is copied across through its setter.
+        /// read again from the clone, the global flag is copied across through its setter, and the
+        /// owner is then copied so the setter does not replace it with the current user.
         /// </summary>
         public object Clone()
         {
             return new WorkspaceDefinitionModel((ISerWorkspace) _serWorkspace.Clone(), SerUser, SerSystem)
             {
-                SaveAsGlobalWorkspace = SaveAsGlobalWorkspace
+                SaveAsGlobalWorkspace = SaveAsGlobalWorkspace,
+                Owner = Owner
             };
         }
     }
