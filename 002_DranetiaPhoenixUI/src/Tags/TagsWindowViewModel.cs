@@ -151,6 +151,11 @@ namespace Dranetia.Phoenix.UI.Tags
             {
                 ISerUser user = await system.GetUserAsync();
 
+                if (user == null)
+                {
+                    continue;
+                }
+
                 if (await user.HasAddPublicTagPermission())
                 {
                     publicTagPermission = true;
@@ -630,6 +635,11 @@ namespace Dranetia.Phoenix.UI.Tags
                     }
                 }
 
+                if (dataSourceSerTags == null)
+                {
+                    continue;
+                }
+
                 // if the tags belong to all cameras
                 // we can only add tags that all cameras have
                 // so skip cameras with no tags and intersect cameras with tags
@@ -829,7 +839,7 @@ namespace Dranetia.Phoenix.UI.Tags
             }
 
             //Double check to avoid the 'race condition'
-            if (TagAlreadyExistsInSystem(tagName))
+            if (systemsToAddTag.Count == 0 && TagAlreadyExistsInSystem(tagName))
             {
                 ShowVisualFeedback(string.Format(PhoenixStrings.ManageTagsDuplicateAlreadyExists, tagName));
                 return;
@@ -1025,7 +1035,7 @@ namespace Dranetia.Phoenix.UI.Tags
 
                             //We still have to check if the systems we need to link to, still need the tag to be created
                             //If there are systems left over in 'SystemsToAddTag' then we need to add them now
-                            if (SystemsToAddTag.Count > 1)
+                            if (_selectedDataSources.Count > 1 && SystemsToAddTag.Count > 0)
                             {
                                 await ExecuteSaveNewTag(tagToLink.Name, tagToLink.IsPublic, SystemsToAddTag);
                             }
