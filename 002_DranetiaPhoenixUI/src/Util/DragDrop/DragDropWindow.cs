@@ -92,7 +92,7 @@ namespace Dranetia.Phoenix.UI.Util.DragDrop
 
         public Rect GetPlacement()
         {
-            return new Rect(Left, Top, Width, Height);
+            return new Rect(Left, Top, ActualWidth, ActualHeight);
         }
     }
 
