@@ -637,6 +637,8 @@ namespace Dranetia.Phoenix.UI.Util.DragDrop
                 // Setting null closes the preview window and disposes the cursor through the
                 // change callbacks.
                 SetNewDropWindow(source, null);
+                Messenger.Default.Unregister<UserLogoffMessage>(source);
+                SetIsDragCanceled(source, false);
 
                 e.Handled = true;
             }
