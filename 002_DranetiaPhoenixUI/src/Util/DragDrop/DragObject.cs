@@ -74,7 +74,7 @@ namespace Dranetia.Phoenix.UI.Util.DragDrop
         {
             // An unknown or unresolvable name comes back as null, and a lookup then answers null
             // instead of throwing.
-            var type = FormatToType(format);
+            var type = FormatToType(format) ?? _objects.Keys.FirstOrDefault(key => key.FullName == format);
 
             if (type == null)
             {
@@ -96,9 +96,9 @@ namespace Dranetia.Phoenix.UI.Util.DragDrop
                 throw new ArgumentException("Null argument", nameof(format));
             }
 
-            // The dictionary indexer throws KeyNotFoundException for a type that was never set, so
-            // callers should check GetDataPresent first.
-            return _objects[format];
+            // A type that was never set yields null.
+            object data;
+            return _objects.TryGetValue(format, out data) ? data : null;
         }
 
         /// <summary>
@@ -135,7 +135,7 @@ namespace Dranetia.Phoenix.UI.Util.DragDrop
         public bool GetDataPresent(string format)
         {
             // A name that does not resolve to a type reports false rather than throwing.
-            var type = FormatToType(format);
+            var type = FormatToType(format) ?? _objects.Keys.FirstOrDefault(key => key.FullName == format);
 
             if (type == null)
             {
@@ -185,9 +185,8 @@ namespace Dranetia.Phoenix.UI.Util.DragDrop
         /// <returns>an array of fully qualified names of all types of data for this object</returns>
         public string[] GetFormats()
         {
-            // The names come from Type.FullName and carry no assembly, so they round-trip only
-            // through the special case in FormatToType or through types Type.GetType can find
-            // without one.
+            // The names come from Type.FullName and carry no assembly; string lookups fall back
+            // to matching them against the stored types when FormatToType cannot resolve them.
             return _objects.Keys.Select(key => key.FullName).ToArray();
         }
 
