@@ -35,10 +35,14 @@ namespace Dranetia.Phoenix.UI.Util.DragDrop
 
         public override void Drop(IDropInfo dropInfo)
         {
-            // The list control gets a chance to act before the move; CancelDrop is not checked
-            // here, so the drop always goes ahead.
+            // The list control gets a chance to act before the move; setting CancelDrop
+            // stops the drop.
             var eventArgs = new BeforeDropArgs();
             _listControl.OnBeforeDrop(dropInfo, eventArgs);
+            if (eventArgs.CancelDrop)
+            {
+                return;
+            }
 
             base.Drop(dropInfo);
             _listControl.OnDropOccurred(dropInfo);
