@@ -294,8 +294,8 @@ namespace Dranetia.Phoenix.UI.Util
       private void SystemUpdatesStartedMessageReceived(SystemUpdatesStartedMessage obj)
       {
          // Several update operations can start before any finishes, and one dialog stands for all
-         // of them. The check runs off the UI thread, before the dispatched creation, so two
-         // messages arriving back to back can both pass it.
+         // of them. The check is repeated on the UI thread just before creation, so two
+         // messages arriving back to back still open only one dialog.
          if (_stateInfo.UpdateProgressDialog != null)
          {
             //only show this once for the aggregated operation
@@ -304,6 +304,11 @@ namespace Dranetia.Phoenix.UI.Util
 
          DispatcherHelper.CheckBeginInvokeOnUI(() =>
          {
+            if (_stateInfo.UpdateProgressDialog != null)
+            {
+               return;
+            }
+
             ProgressDialogViewModel progressDialogViewModel =
                new ProgressDialogViewModel
                {
