@@ -232,6 +232,10 @@ namespace Dranetia.Phoenix.UI.Util.Shutdown
 
                 ShowDialogBox(okButton, cancelButton);
             }
+            else
+            {
+                ExecuteShutdownAction(true);
+            }
         }
 
         private void ShowDialogBox(DialogButtonModel button1, DialogButtonModel button2)
@@ -264,7 +268,7 @@ namespace Dranetia.Phoenix.UI.Util.Shutdown
         #endregion ISwappable
 
         /// <summary>
-        /// CancelClose is left out of equality but included in the hash, and a null ShutdownAction
+        /// CancelClose is left out of equality and of the hash, and a null ShutdownAction
         /// or ObjectToShutdown on either side throws here.
         /// </summary>
         public virtual bool Equals(ShutdownTask other)
@@ -291,7 +295,6 @@ namespace Dranetia.Phoenix.UI.Util.Shutdown
                 hash = (hash * 23) + SwapObject.GetHashCode();
             }
 
-            hash = (hash * 23) + CancelClose.GetHashCode();
             return hash;
         }
 
