@@ -142,8 +142,15 @@ namespace Dranetia.Phoenix.UI.Util
 
         private async void ReceiveTabSavingMessage(TabSavingMessage msg)
         {
-            await SaveTabAsync(msg.Tab, msg.SaveAsName, msg.SaveAsDescription, msg.KeyboardShortcutDisplayString,
-                msg.IsGlobal, msg.IsCollaborative);
+            try
+            {
+                await SaveTabAsync(msg.Tab, msg.SaveAsName, msg.SaveAsDescription, msg.KeyboardShortcutDisplayString,
+                    msg.IsGlobal, msg.IsCollaborative);
+            }
+            catch (Exception ex)
+            {
+                Log.DebugException(ex);
+            }
         }
 
         private async Task<bool> SavingNewTab(TabViewModelBase tabViewModel, string saveAsName,
@@ -203,9 +210,6 @@ namespace Dranetia.Phoenix.UI.Util
 
             OriginalTabs.Insert(index, tabDefinition.Tab);
             OriginalTabs.Remove(originalTab);
-
-            if (tabViewModel != null)
-                tabViewModel.SavedDefinition = tabDefinition.Clone() as TabDefinitionModel;
 
             var success = await UpdateTab(tabDefinition);
 
