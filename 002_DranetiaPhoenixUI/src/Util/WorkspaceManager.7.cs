@@ -162,9 +162,9 @@ namespace Dranetia.Phoenix.UI.Util
 
                 // Retrim tabs never take new items; like the no-tab case, they lead to a new
                 // window.
-                if (tabViewModelBase != null && !(tabViewModelBase is RetrimTabViewModel))
+                if (tabViewModelBase != null && !(tabViewModelBase is RetrimTabViewModel) && (dataSource != null || sourceStartInfo != null))
                 {
-                    IDataSourceStartInfo startInfo = new DataSourceStartInfo(dataSource.ID);
+                    IDataSourceStartInfo startInfo = sourceStartInfo ?? new DataSourceStartInfo(dataSource.ID);
 
                     tabViewModelBase.OpenItemsInNewTab(_layoutManager.OneUpLayout, new List<IDataSourceStartInfo> { startInfo }, true);
                 }
