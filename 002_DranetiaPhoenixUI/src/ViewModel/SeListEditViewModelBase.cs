@@ -81,7 +81,7 @@ namespace Dranetia.Phoenix.UI.ViewModel
                     int counter = 0;
                     foreach (var entity in OriginalEntityCollection)
                     {
-                        if (entity.PublicInstancePropertiesEqual(EntityCollection[counter], "Windows", "PrimeWindow", "Id", "IsExplicitlySaved", "ModifiedDate"))
+                        if (!entity.PublicInstancePropertiesEqual(EntityCollection[counter], "Windows", "PrimeWindow", "Id", "IsExplicitlySaved", "ModifiedDate"))
                         {
                             isDirty = true;
                             break;
