@@ -92,13 +92,13 @@ namespace Dranetia.Phoenix.PluginHost.Client.Container
                 // if the plugin hangs. Be cautious if you decide to change back to SendMessage.
 
                 UIntPtr messageResultDoesNotMatter;
-                // Message 0 is a no-op; the call returns early if the window is hung, so the
+                // Message 0 is a no-op; the call keeps waiting while the window is hung, so the
                 // timeout also bounds it.
                 Win32.SendMessageTimeout(_windowHandle,
                     0,
                     UIntPtr.Zero,
                     IntPtr.Zero,
-                    SendMessageTimeoutFlags.SMTO_ABORTIFHUNG | SendMessageTimeoutFlags.SMTO_BLOCK | SendMessageTimeoutFlags.SMTO_NOTIMEOUTIFNOTHUNG,
+                    SendMessageTimeoutFlags.SMTO_BLOCK | SendMessageTimeoutFlags.SMTO_NOTIMEOUTIFNOTHUNG,
                     (uint)ResponsivenessTimeout.TotalMilliseconds,
                     out messageResultDoesNotMatter);
 
