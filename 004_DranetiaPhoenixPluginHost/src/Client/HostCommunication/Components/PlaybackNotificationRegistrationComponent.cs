@@ -65,6 +65,7 @@ internal class PlaybackNotificationRegistrationComponent : IDisposable
 			_notificationCancellationToken.Cancel();
 			// Cleared so the first playing state after a re-enable is reported as a new source.
 			_hasSentInitialOnPlay = false;
+			_lastDataSourceState = new DataSourceState { DataSource = new DataSource(), IsOnScreen = false, PlaybackState = new PlaybackState() };
 			return Task.CompletedTask;
 		}
 
@@ -104,12 +105,13 @@ internal class PlaybackNotificationRegistrationComponent : IDisposable
                 // After removal the next playing state is reported through
                 // OnNewVideoSourcePlaying, not OnPlayUpdate.
                 _hasSentInitialOnPlay = false;
+                _lastDataSourceState = new DataSourceState { DataSource = new DataSource(), IsOnScreen = false, PlaybackState = new PlaybackState() };
                 return;
 			}
             
 			var previousState = _lastDataSourceState;
 			// Stored before the comparison, so a state is compared with the previous on-screen
-			// state only; off-screen states never update it.
+			// state only; off-screen states reset it to an empty state.
 			_lastDataSourceState = dataSourceState;
 
 			var previousDataSourceId = previousState.DataSource.UniqueIdentifier;
