@@ -17,7 +17,7 @@ namespace Dranetia.Phoenix.PluginHost.Client
 
         /// <summary>
         /// The handle is passed in because the WPF Window cannot be relied on to supply it. Each
-        /// property below reads or writes the wrapped window directly.
+        /// property below reads or writes the wrapped window on the window's dispatcher thread.
         /// </summary>
         public MarshalableWindow(Window window, IntPtr windowHandle)
         {
@@ -35,32 +35,32 @@ namespace Dranetia.Phoenix.PluginHost.Client
 
         public WindowState WindowState
         {
-            get { return _window.WindowState; }
-            set { _window.WindowState = value; }
+            get { return _window.Dispatcher.Invoke(() => _window.WindowState); }
+            set { _window.Dispatcher.Invoke(() => _window.WindowState = value); }
         }
 
         public double Top
         {
-            get { return _window.Top; }
-            set { _window.Top = value; }
+            get { return _window.Dispatcher.Invoke(() => _window.Top); }
+            set { _window.Dispatcher.Invoke(() => _window.Top = value); }
         }
 
         public double Left
         {
-            get { return _window.Left; }
-            set { _window.Left = value; }
+            get { return _window.Dispatcher.Invoke(() => _window.Left); }
+            set { _window.Dispatcher.Invoke(() => _window.Left = value); }
         }
 
         public double Width
         {
-            get { return _window.Width; }
-            set { _window.Width = value; }
+            get { return _window.Dispatcher.Invoke(() => _window.Width); }
+            set { _window.Dispatcher.Invoke(() => _window.Width = value); }
         }
 
         public double Height
         {
-            get { return _window.Height; }
-            set { _window.Height = value; }
+            get { return _window.Dispatcher.Invoke(() => _window.Height); }
+            set { _window.Dispatcher.Invoke(() => _window.Height = value); }
         }
         #endregion
     }
