@@ -194,9 +194,10 @@ namespace Dranetia.Phoenix.PluginHost.Client
 
         private void CloseVideoContainerWindow()
         {
+            if (_videoContainerWindow == null) return;
             RemoveChildAndCloseContainerWindow(_videoContainerWindow);
-            // Raised without a null check, unlike the other events.
-            ContainerVideoWindowClosed(this, EventArgs.Empty);
+            // Raised only when there are subscribers, like the other events.
+            ContainerVideoWindowClosed?.Invoke(this, EventArgs.Empty);
         }
 
         private void RemoveChildAndCloseContainerWindow(ContainerWindow window)
