@@ -96,7 +96,7 @@ namespace Dranetia.Phoenix.PluginHost.Client
                 }
                 catch (ReflectionTypeLoadException reflectionException)
                 {
-                    types = reflectionException.Types;
+                    types = reflectionException.Types.Where(t => t != null).ToArray();
                 }
 
                 foreach (Type type in types)
