@@ -25,6 +25,7 @@ namespace Dranetia.Phoenix.PluginHost.Client
             }
             catch (TypeLoadException)
             {
+                _useDeprecated = false;
                 // Not critical, since calls are guarded by IPlugin required methods.
             }
         }
