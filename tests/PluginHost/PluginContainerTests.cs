@@ -155,6 +155,30 @@ namespace Dranetia.Phoenix.Tests.PluginHost
         }
 
         [Fact]
+        public void ACancelledPushCallLetsGoOfTheHostStream()
+        {
+            var metaData = new PluginMetaData(new PluginStartupInfo { Name = "Listener", PluginID = "id", Key = "key" });
+            var model = new PluginModel(metaData, new System.Reactive.Disposables.CompositeDisposable(), new SchedulerFactory());
+
+            using (var server = new HostServer(null, Scheduler.Default, _logger))
+            {
+                server.Add(model, null);
+                var ipc = new PluginClientIpc(server.Port);
+                var headers = new Grpc.Core.Metadata { { "id", model.InstanceID } };
+                var cancel = new CancellationTokenSource();
+
+                using (ipc.NotificationService.PushDataSourceShown(new Request(), headers, cancellationToken: cancel.Token))
+                {
+                    Assert.True(SpinWait.SpinUntil(() => model.DataSourcesShown.HasObservers, Timeout));
+
+                    cancel.Cancel();
+
+                    Assert.True(SpinWait.SpinUntil(() => !model.DataSourcesShown.HasObservers, TimeSpan.FromSeconds(10)));
+                }
+            }
+        }
+
+        [Fact]
         public void LaunchContentCrossesAsJsonButOnlyWithLaunchTypes()
         {
             var factory = new LaunchContentFactory();

@@ -86,6 +86,8 @@ namespace Dranetia.Phoenix.PluginHost.Host.ClientCommunication
                            () => finished.TrySetResult(Unit.Default)
                 );
 
+            var registration = token.Register(() => finished.TrySetCanceled());
+
             try
             {
                 // Cancelling the token makes the await throw, which ends the call quietly; a
@@ -100,6 +102,7 @@ namespace Dranetia.Phoenix.PluginHost.Host.ClientCommunication
                 // Always unsubscribes, whichever way the call ended, so the host observable stops
                 // holding the observer.
                 subscription.Dispose();
+                registration.Dispose();
             }
         }
     }
