@@ -136,6 +136,30 @@ namespace Dranetia.Phoenix.Tests.InputDevices
         }
 
         [Fact]
+        public void TurningFocusOnWhileTheStickIsHeldStopsTheCamera()
+        {
+            var hardware = new SimulatedHidDevice(KBD5000Joystick.PRODUCT);
+            hardware.Plug();
+            var manager = new RecordingInputDeviceManager();
+            var device = new KBD5000JoystickInputDevice(manager, new KBD5000Joystick(), new SchedulerFactory());
+            try
+            {
+                device.Mode(InputDeviceMode.PTZ);
+                hardware.SendReport(Reports.Kbd(x: 300));
+                Assert.NotNull(manager.WaitFor(c => c.StartsWith("HandleData ") && c != "HandleData 0,0,0,0"));
+
+                hardware.SendReport(Reports.Kbd(Buttons.FOCUS, x: 300));
+
+                Assert.NotNull(manager.WaitFor("HandleData 0,0,0,0"));
+            }
+            finally
+            {
+                device.Shutdown();
+                hardware.Unplug();
+            }
+        }
+
+        [Fact]
         public void JogAndShuttleActByMode()
         {
             var hardware = new SimulatedHidDevice(KBD5000Jog.PRODUCT);

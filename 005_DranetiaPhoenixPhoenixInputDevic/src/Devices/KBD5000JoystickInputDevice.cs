@@ -521,6 +521,7 @@ namespace Dranetia.Phoenix.PhoenixInputDevices.Devices
             {
                 _joyStick.JoystickLightOnOff(KBD5000Data.Preset.FOCUS);
                 IrisLightOn = false;
+                StoreJoystickData(new KBD5000JoystickData { X = 0, Y = 0, Z = 0, U = 0 });
             }
         }
 
@@ -532,6 +533,7 @@ namespace Dranetia.Phoenix.PhoenixInputDevices.Devices
             {
                  _joyStick.JoystickLightOnOff(KBD5000Data.Preset.IRIS);
                 FocusLightOn = false;
+                StoreJoystickData(new KBD5000JoystickData { X = 0, Y = 0, Z = 0, U = 0 });
             }
         }
 
