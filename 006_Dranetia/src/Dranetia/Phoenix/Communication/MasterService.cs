@@ -80,6 +80,15 @@ namespace Dranetia.Phoenix.Communication
                 _serviceHost.Close();
                 _serviceHost = null;
 
+                if (_sharedDisplayServiceHost != null)
+                {
+                    if (_sharedDisplayServiceHost.State == CommunicationState.Faulted)
+                        _sharedDisplayServiceHost.Abort();
+                    else
+                        _sharedDisplayServiceHost.Close();
+                    _sharedDisplayServiceHost = null;
+                }
+
                 _memoryUsageWatcher.Dispose();
                 _memoryUsageWatcher = null;
             }
