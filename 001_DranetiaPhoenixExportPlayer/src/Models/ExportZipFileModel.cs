@@ -196,7 +196,7 @@ namespace Dranetia.Phoenix.ExportPlayer.Models
             }
 
             var playlistFileInfo = new FileInfo(playlistFiles[0]);
-            _fileParser.Open(playlistFileInfo);
+            _fileParser.Open(playlistFileInfo).Wait();
 
             Clips.Clear();
             this.AppendClips(_fileParser.Clips);
