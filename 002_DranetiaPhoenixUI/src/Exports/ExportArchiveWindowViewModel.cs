@@ -503,12 +503,13 @@ namespace Dranetia.Phoenix.UI.Exports
                 _currentLoadRequest = null;
             }
 
-            _currentLoadRequest = new LoadExportArchiveListRequest(_exportSerenityManager, _exportArchiveListThreadSafe, false);
+            var request = new LoadExportArchiveListRequest(_exportSerenityManager, _exportArchiveListThreadSafe, false);
+            _currentLoadRequest = request;
 
             IsLoading = true;
             try
             {
-                await _currentLoadRequest.Execute();
+                await request.Execute();
 
                 // refresh the logic again only if the drop down menu is not open
                 if (!_exportArchiveListThreadSafe.Any(x => x.IsDropDownButtonOpen))
@@ -529,10 +530,13 @@ namespace Dranetia.Phoenix.UI.Exports
             }
             finally
             {
-                // Cleared in finally, so a failed or cancelled load does not stop the timer from
-                // starting the next one.
-                _currentLoadRequest = null;
-                IsLoading = false;
+                // Cleared in finally, so a failed load does not stop the timer from starting the
+                // next one; a load replaced by a newer one leaves the newer one's state alone.
+                if (_currentLoadRequest == request)
+                {
+                    _currentLoadRequest = null;
+                    IsLoading = false;
+                }
             }
         }
 
