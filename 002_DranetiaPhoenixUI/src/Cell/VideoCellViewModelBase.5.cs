@@ -823,9 +823,9 @@ namespace Dranetia.Phoenix.UI.Cell
         }
 
         /// <summary>
-        /// Zoom is the width per whole hour of the clip range, clamped to 1–10000. For example, 800
-        /// wide over 24 hours gives 800 / 24 = 33.3. A 90-minute range counts as 1 hour, so it
-        /// gives 800.
+        /// Zoom is the width per hour of the clip range, clamped to 1–10000. For example, 800
+        /// wide over 24 hours gives 800 / 24 = 33.3. A 90-minute range counts as 1.5 hours, so it
+        /// gives 533.3.
         /// </summary>
         internal double ZoomToFit(double timelineWidth)
         {
@@ -840,10 +840,9 @@ namespace Dranetia.Phoenix.UI.Cell
             if (start < end)
             {
                 var span = end - start;
-                // This is integer division, so partial hours are dropped. A range under one hour
-                // gives 0, and 800 / 0 becomes positive infinity, which the upper clamp brings
-                // down to 10000.
-                long hour = span.Ticks / TimeSpan.FromHours(1).Ticks;
+                // Partial hours are kept. A range under one hour gives a value below 1, and the
+                // upper clamp bounds the resulting zoom.
+                double hour = span.TotalHours;
                 zoom = timelineWidth / hour;
 
                 //Clamp the zoom between its minimum value of 1.0 and its maximum value.
