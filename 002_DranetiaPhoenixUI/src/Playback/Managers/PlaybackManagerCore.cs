@@ -1190,10 +1190,10 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
         {
             var masterTime = DateTime.SpecifyKind(DateTime.UtcNow, DateTimeKind.Utc);
 
-            // The first member holding playback permission supplies the time. Without one, the
-            // wall clock is used.
+            // The first member holding playback permission supplies the time. Without one, or
+            // without its playback controller, the wall clock is used.
             ICanDoPlayback playbackMaster = PlaybackGroup.FirstOrDefault(t => t.PlaybackPermission);
-            if (playbackMaster != null && playbackMaster.TucsonController != null)
+            if (playbackMaster != null && playbackMaster.TucsonController?.PlaybackController != null)
             {
                 masterTime = playbackMaster.TucsonController.PlaybackController.GetCurrentPlaybackTime().ToDateTimeUtc();
             }
