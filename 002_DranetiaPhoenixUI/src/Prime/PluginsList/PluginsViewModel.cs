@@ -253,7 +253,7 @@ namespace Dranetia.Phoenix.UI.Prime.PluginsList
                                         {
                                             // The new tab window takes the preview window's last
                                             // position and size.
-                                            var droppedPosition = new Rect(_newDropWindow.Left, _newDropWindow.Top, _newDropWindow.Width, _newDropWindow.Height);
+                                            var droppedPosition = _newDropWindow.GetPlacement();
 
                                             //Process it...
                                             Messenger.Default.Send(new NewTabWindowMessage(droppedPosition, null, null, null, null, plugin,

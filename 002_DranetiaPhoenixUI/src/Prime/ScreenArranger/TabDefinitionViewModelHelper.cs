@@ -247,7 +247,7 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
                                 // User dragged and dropped the tab definition into a workspace. 
                                 // However, they didn't drop it onto an existing layout, but may 
                                 // have dropped it in a blank area. 
-                                Rect targetRect = new Rect(_newDropWindow.Left, _newDropWindow.Top, _newDropWindow.Width, _newDropWindow.Height);
+                                Rect targetRect = _newDropWindow.GetPlacement();
                                 _workspaceManager.OpenTab(tabDefinition, LaunchContentSourceTriggerType.DRAG_AND_DROP, null, true, targetRect);
 
                                 Mouse.Capture(null);

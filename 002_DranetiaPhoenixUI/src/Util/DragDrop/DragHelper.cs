@@ -627,7 +627,7 @@ namespace Dranetia.Phoenix.UI.Util.DragDrop
                 // the preview window last stood.
                 if (_currentDragObject == dragObject && !GetIsDragCanceled(source))
                 {
-                    var dropWindow1 = new Rect(dropWindow.Left, dropWindow.Top, dropWindow.Width, dropWindow.Height);
+                    var dropWindow1 = dropWindow.GetPlacement();
                     dragSource.DragCompleted(effect, dragObject, dropWindow1);
                 }
                 _currentDragObject = null;
