@@ -2291,9 +2291,16 @@ namespace Dranetia.Phoenix.UI.Tab.MonitorWallTab
 
             if (!String.IsNullOrEmpty(CallUpDialog.MonitorNumber))
             {
-                await MonitorSend(CallUpDialog.MonitorNumber,
-                    CallUpDialog.CellNumber,
-                    number);
+                try
+                {
+                    await MonitorSend(CallUpDialog.MonitorNumber,
+                        CallUpDialog.CellNumber,
+                        number);
+                }
+                catch (Exception ex)
+                {
+                    Log.DebugException(ex);
+                }
             }
             else
             {
