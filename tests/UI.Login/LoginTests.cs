@@ -60,6 +60,9 @@ namespace Dranetia.Phoenix.Tests.UI.Login
             Assert.False(viewModel.LoginCommand.CanExecute(new SimpleMaskedText(string.Empty)));
             viewModel.Username = string.Empty;
             Assert.False(viewModel.LoginCommand.CanExecute(new SimpleMaskedText("admin123")));
+
+            // The window hears messages through the default messenger; other tests' messages are not for it.
+            Messenger.Default.Unregister(viewModel);
         }
 
         /// <summary>
