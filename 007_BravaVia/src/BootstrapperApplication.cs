@@ -155,8 +155,8 @@ namespace BravaVia
             catch (Exception ex)
             {
                 Engine.Log(LogLevel.Verbose, "[CustomIXMERIA]: " + ex.ToString());
-                // Any failure in Run ends the bundle with exit code zero.
-                Engine.Quit(0);
+                // Any failure in Run ends the bundle with the exception's error code.
+                Engine.Quit(System.Runtime.InteropServices.Marshal.GetHRForException(ex));
             }
         }
 
@@ -168,9 +168,12 @@ namespace BravaVia
             Dictionary<string, string> keyValuePairs = new Dictionary<string, string>();
             foreach (string arg in commandLineArguments)
             {
-                // Split on every '=', so in "A=b=c" only "b" is kept as the value.
-                List<string> savedValues = new List<string>(arg.Split('='));
-                keyValuePairs.Add(savedValues[0], savedValues[1]);
+                // Split on the first '=' only, so in "A=b=c" the value is "b=c".
+                List<string> savedValues = new List<string>(arg.Split(new[] { '=' }, 2));
+                if (savedValues.Count == 2)
+                {
+                    keyValuePairs[savedValues[0]] = savedValues[1];
+                }
             }
 
             if (keyValuePairs.ContainsKey("InstallFolder"))
