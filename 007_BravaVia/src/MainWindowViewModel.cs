@@ -353,9 +353,6 @@ namespace BravaVia
             InstallerHomeViewModel = new InstallerHomeViewModel(this);
             InstallerProgressViewModel = new InstallerProgressViewModel(this);
             InstallationSuccessViewModel = new InstallationSuccessViewModel(this);
-            // AdvancedInstallationOptionViewModel is still null here; it is assigned after
-            // CheckCustomUpgrade.
-            AdvancedInstallationOptionView = new AdvancedInstallationOptionView(this.AdvancedInstallationOptionViewModel);
             ModifyInstallationViewModel = new ModifyInstallationViewModel(this);
             RepairSuccessViewViewModel = new RepairSuccessViewViewModel(this);
             UninstallationSuccessViewModel = new UninstallationSuccessViewModel(this);
@@ -368,6 +365,8 @@ namespace BravaVia
             // Needs InstallerHomeViewModel to exist, since it sets EnableUpgrade on it.
             CheckCustomUpgrade();
             this.AdvancedInstallationOptionViewModel = new AdvancedInstallationOptionViewModel(this);
+            // Built once AdvancedInstallationOptionViewModel is assigned after CheckCustomUpgrade.
+            AdvancedInstallationOptionView = new AdvancedInstallationOptionView(this.AdvancedInstallationOptionViewModel);
             this.MsaWarningViewModel = new MSAWarningViewModel(this);
             // Subscribed last; DetectPackageComplete uses AdvancedInstallationOptionViewModel,
             // which exists only from the line above.
@@ -500,7 +499,7 @@ namespace BravaVia
                                 }
                                 Bootstrapper.Engine.Log(LogLevel.Verbose, "[CustomIXMERIA]: Entering Upgrade /Silent process");
                             // Without an upgrade, a queued uninstall replaces the plan and apply
-                            // below.
+                            // below: it plans, PlanComplete applies and ApplyComplete ends the run.
                             if (!Model.Upgrade)
                             {
                                 this.Model.Bootstrapper.Dispatcher.BeginInvoke(new System.Action(() =>
@@ -508,13 +507,15 @@ namespace BravaVia
 
                                     InstallerProgressViewModel.InstallationMode = InstallationMode.Uninstall;
                                     InstallerProgressViewModel.StartUniInstallation();
+                                    PlanAction(LaunchAction.Uninstall);
                                     return;
                                 }));
+                                return;
                             }
-                            // Apply is called before Plan here; swapping these two changes what
+                            // Plan is called before Apply here; swapping these two changes what
                             // the engine executes.
-                            ApplyAction();
                             PlanAction(LaunchAction.Uninstall);
+                            ApplyAction();
                             Bootstrapper.Dispatcher.InvokeShutdown();
                             return;
                         }
