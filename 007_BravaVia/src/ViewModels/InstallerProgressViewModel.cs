@@ -327,11 +327,10 @@ namespace BravaVia.ViewModels
             
             var ntpInstallerDestinationFilePath = Path.Combine(Path.GetTempPath(), "ntp-4.2.6p5@spider-man-2-win32-setup.exe");
             Log("NTP installer destination path: " + ntpInstallerDestinationFilePath);
-            // A copy already in TEMP from an earlier run is reused without checking its contents.
+            // A copy already in TEMP from an earlier run is removed, so only the bundled installer is used.
             if (File.Exists(ntpInstallerDestinationFilePath))
             {
-                MainWindowViewModel.NTPInstallerPath = ntpInstallerDestinationFilePath;
-                return;
+                File.Delete(ntpInstallerDestinationFilePath);
             }
 
             var ntpinstallerSourceFilePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "ntp-4.2.6p5@spider-man-2-win32-setup.exe");
