@@ -94,11 +94,16 @@ namespace BravaVia.ViewModels
                                 if (MainWindowViewModel.IXMERIARetryState == ProcessState.AppRunning)
                                 {
                                     // This loop keeps asking for as long as IXMERIARetryState stays
-                                    // AppRunning. It ends only when something, such as the message
-                                    // box callback, changes that state, so a check that never
-                                    // updates it keeps the user in the prompts.
+                                    // AppRunning. It ends when something, such as the message
+                                    // box callback, changes that state, or when neither watched
+                                    // process is running any more.
                                     while(MainWindowViewModel.IXMERIARetryState == ProcessState.AppRunning)
                                     {
+                                        if (Process.GetProcessesByName("OpsCenter").Length == 0 &&
+                                            Process.GetProcessesByName("VideoXpert VxPlayer").Length == 0)
+                                        {
+                                            break;
+                                        }
                                         CheckOpsCenterRunning();
                                         CheckVxPlayerRunning();
                                     }
