@@ -77,9 +77,11 @@ namespace BravaVia.ViewModels
                         if (MainWindowViewModel.IXMERIARetryState == ProcessState.AppRunning)
                         {
                             // The prompts repeat while the answer leaves IXMERIARetryState at
-                            // AppRunning. The loop ends on any other state.
+                            // AppRunning. The loop ends on any other state, or once neither process runs.
                             while (MainWindowViewModel.IXMERIARetryState == ProcessState.AppRunning)
                             {
+                                if (!AnyMonitoredProcessRunning())
+                                    break;
                                 CheckOpsCenterRunning();
                                 CheckVxPlayerRunning();
                             }
@@ -141,9 +143,18 @@ namespace BravaVia.ViewModels
                         {
                             while (MainWindowViewModel.IXMERIARetryState == ProcessState.AppRunning)
                             {
+                                if (!AnyMonitoredProcessRunning())
+                                    break;
                                 CheckOpsCenterRunning();
                                 CheckVxPlayerRunning();
                             }
+                        }
+                        if (MainWindowViewModel.IXMERIARetryState == ProcessState.AbortInstaller)
+                        {
+                            BurnInstallationState = BurnInstallationState.Applying;
+                            MainWindowViewModel.Canceled = true;
+                            MainWindowViewModel.CurrentView = MainWindowViewModel.ErrorView;
+                            return;
                         }
                         // Same instance rule as repair: an upgrade skips it.
                         if (!MainWindowViewModel.CheckMultipleInstance() && !MainWindowViewModel.InstallerUpgrade)
@@ -287,6 +298,12 @@ namespace BravaVia.ViewModels
                                                   null,
                                                   true);
             }
+        }
+
+        private static bool AnyMonitoredProcessRunning()
+        {
+            return Process.GetProcessesByName(UtilConstants.OPSCENTER_PROCESS_NAME).Length > 0
+                || Process.GetProcessesByName(UtilConstants.VXPLAYER_PROCESS_NAME).Length > 0;
         }
         #endregion Public Methods
 
