@@ -229,7 +229,10 @@ namespace Dranetia.Phoenix.Maps.Esri
         /// </summary>
         public System.Windows.Point? ToMapCoordinates(System.Windows.Point pointRelativeToControl)
         {
-            var mapPoint = GeometryEngine.Project(MapView.ScreenToLocation(pointRelativeToControl), MAP_SPATIAL_REFERENCE) as MapPoint;
+            var location = MapView.ScreenToLocation(pointRelativeToControl);
+            if (location == null) return null;
+
+            var mapPoint = GeometryEngine.Project(location, MAP_SPATIAL_REFERENCE) as MapPoint;
 
             return mapPoint != null ? new System.Windows.Point(mapPoint.X, mapPoint.Y) : (System.Windows.Point?)null;
         }
