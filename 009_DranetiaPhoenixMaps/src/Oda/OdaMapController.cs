@@ -108,6 +108,10 @@ namespace Dranetia.Phoenix.Maps.Oda
 
         private void MapSettings_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
+            if (Database == null || OdaImage == null)
+            {
+                return;
+            }
             // Marker size and number visibility both change block geometry, so they share a
             // refresh path.
             if (e.PropertyName == nameof(ISerMapSettings.ShowCameraNumbers) || e.PropertyName == nameof(ISerMapSettings.MarkerSize))
