@@ -107,12 +107,12 @@ namespace Dranetia.Phoenix.EventViewer.Services.SysMonitor
                 var changed = new List<SystemInfo>();
 
                 var connected = await _pluginHost.GetConnectedSystems();
+                // Duplicate Ids keep their first entry, so one repeated Id does not stop later
+                // rounds from comparing.
+                var cached = _sysCache.GroupBy(s => s.Id).ToDictionary(g => g.Key, g => g.First());
                 // Every cached system still in remaining after the loop was absent from this poll
                 // and is reported as removed.
-                var remaining = _sysCache.ToList();
-                // ToDictionary throws on duplicate Ids; the catch below then skips the round and
-                // the cache keeps its old contents.
-                var cached = _sysCache.ToDictionary(s => s.Id);
+                var remaining = cached.Values.ToList();
 
                 foreach (var s in _sysCache)
                 {
