@@ -87,10 +87,15 @@ namespace BravaVia.ViewModels
                            {
                                // Spins until the shared retry state leaves AppRunning; each pass
                                // re-checks both processes and may show the retry dialogs again, so
-                               // the loop ends only when CheckCancel or the dialogs change
-                               // IXMERIARetryState.
+                               // the loop ends when CheckCancel or the dialogs change
+                               // IXMERIARetryState, or when neither process runs any more.
                                while (MainWindowViewModel.IXMERIARetryState == ProcessState.AppRunning)
                                {
+                                   if (Process.GetProcessesByName("OpsCenter").Length == 0 &&
+                                       Process.GetProcessesByName("VideoXpert VxPlayer").Length == 0)
+                                   {
+                                       break;
+                                   }
                                    CheckOpsCenterRunning();
                                    CheckVxPlayerRunning();
                                }
