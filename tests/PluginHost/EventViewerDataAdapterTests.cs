@@ -37,6 +37,24 @@ namespace Dranetia.Phoenix.Tests.PluginHost
             await adapter.Stop();
         }
 
+        [Fact]
+        public async Task APollThatRepeatsASystem_KeepsLaterPollsComing()
+        {
+            var alpha = new SystemInfo { Id = "a", Name = "Alpha", AuthToken = "t1", BaseURI = "http://a" };
+            var host = new FakeHost { Systems = new List<SystemInfo> { alpha, alpha } };
+            var adapter = new PluginDataAdapter(new ConsoleLogger(), host);
+            var viewModel = new EventViewerViewModel(adapter, null, new ConsoleLogger());
+
+            await adapter.Start(viewModel);
+            Assert.True(SpinWait.SpinUntil(() => viewModel.Systems.Count == 1, TimeSpan.FromSeconds(10)));
+
+            // The next poll, compared with the one that listed Alpha twice, adds Gamma and keeps Alpha.
+            host.Systems = new List<SystemInfo> { alpha, new SystemInfo { Id = "g", Name = "Gamma", AuthToken = "t3", BaseURI = "http://g" } };
+            Assert.True(SpinWait.SpinUntil(() => viewModel.Systems.Any(s => s.Id == "g"), TimeSpan.FromSeconds(15)));
+            await adapter.Stop();
+            Assert.Equal(new[] { "Alpha", "Gamma" }, viewModel.Systems.Select(s => s.Name));
+        }
+
         private class FakeHost : IPluginHost
         {
             public volatile List<SystemInfo> Systems = new List<SystemInfo>();
