@@ -21,8 +21,8 @@ namespace Dranetia.Phoenix.PluginHost.Client.HostCommunication
         {
             // The number is sent as given; an unknown camera yields whatever list the host
             // returns.
-            var ignore = new DataSourceNumber { Number = cameraNumber };
-            var ids = _ipc.ContainerStateService.GetDataSourceIds(ignore, Headers);
+            var request = new DataSourceNumber { Number = cameraNumber };
+            var ids = _ipc.ContainerStateService.GetDataSourceIds(request, Headers);
             // Blocking call; only the id strings are kept, in the host's order.
             return ids.DataSourceIds.Ids.Select(x => x.Id).ToList();
         }
