@@ -511,8 +511,6 @@ namespace Dranetia.Phoenix.UI.Tab
 
             if (!IsCollabTabUpdateAllowed) return;
 
-            _ = IsFinishedLoading;
-
             //Because when applying changes, they trigger events like layout change, data source changes 
             //and all those events will generate updated collab messages, we reject the messages that are generated 
             //while applying the payloads.
