@@ -411,7 +411,7 @@ namespace Dranetia.Phoenix.UI.Tab
             if (syncPlaybackState == null)
                 return;
             // NVR-112706 Turn off jumping in SyncPlaybackManager so that at VideoDataSourcLoaded it does not try to beginDataAt
-            ((IPlaybackManager)CurrentSyncPlaybackManager).RestorePlaybackState(syncPlaybackState, true, false);
+            CurrentSyncPlaybackManager.RestorePlaybackState(syncPlaybackState, true, false);
             CurrentSyncPlaybackManager.SyncPlaybackState = syncPlaybackState;
         }
 

@@ -442,7 +442,7 @@ namespace Dranetia.Phoenix.UI.Util
                 }
                 else if (window.GetType() == typeof(PrimeWindow))
                 {
-                    Window primeFloatingWindow = window as Window;
+                    Window primeFloatingWindow = window;
                     ser_Workspace.PrimeWindow.WindowState = primeFloatingWindow.WindowState.ToDranetiaWindowState();
                     ser_Workspace.PrimeWindow.Height = primeFloatingWindow.ActualHeight;
                     ser_Workspace.PrimeWindow.Width = primeFloatingWindow.ActualWidth;

@@ -1365,7 +1365,7 @@ namespace Dranetia.Phoenix.UI.Tab.MonitorWallTab
             // See if the drop payload is from the phoenix app and is a launch content.
             if (dataObject.IsValidLaunchContent())
             {
-                var drop = dataObject.GetDropPayload() as DropPayload;
+                var drop = dataObject.GetDropPayload();
                 foreach (var dataSource in drop.DataSources)
                 {
                     yield return dataSource;
@@ -1904,7 +1904,7 @@ namespace Dranetia.Phoenix.UI.Tab.MonitorWallTab
 
         public IPlaybackManager GetCurrentPlaybackManager()
         {
-            return (IPlaybackManager)GetCellPlaybackManager();
+            return GetCellPlaybackManager();
         }
 
         /// <summary>

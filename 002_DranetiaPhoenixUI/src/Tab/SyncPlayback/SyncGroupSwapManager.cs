@@ -106,7 +106,7 @@ namespace Dranetia.Phoenix.UI.Tab.SyncPlayback
                 if (request != null)
                 {
                     var syncPlaybackManager = _playbackManagerFactory.Get(request.SyncPlaybackManagerKey,
-                        PlaybackManagerType.SYNC_PLAYBACK) as ISyncPlaybackManager;
+                        PlaybackManagerType.SYNC_PLAYBACK);
                     if (syncPlaybackManager != null)
                     {
                         if (request.RequestType == SwapSyncGroupRequestType.JoinSyncGroupRequest)

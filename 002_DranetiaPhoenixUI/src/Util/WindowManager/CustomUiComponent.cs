@@ -524,7 +524,7 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
             Window window = null;
             foreach (var openWindow in openedTabWindows)
             {
-                var viewModel = (openWindow as Dranetia.Phoenix.UI.Tab.TabWindow)?.DataContext as TabWindowViewModel;
+                var viewModel = openWindow?.DataContext as TabWindowViewModel;
                 if ((viewModel != null) && viewModel.TabCVM.TabViewModels.Contains(activeTabViewModel))
                 {
                     window = openWindow;
@@ -746,7 +746,7 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
         {
             // Owner order: preferences window, then the first of the sorted windows, then the
             // configure-workstation window, then the main window.
-            Window parentWindow = Application.Current.Windows.OfType<UserPreferencesWindow>().FirstOrDefault() as Window;
+            Window parentWindow = Application.Current.Windows.OfType<UserPreferencesWindow>().FirstOrDefault();
             if (parentWindow == null)
             {
                 parentWindow = _windowComponent.GetSortedWindows().FirstOrDefault();
@@ -759,7 +759,7 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
             // Fall back to being certain we have an open window ... in case configure workstation was closed
             if (!(parentWindow.IsVisible))
             {
-                parentWindow = Application.Current.Windows.OfType<TabWindow>().FirstOrDefault() as Window;
+                parentWindow = Application.Current.Windows.OfType<TabWindow>().FirstOrDefault();
             }
             if (parentWindow == null || !parentWindow.IsVisible)
             {

@@ -267,7 +267,7 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
             var knobOffset = _timelineScrollViewer.KnobCenter + _timelineScrollViewer.NonFrozenColumnsViewportHorizontalOffset;
             var position = _timelineScrollViewer.PixelToDateTime(knobOffset);
             Log.Debug($"knobCenter = {_timelineScrollViewer.KnobCenter} position = {position.ToLocalTime()}");
-            ((IPlaybackManager)_timelineScrollViewer.PlaybackManager).Seek(position, true);
+            _timelineScrollViewer.PlaybackManager.Seek(position, true);
             UpdateRangeIfNecessary(position);
         }
         private void TimelineRulerClick(object sender, MouseButtonEventArgs e)
@@ -280,7 +280,7 @@ namespace Dranetia.Phoenix.UI.Core.Components.TimelineControl
             var clickedPoint = e.GetPosition(_timelineScrollViewer);
             var position = _timelineScrollViewer.PixelToDateTime(clickedPoint.X);
             Log.Debug($"{clickedPoint} -> {position}");
-            ((IPlaybackManager)_timelineScrollViewer.PlaybackManager).Seek(position, true);
+            _timelineScrollViewer.PlaybackManager.Seek(position, true);
 
             UpdateRangeIfNecessary(position);
         }
