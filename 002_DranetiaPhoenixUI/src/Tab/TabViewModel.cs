@@ -491,11 +491,11 @@ namespace Dranetia.Phoenix.UI.Tab {
             this.NotifyPropertyChanged(() => HasAudio);
         }
 
-        private void OnVideoRemoved(OnScreenDataSource dataSourceAdded) {
+        private void OnVideoRemoved(OnScreenDataSource dataSourceRemoved) {
             this.NotifyPropertyChanged(() => HasAudio);
         }
 
-        private void OnVideoAdded(OnScreenDataSource dataSouceRemoved) {
+        private void OnVideoAdded(OnScreenDataSource dataSourceAdded) {
             this.NotifyPropertyChanged(() => HasAudio);
         }
     }
