@@ -411,15 +411,15 @@ namespace Dranetia.Phoenix.UI.Util
                 var defaultBounds = DragHelper.GetPercentageOfRect(screen.Bounds, Settings.Default.DefaultTabAsPercentOfScreen);
                 // The count is taken modulo 3, so the offset cycles 0, 1, 2 and new windows repeat
                 // the same three positions.
-                var offset = this.GetThenIncrementCascadeCount(screen) % 3;
+                var offset = this.GetThenIncrementCascadeCount(screen) % NEW_WINDOW_CASCADE;
 
                 // Shift each new window towards the top left corner
                 // taking into account the offset to maintain the gap still.
-                defaultBounds.X = defaultBounds.Left - (3 - offset) * NEW_WINDOW_GAP;
+                defaultBounds.X = defaultBounds.Left - (NEW_WINDOW_CASCADE - offset) * NEW_WINDOW_GAP;
                 // The shift is (3 - offset) gaps up and left of the default spot; with offset 0, 1
                 // and 2 that is 3, 2 and 1 gaps, so each new window lands one gap further
                 // down-right.
-                defaultBounds.Y = defaultBounds.Top  - (3 - offset) * NEW_WINDOW_GAP;
+                defaultBounds.Y = defaultBounds.Top  - (NEW_WINDOW_CASCADE - offset) * NEW_WINDOW_GAP;
 
                 left   = defaultBounds.Left;
                 top    = defaultBounds.Top;

@@ -401,7 +401,7 @@ namespace Dranetia.Phoenix.UI.Util.WindowManager
 				select s).Count();
 			// Polls at most 4 times, 1 second apart, which is about 4 seconds. Login then
 			// continues even if fewer sites than expected are connected.
-			for (int attempt = 0; attempt < 4; attempt++)
+			for (int attempt = 0; attempt < MAX_CONNECTION_WAITS; attempt++)
 			{
 				connectedSystemsCount = _securityManager.Repository.ConnectionStore.GetConnectedSites().Count();
 				// Only an exact match counts. Connected sites not marked for automatic connection
