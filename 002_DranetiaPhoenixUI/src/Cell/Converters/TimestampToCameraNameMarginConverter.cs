@@ -54,7 +54,7 @@ namespace Dranetia.Phoenix.UI.Cell.Converters
             Instant instantBufferStamp = Instant.FromUtc(2000, 12, 30, 12, 59);
             // Shifting back by the local UTC offset makes the reference instant show this same
             // clock reading once it is converted to the local zone.
-            instantBufferStamp = instantBufferStamp.PlusTicks(-(long)DateTimeZoneProviderWrapper.Instance.GetSystemDefault().GetUtcOffset(instantBufferStamp).Ticks);
+            instantBufferStamp = instantBufferStamp.PlusTicks(-DateTimeZoneProviderWrapper.Instance.GetSystemDefault().GetUtcOffset(instantBufferStamp).Ticks);
 
             CellCameraNameLabel cellCameraNameLabel = (CellCameraNameLabel)values[2];
 
