@@ -146,8 +146,7 @@ namespace Dranetia.Phoenix.UI.Cell
 		{
 			try
 			{
-				var unloadComplete = await _unloadFunc(unloadAll);
-				return unloadComplete;
+				return await _unloadFunc(unloadAll);
 			}
 			finally
 			{

@@ -151,8 +151,7 @@ namespace Dranetia.Phoenix.UI.Cell
 				return;
 			}
 			
-			var playbackState = videoCell.SyncPlaybackManager.GetPlaybackState();
-			videoCell.CellInfo.SinglePlaybackState = playbackState;
+			videoCell.CellInfo.SinglePlaybackState = videoCell.SyncPlaybackManager.GetPlaybackState();
 			videoCell.SyncPlaybackManager.LeaveSyncPlaybackGroup(videoCell, true, true);
 			// The restore is started without waiting, so the swap goes on while it runs.
 			videoCell.RestoreSinglePlaybackState().RunAsync(); 

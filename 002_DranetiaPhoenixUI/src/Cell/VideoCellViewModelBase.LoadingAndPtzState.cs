@@ -331,8 +331,7 @@ namespace Dranetia.Phoenix.UI.Cell
                 HasAddBookmarkPermission = await _bookmarkManager.GetHasAddBookmarkPermissionAsync(true, DataSource?.SystemId, DataSourceID);
                 HasAddPrivateBookmarkPermission = await _bookmarkManager.GetHasAddPrivateBookmarkPermissionAsync(true, DataSource?.SystemId);
                 HasDeleteBookmarkPermission = await _bookmarkManager.GetHasDeleteBookmarkPermissionAsync(true, DataSource?.SystemId);
-                var hasExportPermission = await _securityManager.Repository.HasAddExportPermission(DataSource?.SystemId);
-                HasExportPermission = hasExportPermission;
+                HasExportPermission = await _securityManager.Repository.HasAddExportPermission(DataSource?.SystemId);
 
                 await base.LoadCellContentAsyncInternal(cancelToken);
             }

@@ -865,8 +865,7 @@ namespace Dranetia.Phoenix.UI.Cell
                 !CellPlaybackHelper.HasSyncPlaybackTriggered() &&
                 PlaybackManager != null)
             {
-                var playbackState = PlaybackManager.GetPlaybackState();
-                CellInfo.SinglePlaybackState = playbackState;
+                CellInfo.SinglePlaybackState = PlaybackManager.GetPlaybackState();
             }
         }
 

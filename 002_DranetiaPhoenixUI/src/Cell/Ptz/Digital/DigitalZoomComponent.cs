@@ -55,8 +55,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Digital {
                 double maximum = _zoomMaximum;
                 double minimum = 1;
                 // Maps zoom 1..max to 0..100; with max 8.5, zoom 4.75 gives 50.
-                var result = (int)(((Context.CurrentZoomPercentage - minimum) / (maximum - minimum)) * 100);
-                return result;
+                return (int)(((Context.CurrentZoomPercentage - minimum) / (maximum - minimum)) * 100);
             }
             set {
                 ZoomToPercent(value);

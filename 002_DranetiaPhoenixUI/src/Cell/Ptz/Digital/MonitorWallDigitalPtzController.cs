@@ -199,8 +199,7 @@ namespace Dranetia.Phoenix.UI.Cell.Ptz.Digital {
             }
             var x = _monitorCell.X.Value / 100000d;
             var y = _monitorCell.Y.Value / 100000d;
-            var cropBounds = new Rect(new Point(x, y), new Size(_monitorCell.CropWidth.Value, _monitorCell.CropHeight.Value));
-            return cropBounds;
+            return new Rect(new Point(x, y), new Size(_monitorCell.CropWidth.Value, _monitorCell.CropHeight.Value));
         }
 
         public static bool ValidJoystickData(int x, int y, int z) {

@@ -21,8 +21,7 @@ namespace Dranetia.Phoenix.UI.Playback.Scrubber.ViewModel
             var clip = intersectingClips.Count == 1 ? intersectingClips[0] : intersectingClips.OrderByDescending(clip => clip.Resolution.GetArea()).First();
             if (clip?.SerClip != null)
             {
-                var source = await clip.SerClip.GetSnapShotAsync(request.Timestamp, request.Width);
-                request.ThumbnailRetrieved = source;
+                request.ThumbnailRetrieved = await clip.SerClip.GetSnapShotAsync(request.Timestamp, request.Width);
                 request.FromCache = false;
             }
         }
