@@ -399,7 +399,7 @@ namespace Dranetia.Phoenix.UI.Cell
             // otherwise the timer is stopped and LoopTime is cleared so it is not scheduled again.
             // It only seeks back to the anchor while playing forward (Speed > 0).
             if (playbackState != null &&
-                playbackState?.PlayParameter?.Anchor != Instant.FromMillisecondsSinceUnixEpoch(0) &&
+                playbackState?.PlayParameter?.Anchor != UNIX_EPOCH &&
                 playbackState?.VcrMode != default(VcrMode))
             {
                 if (playbackState.Speed > 0)

@@ -58,7 +58,7 @@ namespace Dranetia.Phoenix.UI.Cell
         {
             // Resets the timestamp to tick zero of the Unix epoch, so no stale time from the
             // hidden stream stays on the cell.
-            Timestamp = Instant.FromTicksSinceUnixEpoch(0);
+            Timestamp = UNIX_EPOCH;
             IsFullViewEnabled = false;
             // The loop timer is disposed before anything else is torn down, so it cannot fire
             // against a cell that is half cleaned up.
