@@ -12,7 +12,6 @@ using Dranetia.Phoenix.Common;
 using Dranetia.Phoenix.Common.Constants;
 using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.UI.Tab.Navigation;
-using Dranetia.Phoenix.Common.Extensions;
 using Dranetia.Phoenix.Common.Interfaces;
 using Dranetia.Phoenix.DataTypes;
 using Dranetia.Phoenix.Interfaces;
