@@ -440,10 +440,10 @@ namespace Dranetia.Phoenix.UI.Cell
 
                 if (isAudioAvailableForStartup)
                 {
-                    var messagingAccess = _workspaceManager?.UserPreferences?.AutoPlayAudioOption == AutoPlayAudioOptions.None &&
-                                          !IsSelected;
+                    var isUnselectedWithAutoPlayOff = _workspaceManager?.UserPreferences?.AutoPlayAudioOption == AutoPlayAudioOptions.None &&
+                                                      !IsSelected;
 
-                    isAudioAvailableForStartup = !messagingAccess;
+                    isAudioAvailableForStartup = !isUnselectedWithAutoPlayOff;
                 }
 
                 var quality = GetVideoQuality();
