@@ -671,7 +671,7 @@ namespace Dranetia.Phoenix.UI.Cell
             {
                 _currentFeedback = value;
                 NotifyPropertyChanged(nameof(CurrentFeedback));
-                UseHigherRefreshRateForTime(TimeSpan.FromSeconds(2), RefreshRate.Rt20Fps);
+                UseHigherRefreshRateForTime(OVERLAY_REFRESH_RATE_DELAY, RefreshRate.Rt20Fps);
             }
         }
 
