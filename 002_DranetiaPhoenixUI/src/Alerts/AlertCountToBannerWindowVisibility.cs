@@ -32,7 +32,7 @@ namespace Dranetia.Phoenix.UI.Alerts
 
             return configuration.PopupBannerCount == 0
                 ? Visibility.Collapsed
-                : (Visibility)Visibility.Visible;
+                : Visibility.Visible;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)

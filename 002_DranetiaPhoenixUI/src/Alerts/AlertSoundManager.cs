@@ -110,17 +110,17 @@ namespace Dranetia.Phoenix.UI.Alerts
          {
             await HandleAlertSound(alert, false, true);
          }
-         else if (_loopingAlerts.ContainsKey(lookupKey) || _currentlyPlayingAlertKey.Equals(lookupKey as string))
+         else if (_loopingAlerts.ContainsKey(lookupKey) || _currentlyPlayingAlertKey.Equals(lookupKey))
          {
             if (_stopLoopingAckStateFilter.Contains(alert.AckState))
             {
                StopLoopingAlertByKey(lookupKey);
-               StopCustomSound(lookupKey as string);
+               StopCustomSound(lookupKey);
             }
             else if (alert.IsSnoozed)
             {
                StopLoopingAlertByKey(lookupKey);
-               StopCustomSound(lookupKey as string);
+               StopCustomSound(lookupKey);
             }
          }
       }

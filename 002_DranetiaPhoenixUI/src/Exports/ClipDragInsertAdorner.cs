@@ -64,7 +64,7 @@ namespace Dranetia.Phoenix.UI.Exports
                     // gives no marker.
                     if (visual != null)
                     {
-                        Rect rect = new Rect(((UIElement)visual).TranslatePoint(new Point(), base.AdornedElement), 
+                        Rect rect = new Rect(visual.TranslatePoint(new Point(), base.AdornedElement), 
                                              visual.RenderSize);
                         // The line reaches END_RECT_OFFSET past each side, e.g. a 100-wide item
                         // gives a 110-wide line starting 5 to the left.

@@ -232,7 +232,7 @@ namespace Dranetia.Phoenix.UI.Prime.ScreenArranger
                         // drag has ended.
                         Messenger.Default.Send(new NotifyDropTargetsMessage(element, dragObject));
 
-                        _currentMouseAction.DragObject = dragObject as SeDragObject;
+                        _currentMouseAction.DragObject = dragObject;
                         try
                         {
                             // DoDragDrop blocks until the drag ends; the GiveFeedback and
