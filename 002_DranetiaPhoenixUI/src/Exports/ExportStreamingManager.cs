@@ -461,8 +461,7 @@ namespace Dranetia.Phoenix.UI.Exports
 
         private IntPtr GetExportPlayerHandle()
         {
-            var hwndExportPlayer = Win32.FindWindow(null, "VideoXpert Player");
-            return hwndExportPlayer;
+            return Win32.FindWindow(null, "VideoXpert Player");
         }
 
         // This is the callback if the process exits unexpectedly

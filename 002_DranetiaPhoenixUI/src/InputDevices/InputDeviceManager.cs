@@ -874,8 +874,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
 
             return DoPlayback(ignoreIfNotInPlayback, playback =>
             {
-                var stepForwardTask = playback.GetCurrentPlaybackManager()?.UICommands.StepForwardCommand.ExecuteAsync(true);
-                return stepForwardTask;
+                return playback.GetCurrentPlaybackManager()?.UICommands.StepForwardCommand.ExecuteAsync(true);
             });
         }
 

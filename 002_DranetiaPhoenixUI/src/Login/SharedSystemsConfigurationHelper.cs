@@ -52,8 +52,7 @@ namespace Dranetia.Phoenix.UI.Login
                 ? GetCacheFileName(sharedPath)
                 : _systemFilesCacheDirectory;
 
-            LoadSharedConfigResult result = await LoadSystemsListAsync(path, useSingleFile, false);
-            return result;
+            return await LoadSystemsListAsync(path, useSingleFile, false);
         }
 
         private static async Task<LoadSharedConfigResult> LoadSystemsListAsync(string path, bool useSingleFile, bool shouldFilesBeCached)
@@ -67,8 +66,7 @@ namespace Dranetia.Phoenix.UI.Login
                 return new LoadSharedConfigResult(GET_FILES_RESULT.FILE_NOT_FOUND, new List<SystemConfigurationModel>(), new List<string>());
             }
 
-            LoadSharedConfigResult cachedResult = await GetSitesAsync(foundFiles, shouldFilesBeCached);            
-            return cachedResult;
+            return await GetSitesAsync(foundFiles, shouldFilesBeCached);
         }
 
         public static string GetCacheFileName(string sharedFileName)

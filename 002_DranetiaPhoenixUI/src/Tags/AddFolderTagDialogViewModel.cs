@@ -162,8 +162,7 @@ namespace Dranetia.Phoenix.UI.Tags
         {
             // Runs on every CanExecute query, so validation also refreshes the warning text shown
             // in the dialog.
-            var validameter = ValidateFolderName();
-            return validameter;
+            return ValidateFolderName();
         }
 
         /// <summary>

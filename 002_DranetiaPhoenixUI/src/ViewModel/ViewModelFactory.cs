@@ -352,15 +352,13 @@ namespace Dranetia.Phoenix.UI.ViewModel
             if(tabMode is AlarmSequenceTabModeModel) 
             {
                 var atm = tabMode as AlarmSequenceTabModeModel;
-                var viewModel = new AlarmSequenceTabModeViewModel(_securityManager, _schedulerFactory, atm, parentTabViewModel, _customUiComponent, new AlarmCellSequencer(atm, _schedulerFactory), _alertsManager);
-                return viewModel;
+                return new AlarmSequenceTabModeViewModel(_securityManager, _schedulerFactory, atm, parentTabViewModel, _customUiComponent, new AlarmCellSequencer(atm, _schedulerFactory), _alertsManager);
             }
 
             if (tabMode is SequenceTabModeModel)
             {
                 var stm = tabMode as SequenceTabModeModel;
-                var viewModel = new SequenceTabModeViewModel(_securityManager, _schedulerFactory, stm, parentTabViewModel, new CellSequencer(stm, _schedulerFactory));
-                return viewModel;
+                return new SequenceTabModeViewModel(_securityManager, _schedulerFactory, stm, parentTabViewModel, new CellSequencer(stm, _schedulerFactory));
             }
 
             // Returns null for any other or null tab mode; callers must handle that.

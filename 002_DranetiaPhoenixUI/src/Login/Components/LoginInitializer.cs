@@ -206,8 +206,7 @@ namespace Dranetia.Phoenix.UI.Login.Components
                 // The password is cleared here for SSO, and it is cleared again inside the call.
                 var client = await LoginWithProvidedCredentials(username, useSSO ? null : password, useSSO, model, sharedMode);
                 // A null client here throws, and the catch turns it into a null result.
-                var serenitySystem = await client.GetSystemAsync(true);
-                return serenitySystem;
+                return await client.GetSystemAsync(true);
             }
             catch (Exception ex)
             {

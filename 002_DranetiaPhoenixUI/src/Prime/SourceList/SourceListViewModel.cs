@@ -487,8 +487,7 @@ namespace Dranetia.Phoenix.UI.Prime.SourceList
             {
                 if (!ShowFolderView)
                 {
-                    var selectedList = SelectedDataSources;
-                    return selectedList;
+                    return SelectedDataSources;
                 }
 
                 return SelectedTreeDataSources;

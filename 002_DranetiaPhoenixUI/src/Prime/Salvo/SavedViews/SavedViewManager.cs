@@ -352,8 +352,7 @@ namespace Dranetia.Phoenix.UI.Prime.Salvo.SavedViews
                 requestId, DateTime.Now, SerLaunchViews.ClientId);
 
             Log.DebugFormat("Adding client push Ack for request {0}", requestId);
-            var result = await Repository.Events.AddClientEvent2(newClientPushAckEvent);
-            return result;
+            return await Repository.Events.AddClientEvent2(newClientPushAckEvent);
         }
 
         private void HandleTabsSentToUs(IList<ISerTab> tabsList, string originatorsName, bool forceAcceptance, Guid requestId, ISerDestination destination = null)
