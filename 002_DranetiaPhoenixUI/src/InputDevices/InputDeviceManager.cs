@@ -64,7 +64,7 @@ namespace Dranetia.Phoenix.UI.InputDevices
         /// <summary>
         /// Zoom uses only the positive half of the axis range, 0 to 1000.
         /// </summary>
-        public static readonly ILimit ZOOM_LIMIT = new Limit(0, 1000);
+        public static readonly ILimit ZOOM_LIMIT = new Limit(0, MAXIMUM_JOYSTICK_VALUE);
         /// <summary>
         /// Interval of the periodic speed auto-increment started by SpeedForward and SpeedReverse:
         /// while it runs, playback speed steps once per second.

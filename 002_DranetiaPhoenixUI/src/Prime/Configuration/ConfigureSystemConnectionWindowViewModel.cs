@@ -182,7 +182,7 @@ namespace Dranetia.Phoenix.UI.Prime.Configuration
             }
         }
 
-        private int _serverPort = 443;
+        private int _serverPort = ConfigurationModel.SSL_PORT;
         [DataMember]
         [Range(1, 65535)]
         public int ServerPort
@@ -528,7 +528,7 @@ namespace Dranetia.Phoenix.UI.Prime.Configuration
         {
             // Switching encryption resets the port to the matching default, 443 with SSL and 80
             // without. Any custom port is replaced.
-            ServerPort = ServerUseSSL ? 443 : 80;
+            ServerPort = ServerUseSSL ? ConfigurationModel.SSL_PORT : ConfigurationModel.NON_SSL_PORT;
         }
 
         /// <summary>
