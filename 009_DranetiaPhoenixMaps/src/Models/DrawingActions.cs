@@ -90,8 +90,7 @@ namespace Dranetia.Phoenix.Maps.Models
         public async Task<bool> UpdateDrawingName(string name)
         {
             _serDrawing.Name = name;
-            bool result = (await _serDrawing.SaveAsync()).IsSuccess;
-            return result;
+            return (await _serDrawing.SaveAsync()).IsSuccess;
         }
 
         public async Task<bool> UpdateDefaultSettings(ISerMapSettings mapSettings)
@@ -101,8 +100,7 @@ namespace Dranetia.Phoenix.Maps.Models
             _serDrawing.ShowCameraNumbers = mapSettings.ShowCameraNumbers;
             _serDrawing.MarkerSize = mapSettings.MarkerSize;
 
-            bool result = (await _serDrawing.SaveAsync()).IsSuccess;
-            return result;
+            return (await _serDrawing.SaveAsync()).IsSuccess;
         }
 
         /// <summary>
@@ -159,8 +157,7 @@ namespace Dranetia.Phoenix.Maps.Models
                 existing.X = (float)updated.Location.X;
                 existing.Y = (float)updated.Location.Y;
                 existing.Direction = updated.Angle;
-                bool result = (await existing.SaveAsync()).IsSuccess;
-                return result;
+                return (await existing.SaveAsync()).IsSuccess;
             }
             else
             {

@@ -222,9 +222,7 @@ namespace Dranetia.Phoenix.Maps.Oda
 
         public List<Layer> GetLayers()
         {
-            List<Layer> layers = new List<Layer>();
-
-            return layers;
+            return new List<Layer>();
         }
 
         public void UpdateLayerVisibility(Layer layer)

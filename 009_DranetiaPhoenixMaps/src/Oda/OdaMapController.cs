@@ -403,8 +403,7 @@ namespace Dranetia.Phoenix.Maps.Oda
             }
 
             // Always either one rect or none.
-            IEnumerable<Rect> result = new[] { new Rect(topLeft.Value, bottomRight.Value) };
-            return result;
+            return new[] { new Rect(topLeft.Value, bottomRight.Value) };
         }
     }
 }
