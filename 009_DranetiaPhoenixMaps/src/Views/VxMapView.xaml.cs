@@ -190,7 +190,7 @@ namespace Dranetia.Phoenix.Maps.Views
             // so moves are seen even when a child marks the event handled.
             _mouseMoveObserver = Observable.FromEventPattern<MouseEventArgs>(this, nameof(PreviewMouseMove));
 
-            new DialogFrameArrowHelper((IDialogFrameArrowHelperSource)this).Initialize();
+            new DialogFrameArrowHelper(this).Initialize();
         }
 
         private VxMapViewModel ViewModel => DataContext as VxMapViewModel;
