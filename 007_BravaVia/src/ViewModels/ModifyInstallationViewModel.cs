@@ -263,8 +263,8 @@ namespace BravaVia.ViewModels
         /// </summary>
         public void CheckOpsCenterRunning()
         {
-            int vxPlayerCount = Process.GetProcessesByName(UtilConstants.OPSCENTER_PROCESS_NAME).Length;
-            if (vxPlayerCount > 0)
+            int opsCenterCount = Process.GetProcessesByName(UtilConstants.OPSCENTER_PROCESS_NAME).Length;
+            if (opsCenterCount > 0)
             {
                 MessageBoxModel messageBoxModel = new MessageBoxModel { MainWindowViewModel = MainWindowViewModel };
                 messageBoxModel.ShowCustomMessage(ResourceStrings.strRetryMessageText,
@@ -284,8 +284,8 @@ namespace BravaVia.ViewModels
         /// </summary>
         public void CheckVxPlayerRunning()
         {
-            int opsCenterCount = Process.GetProcessesByName(UtilConstants.VXPLAYER_PROCESS_NAME).Length;
-            if (opsCenterCount > 0)
+            int vxPlayerCount = Process.GetProcessesByName(UtilConstants.VXPLAYER_PROCESS_NAME).Length;
+            if (vxPlayerCount > 0)
             {
                 MessageBoxModel messageBoxModel = new MessageBoxModel { MainWindowViewModel = MainWindowViewModel };
                 messageBoxModel.ShowCustomMessage(ResourceStrings.strStopVxPlayerMessage,
