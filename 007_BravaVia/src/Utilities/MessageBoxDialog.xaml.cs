@@ -81,7 +81,7 @@ namespace BravaVia.Utilities
         void CustomMessageBox_Loaded(object sender, RoutedEventArgs e)
         {
             Timer aTimer = new Timer();
-            aTimer.Interval = 3000;
+            aTimer.Interval = UIConstants.AUTOCLOSE_MSG_DURATION_IN_MS;
             aTimer.Elapsed += new ElapsedEventHandler(AutoCloseTimerElapsed);
             aTimer.Start();
         }
