@@ -11,7 +11,7 @@ namespace Dranetia.Phoenix.PhoenixInputDevices.Util.Joystick
         /// <summary>
         /// Read once per instance: changing DefaultSlice affects only instances created afterwards.
         /// </summary>
-        public static double DefaultSlice { get; set; } = 0.3;
+        public static double DefaultSlice { get; set; } = DEFAULT_SLICE;
         public override double Slice { get; set; } = DefaultSlice;
 
         public override int MaximumX => 65535;

@@ -36,7 +36,7 @@ namespace Dranetia.Phoenix.PhoenixInputDevices.Util.Joystick
         #endregion
 
         #region PublicProperties
-        public static double DefaultSlice { get; set; } = 0.3;
+        public static double DefaultSlice { get; set; } = DEFAULT_SLICE;
 
         public override double Slice { get; set; }
 

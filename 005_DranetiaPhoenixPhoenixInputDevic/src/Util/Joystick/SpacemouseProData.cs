@@ -16,7 +16,7 @@ namespace Dranetia.Phoenix.PhoenixInputDevices.Util.Joystick
         /// The slowest the maximum pan/tilt can be when not pushed all the way over.
         /// 0.3 means 30% of normal.
         /// </summary>
-        public static double DefaultSlice { get; set; } = 0.3;
+        public static double DefaultSlice { get; set; } = DEFAULT_SLICE;
 
         /// <summary>
         /// The maximum index in the response curve array
