@@ -12,7 +12,7 @@ namespace Dranetia.Phoenix.Tests.UI.Playback
     public class ExportPlayerBesideClientTests
     {
         [Fact]
-        public void TheClientsFolderHoldsPart001UnderTheNameTheClientStarts()
+        public void TheClientsFolderHoldsTheExportPlayerUnderTheNameTheClientStarts()
         {
             string clientFolder = Path.GetDirectoryName(typeof(ExportStreamingManager).Assembly.Location);
             string player = Path.Combine(clientFolder, ExportConstants.EXPORT_STREAMING_PLAYER_PATH, ExportConstants.EXPORT_STREAMING_PLAYER_EXE);
