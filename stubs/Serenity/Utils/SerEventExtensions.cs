@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Dranetia.Serenity.Interfaces;
 using Dranetia.Serenity.Interfaces.Custom;
+using Dranetia.Serenity.Resources;
 using Newtonsoft.Json.Linq;
 
 namespace Dranetia.Serenity.Utils
@@ -12,7 +13,7 @@ namespace Dranetia.Serenity.Utils
         public const string CLIENT_PUSH_SITUATION = "system/client_push";
         public const string CLIENT_PUSH_ACK_SITUATION = "system/client_push_ack";
 
-        private static readonly string[] ACKNOWLEDGEABLE_STATES = { "ack_needed", "silenced" };
+        private static readonly string[] ACKNOWLEDGEABLE_STATES = { SerEvent.ACK_NEEDED, SerEvent.SILENCED };
 
         public static bool IsClientPushEvent(this ISerEvent serEvent) => serEvent?.Situation_Type == CLIENT_PUSH_SITUATION;
 
