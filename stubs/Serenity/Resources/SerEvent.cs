@@ -97,7 +97,7 @@ namespace Dranetia.Serenity.Resources
             return Task.FromResult<ISerAccessPoint>(System?.AccessPoints.FirstOrDefault(a => a.ID == id));
         }
 
-        public string GetAccessPointIdFromProperties() => SerEventExtensions.GetString(this, "access_point_id");
+        public string GetAccessPointIdFromProperties() => SerEventExtensions.GetString(this, SerConstants.EventKeys.ACCESS_POINT_ID);
 
         public Task<ISerAlarmInput> GetAlarmInputFromProperties()
         {
