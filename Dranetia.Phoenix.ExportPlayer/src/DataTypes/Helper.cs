@@ -75,12 +75,12 @@ namespace Dranetia.Phoenix.ExportPlayer.DataTypes
             {
                 if (typeof(T).IsGenericType)
                 {
+                    if (value == null || value == DBNull.Value) return default(T);
+
                     if (typeof(T).GetGenericArguments()[0] == typeof(Guid) || typeof(T) == typeof(Guid))
                     {
                         return (T)(object)new Guid(value.ToString());
                     }
-
-                    if (value == null || value == DBNull.Value) return default(T);
 
                     return GetConvertedCultureValue<T>(value, culture);
                 }
