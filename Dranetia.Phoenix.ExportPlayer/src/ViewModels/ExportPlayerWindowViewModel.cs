@@ -179,13 +179,13 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
                             DoNavigate(-1);
                             break;
                         case PhoenixAction.Right:
-                            DoNavigate(0, 1);
-                            break;
-                        case PhoenixAction.Up:
                             DoNavigate(1);
                             break;
-                        case PhoenixAction.Down:
+                        case PhoenixAction.Up:
                             DoNavigate(0, -1);
+                            break;
+                        case PhoenixAction.Down:
+                            DoNavigate(0, 1);
                             break;
                     }
                 }
