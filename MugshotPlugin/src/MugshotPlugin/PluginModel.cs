@@ -418,17 +418,9 @@ namespace MugshotPlugin
                         ShowTitle = pState.ShowTitle;
                         UseTransitions = pState.UseTransitions;
 
-                        // The dialog only gates the change. On OK the stored PictureDirectory is
-                        // used, not the folder the user picked.
-                        System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
-                        System.Windows.Forms.DialogResult result = folderBrowserDialog.ShowDialog();
-                        if (result == System.Windows.Forms.DialogResult.OK) // Test result.
-                        {
-                            _slideSettings.PictureDirectory = pState.PictureDirectory;
-                            _mugs = LoadPictures();
-                        }
-                        // Resumes playback with the restored hold time even if the dialog was
-                        // cancelled.
+                        _slideSettings.PictureDirectory = pState.PictureDirectory;
+                        _mugs = LoadPictures();
+                        // Resumes playback with the restored hold time.
                         AdvanceSlideAndAdjustTimer(pState.HoldSeconds);
                     });
                     
