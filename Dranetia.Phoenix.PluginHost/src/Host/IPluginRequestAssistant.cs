@@ -42,6 +42,8 @@ namespace Dranetia.Phoenix.PluginHost.Host
 
         void SetLoginCredentials(string credentials);
 
+        bool IsParentCellFullScreen { get; }
+
         void ToggleFullScreenInParentCell();
 
         void PluginEscapeKeyPressed();

@@ -42,7 +42,11 @@ namespace Dranetia.Phoenix.PluginHost.Host.ClientCommunication
             _logger.Debug($"Plugin wantsfull screen {request.IsEnabled}.");
             return SimpleResponse(() =>
             {
-                GetAssistant(context).ToggleFullScreenInParentCell();
+                IPluginRequestAssistant assistant = GetAssistant(context);
+                if (assistant.IsParentCellFullScreen != request.IsEnabled)
+                {
+                    assistant.ToggleFullScreenInParentCell();
+                }
             });
         }
 

@@ -277,6 +277,8 @@ namespace Dranetia.Phoenix.UI.Cell.Plugin
                 PluginModel?.DataSourcesShown.OnNext(ConvertToDataSource(dataSource));
         }
 
+        public bool IsParentCellFullScreen => _cell.IsMaximizedCellActivated;
+
         public void ToggleFullScreenInParentCell()
         {
             _fullScreenControl.ToggleFullScreen();
