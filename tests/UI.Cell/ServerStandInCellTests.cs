@@ -1,3 +1,5 @@
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using Dranetia.Phoenix.Common.Model;
@@ -8,6 +10,7 @@ using Dranetia.Phoenix.DataTypes.Video;
 using Dranetia.Phoenix.Interfaces.Streaming;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.Tests.Maps;
+using Dranetia.Phoenix.UI.Cell;
 using Dranetia.Phoenix.UI.Cell.Audio;
 using Dranetia.Phoenix.UI.Cell.Helpers;
 using Dranetia.Phoenix.UI.Cell.Ptz;
@@ -86,6 +89,26 @@ namespace Dranetia.Phoenix.Tests.UI.Cell
             Assert.True(audio.HasAudio);
             Assert.True(audio.AudioEnabled);
             await player.Received().LoadNewSource("rtsp://127.0.0.11:554/audio", ProtocolType.Rtsp);
+        }
+
+        [WpfFact]
+        public void ARecordedCameraPlaysBackOnlyForAUserWithPlaybackRightsOnItsSystem()
+        {
+            // The cell's type holds WPF fields, which Mono cannot load.
+            var camera = Substitute.For<ISerDataSource>();
+            camera.Recorded.Returns(true);
+            camera.SystemId.Returns("system-1");
+            var system = Substitute.For<ISerSystem>();
+            var session = Substitute.For<ISecurityManager>();
+            session.Repository.GetSystem("system-1").Returns(system);
+            var cell = (VideoCellViewModel)FormatterServices.GetUninitializedObject(typeof(VideoCellViewModel));
+            typeof(VideoCellViewModelBase).GetField("_dataSource", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(cell, camera);
+            var playback = new CellPlaybackHelper(cell, session);
+
+            Assert.False(playback.HasPlaybackPermission());
+
+            system.HasPlaybackPermission.Returns(true);
+            Assert.True(playback.HasPlaybackPermission());
         }
     }
 }

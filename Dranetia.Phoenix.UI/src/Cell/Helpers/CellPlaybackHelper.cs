@@ -25,8 +25,9 @@ namespace Dranetia.Phoenix.UI.Cell.Helpers
 
         public bool HasPlaybackPermission()
         {
-            // Checks only that the source is recorded; the security manager is not consulted here.
-            return VideoCellViewModel.DataSource != null && VideoCellViewModel.DataSource.Recorded;
+            // The source must be recorded and the user must have playback rights on its system.
+            return VideoCellViewModel.DataSource != null && VideoCellViewModel.DataSource.Recorded
+                && (_securityManager.Repository.GetSystem(VideoCellViewModel.DataSource.SystemId)?.HasPlaybackPermission ?? false);
         }
 
         /// <summary>
