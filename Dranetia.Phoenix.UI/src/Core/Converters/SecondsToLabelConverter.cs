@@ -20,9 +20,9 @@ namespace Dranetia.Phoenix.UI.Core.Converters {
                 return string.Format(PhoenixStrings.TimeSpanHoursMinutesSecondsLabel, time.Hours, time.Minutes, time.Seconds);
             }
 
-            // This check runs before the hour checks and passes the fractional total. For example,
-            // 90 seconds gives 1.5 minutes, and 3600 seconds gives 60 minutes rather than 1 hour.
-            if (time.TotalMinutes > 1 && time.TotalMinutes <= 90) {
+            // This check runs before the hour checks and passes the fractional total for less than
+            // an hour. For example, 90 seconds gives 1.5 minutes, and 3600 seconds gives 1 hour.
+            if (time.TotalMinutes > 1 && time.TotalMinutes < 60) {
                 return string.Format(PhoenixStrings.TimeSpanMinutesLabel, time.TotalMinutes);
             }
 
