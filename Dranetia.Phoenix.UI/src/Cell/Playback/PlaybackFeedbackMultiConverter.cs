@@ -14,8 +14,8 @@ namespace Dranetia.Phoenix.UI.Cell.Playback
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // values[0] is the local feedback and values[1] is the incoming feedback. Incoming is
-            // used whenever its binding produced a value.
-            return values[1] != DependencyProperty.UnsetValue ? values[1] : values[0];
+            // used whenever its binding produced a value other than None.
+            return values[1] != DependencyProperty.UnsetValue && !Equals(values[1], PlaybackCommandFeedback.None) ? values[1] : values[0];
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
