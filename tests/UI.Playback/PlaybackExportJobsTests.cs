@@ -108,9 +108,22 @@ namespace Dranetia.Phoenix.Tests.UI.Playback
             await manager.Play(4.0);
             Assert.Equal(4.0, manager.Speed);
             Assert.Equal(4.0, playback.LastRequestedPlayParameter.Speed);
-            Assert.Equal(VcrMode.AsFastAsPossible, manager.CurrentVcrMode);
+            Assert.Equal(VcrMode.FastForward, manager.CurrentVcrMode);
 
             // (Pause resyncs through the cell's view model type, which can't load under Mono.)
+        }
+
+        [Fact]
+        public async Task Playback_AtHalfSpeed_IsAForwardModeThatASavedStateRestores()
+        {
+            var (_, manager) = CreateLiveCell();
+            await manager.Seek(RecordedTime, autoGoLive: false);
+            await manager.Play(0.5);
+            Assert.Equal(VcrMode.FastForward, manager.CurrentVcrMode);
+
+            var (restoredCell, restored) = CreateLiveCell();
+            Assert.True(await restored.RestorePlaybackState(manager.GetPlaybackState(), force: false));
+            Assert.Equal(0.5, restoredCell.TucsonController.PlaybackController.LastRequestedPlayParameter.Speed);
         }
 
         [Fact]

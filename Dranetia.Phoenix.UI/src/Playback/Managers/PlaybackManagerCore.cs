@@ -756,7 +756,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
             }
             else if (speed > 0)
             {
-                this.CurrentVcrMode = VcrMode.AsFastAsPossible;
+                this.CurrentVcrMode = VcrMode.FastForward;
             }
             // else already in pause mode, just keep going so position will be updated
 
