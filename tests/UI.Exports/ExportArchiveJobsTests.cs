@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Shared.Util;
 using Dranetia.Phoenix.UI.Exports;
+using Dranetia.Serenity.InMemory;
 using Dranetia.Serenity.Resources;
 using Xunit;
 
@@ -57,6 +58,40 @@ namespace Dranetia.Phoenix.Tests.UI.Exports
             Assert.True(await exports.DeleteExportAsync(listed.Export));
             await Load(exports, trashBin, trashBin: true);
             Assert.DoesNotContain(trashBin, e => e.Name == "Archive lobby");
+        }
+
+        [Fact]
+        public async Task RetryingAnExport_ThatTheSystemRefuses_KeepsItListedForAnotherRetry()
+        {
+            var security = await StandInSession.SignIn();
+            var exports = new ExportSerenityManager(security, null, null, null);
+            var archive = new ObservableCollection<ExportedDataSetModel>();
+            var request = new SerNewExport
+            {
+                SystemId = security.SerSystem.ID,
+                Name = "Retry lobby",
+                Format = "application/vnd.dranetia.mkvzip",
+                Export_Clips = { new SerNewExportClip { Data_Source_ID = "ds-1", Start_Time = RecordedTime, End_Time = RecordedTime.AddMinutes(5) } },
+            };
+            Assert.Equal(AddExportResultType.Success, await exports.SendAddExportRequest(request, false));
+            await Load(exports, archive, trashBin: false);
+            var original = Assert.Single(archive, e => e.Name == "Retry lobby");
+
+            // The system now forces a password, which the retry does not carry, so it is refused.
+            var system = SerServer.Find("127.0.0.1", 443);
+            system.ExportForceProtectEnabled = true;
+            try
+            {
+                Assert.False(await exports.RetryExportPlaylist(original));
+            }
+            finally
+            {
+                system.ExportForceProtectEnabled = false;
+            }
+
+            await Load(exports, archive, trashBin: false);
+            Assert.Same(original, Assert.Single(archive, e => e.Name == "Retry lobby"));
+            Assert.True(await exports.DeleteExportAsync(original.Export));
         }
     }
 }

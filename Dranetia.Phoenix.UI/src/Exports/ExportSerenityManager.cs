@@ -312,16 +312,17 @@ namespace Dranetia.Phoenix.UI.Exports
                 // recording data is queried.
                 var serNewExport = CreateSerNewExportFromExportedDataSetModel(export);
                 var result = await SendAddExportRequest(serNewExport, false);
-                // On a failed retry the old export record is deleted and the list refreshed here
-                // once. The send is told not to refresh so the list is not reloaded twice.
-                if (result != AddExportResultType.Success)
+                // On a successful retry the old export record is deleted and the list refreshed
+                // here once; a failed retry keeps it so it can be retried again. The send is told
+                // not to refresh so the list is not reloaded twice.
+                if (result == AddExportResultType.Success)
                 {
                     // just ignore errors
                     await DeleteExportAsync(export.Export);
                     Messenger.Default.Send(new RefreshExportArchiveListMessage());
-                    return false;
+                    return true;
                 }
-                return true;
+                return false;
             }
             catch (Exception e)
             {
