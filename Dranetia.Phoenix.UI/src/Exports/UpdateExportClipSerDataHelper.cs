@@ -100,11 +100,10 @@ namespace Dranetia.Phoenix.UI.Exports
                     {
                         try
                         {
-                            ProcessMessage(msg).RunAsync();
-                            // Counted after the load is started; the decrement in ProcessMessage
-                            // may run first if the task finishes synchronously, which is why a
-                            // negative count is reset below.
+                            // Counted before the load is started, so a load that finishes
+                            // synchronously decrements after its own increment.
                             _numMessagesBeingProcessed++;
+                            ProcessMessage(msg).RunAsync();
                         }
                         finally
                         {
