@@ -163,7 +163,12 @@ namespace Dranetia.Phoenix.UI.Tab.SyncPlayback
                 // instead of escaping. The flag stays set across the awaits.
                 discardPlayChangedEvent = true;
 
-                if (!playParameter.IsLive())
+                if (playParameter == null)
+                {
+                    // a null play parameter is a peer's pause
+                    await _syncPlaybackManager.Pause(false);
+                }
+                else if (!playParameter.IsLive())
                 {
                     // position is relative to end time - SPBM Position is a DateTime
                     _syncPlaybackManager.Position = playParameter.GetCurrentPlaybackTime(SystemClock.Instance).ToDateTimeUtc();
