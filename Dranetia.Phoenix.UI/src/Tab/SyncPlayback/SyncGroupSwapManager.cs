@@ -1,3 +1,4 @@
+using Dranetia.Phoenix.DataTypes.Streaming;
 using Dranetia.Phoenix.UI.Cell;
 using Dranetia.Phoenix.UI.Playback.Managers;
 using Dranetia.Phoenix.UI.Tab.Messages;
@@ -32,18 +33,20 @@ namespace Dranetia.Phoenix.UI.Tab.SyncPlayback
             // TargetCell being removed
             var isTargetCellSyncTriggered = false;
             ISerPlaybackState targetCellPlaybackState = null;
+            PlayParameter targetCellPlayParameter = null;
             var targetCellPlaybackManagerKey = string.Empty;
             var targetCellVideoCell = request.TargetCell as VideoCellViewModelBase;
             if (targetCellVideoCell != null)
             {
-                // Key and state are read before leaving, because after leaving the cell's manager
-                // may no longer refer to that group.
+                // Key, state and play parameters are read before leaving, because after leaving the
+                // cell's manager may no longer refer to that group.
                 isTargetCellSyncTriggered = targetCellVideoCell.CellPlaybackHelper.HasSyncPlaybackTriggered();
                 if (isTargetCellSyncTriggered)
                 {
                     // back its playback state before swap
                     targetCellPlaybackManagerKey = targetCellVideoCell.SyncPlaybackManager.Key;
                     targetCellPlaybackState = targetCellVideoCell.SyncPlaybackManager.GetPlaybackState();
+                    targetCellPlayParameter = targetCellVideoCell.SyncPlaybackManager.GetSyncPlayParameter();
                     targetCellVideoCell.SyncPlaybackManager.LeaveSyncPlaybackGroup(
                         targetCellVideoCell, clearCellInfoBackup: false);
                 }
@@ -77,7 +80,7 @@ namespace Dranetia.Phoenix.UI.Tab.SyncPlayback
 
                 // The target's sync play parameters are copied so the moved cell starts playing in
                 // step with that group.
-                sourceCellVideoCell.AddVideoPlayParameter = targetCellVideoCell.SyncPlaybackManager.GetSyncPlayParameter();
+                sourceCellVideoCell.AddVideoPlayParameter = targetCellPlayParameter;
             }
            
             // The target moves into the source's slot, so it joins the source's group.
