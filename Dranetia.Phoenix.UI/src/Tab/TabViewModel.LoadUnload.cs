@@ -39,22 +39,22 @@ namespace Dranetia.Phoenix.UI.Tab
             // them again if the load throws or is cancelled.
             IDisposable suspendSyncCommands = CurrentSyncPlaybackManager.StartSuspendCommands();
 
-            if (TabDefinition.TabType != TabType.Map)
-            {
-                var restoredSyncState = TabDefinition.Tab.CurrentSyncPlaybackState;
-                RestoreSyncPlaybackState(restoredSyncState);
-            }
-
-            // The guard comes after the suspension is taken and the sync state is restored. A
-            // second load on a loaded tab therefore throws only after those steps have already
-            // run; the finally block still disposes the suspension.
-            if (CellViewModelsInternal.Count != 0)
-            {
-                throw new InvalidOperationException(@"Load may only be called when the tab is unloaded");
-            }
-
             try
             {
+                if (TabDefinition.TabType != TabType.Map)
+                {
+                    var restoredSyncState = TabDefinition.Tab.CurrentSyncPlaybackState;
+                    RestoreSyncPlaybackState(restoredSyncState);
+                }
+
+                // The guard comes after the suspension is taken and the sync state is restored. A
+                // second load on a loaded tab therefore throws only after those steps have already
+                // run; the finally block still disposes the suspension.
+                if (CellViewModelsInternal.Count != 0)
+                {
+                    throw new InvalidOperationException(@"Load may only be called when the tab is unloaded");
+                }
+
                 // Both the outer and inner tasks are awaited, so the load waits for the async
                 // lambda to finish on the dispatcher, not only for it to be queued.
                 await await Dispatcher.InvokeAsync(async () =>
