@@ -61,8 +61,8 @@ namespace Dranetia.Phoenix.UI.Tab
     private ObservableCollection<string> _shortcuts;
 
     /// <summary>
-    /// The order matters: index 0 is the default selection, and ValidateUI treats Types[0] as the
-    /// tab type. For a monitor wall tab the Tab entry is removed, so Types[0] is Workspace there.
+    /// The order matters: index 0 is the default selection. For a monitor wall tab the Tab entry is
+    /// removed, so Types[0] is Workspace there.
     /// </summary>
     private ObservableCollection<string> _types =
       new ObservableCollection<string>() { PhoenixStrings.Tab, PhoenixStrings.Workspace };
@@ -503,9 +503,9 @@ namespace Dranetia.Phoenix.UI.Tab
         return;
       }
 
-      // Both branches check against TabDefinitions, ignoring case. They differ only in the warning
-      // text shown.
-      if (this.SelectedType == this.Types[0])
+      // A tab name is checked against TabDefinitions and a workspace name against
+      // WorkspaceDefinitions, both ignoring case.
+      if (this.SelectedType == PhoenixStrings.Tab)
       {
         if (this._workspaceManager != null && this._workspaceManager.TabDefinitions != null && this._workspaceManager.TabDefinitions.Where(i => !string.IsNullOrEmpty(i.Name) && (i.Name.ToLower() == text.ToLower())).Count() > 0)
         {
@@ -516,7 +516,7 @@ namespace Dranetia.Phoenix.UI.Tab
       }
       else
       {
-        if (this._workspaceManager != null && this._workspaceManager.TabDefinitions != null && this._workspaceManager.TabDefinitions.Where(i => !string.IsNullOrEmpty(i.Name) && (i.Name.ToLower() == text.ToLower())).Count() > 0)
+        if (this._workspaceManager != null && this._workspaceManager.WorkspaceDefinitions != null && this._workspaceManager.WorkspaceDefinitions.Where(i => !string.IsNullOrEmpty(i.Name) && (i.Name.ToLower() == text.ToLower())).Count() > 0)
         {
           this.WarningText = PhoenixStrings.SavePresetWindowExistingWorkspaceNameWarning;
           this.IsWarningVisible = true;
