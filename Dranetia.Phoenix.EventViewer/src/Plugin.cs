@@ -124,6 +124,7 @@ namespace Dranetia.Phoenix.EventViewer
         {
             _logger.Info("Shutting down the plugin.");
             _logger.Flush();
+            _pluginDataAdapter?.Stop().RunAsync();
             _host.RequestClose();
         }
 
@@ -131,6 +132,7 @@ namespace Dranetia.Phoenix.EventViewer
         {
             _logger.Info("Disposing the plugin.");
             _logger.Flush();
+            _pluginDataAdapter?.Stop().RunAsync();
             base.Dispose();
         }
 
