@@ -61,7 +61,7 @@ namespace Dranetia.Phoenix.Tests.UI.Exports
         }
 
         [Fact]
-        public async Task RetryingAnExport_ThatTheSystemRefuses_KeepsItListedForAnotherRetry()
+        public async Task RetryingAnExport_KeepsItWhenRefused_AndReplacesItWhenAccepted()
         {
             var security = await StandInSession.SignIn();
             var exports = new ExportSerenityManager(security, null, null, null);
@@ -91,7 +91,13 @@ namespace Dranetia.Phoenix.Tests.UI.Exports
 
             await Load(exports, archive, trashBin: false);
             Assert.Same(original, Assert.Single(archive, e => e.Name == "Retry lobby"));
-            Assert.True(await exports.DeleteExportAsync(original.Export));
+
+            // Accepted, the retry replaces the old record.
+            Assert.True(await exports.RetryExportPlaylist(original));
+            await Load(exports, archive, trashBin: false);
+            var retried = Assert.Single(archive, e => e.Name == "Retry lobby");
+            Assert.NotSame(original, retried);
+            Assert.True(await exports.DeleteExportAsync(retried.Export));
         }
     }
 }

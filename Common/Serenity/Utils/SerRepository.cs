@@ -121,7 +121,10 @@ namespace Dranetia.Serenity.Utils
 
         public Task<AddExportResultType> AddExport(ISerNewExport serNewExport)
         {
-            return GetSystem(serNewExport.SystemId)?.AddExport(serNewExport) ?? Task.FromResult(AddExportResultType.FailedToCreateExport);
+            // A retried export names its system as the origin; one that names none goes to the first connected system, as an export-to does.
+            var systemId = serNewExport.SystemId ?? serNewExport.OriginSystemId;
+            var system = systemId == null ? ConnectionStore.GetConnectedSystems().FirstOrDefault() : GetSystem(systemId);
+            return system?.AddExport(serNewExport) ?? Task.FromResult(AddExportResultType.FailedToCreateExport);
         }
 
         public Task<AddExportResultType> AddExport(ISerNewExportTo serNewExportTo)

@@ -7,6 +7,7 @@ namespace Dranetia.Serenity.Interfaces
     public interface ISerNewExport
     {
         string SystemId { get; set; }
+        string OriginSystemId { get; set; }
         string Name { get; set; }
         string Format { get; set; }
         string Protect { get; set; }
