@@ -43,8 +43,9 @@ namespace Dranetia.Phoenix.UI.Util.Shutdown
 		private IWorkspaceManager _workspaceManager;
 
 		/// <summary>
-		/// Holds each task from the moment it is queued until TaskLoop's finally removes it. A
-		/// second request for the same task while it is queued or running is turned away.
+		/// Holds each task from the moment it is queued until TaskLoop's finally, or a logoff that
+		/// clears the queue, removes it. A second request for the same task while it is queued or
+		/// running is turned away.
 		/// </summary>
 		private readonly ConcurrentDictionary<ShutdownTask, bool> _queuedTasks;
 		private readonly SwappableQueue<ShutdownTask> _swappableQueue;
@@ -419,11 +420,16 @@ namespace Dranetia.Phoenix.UI.Util.Shutdown
 
 		private async void UserLogoffMessageReceived(UserLogoffMessage msg)
 		{
-			// Cancel the Task loop and Clear Pending Plugins
+			// Cancel the Task loop and Clear Pending Plugins. Each cleared task leaves the duplicate
+			// set and ends as a refused close, so its caller stops waiting.
 			_taskLoopCancellationSource.Cancel();
 			while (_pendingTasks.Count > 0)
 			{
-				_pendingTasks.TryTake(out _);
+				if (_pendingTasks.TryTake(out var taskBox))
+				{
+					_queuedTasks.TryRemove(taskBox.Value, out _);
+					taskBox.Value.ExecuteShutdownAction(false);
+				}
 			}
 
 			if (msg.RequestSaveWorkspace)

@@ -150,7 +150,7 @@ namespace Dranetia.Phoenix.UI.Util.Shutdown
             await ExecuteShutdownAction(true);
         }
 
-        private async Task ExecuteShutdownAction(bool success)
+        internal async Task ExecuteShutdownAction(bool success)
         {
             // The timer's Cancel path and the collection emptying can race; the flag makes only
             // the first caller run the action.
