@@ -51,5 +51,29 @@ namespace Dranetia.Phoenix.Tests.UI.Shell
                 manager.Dispose();
             }
         }
+
+        [WpfFact]
+        public async Task AClose_WhosePlugInsAreAlreadyClosing_GoesAheadAndEnds()
+        {
+            var pluginFinder = Substitute.For<IPluginFinder>();
+            pluginFinder.AnyPlugins(ShutdownOptions.Shutdown).Returns(Task.FromResult(true));
+            // The only plug-in cell is already closing, so none is left to ask.
+            pluginFinder.ExtractPlugins(ShutdownOptions.Shutdown).Returns(Task.FromResult<IList<ICanShutdown>>(new List<ICanShutdown>()));
+            var manager = new ShutdownManager(null, pluginFinder, null, null, new InlineDispatcher(),
+                Substitute.For<ISchedulerFactory>(), null);
+            try
+            {
+                Messenger.Default.Send<UserLoginMessage, ShutdownManager>(new UserLoginMessage(null, null));
+                var answers = new List<bool>();
+
+                await manager.RequestClose(ShutdownOptions.Shutdown, success => answers.Add(success)).WithTimeout();
+
+                Assert.Equal(new[] { true }, answers);
+            }
+            finally
+            {
+                manager.Dispose();
+            }
+        }
     }
 }

@@ -342,8 +342,8 @@ namespace Dranetia.Phoenix.UI.Util.Shutdown
 					else
 					{
 						// Plugins can be gone between the AnyPlugins check and extraction. In that
-						// case the object closes as if it never had any.
-						currentTask.ShutdownAction(true);
+						// case the object closes as if it never had any, and its task ends.
+						await currentTask.ExecuteShutdownAction(true);
 					}
 				}
 				catch (Exception ex)
