@@ -130,14 +130,19 @@ namespace Dranetia.Phoenix.UI.Prime.Configuration
                     new DialogButtonDefault(Common.Resources.PhoenixStrings.SaveButton,
                             new RelayCommand(() =>
                             {
-                    DispatchHelper.DispatchIfNeeded(Application.Current, () =>
+                    DispatchHelper.DispatchIfNeeded(Application.Current, async () =>
                     {
                         var passwordControls = editConfigurationView.GetPasswordControls();
-                        // Passing only the password controls gives fewer than three elements, so
-                        // this save never closes the window.
-                        ConfigureWorkstationWindowViewModel.SaveConfigurationCommand.Execute(passwordControls);
-                        // Reloads the connections model right after the save call, which is async
-                        // and may not have finished.
+                        // The Apply command's save cannot be awaited, so its check, save and button
+                        // refresh are done here, and the save is awaited.
+                        if (ConfigureWorkstationWindowViewModel.SaveConfigurationCommand.CanExecute(passwordControls))
+                        {
+                            await ConfigureWorkstationWindowViewModel.EditConfigurationViewModel.SaveConfigurationAsync(passwordControls);
+                            ConfigureWorkstationWindowViewModel.SaveConfigurationCommand.RaiseCanExecuteChanged();
+                            ConfigureWorkstationWindowViewModel.SaveAndCloseConfigurationCommand.RaiseCanExecuteChanged();
+                        }
+                        // Reloads the connections model once the save has finished, so it shows
+                        // the saved settings.
                         ConfigureWorkstationWindowViewModel.SystemConnectionsViewModel.LoadConfigurationModel();
                     });
                 }
