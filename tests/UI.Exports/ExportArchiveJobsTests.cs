@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Dranetia.Phoenix.Common.Threading;
 using Dranetia.Phoenix.Shared.Util;
+using Dranetia.Phoenix.Tests.UI.Playback;
 using Dranetia.Phoenix.UI.Exports;
 using Dranetia.Serenity.InMemory;
 using Dranetia.Serenity.Resources;
@@ -66,13 +67,7 @@ namespace Dranetia.Phoenix.Tests.UI.Exports
             var security = await StandInSession.SignIn();
             var exports = new ExportSerenityManager(security, null, null, null);
             var archive = new ObservableCollection<ExportedDataSetModel>();
-            var request = new SerNewExport
-            {
-                SystemId = security.SerSystem.ID,
-                Name = "Retry lobby",
-                Format = "application/vnd.dranetia.mkvzip",
-                Export_Clips = { new SerNewExportClip { Data_Source_ID = "ds-1", Start_Time = RecordedTime, End_Time = RecordedTime.AddMinutes(5) } },
-            };
+            var request = PlaybackExportJobsTests.NewExport(security, "Retry lobby", RecordedTime, RecordedTime.AddMinutes(5));
             Assert.Equal(AddExportResultType.Success, await exports.SendAddExportRequest(request, false));
             await Load(exports, archive, trashBin: false);
             var original = Assert.Single(archive, e => e.Name == "Retry lobby");

@@ -82,7 +82,7 @@ namespace Dranetia.Phoenix.Tests.UI.Playback
             return (cell, manager);
         }
 
-        private static SerNewExport NewExport(ISecurityManager session, string name, DateTime start, DateTime end, string password = null)
+        internal static SerNewExport NewExport(ISecurityManager session, string name, DateTime start, DateTime end, string password = null)
         {
             return new SerNewExport
             {

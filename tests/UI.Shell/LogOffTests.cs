@@ -16,16 +16,23 @@ namespace Dranetia.Phoenix.Tests.UI.Shell
     public class LogOffTests
     {
         /// <summary>
+        /// Plug-in cells are found, but the only one is already closing, so none is left to ask.
+        /// </summary>
+        private static ShutdownManager NewManagerWithPlugInsThatAreAlreadyClosing()
+        {
+            var pluginFinder = Substitute.For<IPluginFinder>();
+            pluginFinder.AnyPlugins(ShutdownOptions.Shutdown).Returns(Task.FromResult(true));
+            pluginFinder.ExtractPlugins(ShutdownOptions.Shutdown).Returns(Task.FromResult<IList<ICanShutdown>>(new List<ICanShutdown>()));
+            return new ShutdownManager(null, pluginFinder, null, null, new InlineDispatcher(), Substitute.For<ISchedulerFactory>(), null);
+        }
+
+        /// <summary>
         /// The shutdown task keeps its unresponsive-plug-ins dialog (a WPF window) in a field.
         /// </summary>
         [WpfFact]
         public async Task LoggingOff_EndsTheQueuedClosesAsRefused_AndTheSameCloseCanBeAskedForAgain()
         {
-            var pluginFinder = Substitute.For<IPluginFinder>();
-            pluginFinder.AnyPlugins(ShutdownOptions.Shutdown).Returns(Task.FromResult(true));
-            pluginFinder.ExtractPlugins(ShutdownOptions.Shutdown).Returns(Task.FromResult<IList<ICanShutdown>>(new List<ICanShutdown>()));
-            var manager = new ShutdownManager(null, pluginFinder, null, null, new InlineDispatcher(),
-                Substitute.For<ISchedulerFactory>(), null);
+            var manager = NewManagerWithPlugInsThatAreAlreadyClosing();
             try
             {
                 var answers = new List<bool>();
@@ -55,12 +62,7 @@ namespace Dranetia.Phoenix.Tests.UI.Shell
         [WpfFact]
         public async Task AClose_WhosePlugInsAreAlreadyClosing_GoesAheadAndEnds()
         {
-            var pluginFinder = Substitute.For<IPluginFinder>();
-            pluginFinder.AnyPlugins(ShutdownOptions.Shutdown).Returns(Task.FromResult(true));
-            // The only plug-in cell is already closing, so none is left to ask.
-            pluginFinder.ExtractPlugins(ShutdownOptions.Shutdown).Returns(Task.FromResult<IList<ICanShutdown>>(new List<ICanShutdown>()));
-            var manager = new ShutdownManager(null, pluginFinder, null, null, new InlineDispatcher(),
-                Substitute.For<ISchedulerFactory>(), null);
+            var manager = NewManagerWithPlugInsThatAreAlreadyClosing();
             try
             {
                 Messenger.Default.Send<UserLoginMessage, ShutdownManager>(new UserLoginMessage(null, null));
