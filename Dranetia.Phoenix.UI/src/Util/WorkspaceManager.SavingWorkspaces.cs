@@ -512,16 +512,16 @@ namespace Dranetia.Phoenix.UI.Util
         }
 
         /// <summary>
-        /// Fire-and-forget: callers continue before the event is sent. A failure in GetUserAsync is
-        /// outside the try and is not logged here.
+        /// Fire-and-forget: callers continue before the event is sent. A failure in the user lookup
+        /// or in sending is logged here.
         /// </summary>
         private async void PushClientWorkspaceEvents(string workspaceName, string situationType)
         {
-            var u = await _securityManager.SerSystem.GetUserAsync(); // only check in the context of logged in user.
-            var userName = u.UPN;
-            var clientEvent = new SerClientWorkspaceEvent(workspaceName, situationType, _loginManager.GetWorkstationId(), userName, DateTime.Now);
             try
             {
+                var u = await _securityManager.SerSystem.GetUserAsync(); // only check in the context of logged in user.
+                var userName = u.UPN;
+                var clientEvent = new SerClientWorkspaceEvent(workspaceName, situationType, _loginManager.GetWorkstationId(), userName, DateTime.Now);
                 await _securityManager.Repository.Events.AddClientEvent2(clientEvent);
             }
             catch (Exception ex)
@@ -532,11 +532,11 @@ namespace Dranetia.Phoenix.UI.Util
 
         private async void PushClientTabEvents(string tabName, string situationType)
         {
-            var u = await _securityManager.SerSystem.GetUserAsync(); // only check in the context of logged in user.
-            var userName = u.UPN;
-            var clientEvent = new SerClientTabEvent(tabName, situationType, _loginManager.GetWorkstationId(), userName, DateTime.Now);
             try
             {
+                var u = await _securityManager.SerSystem.GetUserAsync(); // only check in the context of logged in user.
+                var userName = u.UPN;
+                var clientEvent = new SerClientTabEvent(tabName, situationType, _loginManager.GetWorkstationId(), userName, DateTime.Now);
                 await _securityManager.Repository.Events.AddClientEvent2(clientEvent);
             }
             catch (Exception ex)
