@@ -77,12 +77,17 @@ namespace Dranetia.Phoenix.ExportPlayer.DataTypes
                 {
                     if (value == null || value == DBNull.Value) return default(T);
 
-                    if (typeof(T).GetGenericArguments()[0] == typeof(Guid) || typeof(T) == typeof(Guid))
+                    if (typeof(T).GetGenericArguments()[0] == typeof(Guid))
                     {
                         return (T)(object)new Guid(value.ToString());
                     }
 
                     return GetConvertedCultureValue<T>(value, culture);
+                }
+
+                if (typeof(T) == typeof(Guid))
+                {
+                    return (T)(object)new Guid(value.ToString());
                 }
 
                 if (typeof(T).BaseType == typeof(Enum))
