@@ -237,7 +237,7 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
                                 PlaybackManager.PlayPauseCommand.ExecuteIfCan();
                                 return;
                             case PhoenixAction.Reverse:
-                                if (PlaybackManager.CurrentVcrMode == VcrMode.Reverse)
+                                if (PlaybackManager.CurrentVcrMode != VcrMode.Reverse)
                                 {
                                     PlaybackManager.Play((-1)).RunAsync();
                                 }
