@@ -1262,8 +1262,10 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
             }
             else
             {
-                // Single-up mode hides every cell but the first. Multi-up mode shows all four.
+                // Single-up mode hides every cell but the first and selects it. Multi-up mode shows
+                // all four.
                 _cellViewModels.Skip(1).ForEach(vm => vm.IsShowing = false);
+                _cellViewModels.ForEach(vm => vm.IsSelected = vm.IsShowing);
             }
             PlaybackManager.Initialize();
             
