@@ -207,6 +207,12 @@ namespace Dranetia.Phoenix.UI.Playback.Managers
         ///     class is instantiated.
         /// </summary>
         public MonitorCellModel Cell { get; }
+
+        /// <summary>
+        ///     When the playback states last saved this cell's time and speed; they estimate
+        ///     the cell's media time from this moment.
+        /// </summary>
+        public DateTime LastTimeAnchor { get; set; }
         #endregion
 
         #region State transition properties

@@ -27,12 +27,6 @@ namespace Dranetia.Phoenix.UI.Playback.Managers.MonitorCellStates
 
         protected readonly MonitorCellPlaybackManager _monitorPlaybackManager;
 
-        /// <summary>
-        /// Static, so one anchor is shared by every cell state in the process; a save on any cell
-        /// moves the reference point used by AdjustedTime on all of them.
-        /// </summary>
-        protected static DateTime _lastTimeAnchor;
-
         #region Properties
 
         public virtual bool IsPlaying => IsPlayingFwd || IsPlayingRev;
@@ -111,7 +105,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers.MonitorCellStates
         /// </summary>
         protected async Task SaveCellState(ISerMonitorCell cell)
         {
-            _lastTimeAnchor = DateTime.UtcNow;
+            _monitorPlaybackManager.LastTimeAnchor = DateTime.UtcNow;
 
             _monitorPlaybackManager.Cell.Time = cell.Time;
             _monitorPlaybackManager.Cell.Speed = cell.Speed;
@@ -142,7 +136,7 @@ namespace Dranetia.Phoenix.UI.Playback.Managers.MonitorCellStates
             DateTime? adjustedTime = null;
             if (cell.Time.HasValue)
             {
-                var anchorTime = _lastTimeAnchor;
+                var anchorTime = _monitorPlaybackManager.LastTimeAnchor;
                 var mediaTime = cell.Time;
                 var cellSpeed = cell.Speed;
                 // A null cell speed makes the product null, and AddSeconds then fails on the
