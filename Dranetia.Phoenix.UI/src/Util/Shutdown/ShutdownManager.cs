@@ -207,9 +207,16 @@ namespace Dranetia.Phoenix.UI.Util.Shutdown
 					return;
 				}
 
-				var serDataSource = await _securityManager.Repository.DataSources.GetDataSourceAsync(dataSourceId);
-				var loadVideoParameter = new LoadVideoParameter(serDataSource, shutdownObject, timestamp: time);
-				await shutdownObject.ParentTabViewModel.LoadVideo(loadVideoParameter);
+				try
+				{
+					var serDataSource = await _securityManager.Repository.DataSources.GetDataSourceAsync(dataSourceId);
+					var loadVideoParameter = new LoadVideoParameter(serDataSource, shutdownObject, timestamp: time);
+					await shutdownObject.ParentTabViewModel.LoadVideo(loadVideoParameter);
+				}
+				catch (Exception ex)
+				{
+					Log.Error("Request Close Cell with swap at time exception", ex);
+				}
 			}, true);
 		}
 
