@@ -304,7 +304,7 @@ namespace MugshotPlugin
 
         /// <summary>
         /// Loaded can fire again if the control is re-parented. Each firing starts another worker
-        /// that reloads everything and creates another timer.
+        /// that reloads everything and replaces the timer.
         /// </summary>
         public void MainUserControl_Loaded(object sender, RoutedEventArgs e)
         {
@@ -331,7 +331,8 @@ namespace MugshotPlugin
                 Loading = Visibility.Hidden;
                 SlidesActive = Visibility.Visible;
 
-                //Start autoplay and loop through the slides.
+                //Start autoplay and loop through the slides. A timer from an earlier load is stopped.
+                _dispatcherTimer?.Stop();
                 _dispatcherTimer = new DispatcherTimer();
                 _dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
                 // The interval is taken from HoldSeconds read in LoadSettings, for example 10
