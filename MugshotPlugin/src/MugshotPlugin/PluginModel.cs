@@ -817,8 +817,17 @@ namespace MugshotPlugin
 
             DirectoryInfo d = new DirectoryInfo(_slideSettings.PictureDirectory);
             // Extensions are lower-cased so ".JPG" also matches the list. An unreadable or missing
-            // directory throws to the caller.
-            FileInfo[] Files = d.EnumerateFiles().Where(f => _extensions.Contains(f.Extension.ToLower())).ToArray();
+            // directory gives an empty list, so the placeholder image shows.
+            FileInfo[] Files;
+            try
+            {
+                Files = d.EnumerateFiles().Where(f => _extensions.Contains(f.Extension.ToLower())).ToArray();
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                TraceEvent(TraceEventType.Warning, 0, "LoadPictures() -> Cannot read the picture folder: " + ex.Message);
+                return pictureList;
+            }
 
             foreach (FileInfo file in Files)
             {
@@ -842,12 +851,21 @@ namespace MugshotPlugin
         /// <summary>
         /// New files are only appended, so their order follows discovery rather than the folder.
         /// Deleted files stay in the list until they fail to load. Unlike LoadPictures, this does
-        /// not skip ImageNotAvailable.jpg.
+        /// not skip ImageNotAvailable.jpg. An unreadable or missing directory leaves the list as it is.
         /// </summary>
         private void RefreshPictures(List<Mugshot> currentList)
         {
             DirectoryInfo d = new DirectoryInfo(_slideSettings.PictureDirectory);
-            FileInfo[] Files = d.EnumerateFiles().Where(f => _extensions.Contains(f.Extension.ToLower())).ToArray();
+            FileInfo[] Files;
+            try
+            {
+                Files = d.EnumerateFiles().Where(f => _extensions.Contains(f.Extension.ToLower())).ToArray();
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                TraceEvent(TraceEventType.Warning, 0, "RefreshPictures() -> Cannot read the picture folder: " + ex.Message);
+                return;
+            }
 
             foreach (FileInfo file in Files)
             {
