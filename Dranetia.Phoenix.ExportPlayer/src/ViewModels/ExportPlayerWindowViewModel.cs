@@ -237,7 +237,9 @@ namespace Dranetia.Phoenix.ExportPlayer.ViewModels
                                 PlaybackManager.PlayPauseCommand.ExecuteIfCan();
                                 return;
                             case PhoenixAction.Reverse:
-                                if (PlaybackManager.CurrentVcrMode != VcrMode.Reverse)
+                                // The playback manager reports every reverse speed as FastReverse,
+                                // so the key starts reverse play, or pauses it while it runs.
+                                if (PlaybackManager.CurrentVcrMode != VcrMode.FastReverse)
                                 {
                                     PlaybackManager.Play((-1)).RunAsync();
                                 }
